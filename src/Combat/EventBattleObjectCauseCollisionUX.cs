@@ -1,0 +1,40 @@
+using Archmage;
+using Archmage.DataStructure;
+using System.Threading.Tasks;
+
+namespace Archmage.Combat
+{
+    /// <summary>
+    /// Aesthetic counterpart of the collision event. The constructor registers the static instance.
+    /// </summary>
+    public class EventBattleObjectCauseCollisionUX : EventBase
+    {
+        static EventBattleObjectCauseCollisionUX instance;
+
+        public EventBattleObjectCauseCollisionUX()
+        {
+            instance = this;
+            contract.label = "On Causing Collision (Aesthetic)";
+            contract.description = "Occurs whenever a battle object tries to move and collides with another.";
+        }
+
+        /// <summary>
+        /// The object is the one that moved. The spot is the battleSpot argument passed in.
+        /// </summary>
+        public static async Task Dispatch(BattleObject battleObject, GridSpot battleSpot)
+        {
+            var sourceContext = battleObject.context;
+
+            var eventContext = EventBase.CreateEventContext("EventBattleObjectCauseCollisionUX");
+            await eventContext.Set<ValueFunctionTargetBattleObject>(battleObject);
+            await eventContext.Set<ValueFunctionTargetBattleSpot>(battleSpot);
+
+            await instance.DispatchEvent(sourceContext, eventContext);
+        }
+
+        public override string GetTypeName()
+        {
+            return "OnBattleObjectCauseCollisionUX";
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using Defiance;
+using ObjectDataAccess;
+
+namespace Archmage
+{
+	/// <summary>
+	/// Value read from another context field by query; prints as "[field]".
+	/// </summary>
+	public class ConstraintValueCodeGen : ConstraintValue
+	{
+		public string localField;
+
+		public ConstraintValueCodeGen(string field)
+		{
+			this.localField = field;
+		}
+
+		public override object Get(QuestContext context)
+		{
+			return context.Get(localField);
+		}
+
+		public override bool IsEqualTo(string field, QuestContext context)
+		{
+			var myValue = context.Get(localField);
+			var otherValue = context.Get(field);
+			// Reference equality on objects, so boxed numbers that are equal still compare
+			// unequal.
+			return myValue == otherValue;
+		}
+
+		public override string ToString()
+		{
+			return "[" + localField + "]";
+		}
+	}
+}

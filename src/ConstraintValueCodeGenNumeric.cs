@@ -1,0 +1,52 @@
+namespace Archmage
+{
+	/// <summary>
+	/// Numeric lookup of another field. CompareTo returns this field compared with the other, the
+	/// reverse of the literal values.
+	/// </summary>
+	public class ConstraintValueCodeGenNumeric : ConstraintValueNumeric
+	{
+		public string localField;
+
+		public ConstraintValueCodeGenNumeric(string field)
+		{
+			localField = field;
+		}
+
+		public override int CompareTo(QuestContext context, string field)
+		{
+			var myValue = context.GetFloat(localField);
+			var otherValue = context.GetFloat(field);
+			return myValue.CompareTo(otherValue);
+		}
+
+		public override object Get(QuestContext context)
+		{
+			return context.Get(localField);
+		}
+
+		public override float GetFloat(QuestContext context)
+		{
+			return context.GetFloat(localField);
+		}
+
+		public override int GetInt(QuestContext context)
+		{
+			// Truncates toward zero, so 2.9 becomes 2 and -2.9 becomes -2.
+			return (int)context.GetFloat(localField);
+		}
+
+		public override bool IsEqualTo(string field, QuestContext context)
+		{
+			var myValue = context.Get(localField);
+			var otherValue = context.Get(field);
+			// Reference equality on boxed objects, as in ConstraintValueCodeGen.
+			return myValue == otherValue;
+		}
+
+		public override string ToString()
+		{
+			return "[" + localField + "]";
+		}
+	}
+}

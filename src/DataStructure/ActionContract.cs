@@ -1,0 +1,9 @@
+using Defiance;
+
+namespace Archmage.DataStructure
+{
+	public class ActionContract : Contract
+	{
+		
+	}
+}

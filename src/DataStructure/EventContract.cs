@@ -1,0 +1,11 @@
+using Newtonsoft.Json;
+
+namespace Archmage.DataStructure
+{
+    public class EventContract:Contract
+    {
+        public EventContract()
+        {
+        }
+    }
+}

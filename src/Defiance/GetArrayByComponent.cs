@@ -1,0 +1,10 @@
+using Defiance;
+using UnityEngine;
+
+namespace Defiance
+{
+    public class GetArrayByComponent : PropertyAttribute
+    {
+        public GetArrayByComponent(){}
+    }
+}

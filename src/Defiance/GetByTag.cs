@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Defiance
+{
+    public class GetByTag : PropertyAttribute
+    {
+        public readonly string tag;
+
+        public GetByTag(string tag)
+        {
+            this.tag = tag;
+        }
+    }
+}

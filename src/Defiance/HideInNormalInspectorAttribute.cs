@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Defiance
+{
+    public class HideInNormalInspectorAttribute : PropertyAttribute
+    {
+        public HideInNormalInspectorAttribute(){}
+    }
+}

@@ -1,0 +1,10 @@
+namespace Archmage
+{
+    public interface ITextureGenParams
+    {
+        /// <summary>
+        /// OffsetXY is exposed as a float array.
+        /// </summary>
+        float[] OffsetXY { get; set; }
+    }
+}

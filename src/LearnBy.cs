@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Archmage {
+	/// <summary>
+	/// Research is zero and is the default method.
+	/// </summary>
+	public enum LearnBy{
+		Research,
+		Study,
+		Experimentation
+	}
+}

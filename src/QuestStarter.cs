@@ -1,0 +1,11 @@
+using Defiance.SaveSystem;
+
+namespace Archmage
+{
+    /// <summary>
+    /// Behaves exactly like QuestPrompt.
+    /// </summary>
+    public class QuestStarter : QuestPrompt
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using Defiance;
+using Defiance.IsolatedTools;
+using Defiance.SaveSystem;
+using QFSW.QC;
+using System;
+using UnityEngine;
+
+namespace Archmage
+{
+    /// <summary>
+    /// Empty settings class kept serialisable so it can still be referenced.
+    /// </summary>
+    [Serializable]
+    public class SpellSettings
+    {
+    }
+}

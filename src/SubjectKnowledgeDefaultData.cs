@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using Archmage.UI;
+
+namespace Archmage
+{
+    /// <summary>
+    /// Default list of subject nouns, loaded as serialized data.
+    /// </summary>
+    [Serializable]
+    public class SubjectKnowledgeDefaultData
+    {
+        public List<SubjectPanel.SubjectNoun> nouns;
+    }
+}

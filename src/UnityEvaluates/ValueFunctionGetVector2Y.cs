@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Archmage.DataStructure;
+
+namespace Archmage.UnityEvaluates
+{
+    public class ValueFunctionGetVector2Y : ValueFunctionBase
+    {
+        public ValueFunctionGetVector2Y()
+        {
+            contract.label = "Get a Vector2's Y";
+            contract.description = "Returns a Vector2's y value.";
+            contract.AddText("Get ");
+            contract.AddRequirement<UnityEngine.Vector2>("Vector2");
+            contract.AddText("'s y value.");
+            contract.deliverType = typeof(float);
+        }
+
+        /// <summary>
+        /// Reads the first argument as a Vector2 and returns y as a float, matching deliverType.
+        /// </summary>
+        public override async Task<object> GetValue(List<Evaluate> vars, Context context)
+        {
+            var a = await Extract<UnityEngine.Vector2>(vars, 0, context);
+            return a.y;
+        }
+
+        /// <summary>
+        /// Type key for this function; changing it changes how the function is identified.
+        /// </summary>
+        public override string GetTypeName()
+        {
+            return "GetVector2Y";
+        }
+    }
+}

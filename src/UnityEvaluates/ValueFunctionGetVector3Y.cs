@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Archmage.DataStructure;
+
+namespace Archmage.UnityEvaluates
+{
+    public class ValueFunctionGetVector3Y : ValueFunctionBase
+    {
+        public ValueFunctionGetVector3Y()
+        {
+            contract.label = "Get a Vector3's Y";
+            contract.description = "Returns a Vector3's y value.";
+            contract.AddText("Get ");
+            contract.AddRequirement<UnityEngine.Vector3>("Vector3");
+            contract.AddText("'s y value.");
+            contract.deliverType = typeof(float);
+        }
+
+        /// <summary>
+        /// Reads the first argument as a Vector3 and returns y as a float, matching deliverType.
+        /// </summary>
+        public override async Task<object> GetValue(List<Evaluate> vars, Context context)
+        {
+            var a = await Extract<UnityEngine.Vector3>(vars, 0, context);
+            return a.y; 
+        }
+
+        /// <summary>
+        /// Type key for this function; changing it changes how the function is identified.
+        /// </summary>
+        public override string GetTypeName()
+        {
+            return "GetVector3Y";
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Archmage.VFX
+{
+    /// <summary>
+    /// Empty marker component.
+    /// </summary>
+    public class EffectDestination : MonoBehaviour
+    {
+
+    }
+}
