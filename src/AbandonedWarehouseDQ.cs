@@ -1,6 +1,6 @@
 using UnityEngine;
 using Archmage.Locations.Agents;
-using Lanbera.SaveSystem;
+using Defiance.SaveSystem;
 
 namespace Archmage
 {

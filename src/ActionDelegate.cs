@@ -13,8 +13,8 @@ namespace Archmage
 		public bool Blocking { get; set; }
 		public bool BlockingAllTimelines { get; set; }
 		public bool HasStarted { get; set; }
-		public (float start, float end) startTime { get; set; }
-		public (float start, float end) completeTime { get; set; }
+		public (float, float) startTime { get; set; }
+		public (float, float) completeTime { get; set; }
 		public Timeline timeline { get; set; }
 
 		public ActionDelegate(Action action, string description, bool blocking = false)

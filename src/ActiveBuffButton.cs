@@ -55,7 +55,7 @@ namespace Archmage
             layoutElement = GetComponentInChildren<LayoutElement>();
 
             spellNameText.text = buff.name;
-            if (buff.durationType != DurationType.Permanent)
+            if (buff.durationType != DurationType.None)
             {
                 spellDurationText.text = $"{buff.duration}";
             }
@@ -104,7 +104,7 @@ namespace Archmage
         public override void Refresh()
         {
             textIconOverlay.text = buff.GetOverlayText();
-            if (buff.durationType != DurationType.Permanent)
+            if (buff.durationType != DurationType.None)
             {
                 spellDurationText.text = $"{buff.duration}";
             }

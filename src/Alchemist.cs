@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Archmage.Locations.Agents;
-using Lanbera;
-using Lanbera.SaveSystem;
+using Defiance;
+using Defiance.SaveSystem;
 
 namespace Archmage
 {

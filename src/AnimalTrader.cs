@@ -1,9 +1,8 @@
 using Archmage.Creatures;
 using Archmage.Locations.Agents;
 using Archmage.Services;
-using Lanbera;
-using Lanbera.SaveSystem;
-using Lanbera.SaveSystem.Rows;
+using Defiance;
+using Defiance.SaveSystem;
 using System.Linq;
 
 namespace Archmage

@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using Archmage.Combat;
 using QFSW.QC;
 using QFSW.QC.Actions;
-using QFSW.QC.Utilities;
 using Defiance;
 using Newtonsoft.Json;
 using DarkTonic.MasterAudio;
@@ -129,7 +128,7 @@ namespace Archmage
 
 		public static bool isInitialized = false;
 
-		private static Scene baseScene;
+		private static UnityEngine.SceneManagement.Scene baseScene;
 
 		private static readonly List<string> GameplaySceneNames = new() { "Intro", "Birth", "Location", "Dungeon", "MageTower", "CombatTestScene", "!MageTower" }; // "Main" isn't considered a gameplay scene because it's a  collection of gameplay related sub-scenes.
 
@@ -377,7 +376,7 @@ namespace Archmage
 			{
 				GameObject selectedObj = EventSystem.current.currentSelectedGameObject;
 				if (selectedObj == null) return false;
-				InputField inputField = selectedObj.GetComponent<InputField>();
+				UnityEngine.UI.InputField inputField = selectedObj.GetComponent<UnityEngine.UI.InputField>();
 				TMP_InputField tmpInputField = selectedObj.GetComponent<TMP_InputField>();
 				if (inputField == null && tmpInputField == null) return false;
 
@@ -1156,7 +1155,7 @@ namespace Archmage
 		{
 			var textPros = FindObjectsOfType<TextMeshPro>(true);
 			var textUIs = FindObjectsOfType<TextMeshProUGUI>(true);
-			var mats_1 = new List<Material>();
+			var mats_1 = new List<UnityEngine.Material>();
 
 			// Compile list of materials detected from UI elements (can't set via bitfield as per Unity API for TMPro)
 			for (int i = 0; i < textUIs.Length; i++)

@@ -38,8 +38,8 @@ namespace Archmage
         }
         void ReplaceBannerMaterial()
         {
-            var material = Resources.Load<Material>(banner.material);
-            var materials = new Material[] { material };
+            var material = Resources.Load<UnityEngine.Material>(banner.material);
+            var materials = new UnityEngine.Material[] { material };
             foreach (MeshRenderer meshRenderer in transform.GetComponentsInChildren<MeshRenderer>())
             {
                 meshRenderer.materials = materials;

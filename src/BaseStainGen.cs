@@ -10,10 +10,10 @@ namespace Archmage
     public abstract class BaseStainGen : MonoBehaviour
     {
         public bool autoGenerateOnChange = true;
-        public Material materialToClone;
+        public UnityEngine.Material materialToClone;
 
         private Renderer rend;
-        protected Material mat;
+        protected UnityEngine.Material mat;
 
         /// <summary>
         /// Materials are cloned so generation writes to this object's own copy, never to the shared
@@ -26,7 +26,7 @@ namespace Archmage
             {
                 rend.material = materialToClone;
             }
-            mat = new Material(rend.material);
+            mat = new UnityEngine.Material(rend.material);
 
             if (LoadParameters())
             {

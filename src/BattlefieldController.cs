@@ -1,6 +1,5 @@
 using Archmage;
 using Defiance;
-using DG.Tweening.Plugins.Core.PathCore;
 using TMPro;
 using UnityEngine;
 

@@ -225,7 +225,7 @@ namespace Archmage
         /// </summary>
         public static implicit operator ItemOrService(Book b)
         {
-            return new ItemOrService(b.GetName(), ItemOrService.TypeString.BUY_MENU, b.GetGoldValue(), 1, 0, true) { payload = b };
+            return new ItemOrService(b.GetName(), "BUY_MENU", b.GetGoldValue(), 1, 0, true) { payload = b };
         }
 
         protected string GetDescriptionNarrator(bool style = false)

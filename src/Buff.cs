@@ -72,7 +72,7 @@ namespace Archmage
 		public string guid = "";
 		private bool isExpired;
 		public bool ignoreImmunities = false;
-		public BuffTemplate template;
+		public BuffSystem.BuffTemplate template;
 		private Context context;
 
 		/// <summary>
@@ -210,7 +210,7 @@ namespace Archmage
 			{
 				foreach (StatModifier modifier in template.StatModifiers)
 				{
-					StatData statData = Stats.Find(modifier.stat);
+					StatData statData = Combat.Stats.Find(modifier.stat);
 					int amount = modifier.GetAmount(context);
 
 					if (statData != null) 
@@ -281,7 +281,7 @@ namespace Archmage
 			if (template == null)
 				return;
 
-			await context.Set((ValueFunctionMyTemplate)template);
+			await context.Set<ValueFunctionMyTemplate>(template);
 
 			// Existing triggers are disposed before the template's are added, so calling this
 			// again does not stack triggers.
@@ -792,7 +792,7 @@ namespace Archmage
 				
 				for (int i = 0; i < characterStatAdjustmentStatID.Count; i++)
 				{
-					StatData stat = Stats.Find(characterStatAdjustmentStatID[i]);
+					StatData stat = Combat.Stats.Find(characterStatAdjustmentStatID[i]);
 					if(stat != null) 
 						buff.characterStatsAdjustments.Add(stat, characterStatAdjustmentStatValue[i]);
 				}

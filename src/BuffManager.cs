@@ -663,7 +663,7 @@ namespace Archmage
         }
 
         public float GetStatAdjustment(Stat stat) {
-            var statData = Stats.Find(stat);
+            var statData = Combat.Stats.Find(stat);
             return GetStatAdjustment(statData);
         }
         public float GetStatAdjustment(StatData statData) {

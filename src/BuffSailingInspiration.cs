@@ -1,4 +1,5 @@
 using Defiance;
+using SaveSystem = Defiance.SaveSystem;
 
 namespace Archmage
 {
@@ -52,7 +53,7 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             BuffSailingInspiration.DataRow dataRow = new BuffSailingInspiration.DataRow();
-            GameSaveSystem.SaveRow((SaveSystem.DataRow)dataRow, (object)this);
+            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)dataRow, (object)this);
             dataRow.SetBaseBuffRow((Buff)this);
             return dataRow.id;
         }

@@ -1,4 +1,5 @@
 using Defiance;
+using SaveSystem = Defiance.SaveSystem;
 using System;
 
 namespace Archmage
@@ -38,7 +39,7 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             BuffSatisfied.DataRow dataRow = new BuffSatisfied.DataRow();
-            GameSaveSystem.SaveRow((SaveSystem.DataRow)dataRow, (object)this);
+            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)dataRow, (object)this);
             dataRow.SetBaseBuffRow((Buff)this);
             return dataRow.id;
         }

@@ -1,4 +1,5 @@
 using Defiance;
+using SaveSystem = Defiance.SaveSystem;
 
 namespace Archmage
 {
@@ -37,7 +38,7 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             DataRow dataRow = new DataRow();
-            GameSaveSystem.SaveRow((SaveSystem.DataRow)dataRow, this as SaveSystem.ISaveable);
+            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)dataRow, this as SaveSystem.ISaveable);
             dataRow.SetBaseBuffRow((Buff)this);
             return dataRow.id;
         }

@@ -32,7 +32,7 @@ namespace Archmage
         }
 
         /// <summary>
-        /// Instant buffs are merged: their stat changes are summed per stat and their interactions
+        /// Buffs without a duration are merged: their stat changes are summed per stat and their interactions
         /// combined into one set of lines. Lingering buffs each get their own full description
         /// block after them.
         /// </summary>
@@ -47,7 +47,7 @@ namespace Archmage
 
             foreach (Buff buff in active)
             {
-                if (buff.durationType == DurationType.Instant)
+                if (buff.durationType == DurationType.None)
                 {
                     instant.Add(buff);
                 }
@@ -80,7 +80,7 @@ namespace Archmage
 
         /// <summary>
         /// Name and type are shown only for non-stat buffs, and the type only when it is not
-        /// Normal. The newline separates this header from the full description, and Trim drops
+        /// None. The newline separates this header from the full description, and Trim drops
         /// leading or trailing newlines when the header is empty.
         /// </summary>
         public static string GetDescription(Buff b)
@@ -90,7 +90,7 @@ namespace Archmage
             if (b.buffType != BuffType.Stat)
             {
                 desc += b.name;
-                if (b.buffType != BuffType.Normal)
+                if (b.buffType != BuffType.None)
                 {
                     desc += string.Format("\nType: {0}", b.buffType);
                 }
@@ -266,7 +266,7 @@ namespace Archmage
 
         private static void GetGameTriggerInfo(Buff b, Action<string> appender)
         {
-            Buff template = b.template;
+            BuffSystem.BuffTemplate template = b.template;
             if (template == null)
                 return;
         }
@@ -277,7 +277,7 @@ namespace Archmage
         /// </summary>
         private static void GetRemovalMethodInfo(Buff b, Action<string> appender)
         {
-            Buff template = b.template;
+            BuffSystem.BuffTemplate template = b.template;
             if (template == null)
                 return;
 

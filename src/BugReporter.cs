@@ -6,9 +6,8 @@ using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Archmage;
-using Lanbera;
-using Lanbera.SaveSystem;
-using Lanbera.SaveSystem.Rows;
+using Defiance;
+using Defiance.SaveSystem;
 using Newtonsoft.Json;
 using QFSW.QC;
 using UnityEngine;
@@ -214,7 +213,7 @@ namespace Archmage
 				form[file.Key] = file.Value;
 			}
 
-			var response = await Lanbera.HttpClientHelper.Post("https://reports.example/bug-reporting/archmage-rises/report.php", form);
+			var response = await Defiance.HttpClientHelper.Post("https://reports.example/bug-reporting/archmage-rises/report.php", form);
 
 			BugReportResponse obj;
 			// Streams are disposed once the post returns, whether or not the response parses.

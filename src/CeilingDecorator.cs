@@ -33,7 +33,7 @@ namespace Archmage
             // error.
             if (!room.Race.library.ContainsKey(tag))
             {
-                DLogger.Error(535, "The race "+room.Race.name+" doesn't have any instances in its library with the tag \""+tag+"\". Every race needs at least one of these.", ErrorSeverity.BlockingAutomaticError, DunGen.loggingTag);
+                DLogger.Error(535, "The race "+room.Race.name+" doesn't have any instances in its library with the tag \""+tag+"\". Every race needs at least one of these.", ErrorSeverity.BlockingAutomaticError, ProcessTag.Dungeon);
                 return;
             }
 
@@ -85,7 +85,7 @@ namespace Archmage
             var tag = "regular chandelier";
             if (!room.Race.library.ContainsKey(tag))
             {
-                DLogger.Error(536, "The race "+room.Race.name+" doesn't have any instances in its library with the tag \""+tag+"\". Every race needs at least one of these.",DunGen.loggingTag);
+                DLogger.Error(536, "The race "+room.Race.name+" doesn't have any instances in its library with the tag \""+tag+"\". Every race needs at least one of these.",ProcessTag.Dungeon);
                 return;
             }
             if (random.d100() > room.RoomType.chanceOfChandeliers * 100) return;

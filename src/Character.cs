@@ -11,7 +11,6 @@ using Archmage.Creatures;
 using Archmage.Dueling;
 using Archmage.NPCs;
 using Archmage.Services;
-using Archmage.Spells;
 using Archmage.Stats;
 using Archmage.TimelineSystem;
 using Archmage.Tweet;
@@ -4237,7 +4236,7 @@ namespace Archmage
                     return true;
                 }
 
-                if (verbs[verb].repeatability == VerbAction.Repeatability.PerDay && verbsUsedToday.Contains(verb))
+                if (verbs[verb].repeatability == VerbAction.Repeatability.Daily && verbsUsedToday.Contains(verb))
                 {
                     return true;
                 }
@@ -4283,13 +4282,13 @@ namespace Archmage
         public bool MeetsRelationshipRequirements(VerbAction verb)
         {
             var currentRelationshipState = Relationship.GetState(RelationshipWithPlayer().strength);
-            // Unspecified on either bound means no limit on that side.
-            if (verb.minRelationshipState != RelationshipState.Unspecified && currentRelationshipState < verb.minRelationshipState)
+            // Any on either bound means no limit on that side.
+            if (verb.minRelationshipState != RelationshipState.Any && currentRelationshipState < verb.minRelationshipState)
             {
                 return false;
             }
 
-            if (verb.maxRelationshipState != RelationshipState.Unspecified &&
+            if (verb.maxRelationshipState != RelationshipState.Any &&
                 currentRelationshipState > verb.maxRelationshipState)
             {
                 return false;

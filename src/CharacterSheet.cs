@@ -11,7 +11,6 @@ using QFSW.QC;
 using TMPro;
 using Archmage.ChunkyMageTower;
 using Archmage.Combat;
-using Arcweave;
 using Archmage.UI;
 using Archmage.Settings;
 using Archmage.Bestiary;
@@ -439,7 +438,7 @@ namespace Archmage
         {
             Player player = Game.Instance.player;
 
-            List<StatData> statDatas = Stats.GetAllStats();
+            List<StatData> statDatas = Combat.Stats.GetAllStats();
             statDatas.RemoveAll(x => x.showInCoreTab == false);
             statDatas = statDatas.OrderBy(x => x.GetDisplayName()).ToList();
 
@@ -462,7 +461,7 @@ namespace Archmage
                 imageNameValueUI.SetText1(name);
                 imageNameValueUI.SetText2(text2);
 
-                if (statData.stat != Stat.NONE)
+                if (statData.stat != Stat.None)
                 {
                     (int currentXP, int neededXP) = player.GetStats().GetStatExpProgress(statData.stat);
                     imageNameValueUI.SetImageFill(currentXP, neededXP);

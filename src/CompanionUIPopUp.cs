@@ -1,5 +1,4 @@
 using Archmage;
-using ConversationMoody;
 using Defiance.SaveSystem;
 using Spine.Unity;
 using TMPro;

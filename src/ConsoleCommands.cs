@@ -1,6 +1,5 @@
 using QFSW.QC;
 using UnityEngine;
-using Arcweave.SecondParty;
 using Archmage;
 using Defiance;
 using System.Linq;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Archmage.Quests;
-using ConversationMoody;
 
 namespace Archmage {
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using Defiance;
 
 using UnityEngine;
-using UnityEngine.Rendering.Universal;
 
 namespace Archmage
 {

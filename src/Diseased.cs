@@ -1,4 +1,5 @@
 using Defiance;
+using SaveSystem = Defiance.SaveSystem;
 using System;
 using System.Collections.Generic;
 
@@ -91,7 +92,7 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             Diseased.DataRow dataRow = new Diseased.DataRow();
-            GameSaveSystem.SaveRow((SaveSystem.DataRow)dataRow, (object)this);
+            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)dataRow, (object)this);
             dataRow.SetBaseBuffRow((Buff)this);
             return dataRow.id;
         }

@@ -1,4 +1,5 @@
 using Defiance;
+using SaveSystem = Defiance.SaveSystem;
 
 namespace Archmage
 {
@@ -65,7 +66,7 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             Drunk.DataRow dataRow = new Drunk.DataRow();
-            GameSaveSystem.SaveRow((SaveSystem.DataRow)dataRow, (object)this);
+            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)dataRow, (object)this);
             dataRow.SetBaseBuffRow((Buff)this);
             return dataRow.id;
         }

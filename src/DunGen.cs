@@ -11,9 +11,9 @@ using Random = System.Random;
 
 namespace Archmage
 {
-    public class DunGen : ScriptableObject
+    public class DunGen : UnityEngine.ScriptableObject
     {
-        public static IDunGenDebugObserver debug = new DunGenDebugDispatcher();
+        public static DunGenDebugDispatcher debug = new DunGenDebugDispatcher();
         public DungeonRoomModel room;
         public DungeonRace race;
         /// <summary>
@@ -35,7 +35,7 @@ namespace Archmage
             container = GameObject.Find("Room");
             // Keeps the old room's scene, so the rebuilt room goes back into that scene rather
             // than the active one.
-            Scene sceneOfExistingRoom = container != null ? container.scene : SceneManager.GetActiveScene();
+            UnityEngine.SceneManagement.Scene sceneOfExistingRoom = container != null ? container.scene : SceneManager.GetActiveScene();
             if (container != null)
             {
                 // Destroyed at once so that Find does not return the stale room before the end of
@@ -79,11 +79,11 @@ namespace Archmage
             room = new DungeonRoomModel(length, width, height);
 
             // Clear log file
-            LogFile.Clear(LogFile.LogType.FULL);
-            LogFile.Clear(LogFile.LogType.DUNGEN);
+            LogFile.Clear("FULL");
+            LogFile.Clear("DUNGEN");
             string sep = $"\n{DateTime.Now} -- Generating new room...\n";
-            LogFile.Write(LogFile.LogType.FULL, sep);
-            LogFile.Write(LogFile.LogType.DUNGEN, sep);
+            LogFile.Write("FULL", sep);
+            LogFile.Write("DUNGEN", sep);
 
             room.hasArchedCeiling = false;
             room.hasWallColumns = false;
@@ -175,8 +175,8 @@ namespace Archmage
 
             // log
             string message = $"\n{DateTime.Now} -- Drawing room {room.RoomType.name} with dimensions {room.width}x{room.height}x{room.length}\n";
-            LogFile.Write(LogFile.LogType.FULL, message);
-            LogFile.Write(LogFile.LogType.DUNGEN, message);
+            LogFile.Write("FULL", message);
+            LogFile.Write("DUNGEN", message);
         }
 
         private void Draw(List<RoomFeatureDungeon> features, GameObject parent)
@@ -337,7 +337,7 @@ namespace Archmage
         {
             // Create wall
             pb_Object wall = pb_ShapeGenerator.CubeGenerator(shape);
-            Material material2 = Resources.Load("Materials/" + material, typeof(Material)) as Material;
+            UnityEngine.Material material2 = Resources.Load("Materials/" + material, typeof(UnityEngine.Material)) as UnityEngine.Material;
             foreach (pb_Face face in wall.faces)
             {
                 face.material = material2;
@@ -409,7 +409,7 @@ namespace Archmage
         {
             // Create floor
             pb_Object floor = pb_ShapeGenerator.CubeGenerator(new Vector3(width, 1, length + extraLength));
-            Material floorMaterial = Resources.Load("Materials/" + material, typeof(Material)) as Material;
+            UnityEngine.Material floorMaterial = Resources.Load("Materials/" + material, typeof(UnityEngine.Material)) as UnityEngine.Material;
             foreach (pb_Face face in floor.faces)
             {
                 face.material = floorMaterial;
@@ -444,7 +444,7 @@ namespace Archmage
         {
             // Create ceiling
             pb_Object ceiling = pb_ShapeGenerator.CubeGenerator(new Vector3(width, 1, length));
-            Material ceilingMaterial = Resources.Load<Material>("Materials/" + material);
+            UnityEngine.Material ceilingMaterial = Resources.Load<UnityEngine.Material>("Materials/" + material);
             foreach (pb_Face face in ceiling.faces)
             {
                 face.material = ceilingMaterial;
@@ -470,7 +470,7 @@ namespace Archmage
             // Radius equals width over the cosine, so it is always at least the width.
             var radius = width / Mathf.Cos(thetaAngle);
             pb_Object ceiling = pb_ShapeGenerator.ArchGenerator(180, radius, 1, length, 20);
-            Material ceilingMaterial = Resources.Load<Material>("Materials/" + material);
+            UnityEngine.Material ceilingMaterial = Resources.Load<UnityEngine.Material>("Materials/" + material);
             foreach (pb_Face face in ceiling.faces)
             {
                 face.material = ceilingMaterial;

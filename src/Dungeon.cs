@@ -682,7 +682,7 @@ namespace Archmage
          // reads card.roomType, which SetAllRoomTypes fills in.
          GenerateDungeonRoomTypes(random);
 
-         var dunGen = ScriptableObject.CreateInstance<DunGen>();
+         var dunGen = UnityEngine.ScriptableObject.CreateInstance<DunGen>();
          // Both races are fixed here, whatever the lair's race is.
          var raceType = DungeonRaceType.Human;
          var raceType2 = DungeonRaceType.Goblin;
@@ -824,7 +824,7 @@ namespace Archmage
 
                // Cards already typed as halls or adjacent rooms by earlier passes are skipped but
                // still removed from the pool.
-               if (card.cardType == CardType.NullCardType) // if the card type has not already been set
+               if (card.cardType == CardType.Room) // if the card type has not already been set
                {
                   PlaceRandomNormalRoom(random, card, dungeonPurposeManager, j); 
                }
@@ -859,7 +859,7 @@ namespace Archmage
 
       private RoomTypeDungeon convertCardTypeToRoomType(CardType cardType)
       {
-         // Any card type not listed below, including NullCardType and WaterDrainRoom, becomes a
+         // Any card type not listed below, including Room and WaterDrainRoom, becomes a
          // Hallway.
          RoomTypeDungeon newRoomType = RoomTypeDungeon.Hallway; // default (only upon error)
 
@@ -995,7 +995,7 @@ namespace Archmage
             }
             PlaceHallwaysAroundCards(random, changedRoomCards, dungeonLevel, dungeonPurposeManager); // checks for empty spaces around the cards that we just changed
          }
-         else if (card.cardType == CardType.NullCardType) // if there are no available RoomThemes to place, make it a hall or dead end
+         else if (card.cardType == CardType.Room) // if there are no available RoomThemes to place, make it a hall or dead end
          {
             PlaceDefaultRoom(random, card, dungeonPurposeManager);
          }
@@ -1052,7 +1052,7 @@ namespace Archmage
                   {
                      // Only still-untyped cards are used. After the first match for a theme the
                      // inner loop stops, so each theme places at most one adjacent room.
-                     if (emptyCard.cardType == CardType.NullCardType && CheckIfRoomTypeIsAllowed(adjacentRoom, emptyCard, dungeonLevel, false, allowedRoomThemes)) 
+                     if (emptyCard.cardType == CardType.Room && CheckIfRoomTypeIsAllowed(adjacentRoom, emptyCard, dungeonLevel, false, allowedRoomThemes)) 
                      {
                         DecrementCounterForAdjacentRoom(adjacentRoom, allowedRoomThemes);
                         emptyCard.cardType = adjacentRoom.roomType;
@@ -1137,7 +1137,7 @@ namespace Archmage
                   actualRoomTypeForAdjacent = roomTheme.adjacentRooms[0]; // if we did not find it in the list assume we have run out and are going to place a default Normal one
                }
                // This recursive call passes false, so it never recurses further.
-               if (CheckIfRoomTypeIsAllowed(actualRoomTypeForAdjacent, adjacentCard, dungeonLevel, false, allowedRoomThemes) && adjacentCard.cardType == CardType.NullCardType)
+               if (CheckIfRoomTypeIsAllowed(actualRoomTypeForAdjacent, adjacentCard, dungeonLevel, false, allowedRoomThemes) && adjacentCard.cardType == CardType.Room)
                {
                      result = true; // as long as we find just one place it is ok and we will return true, the regular card will be placed first so this can change from hallway to the desired room later
                }
@@ -1156,7 +1156,7 @@ namespace Archmage
          {
             return true;
          }
-         else if (roomTheme.allowedLevel == AllowedLevel.Top && dungeonLevel == 0)
+         else if (roomTheme.allowedLevel == AllowedLevel.TopLevel && dungeonLevel == 0)
          {
             return true;
          }
@@ -1182,7 +1182,7 @@ namespace Archmage
          foreach (WallFacing allowedDirection in card.GetAllowedDirections())
          {
             Card nextCard = GetCardInDirection(card, allowedDirection, dungeonLevel);
-            if (nextCard != null && nextCard.cardType == CardType.NullCardType)
+            if (nextCard != null && nextCard.cardType == CardType.Room)
             {
                adjacentCards.Add(nextCard);
             }
@@ -1211,7 +1211,7 @@ namespace Archmage
 
       /// <summary>
       /// Returns the all the cards adjacent to the card in all legal directions (checks IsAllowedDirection()) and the direction in which those cards are in.
-      /// Cards were actual cards don't exit (outside the dungeon borders) are treated as NullCardType cards with no fancy RoomData or RoomType.
+      /// Cards were actual cards don't exit (outside the dungeon borders) are treated as plain Room cards with no fancy RoomData or RoomType.
       /// The directions are indexed as chards in fire and water tile maps in the AutomapGenerator. 
       /// </summary>
       public List<Tuple<WallFacing, Card>> GetListOfAdjacentCardsWithDirections(Card card, int dungeonLevel)
@@ -1705,7 +1705,7 @@ namespace Archmage
                break;
             // The flag is reset and the player is sent back to the previous room, so the ambush
             // fires again on re-entry. currentCard is set directly, without running room entrance.
-            case BattleResult.PlayerLostToActivation:
+            case BattleResult.PlayerRan:
                currentCard.eventTriggered = false;
                currentCard = currentCard.previousRoom;
                break;

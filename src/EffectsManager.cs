@@ -78,7 +78,7 @@ namespace Archmage
 
 			FloatyText.Direction direction = FloatyText.Direction.Up;
 			Color colortoUse = Color.green;
-			if( data.colortype == ColorType.Split ) {
+			if( data.colortype == ColorType.Default ) {
 				colortoUse = Color.green;
 				if( !data.positive ) {
 					colortoUse = Color.red;

@@ -96,7 +96,7 @@ namespace Archmage
             }
             else
             {
-                if (trap.type == TrapType.Normal)
+                if (trap.type == TrapType.Mechanical)
                 {
                     EncounterMenu.MenuAdd("Use ten foot pole", TenFootPoleTooltip(), UseTenFootPole, HasTenFootPole());
                     EncounterMenu.MenuAdd("Use thieves tools", ThievesToolsTooltip(), UseThievesTools, HasThievesTools());

@@ -110,11 +110,11 @@ namespace Archmage
                     // context.
                     ownerContext.Set<ValueFunctionTargetWorldBuff>(buff).Wait();
 
-                    buff.characterStatsAdjustments.Add(Stats.Find("Arcane Resistance"), resistance);
-                    buff.characterStatsAdjustments.Add(Stats.Find("Earth Resistance"), resistance);
-                    buff.characterStatsAdjustments.Add(Stats.Find("Fire Resistance"), resistance);
-                    buff.characterStatsAdjustments.Add(Stats.Find("Ice Resistance"), resistance);
-                    buff.characterStatsAdjustments.Add(Stats.Find("Storm Resistance"), resistance);
+                    buff.characterStatsAdjustments.Add(Combat.Stats.Find("Arcane Resistance"), resistance);
+                    buff.characterStatsAdjustments.Add(Combat.Stats.Find("Earth Resistance"), resistance);
+                    buff.characterStatsAdjustments.Add(Combat.Stats.Find("Fire Resistance"), resistance);
+                    buff.characterStatsAdjustments.Add(Combat.Stats.Find("Ice Resistance"), resistance);
+                    buff.characterStatsAdjustments.Add(Combat.Stats.Find("Storm Resistance"), resistance);
 
                     armor.buffModifiersAppliedWhenEquiped.Add(buff);
                 }
@@ -151,7 +151,7 @@ namespace Archmage
 
 
                 StatModifier modifier = GetWeightedStatModifier(coreModifiers);
-                var statData = Stats.Find(modifier.stat);
+                var statData = Combat.Stats.Find(modifier.stat);
                 bonuses.Add((statData.GetName(), statData.GetDisplayName(), modifier.GetAmount(armor.ownerContext)));
 
                 // Starts at 1 because the core pick above already counts as the first enchantment;
@@ -159,7 +159,7 @@ namespace Archmage
                 for (int i = 1; i < enchantmentCount; i++)
                 {
                     modifier = GetWeightedStatModifier(secondaryModifiers);
-                    statData = Stats.Find(modifier.stat);
+                    statData = Combat.Stats.Find(modifier.stat);
                     bonuses.Add((statData.GetName(), statData.GetDisplayName(), modifier.GetAmount(armor.ownerContext)));
                 }
             }
@@ -270,7 +270,7 @@ namespace Archmage
             Armor armor = CreateMasterworkArmorRandom(random, Material.Leather, Slot.Head, 50);
 
             armor.name = "Drinking Cap";
-            var stat = Stats.Find("ResistanceAlcoholStat");
+            var stat = Combat.Stats.Find("ResistanceAlcoholStat");
             armor.AddStatBuffToArmor(stat.GetName(), stat.GetDisplayName(), 50);
 
             armor.genericTerm = armor.GetName();
@@ -287,7 +287,7 @@ namespace Archmage
             Armor armor = CreateMasterworkArmorRandom(random, Material.Leather, Slot.Body, 50);
 
             armor.name = "Girdle of Grinding";
-            var stat = Stats.Find("GrindingStat");
+            var stat = Combat.Stats.Find("GrindingStat");
             armor.AddStatBuffToArmor(stat.GetName(), stat.GetDisplayName(), 33);
 
             armor.genericTerm = armor.GetName();
@@ -302,7 +302,7 @@ namespace Archmage
             Armor armor = CreateMasterworkArmorRandom(random, Material.Leather, Slot.Feet, 50);
 
             armor.name = "Boots of Escaping";
-            var stat = Stats.Find("RunStat");
+            var stat = Combat.Stats.Find("RunStat");
             armor.AddStatBuffToArmor(stat.GetName(), stat.GetDisplayName(), 50);
 
             armor.genericTerm = armor.GetName();
@@ -350,7 +350,7 @@ namespace Archmage
             // its adjustment is filled in.
             ownerContext.Set<ValueFunctionTargetWorldBuff>(buff).Wait();
 
-            var stat = Stats.Find(statName);
+            var stat = Combat.Stats.Find(statName);
             // An unknown stat is logged, but the buff is still added with no adjustments, so
             // descriptions skip it.
             if(stat == null)
@@ -370,7 +370,7 @@ namespace Archmage
         protected override string SpecialDescription()
         {
             return string.Format("{0} {1}{2} Equipment", armorTemplate?.Quality() ?? $"Unknown ({this.rarity})",
-                                 $"{armorTemplate?.Material()} " ?? (this.material == Material.None ? "" : $"{this.material} "),
+                                 $"{armorTemplate?.Material()} " ?? (this.material == Material.Other ? "" : $"{this.material} "),
                                  slot.ToString());
         }
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Archmage.Combat;
-using Lanbera.SaveSystem;
+using Defiance.SaveSystem;
 using UI;
 
 namespace Archmage
@@ -126,7 +126,7 @@ namespace Archmage
 					equipmentStore["LeftRing"] = equipment;
 				}
 			}
-			else if( equipment.slot == Slot.Helmet ) {
+			else if( equipment.slot == Slot.Head ) {
 				equipmentStore["Head"] = equipment;
 			}
 			else if( equipment.slot == Slot.Neck ) {

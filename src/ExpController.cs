@@ -1,7 +1,6 @@
 using System;
 using Defiance.SaveSystem;
 using UnityEngine;
-using static Defiance.SaveSystem.Save;
 
 namespace Archmage
 {

@@ -1,5 +1,4 @@
 using Defiance.SaveSystem;
-using Defiance.SaveSystem.Attributes;
 using System;
 
 namespace Archmage

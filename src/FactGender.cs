@@ -1,5 +1,5 @@
+using Defiance;
 using Defiance.SaveSystem;
-using Defiance.SaveSystem.Attributes;
 using System;
 
 namespace Archmage

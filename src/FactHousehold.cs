@@ -1,3 +1,4 @@
+using Defiance;
 using Defiance.SaveSystem;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Archmage.SaveSystem;
 using Defiance;
 using Defiance.SaveSystem;
 

@@ -1,7 +1,6 @@
 using Defiance;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.Assertions.Must;
 
 namespace Archmage
 {

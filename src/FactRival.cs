@@ -1,4 +1,3 @@
-using Archmage.SaveSystem;
 using Defiance;
 using Defiance.SaveSystem;
 using System;

@@ -73,7 +73,7 @@ namespace Archmage
             {
                 // A restock older than the interval expires the stock even if the owner was
                 // processed recently.
-                TimeDuration timeSinceLastRestock = Game.Instance.Now - inventory.lastStocked;
+                WorldDateDifference timeSinceLastRestock = Game.Instance.Now - inventory.lastStocked;
                 if (timeSinceLastRestock.InHours >= ExpirationInterval)
                     return true;
             }

@@ -405,7 +405,7 @@ namespace Archmage {
 
 		//Targets middle comfort; allows not exact size
 		public DV3 PickCenterSpotOnWall(RoomFeatureDungeon rf, WallFacing facing) {
-			if (facing == WallFacing.South || facing == WallFacing.Any) {
+			if (facing == WallFacing.South || facing == WallFacing.None) {
 				return null;
 			}
 			//.5 because we want it centered (?)
@@ -538,7 +538,7 @@ namespace Archmage {
 			switch (facing) {
 				default:
 				case WallFacing.South:
-				case WallFacing.Any:
+				case WallFacing.None:
 					break;
 				case WallFacing.North:
 					// North wall spots sit at z 1.5, one row off the wall, before centring pushes
@@ -561,7 +561,7 @@ namespace Archmage {
 			switch (facing) {
 				default:
 				case WallFacing.South:
-				case WallFacing.Any:
+				case WallFacing.None:
 					break;
 				case WallFacing.North:
 					// Moves the centre away from the wall by extent minus half a cell so the back
@@ -666,7 +666,7 @@ namespace Archmage {
 			switch (facing) {
 				default:
 				case WallFacing.South:
-				case WallFacing.Any:
+				case WallFacing.None:
 					break;
 				case WallFacing.North:
 					return Get(z+1, x, y);
@@ -725,7 +725,7 @@ namespace Archmage {
 				switch (facing) {
 					default:
 					case WallFacing.South:
-					case WallFacing.Any:
+					case WallFacing.None:
 						break;
 					case WallFacing.North:
 						if (!IsEmpty(z + 1, x, y, allowWalls: true)) return false;

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using Defiance;
 using Defiance.SaveSystem;
+using Archmage.Legacy;
 using Newtonsoft.Json;
 using QFSW.QC;
 using System;
@@ -879,7 +880,7 @@ namespace Archmage
                         TimelineType.Global
                     );
                     break;
-                case Tutorial.AutoEating:
+                case Tutorial.AutoEat:
                     Sequencer.AddChain(
                         new Chain
                         {

@@ -96,7 +96,7 @@ namespace Archmage
 
         #region Core Methods
 
-        public static void SaveRow(BaseDataRow row, ISaveable savedObj)
+        public static void SaveRow(BaseDataRow row, object savedObj)
         {
             if (row.id == 0)
             {

@@ -4,6 +4,7 @@ using DG.Tweening;
 using Defiance;
 using UnityEngine;
 using Archmage.UI;
+using Archmage.Combat;
 
 namespace Archmage
 {
@@ -135,7 +136,7 @@ namespace Archmage
         #region Utility Methods
         public abstract Task ConnectToBattleObjectInternal(BattleObject battleObject);
         protected abstract Task MoveInternal(GridSpot target, string movementType);
-        public abstract Task TakeDamage(Damage damage);
+        public abstract Task TakeDamage(Combat.Damage damage);
         protected abstract void MakeSeeThroughInternal();
         protected abstract void StopSeeThroughInternal();
         #endregion //Utility Methods

@@ -6,6 +6,7 @@ using Defiance;
 using UnityEngine;
 using Archmage.UI;
 using Archmage.GameSaveSystems;
+using Archmage.Combat;
 
 namespace Archmage
 {
@@ -66,7 +67,7 @@ namespace Archmage
         /// Spawns one floating number per damage type, all at the same screen point; a crit gets a
         /// trailing "!".
         /// </summary>
-        public override async Task TakeDamage(Damage damage)
+        public override async Task TakeDamage(Combat.Damage damage)
         {
             Vector3 textPosition = Camera.main.WorldToScreenPoint(transform.position);
             string damageText;

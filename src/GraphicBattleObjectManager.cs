@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 
 using Archmage.GameSaveSystems;
+using Archmage.Combat;
 
 namespace Archmage
 {

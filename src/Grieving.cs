@@ -1,4 +1,5 @@
 using Defiance;
+using SaveSystem = Defiance.SaveSystem;
 
 namespace Archmage
 {
@@ -61,7 +62,7 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             Grieving.DataRow dataRow = new Grieving.DataRow();
-            GameSaveSystem.SaveRow((SaveSystem.DataRow)dataRow, (object)this);
+            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)dataRow, (object)this);
             dataRow.SetBaseBuffRow((Buff)this);
             return dataRow.id;
         }

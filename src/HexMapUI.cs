@@ -789,10 +789,10 @@ namespace Archmage
 
                 if (transitionTileBase?.tile != null)
                 {
-                    // The transition layers follow on from EnvironmentTransition1 in the enum, one
+                    // The transition layers follow on from Transition in the enum, one
                     // per edge direction, so a direction value of 2 draws on
-                    // EnvironmentTransition1 + 2; the enum must keep them in a row.
-                    SetTile(location, transitionTileBase.tile, (HexMapLayer)((int)HexMapLayer.EnvironmentTransition1 + (int)transition.Key));
+                    // Transition + 2; the enum keeps values 3 to 8 free for them.
+                    SetTile(location, transitionTileBase.tile, (HexMapLayer)((int)HexMapLayer.Transition + (int)transition.Key));
                 }
             }
 
@@ -1056,7 +1056,7 @@ namespace Archmage
             BaseEnvironments environment = location.Environment.environment;
             var environmentTile = environmentTiles.Where(x => x.isWinterVarient == isWinter && x.type == environment).FirstOrDefault();
             // With no matching environment entry, the result is an empty Tile made here.
-            TileBase newTileArt = ScriptableObject.CreateInstance("Tile") as TileBase;
+            TileBase newTileArt = UnityEngine.ScriptableObject.CreateInstance("Tile") as TileBase;
 
             if (environmentTile != null)
             {

@@ -188,9 +188,9 @@ namespace Archmage
             
             if (wealthLevel == WealthLevel.Average)
                 return buildingsSmall;
-            // This relies on WealthLevel being ordered, so every level from Wealthy up gets the
+            // This relies on WealthLevel being ordered, so every level from High up gets the
             // medium sprites and every level below Average gets the small house.
-            if (wealthLevel >= WealthLevel.Wealthy)
+            if (wealthLevel >= WealthLevel.High)
                 return buildingsMedium;
 
             return buildingsSmallHouse;

@@ -1,4 +1,5 @@
 using Defiance;
+using SaveSystem = Defiance.SaveSystem;
 using System;
 
 namespace Archmage
@@ -53,7 +54,7 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             Incapacitated.IncapacitatedDataRow incapacitatedDataRow = new Incapacitated.IncapacitatedDataRow();
-            GameSaveSystem.SaveRow((SaveSystem.DataRow)incapacitatedDataRow, (object)this);
+            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)incapacitatedDataRow, (object)this);
             incapacitatedDataRow.SetBaseBuffRow((Buff)this);
             return incapacitatedDataRow.id;
         }

@@ -68,7 +68,7 @@ namespace Archmage
 			if (response == "" && lookingFor.Hometown == tmpNpc.Hometown)
 			{
 				string attempt = "Have you tried their home?";
-				if (lookingFor.job.Has(out Job job)) attempt = "  They work at " + job.workplace.name;
+				if (lookingFor.Has<Job>(Facts.job).AndNot(null).ThenGet(out Job job)) attempt = "  They work at " + job.workplace.name;
 				response = attempt;
 			}
 

@@ -17,7 +17,7 @@ namespace Archmage
 			var hireCost = 0;
 			// tmpNpc is normally unset while the constructor runs, so the description usually
 			// shows a cost of 0.
-			Job job = tmpNpc?.job.Get();
+			Job job = tmpNpc?.Job;
 			if (job != null)
 			{
 				if (job is JobHero jh)
@@ -37,7 +37,7 @@ namespace Archmage
 
 		protected override bool SpecialRequirementsMet(Character npc)
 		{
-			bool isHero = npc.job.Has<Job>(out Job j) && j.JobType == JobType.Hero;
+			bool isHero = npc.Has<Job>(Facts.job).AndNot(null).ThenGet(out Job j) && j.JobType == JobType.Hero;
 			bool notHired = Game.Instance.player.followers.Contains(npc) == false;
 			return isHero && notHired;
 		}
@@ -45,7 +45,7 @@ namespace Archmage
 		protected override void ProcessInternal()
 		{
 			string response = "";
-			if (tmpNpc.job.Get() is JobHero j)
+			if (tmpNpc.Job is JobHero j)
 			{
 				// TryToHireHero runs first. The gold and companion checks only pick the refusal
 				// message, and any other failure leaves the response empty.

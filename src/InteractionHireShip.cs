@@ -40,7 +40,7 @@ namespace Archmage
 		{
 			if (npc == null) return false;
 
-			bool isShipCaptain = npc.job.Has<Job>(out Job j) && j.JobType == JobType.ShipCaptain;
+			bool isShipCaptain = npc.Has<Job>(Facts.job).AndNot(null).ThenGet(out Job j) && j.JobType == JobType.ShipCaptain;
 			bool notHired = Game.Instance.player.followers.Contains(npc) == false;
 			return isShipCaptain && notHired;
 		}
@@ -135,7 +135,7 @@ namespace Archmage
 			if (glowstoneItem != null)
 			{
 				player.inventory.Remove(glowstoneItem);
-				(captain.job.Get() as JobShipCaptain).gaveGlowstone = false;
+				(captain.Job as JobShipCaptain).gaveGlowstone = false;
 				Game.Instance.Notice("You hand back the glowstone to " + captain.FirstName + ".");
 			}
 				
@@ -146,7 +146,7 @@ namespace Archmage
 		private void CreateHiredShip(object payload)
 		{
 			ShipRentalData rentalData = payload as ShipRentalData;
-			BoatShip ship = (Game.Instance.CurrentNPC.job.Get() as JobShipCaptain).ship;
+			BoatShip ship = (Game.Instance.CurrentNPC.Job as JobShipCaptain).ship;
 			Location spawn = Game.Instance.world.locationDictionary[Game.Instance.player.currentLocation.Position].GetAdjacentWaterHexes().Where(hex => hex.boat == null).FirstOrDefault();
 			
 			// When no adjacent water hex is free, the ship is not placed, even though the gold has

@@ -1,4 +1,4 @@
-using Defiance.TextAnimator;
+using Lanbera.TextAnimator;
 using UnityEngine;
 
 namespace Archmage

@@ -34,8 +34,8 @@ namespace Archmage
                 return false;
             }
 
-            // Wellbeing levels are ordered so that anything at Disheartened or below qualifies.
-            return (Game.Instance.player.GetWellbeingStatus() <= Wellbeing.Disheartened || Game.Instance.player.IsBuffActive(BuffType.Grieving));
+            // Wellbeing levels are ordered so that anything at Despondent or below qualifies.
+            return (Game.Instance.player.GetWellbeingStatus() <= Wellbeing.Despondent || Game.Instance.player.IsBuffActive(BuffType.Grieving));
         }
 
         public override string RepeatFail(Scene s, Character npc)

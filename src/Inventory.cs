@@ -7,7 +7,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Archmage.Scripts;
 using Archmage.DataStructure;
-using Archmage.Character;
 using Archmage;
 using Archmage.Creatures;
 using UnityEngine;
@@ -433,7 +432,7 @@ namespace Archmage
 		/// <summary>
 		/// Pays gold from our inventory to another inventory. Returns false on failure
 		/// </summary>
-		public bool PayGold(int amount, Character.Character c)
+		public bool PayGold(int amount, Character c)
 		{
 			return PayGold(amount, c.inventory);
 		}

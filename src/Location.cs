@@ -22,7 +22,6 @@ using Archmage.NPCs.Bonds.Types;
 using Defiance;
 using Newtonsoft.Json;
 using Facet = System.Collections.Generic.List<string>;
-using Stat = StatEnum;
 
 namespace Archmage;
 

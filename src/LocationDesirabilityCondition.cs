@@ -39,7 +39,7 @@ namespace Archmage
         /// The null-conditional means a location with no flow counts only through its forest
         /// feature.
         /// </summary>
-        public override bool IsConditionMet(Location location) => location.features.Contains(EnvironmentFeatures.Forest) || location.flow?.type == FluidFlow.Type.River;
+        public override bool IsConditionMet(Location location) => location.features.Contains(EnvironmentFeatures.Forest) || location.flow?.type == FlowType.Water;
     }
 
     /// <summary>Locations with points of interest are more desirable</summary>

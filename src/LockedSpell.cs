@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using UnityEngine.PlayerLoop;
 using Archmage.GameSaveSystems;
 using Archmage.Combat;
 using Archmage.DataStructure;

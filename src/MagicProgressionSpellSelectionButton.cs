@@ -4,7 +4,6 @@ using Archmage.Combat;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using IxroZo;
 using Archmage.DataStructure;
 using Archmage.GameSaveSystems;
 using Archmage.UI;

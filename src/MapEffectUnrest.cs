@@ -2,7 +2,6 @@ using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using PauloZaffino;
 using Defiance;
 using QFSW.QC;
 using Defiance.SaveSystem;

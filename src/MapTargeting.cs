@@ -1,4 +1,3 @@
-using PauloZaffino;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;

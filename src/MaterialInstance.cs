@@ -6,15 +6,15 @@ namespace Archmage {
     [ExecuteInEditMode]
     public class MaterialInstance : MonoBehaviour {
         public float MaterialFade;
-        public Material material;
+        public UnityEngine.Material material;
         public Color MaterialColor;
         public List<Image> images;
-        private Material mat;
+        private UnityEngine.Material mat;
         private MaterialPropertyBlock propertyBlock;
         public void Init() {
             // The assigned material is copied, so changing fade or tint does not alter the shared
             // asset.
-            mat = new Material(material);
+            mat = new UnityEngine.Material(material);
         }
         /// <summary>
         /// This runs on inspector edits, so the preview in edit mode updates without entering play

@@ -6,7 +6,7 @@ namespace Archmage
 {
     public class MaterialSwapper : MonoBehaviour
     {
-        public List<Material> materials = new List<Material>();
+        public List<UnityEngine.Material> materials = new List<UnityEngine.Material>();
         public int index = 0;
 
         private void Start()

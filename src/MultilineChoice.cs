@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Arcweave.SecondParty.Utilities;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Defiance;
-using Arcweave.SecondParty;
 using UnityEngine.Events;
 using TMPro;
 using QFSW.QC.Actions;

@@ -40,8 +40,8 @@ namespace Archmage
             // Never placed below the feature's own y level.
             worldTransform.position.y = Mathf.Max(worldTransform.position.y, y);
 
-            // Unblocked facing has no wall, so no offset is applied.
-            if (facing != WallFacing.Unblocked)
+            // A facing of None has no wall, so no offset is applied.
+            if (facing != WallFacing.None)
             {
                 // A small push off the wall face stops z-fighting; west walls push toward negative
                 // x.

@@ -366,7 +366,7 @@ namespace Archmage
             var rand = utility.NewRandom();
             var rxn = GetRecentMemory(to);
             if (rxn == null) return null;
-            return TextGen.GenerateFromStructures(rand, new TextGen.Structure()
+            return Defiance.TextGen.TextGen.GenerateFromStructures(rand, new Defiance.TextGen.TextGen.Structure()
             {
                 source = this.character,
                 nouns = new List<object>() { rxn.character },

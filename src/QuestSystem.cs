@@ -728,7 +728,7 @@ namespace Archmage
 							};
 
 							string townThemeReq = "";
-							if(jsonTown.requiredTownTheme != TownThemeType.Any)
+							if(jsonTown.requiredTownTheme != Bard.Shared.TownTheme.None)
 							{
 								townThemeReq = $"[self.theme] == TownThemeType.{jsonTown.requiredTownTheme.ToString()}";
 							}
@@ -769,7 +769,7 @@ namespace Archmage
 							}
 
 							string locationTypeReq = "";
-							if(jsonLocation.requiredEnvironmentType != BaseEnvironmentType.Any)
+							if(jsonLocation.requiredEnvironmentType != Bard.Shared.BaseEnvironmentType.Any)
 							{
 								locationTypeReq = $"[self.baseEnvironment] == BaseEnvironments.{jsonLocation.requiredEnvironmentType.ToString()}";
 							}
@@ -1411,7 +1411,7 @@ namespace Archmage
 
 		public static List<Quest> GetCurrentInvolvedQuests(Character npc)
 		{
-			return Instance.activeQuests.Where(quest => quest.GetCurrentInvolvedNPCs().characters.Contains(npc)).ToList();
+			return Instance.activeQuests.Where(quest => quest.GetCurrentInvolvedNPCs().NpcList.Contains(npc)).ToList();
 		}
 		
 		public static Quest GetCloneQuestByGUID(string guid)

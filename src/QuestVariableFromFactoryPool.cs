@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Defiance;
-using UnityEngine.Assertions;
 
 namespace Archmage
 {

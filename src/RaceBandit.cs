@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Archmage.GameSaveSystems;
 using Defiance;
+using Defiance.SaveSystem;
 
 namespace Archmage {
     /// <summary>

@@ -1,5 +1,6 @@
 using Archmage.GameSaveSystems;
 using Defiance;
+using Defiance.SaveSystem;
 
 namespace Archmage {
     

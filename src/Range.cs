@@ -1,6 +1,6 @@
 using System;
-using Lanbera;
-using Lanbera.SaveSystem;
+using Defiance;
+using Defiance.SaveSystem;
 
 namespace Archmage
 {

@@ -54,10 +54,10 @@ namespace Archmage
                 else if ( item.Value["$type"].Value<string>().Equals("Archmage.Player+PlayerDataRow, Archmage.Core") )
                 {
                     // Remove tiersKnown adjustments to the ActionPoints Stat
-                    if (item.Value.ContainsKey("tiersKnown." +Stat.ActionPoints))
+                    if (item.Value.ContainsKey("tiersKnown.ActionPoints"))
                     {
                         // Parent is the JProperty, so the whole entry is dropped.
-                        item.Value.SelectToken("tiersKnown." + Stat.ActionPoints).Parent.Remove();
+                        item.Value.SelectToken("tiersKnown.ActionPoints").Parent.Remove();
                     }
                 } 
                 else if ( item.Value["$type"].Value<string>().Equals("Archmage.StatExpManager+DataRow, Archmage.Core") )
@@ -91,14 +91,14 @@ namespace Archmage
                         {
                             foreach (var property in ((JObject) value).Properties())
                             {
-                                if (property.Name == nameof(Stat.ActionPoints)) 
+                                if (property.Name == "ActionPoints") 
                                 {
                                     // The break stops after one removal; enumeration must not
                                     // continue over a collection just changed.
                                     property.Remove();
                                     break;
                                 }
-                                else if (property.Name == nameof(Stat.ActionPointsMax)) 
+                                else if (property.Name == "ActionPointsMax") 
                                 {
                                     property.Remove();
                                     break;

@@ -34,14 +34,14 @@ namespace Archmage
         int hoursPassed;
 
         public void Initialize() {
-            Lanbera.DLogger.Log( $"Initializing scene {this}" );
+            Defiance.DLogger.Log( $"Initializing scene {this}" );
             Messenger<float>.AddListener( Events.PassHours, OnPassTime );
             Messenger.AddListener(Events.EquipmentUpdated, UpdateGUI);
             InitializeInternal();
         }
 
         public void Close() {
-            Lanbera.DLogger.Log( $"Clearing scene {this}" );
+            Defiance.DLogger.Log( $"Clearing scene {this}" );
             Messenger<float>.RemoveListener( Events.PassHours, OnPassTime );
             Messenger.RemoveListener(Events.EquipmentUpdated, UpdateGUI);
             CloseInternal();

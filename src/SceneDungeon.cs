@@ -86,7 +86,7 @@ namespace Archmage
             dungeon = Dungeons.CurrentDungeon;
             currentDungeonScene = this;
             StopOldRoomLogic();
-            dg = ScriptableObject.CreateInstance<DunGen>();
+            dg = UnityEngine.ScriptableObject.CreateInstance<DunGen>();
 
             // Remove the inventory carryover status effect, which is meant to only last a single combat
             if (HUDController.Instance.previousSceneName == "Combat")
@@ -772,7 +772,7 @@ namespace Archmage
             {
                 switch (door.doorSharedData.GetDoorState())
                 {
-                    case DoorStates.Unlocked:
+                    case DoorStates.Open:
                         // Make new room wet, and update our water source accordingly.
                         dungeon.currentCard.wet = true;
                         dungeon.currentCard.roomIsfullyFlooded = true;
@@ -946,7 +946,7 @@ namespace Archmage
                 // A trap is only rolled for detection while it is untriggered. A trap that was
                 // detected or disarmed keeps its state. Arcane Insight adds the player's Arcane
                 // total to the check.
-                if (trappedRoomFeature.Trap.state == TrapState.Untriggered &&
+                if (trappedRoomFeature.Trap.state == TrapState.Undetected &&
                     Game.Instance.player.SkillCheck(Stat.DetectTrap, (float)trappedRoomFeature.Trap.detectDC, arcaneInsightArcanaBonus).Success == true)
                 {
                     trappedRoomFeature.Trap.state = TrapState.Detected;
@@ -2090,10 +2090,10 @@ namespace Archmage
                 roomFeature.Trap = Trap.Create(rng);
             }
 
-            // A detected trap becomes a disarm encounter. An untriggered pitfall with a ten-foot
-            // pole in the inventory becomes a disarm encounter marked as only detected. Any other
-            // untriggered trap goes off. A disarmed trap clears the trapped flags and clicks the
-            // feature again to give its contents.
+            // A detected trap becomes a disarm encounter. An untriggered mechanical trap with a
+            // ten-foot pole in the inventory becomes a disarm encounter marked as only detected.
+            // Any other untriggered trap goes off. A disarmed trap clears the trapped flags and
+            // clicks the feature again to give its contents.
             switch (roomFeature.Trap.state)
             {
                 // If we detected a trap, start disarm encounter - Basically, its not a trap anymore, its just an obstacle
@@ -2103,7 +2103,7 @@ namespace Archmage
                     break;
 
                 // If we haven't run into the trap yet, start encounter depending on if the player has a ten foot pole
-                case TrapState.Untriggered:
+                case TrapState.Undetected:
 
                     if (IsStoppableWithTenFootPole(roomFeature))
                     {
@@ -2130,7 +2130,7 @@ namespace Archmage
         }
 
         /// <summary>
-        /// The pole only helps against pitfall traps, and only when it is in the player's own
+        /// The pole only helps against mechanical traps, and only when it is in the player's own
         /// inventory.
         /// </summary>
         private bool IsStoppableWithTenFootPole(RoomFeatureDungeon roomFeature)
@@ -2140,7 +2140,7 @@ namespace Archmage
                 return false;
             }
 
-            if (roomFeature.Trap.type != TrapType.PitFall)
+            if (roomFeature.Trap.type != TrapType.Mechanical)
             {
                 return false;
             }
@@ -2283,7 +2283,7 @@ namespace Archmage
                         Door door = roomFeature as Door;
                         switch (door.doorSharedData.GetDoorState())
                         {
-                            case DoorStates.Unlocked:
+                            case DoorStates.Open:
                                 Card adjacentCard = dungeon.GetCardInDirection(card, direction, dungeon.currentLevelIndex);
 
                                 // Continue the recursion algorithm flooded rooms don't need to be checked to flood up

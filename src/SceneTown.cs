@@ -1,3 +1,5 @@
+using Defiance;
+
 namespace Archmage;
 
 public class SceneTown : Scene

@@ -179,7 +179,7 @@ namespace Archmage
                     var level = Spells.GetPlayerMagicProgressionManager ().GetUpgradeLevel (upgrade);
 
                     
-                    BuffTemplate template;
+                    BuffSystem.BuffTemplate template;
                     // A level of 0 and a level of 1 both show the first buff in buffGuidsPerLevel;
                     // otherwise level N shows the buff at index N-1, so level 3 uses index 2.
                     if (level == 0)

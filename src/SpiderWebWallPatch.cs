@@ -28,7 +28,7 @@ namespace Archmage
 			int height = utility.RandomRange(random, 1, room.floorspace.GetRoomHeight());
 			worldTransform.position.y = height;
 
-			if (this.facing != WallFacing.Unspecified) {
+			if (this.facing != WallFacing.None) {
 				// Pushed 0.01 to 0.05 units off the wall so it does not z-fight with the wall
 				// surface. North moves +z, West moves -x, and every other facing moves +x.
 				float offset = utility.RandomRangePrecision(random, 0.01f, 0.05f, 1000);

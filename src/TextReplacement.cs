@@ -30,7 +30,7 @@ namespace Archmage
         }
     }
 
-    public class TextGenFile : ScriptableObject
+    public class TextGenFile : UnityEngine.ScriptableObject
     {
         [SerializeReference]
         public List<TextGenLine> lines = new List<TextGenLine>();
@@ -80,7 +80,7 @@ namespace Archmage
 
 
 
-    public class TextGenFileRegistry:ScriptableObject
+    public class TextGenFileRegistry:UnityEngine.ScriptableObject
     {
         public List<RegistryEntry> entries = new List<RegistryEntry>();
 
@@ -114,7 +114,7 @@ namespace Archmage
     {
         public TextGenFile Parse(string filePath)
         {
-            var resource = ScriptableObject.CreateInstance<TextGenFile>();
+            var resource = UnityEngine.ScriptableObject.CreateInstance<TextGenFile>();
             resource.name = System.IO.Path.GetFileNameWithoutExtension(filePath);
             // Order matters: the first matching type wins. Comment and super-title come before
             // title since "## x" also matches "# (.+)", and LineOption precedes DefaultLineOption

@@ -23,7 +23,7 @@ public class TimeBarIcon : MonoBehaviour {
 	public HoverToolTip hoverToolTip;
 
 	bool hasMask;
-	public Material maskMaterial;
+	public UnityEngine.Material maskMaterial;
 
   // Start is called before the first frame update
   void Start() {
@@ -64,7 +64,7 @@ public class TimeBarIcon : MonoBehaviour {
 		// Only swaps in a copy of the mask material when the current material has no main texture,
 		// so an existing texture is kept.
 		if (image.material.mainTexture == null) {
-			image.material = new Material(maskMaterial);
+			image.material = new UnityEngine.Material(maskMaterial);
 		}
 
 	}

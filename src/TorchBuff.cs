@@ -1,5 +1,6 @@
 using DarkTonic.MasterAudio;
 using Defiance;
+using SaveSystem = Defiance.SaveSystem;
 
 namespace Archmage
 {

@@ -8,7 +8,6 @@ using DarkTonic.MasterAudio;
 using Defiance;
 using Defiance.DataContainers;
 using Defiance.SaveSystem;
-using NodeForge.Runtime;
 using Archmage.Legacy;
 using Archmage.DataStructure;
 
@@ -1331,7 +1330,7 @@ namespace Archmage
 
         public void BuildBuildings()
         {
-            if (theme == TownThemeType.Default)
+            if (theme == TownThemeType.None)
             {
                 DefaultBuildingGeneration();
             }
@@ -2845,30 +2844,4 @@ namespace Archmage
         }
         #endregion
     }
-
-
-    #region ENUMS
-
-    [Serializable] public enum TownThemeType
-    {
-        Default,
-        SumeriaCentralCity,
-        EgyptEducationCenter,
-        StParaskevis,
-        Goblins
-    }
-
-    [Serializable] public enum Crime
-    {
-        Enter,
-        Break,
-        Theft,
-        Cast,
-        MurderCivillian,
-        MurderGuard,
-        MurderMayor,
-        AssaultTown
-    }
-
-    #endregion
 }

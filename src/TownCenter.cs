@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static NPCMenuData;
 using Defiance.SaveSystem;
 using Defiance;
-using ArmyOfTint.Gameplay.Utility;
 using DG.Tweening;
 using Archmage.Stats;
 using Archmage.ChunkyMageTower;
@@ -51,8 +49,8 @@ namespace Archmage
 
         public TownCenter()
         {
-            this.buildingCategory = Building.BuildingCategory.Civic;
-            this.buildingType = Building.BuildingType.TownCenter;
+            this.buildingCategory = BuildingCategory.Civic;
+            this.buildingType = BuildingType.TownCenter;
             this.menuPrompt = "Town Center";
             this.name = "Town Center";
             this.helpText = "Administrative and military center of the town.  Find quests, get local news, meet with the Lord Mayor, visit the jail.";
@@ -60,7 +58,7 @@ namespace Archmage
 
             this.canVisit = true;
             baseBackground = "Textures/scene/TownCenter";
-            this.minimumTownSize = Building.TownSize.Village;
+            this.minimumTownSize = TownSize.Village;
             minimumEconomy = EconomyState.Destitute;
             this.ignoreMinimumRequirements = true;
             this.onlyOnePerTown = true;
@@ -164,9 +162,9 @@ namespace Archmage
         /// </summary>
         protected override void RefreshTradeMenuInternal(object payload = null)
         {
-            NPCMenuData.NPCMenuHeaderData header = new NPCMenuData.NPCMenuHeaderData();
+            NPCMenuHeaderData header = new NPCMenuHeaderData();
             header.headerText = "Actions";
-            header.filter = NPCMenuData.NPCMenuFilter.Action;
+            header.filter = NPCMenuFilter.Action;
             HUDController.Instance.AddTradeHeaderToMenu(header);
 
             if (Constants.FeatureToggles.MageTower)
@@ -195,9 +193,9 @@ namespace Archmage
             // build uses up one free plot.
             if (town.playerOwnedPlots - town.playerOwnedBuildings > 0)
             {
-                List<Building.BuildingCategory> categories = new List<Building.BuildingCategory>();
-                categories.Add(Building.BuildingCategory.Raw);
-                categories.Add(Building.BuildingCategory.Workshop);
+                List<BuildingCategory> categories = new List<BuildingCategory>();
+                categories.Add(BuildingCategory.Raw);
+                categories.Add(BuildingCategory.Workshop);
 
                 foreach (Building building in Game.Instance.GetValidBuildings(town, categories))
                 {
@@ -218,11 +216,11 @@ namespace Archmage
                 BuyMageTower();
             };
             PriceAdjuster.CalculateBuyPrice(service, this);
-            NPCMenuData.NPCMenuItemOrService data = new NPCMenuData.NPCMenuItemOrService(service);
+            NPCMenuItemOrService data = new NPCMenuItemOrService(service);
             data.icon = "Action";
             data.name = "Tower Request";
             data.description = "Get land and permission to build a mage tower.";
-            data.filter = NPCMenuData.NPCMenuFilter.Action;
+            data.filter = NPCMenuFilter.Action;
             data.action = (Services.Service serviceTemplate) =>
             {
                 Buy(service);
@@ -238,7 +236,7 @@ namespace Archmage
         {
             StatsManager stats = Game.Instance.player.GetStats();
 
-            NPCMenuData.NPCMenuOptionData data;
+            NPCMenuOptionData data;
 
             if (!stats.GetBool("BlueprintDiningRoom"))
             {
@@ -295,11 +293,11 @@ namespace Archmage
                 Game.Instance.player.GetStats().SetBool(blueprintBool, true);
             };
             PriceAdjuster.CalculateBuyPrice(service, this);
-            NPCMenuData.NPCMenuItemOrService data = new NPCMenuData.NPCMenuItemOrService(service);
+            NPCMenuItemOrService data = new NPCMenuItemOrService(service);
             data.icon = "blueprintA";
             data.name = optionName;
             data.description = description;
-            data.filter = NPCMenuData.NPCMenuFilter.Action;
+            data.filter = NPCMenuFilter.Action;
             data.action = (Services.Service serviceTemplate) =>
             {
                 Buy(service);
@@ -316,11 +314,11 @@ namespace Archmage
         {
             int cost = GetPlotCost();
 
-            NPCMenuData.NPCMenuOptionData data = new NPCMenuOptionData();
+            NPCMenuOptionData data = new NPCMenuOptionData();
             data.icon = "Action";
             data.name = "Buy Land in Town";
             data.description = "Buy a single plot of land within this town";
-            data.filter = NPCMenuData.NPCMenuFilter.Action;
+            data.filter = NPCMenuFilter.Action;
 
             data.basePrice = cost;
             PriceAdjuster.CalculateBuyPrice(data, null, this);
@@ -338,11 +336,11 @@ namespace Archmage
         /// </summary>
         private void GenerateBuyLandOutsideTownItem()
         {
-            NPCMenuData.NPCMenuOptionData data = new NPCMenuOptionData();
+            NPCMenuOptionData data = new NPCMenuOptionData();
             data.icon = "Action";
             data.name = "Buy Land outside of Town";
             data.description = "Buy a hex to build buildings on in the hex map";
-            data.filter = NPCMenuData.NPCMenuFilter.Action;
+            data.filter = NPCMenuFilter.Action;
 
             // The price comes from the town's LandClaimCost, not from the plot formula.
             data.basePrice = town.LandClaimCost;
@@ -545,13 +543,13 @@ namespace Archmage
 
         private void GenerateBuildBuildingItem(Building building)
         {
-            NPCMenuData.NPCMenuOptionData data = new NPCMenuData.NPCMenuOptionData();
+            NPCMenuOptionData data = new NPCMenuOptionData();
             data.icon = "Action";
             data.name = "Build " + building.name;
             data.description = "Build your own " + building.name + " on one of your plots in this town.";
             data.basePrice = building.buildingCost;
             PriceAdjuster.CalculateBuyPrice(data, null, this);
-            data.filter = NPCMenuData.NPCMenuFilter.Action;
+            data.filter = NPCMenuFilter.Action;
             data.action = (Services.Service serviceTemplate) =>
             {
                 BuildPlayerBuilding(building, data.adjustedPrice);
@@ -599,11 +597,11 @@ namespace Archmage
 
         private void GeneratePublicOpinionItem()
         {
-            NPCMenuData.NPCMenuOptionData data = new NPCMenuData.NPCMenuOptionData();
+            NPCMenuOptionData data = new NPCMenuOptionData();
             data.icon = "Action";
             data.name = "Public Opinion";
             data.description = "Ask what the general public opinion is of the Lord Mayor.";
-            data.filter = NPCMenuData.NPCMenuFilter.Action;
+            data.filter = NPCMenuFilter.Action;
             data.action = (Services.Service serviceTemplate) =>
             {
                 PublicOpinion();
@@ -614,11 +612,11 @@ namespace Archmage
 
         private void GenerateAccessArchivesItem()
         {
-            NPCMenuData.NPCMenuOptionData data = new NPCMenuData.NPCMenuOptionData();
+            NPCMenuOptionData data = new NPCMenuOptionData();
             data.icon = "Action";
             data.name = "Archives";
             data.description = "Look through a town's history.";
-            data.filter = NPCMenuData.NPCMenuFilter.Action;
+            data.filter = NPCMenuFilter.Action;
             data.action = (Services.Service serviceTemplate) =>
             {
                 AccessArchives();

@@ -19,11 +19,11 @@ namespace Archmage
             menuPrompt = "Well";
             this.helpText = "Source of Water";
             this.canVisit = true;
-            this.buildingCategory = Building.BuildingCategory.Civic;
-            this.buildingType = Building.BuildingType.TownWell;
+            this.buildingCategory = BuildingCategory.Civic;
+            this.buildingType = BuildingType.TownWell;
             baseBackground = "Textures/scene/Well";
             requiresSomeoneToAnswerDoor = false;
-            this.minimumTownSize = Building.TownSize.Village;
+            this.minimumTownSize = TownSize.Village;
             this.minimumEconomy = EconomyState.Destitute;
             this.ignoreMinimumRequirements = true;
             this.onlyOnePerTown = true;

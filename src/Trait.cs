@@ -1086,15 +1086,14 @@ namespace Archmage
 		// Check if WellbeingType is supplied and if its true in regards to Wellbeing
 		public static bool IsWellbeingMatch(WellbeingType wellbeingType, Wellbeing wellbeing)
 		{
-			// Any matches every wellbeing. Bad matches Bad, VeryBad and Awful. Great matches
-			// Great, VeryGreat and Perfect. Every other pairing, including a middle wellbeing
-			// level, returns false.
+			// Any matches every wellbeing. Bad matches every level below Fine. Great matches
+			// every level above Fine. Every other pairing, including Fine itself, returns false.
 			if (wellbeingType == WellbeingType.Any)
 				return true;
-			if ((wellbeing == Wellbeing.Bad || wellbeing == Wellbeing.VeryBad || wellbeing == Wellbeing.Awful) 
+			if (wellbeing < Wellbeing.Fine
 			    && wellbeingType == WellbeingType.Bad  )
 				return true;
-			if( (wellbeing == Wellbeing.Great || wellbeing == Wellbeing.VeryGreat || wellbeing == Wellbeing.Perfect) &&
+			if( wellbeing > Wellbeing.Fine &&
 			    (wellbeingType == WellbeingType.Great) )
 				return true;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Defiance;
 using DG.Tweening;
-using DG.Tweening.Plugins.Options;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,6 @@
 using System;
 using Defiance;
-using Defiance.TextAnimator;
+using Lanbera.TextAnimator;
 using UnityEngine;
 
 namespace Archmage {

@@ -13,9 +13,9 @@ namespace Archmage {
         void Start() {
             // Both rain objects are looked up by custom tag on the HUD and must exist when this
             // starts.
-            weatherLocationGo = HUDController.Instance.GetChildByCustomTag("Rain Location");
+            weatherLocationGo = HUDController.Instance.gameObject.GetChildByCustomTag("Rain Location");
             rainScriptLocation = weatherLocationGo.GetComponent<RainScript2D>();
-            weatherBattleGo = HUDController.Instance.GetChildByCustomTag("Rain Battle");
+            weatherBattleGo = HUDController.Instance.gameObject.GetChildByCustomTag("Rain Battle");
             rainScriptBattle = weatherBattleGo.GetComponent<RainScript2D>();
         }
 

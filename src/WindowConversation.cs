@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using Archmage.UI;
 using Defiance;
-using Defiance.TextAnimator;
+using Lanbera.TextAnimator;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Defiance.TextAnimator;
+using Lanbera.TextAnimator;
 using static Defiance.utility;
 
 namespace Archmage

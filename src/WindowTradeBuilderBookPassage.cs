@@ -1,4 +1,5 @@
 using Defiance;
+using Defiance.SaveSystem;
 using System.Collections.Generic;
 using UnityEngine;
 

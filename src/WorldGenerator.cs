@@ -1078,12 +1078,12 @@ namespace Archmage
 			}
 
 			// The first pick is random among themes that still have both a candidate town and
-			// unfilled target. The check below treats Unknown as meaning no such theme was found.
+			// unfilled target. The check below treats None as meaning no such theme was found.
 			TownThemeType theme = themes.Where(candidate => townsForTheme[candidate].Count > 0 && targetDistributions[candidate] - themesUsed[candidate] > 0).ToList().Take(random);
 
 			// Logs and assigns nothing for this step. The caller still runs one step per town, so
 			// some towns can end up without a theme.
-			if (theme == TownThemeType.Unknown)
+			if (theme == TownThemeType.None)
 			{
 				DLogger.Error(866, "Failed to acquire a theme to assign to a town. Target Distributions: " +
 					 targetDistributions.ToStringDictionary() +

@@ -264,7 +264,7 @@ namespace Archmage
     /// <summary>
     /// This is the scriptable object definition. In order to serialize the contained class, however, we need to make it inherit ISaveable.
     /// </summary>
-    public class WorldGeneratorUnityEditable : ScriptableObject
+    public class WorldGeneratorUnityEditable : UnityEngine.ScriptableObject
     {
         /// <summary>
         /// Please only serialize specialized settings attached to each world.

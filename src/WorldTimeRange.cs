@@ -1,6 +1,5 @@
 using System;
 using Defiance.SaveSystem;
-using static Defiance.SaveSystem.Save;
 
 namespace Archmage
 {

@@ -33,7 +33,7 @@ namespace Archmage.Combat {
 				return;
 			}
 
-			Stats stats = character.GetStats();
+			Archmage.Stats.StatsManager stats = character.GetStats();
 			// The amount is fixed at 1 per execution.
 			stats.AddStatExp(stat, 1);
 		}

@@ -1,6 +1,5 @@
 namespace Archmage.Combat
 {
-using Defiance.SaveSystem.BaseGameSaveClasses;
 using System;
 using System.Net.Cache;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using Archmage.DataStructure;
-using Archmage.Inventory;
 using Defiance;
 using UnityEngine;
 

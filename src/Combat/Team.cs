@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Archmage.DataStructure;
-using Archmage.Inventory;
 using Defiance;
 using UnityEngine;
 using Object = UnityEngine.Object;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Archmage.GameSaveSystems;
+using Defiance;
 using Newtonsoft.Json.Linq;
 using Debug = Defiance.DLogger;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using QFSW.QC;
-using QFSW.QC.Suggestors;
 using UnityEngine;
 
 // DO NOT ALTER

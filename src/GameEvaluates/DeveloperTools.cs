@@ -1,5 +1,4 @@
 using QFSW.QC;
-using QFSW.QC.Suggestions;
 using Archmage.DataStructure;
 using Archmage.Data;
 

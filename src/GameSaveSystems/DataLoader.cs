@@ -5,7 +5,6 @@ using Archmage.ItemSystem;
 using Archmage.TimelineSystem;
 using Archmage.Services;
 using Archmage.DataStructure;
-using Archmage.Quest;
 using Archmage.BuffSystem;
 using Archmage.Creatures;
 using Archmage.GameEvaluates;
@@ -25,6 +24,7 @@ using Random = UnityEngine.Random;
 
 namespace Archmage.GameSaveSystems
 {
+    using Stats = Archmage.Combat.Stats;
     public class DataLoader
     {
         public static event Action OnLoad;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 namespace Archmage.Materials
 {
+    using Material = UnityEngine.Material;
     /// <summary>
     /// Caches grayscale materials keyed by exact effect amount, so only values used as keys are
     /// shared.

@@ -1,4 +1,3 @@
-using DigitalRuby.Tween;
 using Archmage.DataStructure;
 using Defiance;
 using Defiance.ObjectDataAccessGenerator;

@@ -2,7 +2,6 @@ using System.Linq;
 using Archmage.Combat;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.U2D;
 using Object = UnityEngine.Object;
 
 namespace Archmage.UI

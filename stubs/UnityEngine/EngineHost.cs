@@ -16,6 +16,12 @@ namespace UnityEngine
 
 		public static MainThreadSynchronizationContext MainThreadContext { get; private set; }
 
+		// Seconds of game time one frame advances the clock (Time.deltaTime at timeScale 1).
+		public static float FrameStep { get; set; } = 1f / 60f;
+
+		// Called by every scene load with the new scene, before sceneLoaded is raised; new GameObjects go into that scene.
+		public static Action<SceneManagement.Scene> SceneBuilder { get; set; }
+
 		public static void Initialize(string persistentDataPath, string resourcesPath)
 		{
 			Application.persistentDataPath = persistentDataPath;
@@ -27,7 +33,7 @@ namespace UnityEngine
 		public static void RunFrame()
 		{
 			FrameCount++;
-			MainThreadContext.RunQueued();
+			PlayerLoop.RunFrame(FrameStep);
 		}
 	}
 
@@ -58,6 +64,8 @@ namespace UnityEngine
 		}
 
 		public override SynchronizationContext CreateCopy() => this;
+
+		public bool IsMainThread => Thread.CurrentThread == mainThread;
 
 		public void RunQueued()
 		{

@@ -86,19 +86,19 @@ namespace Archmage.Bard.Shared
 		public override string GetOverview()
 		{
 			List<String> about = new List<string>();
-			if (type != PersonPool.Random)
+			if (type != PersonPool.Any)
 				about.Add(type.ToString());
-			if (jobType != JobType.AnyJob)
+			if (jobType != JobType.Any)
 				about.Add(jobType.ToString());
 
 			List<String> attributes = new List<string>();
-			if(gender != GenderToggle.Random)
+			if(gender != GenderToggle.Any)
 				attributes.Add(gender.ToString());
-			if(age != AgeToggle.Random)
+			if(age != AgeToggle.Any)
 				attributes.Add(age.ToString());
-			if(wealth != WealthToggle.Random)
+			if(wealth != WealthToggle.Any)
 				attributes.Add(wealth.ToString());
-			if(blood != BloodToggle.Random)
+			if(blood != BloodToggle.Any)
 				attributes.Add(blood.ToString());
 
 			if (about.Count == 0)
@@ -318,6 +318,13 @@ namespace Archmage.Bard.Shared
 		public static int SpawnTowerLocationID = 0;
 		public static int SetTowerLockLocationID = 0;
 		public static int SetTowerLockBool = 1;
+		public static int SpawnEncounterNumber = 0;
+		public static int Mod_VarName = 0;
+		public static int Mod_ModifierType = 1;
+		public static int Mod_Value = 2;
+		public static int SelectTeacherName = 0;
+		public static int Rarity = 0;
+		public static int School = 1;
 	}
 	
 	public class QuestConditionJSON : ParameterizableJSON
@@ -342,6 +349,12 @@ namespace Archmage.Bard.Shared
 		public static int IsTimeHour = 0;
 		public static int IsTimeMinute = 1;
 		public static int CustomConditionType = 0;
+		public static int IsCharacterAlive = 0;
+		public static int IsCharacterDead = 0;
+		public static int CustomConstraint = 0;
+		public static int InventoryCheck = 0;
+		public static int IsMenuItemSelected = 0;
+		public static int IsPlayerInLocation = 0;
 	}
 	
 	public class QuestTriggerJSON : ElementJSON

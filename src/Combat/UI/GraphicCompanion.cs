@@ -2,8 +2,6 @@ using Archmage.GameSaveSystems;
 using System;
 using System.Threading.Tasks;
 using UnityEngine;
-using UnityEngine.Assertions;
-using UnityEngine.UIElements;
 
 namespace Archmage.Combat.UI
 {

@@ -3,7 +3,6 @@ using Archmage.GameSaveSystems;
 using System;
 using System.Threading.Tasks;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace Archmage.Combat.UI
 {

@@ -2,7 +2,6 @@ using Archmage.GameSaveSystems;
 using Defiance;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace Archmage.Combat.UI
 {

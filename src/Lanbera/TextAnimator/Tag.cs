@@ -1,3 +1,5 @@
+using Defiance;
+
 namespace Lanbera.TextAnimator
 {
     [System.Serializable]

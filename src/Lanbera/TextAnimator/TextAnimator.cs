@@ -6,6 +6,7 @@ using Lanbera.Attributes;
 using System.Text.RegularExpressions;
 using System.Text;
 using System;
+using Defiance;
 
 namespace Lanbera.TextAnimator
 {

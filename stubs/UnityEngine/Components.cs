@@ -1,0 +1,213 @@
+// Stand-in for the Unity engine: the built-in components the game touches (camera, renderers, light, physics,
+// particles, audio, animation). Value holders and no-ops: nothing is rendered, simulated or played.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+	public sealed class Camera : Behaviour
+	{
+		private static readonly List<Camera> cameras = new();
+
+		public Camera()
+		{
+			lock (cameras) cameras.Add(this);
+		}
+
+		// The first enabled camera tagged MainCamera, as in the engine; null while the scenes hold none.
+		public static Camera main
+		{
+			get
+			{
+				lock (cameras)
+				{
+					cameras.RemoveAll(c => c.isDestroyed);
+					return cameras.Find(c => c.isActiveAndEnabled && c.CompareTag("MainCamera"));
+				}
+			}
+		}
+
+		public float orthographicSize { get; set; } = 5f;
+		public float aspect { get; set; } = 16f / 9f;
+		public float farClipPlane { get; set; } = 1000f;
+		public RenderTexture targetTexture { get; set; }
+		public int pixelWidth => Screen.width;
+		public int pixelHeight => Screen.height;
+
+		public Vector3 ScreenToWorldPoint(Vector3 position) => position;
+		public Vector3 WorldToScreenPoint(Vector3 position) => position;
+		public Ray ScreenPointToRay(Vector3 position) => new Ray(position, Vector3.forward);
+		public void Render() { }
+	}
+
+	public struct Ray
+	{
+		public Ray(Vector3 origin, Vector3 direction)
+		{
+			this.origin = origin;
+			this.direction = direction.normalized;
+		}
+
+		public Vector3 origin { get; set; }
+		public Vector3 direction { get; set; }
+	}
+
+	public struct RaycastHit
+	{
+		public Collider collider { get; set; }
+		public Transform transform => collider?.transform;
+	}
+
+	// No physics world: nothing is ever hit.
+	public static class Physics
+	{
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
+		{
+			hitInfo = default;
+			return false;
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
+		{
+			hitInfo = default;
+			return false;
+		}
+
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity) => Array.Empty<RaycastHit>();
+	}
+
+	public class Collision
+	{
+		public Vector3 relativeVelocity { get; set; }
+	}
+
+	public class Renderer : Component
+	{
+		private Material[] materialList = Array.Empty<Material>();
+
+		public bool enabled { get; set; } = true;
+		public int sortingOrder { get; set; }
+		public int sortingLayerID { get; set; }
+		public Bounds bounds => new Bounds(transform.position, Vector3.zero);
+
+		public Material material
+		{
+			get => materialList.Length > 0 ? materialList[0] : null;
+			set => materialList = new[] { value };
+		}
+
+		public Material[] materials
+		{
+			get => (Material[])materialList.Clone();
+			set => materialList = value ?? Array.Empty<Material>();
+		}
+	}
+
+	public sealed class SpriteRenderer : Renderer
+	{
+		public Sprite sprite { get; set; }
+		public Color color { get; set; } = Color.white;
+	}
+
+	public sealed class MeshRenderer : Renderer { }
+
+	public sealed class LineRenderer : Renderer { }
+
+	public sealed class MeshFilter : Component
+	{
+		public Mesh mesh { get; set; }
+	}
+
+	public sealed class Light : Behaviour
+	{
+		public float intensity { get; set; } = 1f;
+		public float range { get; set; } = 10f;
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+		public Bounds bounds => new Bounds(transform.position, Vector3.zero);
+	}
+
+	public sealed class BoxCollider : Collider { }
+
+	public class Collider2D : Behaviour { }
+
+	public sealed class PolygonCollider2D : Collider2D { }
+
+	public sealed class Rigidbody : Component
+	{
+		public Vector3 velocity { get; set; }
+		public bool isKinematic { get; set; }
+		public float sleepThreshold { get; set; } = 0.005f;
+		public void AddForce(Vector3 force) { }
+		public bool IsSleeping() => true;
+	}
+
+	public sealed class ParticleSystem : Component
+	{
+		private float simulationSpeed = 1f;
+
+		public MainModule main => new MainModule(this);
+		public void Play() { }
+		public void Stop() { }
+		public void Emit(int count) { }
+		public bool IsAlive() => false;
+
+		public struct MainModule
+		{
+			private readonly ParticleSystem system;
+
+			internal MainModule(ParticleSystem system) => this.system = system;
+
+			public float duration => 5f;
+			public MinMaxCurve startLifetime => new MinMaxCurve { constantMax = 5f };
+
+			public float simulationSpeed
+			{
+				get => system.simulationSpeed;
+				set => system.simulationSpeed = value;
+			}
+		}
+
+		public struct MinMaxCurve
+		{
+			public float constantMax { get; set; }
+		}
+	}
+
+	public sealed class AudioSource : Behaviour
+	{
+		public float panStereo { get; set; }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
+	}
+
+	public sealed class AudioListener : Behaviour { }
+
+	public sealed class AudioReverbZone : Behaviour { }
+
+	public struct AnimatorStateInfo
+	{
+		public float normalizedTime;
+	}
+
+	// No animation runs: bools are remembered, every state is at its end.
+	public class Animator : Behaviour
+	{
+		private readonly Dictionary<string, bool> bools = new();
+
+		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+		public void SetBool(string name, bool value) => bools[name] = value;
+		public bool GetBool(string name) => bools.TryGetValue(name, out bool value) && value;
+		public void SetTrigger(string name) { }
+		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
+		public void StopPlayback() { }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { normalizedTime = 1f };
+	}
+}

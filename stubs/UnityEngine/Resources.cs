@@ -1,0 +1,186 @@
+// Stand-in for the Unity engine: Resources, over the folder EngineHost.ResourcesPath.
+// Files are stored with their extension (Data/Foo.json, .txt, .xml, .bytes, .xlsx, ...); the path asked for has none,
+// and is matched without regard to case, as in the engine. A TextAsset gives the file's text and bytes; any other asset
+// type gives a blank placeholder of the type asked for, named after the file; null where no such file exists.
+// LoadAll over a folder gives one asset per file, subfolders included. Assets are cached until UnloadAsset.
+//
+// Prefabs (Load<GameObject>, or a Component type, or Load(path) of a prefab) are read from "<path>.prefab.json",
+// a plain format of this stand-in:
+//   { "name": "Root", "components": ["Full.Type.Name", ...], "children": [ { same shape }, ... ] }
+// Component types are looked up by full name across the loaded assemblies ("UnityEngine.RectTransform" makes the
+// transform a RectTransform). The result is a template GameObject outside every scene: it receives no messages and
+// Instantiate copies it into the active scene.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace UnityEngine
+{
+	public sealed class ResourceRequest : AsyncOperation
+	{
+		public Object asset { get; internal set; }
+	}
+
+	public static class Resources
+	{
+		private const string PrefabSuffix = ".prefab.json";
+		private static readonly object gate = new();
+		private static readonly Dictionary<(string file, Type type), Object> cache = new();
+		private static readonly Dictionary<string, Type> typeCache = new();
+		private static readonly Dictionary<(string path, bool all), List<string>> fileCache = new();
+
+		public static Object Load(string path) => Load(path, typeof(Object));
+
+		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			lock (gate)
+			{
+				List<string> files = Files(path, false);
+				bool wantsPrefab = typeof(GameObject) == systemTypeInstance || typeof(Component).IsAssignableFrom(systemTypeInstance);
+				string file = files.FirstOrDefault(f => IsPrefab(f) == wantsPrefab) ?? files.FirstOrDefault();
+				return file == null ? null : LoadFile(file, systemTypeInstance);
+			}
+		}
+
+		public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
+
+		public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
+
+		public static Object[] LoadAll(string path, Type systemTypeInstance)
+		{
+			lock (gate)
+			{
+				return Files(path, true).Select(f => LoadFile(f, systemTypeInstance)).Where(a => a != null).ToArray();
+			}
+		}
+
+		public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
+
+		public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
+
+		// Loads at once; the request completes on the main thread's next frame.
+		public static ResourceRequest LoadAsync(string path, Type type)
+		{
+			var request = new ResourceRequest { asset = Load(path, type) };
+			if (EngineHost.MainThreadContext != null) EngineHost.MainThreadContext.Post(_ => request.Complete(), null);
+			else request.Complete();
+			return request;
+		}
+
+		public static void UnloadAsset(Object assetToUnload)
+		{
+			lock (gate)
+			{
+				foreach (var key in cache.Where(p => ReferenceEquals(p.Value, assetToUnload)).Select(p => p.Key).ToList()) cache.Remove(key);
+			}
+		}
+
+		private static bool IsPrefab(string file) => file.EndsWith(PrefabSuffix, StringComparison.OrdinalIgnoreCase);
+
+		private static string AssetName(string file)
+		{
+			string name = Path.GetFileName(file);
+			return IsPrefab(name) ? name[..^PrefabSuffix.Length] : Path.GetFileNameWithoutExtension(name);
+		}
+
+		// The files of an asset path; for LoadAll also every file below the folder of that path.
+		private static List<string> Files(string path, bool all)
+		{
+			if (EngineHost.ResourcesPath == null || path == null) return new List<string>();
+			var key = (EngineHost.ResourcesPath + "|" + path.ToLowerInvariant(), all);
+			if (!fileCache.TryGetValue(key, out List<string> found)) fileCache[key] = found = FindFiles(path, all);
+			return found;
+		}
+
+		private static List<string> FindFiles(string path, bool all)
+		{
+			var found = new List<string>();
+			string[] parts = path.Replace('\\', '/').Split('/', StringSplitOptions.RemoveEmptyEntries);
+			string dir = EngineHost.ResourcesPath;
+			for (int i = 0; i < parts.Length - 1 && dir != null; i++) dir = Entry(Directory.GetDirectories(dir), parts[i]);
+			if (dir == null || !Directory.Exists(dir)) return found;
+			if (parts.Length == 0)
+			{
+				if (all) found.AddRange(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
+			}
+			else
+			{
+				found.AddRange(Directory.GetFiles(dir).Where(f => string.Equals(AssetName(f), parts[^1], StringComparison.OrdinalIgnoreCase)));
+				string sub = all ? Entry(Directory.GetDirectories(dir), parts[^1]) : null;
+				if (sub != null) found.AddRange(Directory.GetFiles(sub, "*", SearchOption.AllDirectories));
+			}
+
+			found.Sort(StringComparer.Ordinal);
+			return found;
+		}
+
+		private static string Entry(string[] entries, string name) =>
+			entries.FirstOrDefault(e => Path.GetFileName(e) == name) ?? entries.FirstOrDefault(e => string.Equals(Path.GetFileName(e), name, StringComparison.OrdinalIgnoreCase));
+
+		private static Object LoadFile(string file, Type type)
+		{
+			if (type == typeof(Object)) type = IsPrefab(file) ? typeof(GameObject) : typeof(TextAsset);
+			if (cache.TryGetValue((file, type), out Object asset)) return asset;
+
+			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			{
+				if (!cache.TryGetValue((file, typeof(GameObject)), out Object template))
+				{
+					template = IsPrefab(file) ? BuildPrefab(JObject.Parse(File.ReadAllText(file))) : new GameObject(AssetName(file), (SceneManagement.SceneData)null);
+					cache[(file, typeof(GameObject))] = template;
+				}
+
+				asset = type == typeof(GameObject) ? template : ((GameObject)template).GetComponent(type);
+			}
+			else if (type == typeof(TextAsset))
+			{
+				asset = new TextAsset(File.ReadAllBytes(file));
+			}
+			else if (typeof(ScriptableObject).IsAssignableFrom(type))
+			{
+				asset = ScriptableObject.CreateInstance(type);
+			}
+			else if (!type.IsAbstract && typeof(Object).IsAssignableFrom(type))
+			{
+				asset = (Object)Activator.CreateInstance(type, true);
+			}
+
+			if (asset == null) return null;
+			if (asset is not Component) asset.name = AssetName(file);
+			return cache[(file, type)] = asset;
+		}
+
+		private static GameObject BuildPrefab(JObject node)
+		{
+			var go = new GameObject((string)node["name"] ?? "", (SceneManagement.SceneData)null);
+			foreach (string typeName in node["components"]?.Values<string>() ?? Enumerable.Empty<string>())
+			{
+				Type type = FindType(typeName);
+				if (type != null && typeof(Component).IsAssignableFrom(type)) go.AddComponent(type);
+				else Debug.LogError($"Prefab {go.name}: no component type {typeName}");
+			}
+
+			foreach (JObject child in node["children"]?.Children<JObject>() ?? Enumerable.Empty<JObject>())
+			{
+				BuildPrefab(child).transform.SetParent(go.transform, false);
+			}
+
+			return go;
+		}
+
+		private static Type FindType(string fullName)
+		{
+			if (!typeCache.TryGetValue(fullName, out Type type))
+			{
+				type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(fullName)).FirstOrDefault(t => t != null);
+				typeCache[fullName] = type;
+			}
+
+			return type;
+		}
+	}
+}
