@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Ext;
 using UnityEngine;
 using Defiance;
 using Defiance.SaveSystem;

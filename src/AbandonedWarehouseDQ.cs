@@ -1,5 +1,4 @@
 using UnityEngine;
-using Archmage.Locations.Agents;
 using Defiance.SaveSystem;
 
 namespace Archmage

@@ -21,7 +21,7 @@ namespace Archmage
             contract.AddRequirement<GridSpot>("Battle Spot");
             contract.AddText(".");
             contract.AddText(". Is it considered force?: ");
-            contract.AddRequirement<bool>("Is Considered Force", defaultValue: true);
+            contract.AddRequirement<bool>("Is Considered Force", supportsDefault: true);
         }
 
         public override async Task Execute(List<Evaluate> args, Context triggerContext)

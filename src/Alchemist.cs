@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Archmage.Locations.Agents;
 using Defiance;
 using Defiance.SaveSystem;
 

@@ -1,5 +1,4 @@
 using Archmage.Creatures;
-using Archmage.Locations.Agents;
 using Archmage.Services;
 using Defiance;
 using Defiance.SaveSystem;

@@ -18,7 +18,6 @@ using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using LoadBus = Messenger<System.Threading.Tasks.Task>;
 using TMPro;
 
 
@@ -742,7 +741,7 @@ namespace Archmage
 				settings.worldName = AutosaveFile;
 			}
 
-            Game gameFromInstance = await settings.GenerateWorld().DLogMultithreadedExceptions();
+            Game gameFromInstance = await settings.GenerateWorld(false).DLogMultithreadedExceptions();
 			await StartGameFromInstance(gameFromInstance).DLogMultithreadedExceptions();
 		}
 

@@ -307,7 +307,7 @@ namespace Archmage
 			}
 			// The skill roll happens before payment but only sets prestige; failing never blocks
 			// the commission.
-			SkillTestResult result = artists[0].SkillCheck(Stat.Creativity, recipe.difficulty);
+			SkillTestResult result = artists[0].SkillCheck(Stat.Creativity, recipe.difficulty, 0);
 			// remove needed items
 			foreach (var need in recipe.needs)
 			{

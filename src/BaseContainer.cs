@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Archmage.Items;
 
-using Archmage.Locations;
 using Defiance;
 using TMPro;
 using UnityEngine.UI;
-using Container = Archmage.Items.Container;
 
 namespace Archmage
 {

@@ -43,7 +43,7 @@ namespace Archmage
         }
 
         /// <summary>
-        /// With the hex map open, the player picks the target on the map. Otherwise the boat is
+        /// With the hex map open, the player picks a target within one hex. Otherwise the boat is
         /// placed at the player's current location.
         /// </summary>
         protected override void UseInternal(System.Random random = null)
@@ -51,7 +51,7 @@ namespace Archmage
             MapTargetBoat mapTarget = new MapTargetBoat(this, successfulPlacementText);
             if (HUDController.Instance.IsHexMapShowing)
             {
-                HUDController.Instance.hexMapUI.ActivateMapTargeting(mapTarget);
+                HUDController.Instance.hexMapUI.ActivateMapTargeting(mapTarget, 1);
             }
             else
             {

@@ -396,7 +396,7 @@ namespace Archmage
         protected void ShowEventCard()
 		{
             MasterAudioObjectController.PlaySound("ItemFound");
-			EventCardManager.QueueEventCard(new EventCardData("Book Complete!", this.image, string.Format("{0}!", GetFeatureDescription())));
+			EventCardManager.QueueEventCard(new EventCardData("Book Complete!", this.image, string.Format("{0}!", GetFeatureDescription()), EventCardAction.None));
 		}
 		public virtual string GetInspirationText()
 		{

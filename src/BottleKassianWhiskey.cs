@@ -1,6 +1,5 @@
 using UnityEngine;
 using Defiance.SaveSystem;
-using Defiance.IsolatedTools;
 using DG.Tweening;
 
 

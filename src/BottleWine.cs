@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Defiance.SaveSystem;
-using Defiance.IsolatedTools;
 using DG.Tweening;
 
 namespace Archmage {

@@ -10,7 +10,6 @@ using Defiance;
 using Defiance.SaveSystem;
 using Random = System.Random;
 using UnityEngine;
-using static Archmage.DScript;
 using Object = UnityEngine.Object;
 
 namespace Archmage

@@ -243,7 +243,7 @@ namespace Archmage
                     {
                         // Good when the sign fits the type. A +20 resist to a non-positive buff is
                         // good, and a -20 resist to a positive buff is also good.
-                        appender.Invoke(Tag.GoodBad(Tag.PlusMinus(resist.Value, isColor: false) + "% to resist", resist.Value < 0 == Buff.GetPositiveBuffs().Contains(resist.Key)) + " " + Tag.Buff(resist.Key.ToSpacedString()));
+                        appender.Invoke(Tag.GoodBad(Tag.PlusMinus(resist.Value) + "% to resist", resist.Value < 0 == Buff.GetPositiveBuffs().Contains(resist.Key)) + " " + Tag.Buff(resist.Key.ToSpacedString()));
                     }
                 }
             }
@@ -253,7 +253,7 @@ namespace Archmage
         {
             foreach (BuffData buffData in b.buffTypes)
             {
-                string newLine = "\n" + Tag.PlusMinus(buffData.strength, isColor: false) + " " + buffData.buffType.ToString();
+                string newLine = "\n" + Tag.PlusMinus(buffData.strength) + " " + buffData.buffType.ToString();
 
                 appender.Invoke(newLine);
             }

@@ -8,7 +8,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using UnityEngine;
-using static BloodHelper;
+using static DarkTonic.MasterAudio.MasterAudio;
 
 namespace Archmage
 {

@@ -8,22 +8,17 @@ using Archmage.Bard;
 using Archmage.Bard.Shared;
 using Archmage.ChunkyMageTower;
 using Archmage.Creatures;
-using Archmage.Dueling;
 using Archmage.NPCs;
 using Archmage.Services;
 using Archmage.Stats;
 using Archmage.TimelineSystem;
-using Archmage.Tweet;
 using Archmage.UI;
-using Archmage.UI.Dialog;
-using Archmage.Extensions;
 using Defiance;
 using UnityEngine;
 using Archmage.BuffSystem;
 using Archmage.DataStructure;
 using UnityEngine.Events;
 using Defiance.SaveSystem;
-using Periodic;
 using Debug = UnityEngine.Debug;
 using Random = System.Random;
 
@@ -1944,7 +1939,7 @@ namespace Archmage
             
             brain.Remember(MemoryType.Death, this, "Died");
             
-            SubjectPanel.SubjectNoun keyword = Game.Instance.subjectKnowledgeManager.GetKnownKeyword(FullName, SubjectCategory.Rival, characterId);
+            UI.SubjectPanel.SubjectNoun keyword = Game.Instance.subjectKnowledgeManager.GetKnownKeyword(FullName, SubjectCategory.Rival, characterId);
             if (keyword == null)
             {
                 keyword = Game.Instance.subjectKnowledgeManager.GetKnownKeyword(FullName, SubjectCategory.Person, characterId);
@@ -2826,7 +2821,7 @@ namespace Archmage
             {
                 cardText = $"{("<color=#004655>" + skill.ToSpacedString() + "</color>")} improved to {(int) newValue}";
             }
-            EventCardManager.QueueEventCard(new EventCardData(title, EventCardManager.SkillImage(skill), cardText));
+            EventCardManager.QueueEventCard(new EventCardData(title, EventCardManager.SkillImage(skill), cardText, EventCardAction.None));
         }
 
         #endregion

@@ -12,9 +12,6 @@ using TMPro;
 using Archmage.ChunkyMageTower;
 using Archmage.Combat;
 using Archmage.UI;
-using Archmage.Settings;
-using Archmage.Bestiary;
-using Archmage.Splines.WriggleLine;
 using Archmage.GameSaveSystems;
 using Archmage.Legacy;
 

@@ -2,7 +2,6 @@ using SquirrelNoise5;
 using UnityEngine;
 using Archmage.Bard.Shared;
 using Defiance;
-using DataUtility = Archmage.Bard.Shared.DataUtility;
 
 #pragma warning disable CS0108, CS0114, CS0162, CS0219, CS0438, CS0612, CS0618, CS0649, CS0693, CS0414
 

@@ -15,7 +15,7 @@ namespace Archmage
         /// <summary>
         /// Cupboards sit against a wall, and the symbol 'c' overrides the 'a' passed to the base.
         /// </summary>
-        public Cupboard(Random random, string path, float maxWidth=1) :base(random, path, RoomFeatureType.Prop, 'a')
+        public Cupboard(System.Random random, string path, float maxWidth=1) :base(random, path, RoomFeatureType.Prop, 'a')
         {
             type = RoomFeatureType.Prop;
             symbol = 'c';

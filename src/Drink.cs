@@ -3,7 +3,6 @@ using System.Text;
 using System.Collections.Generic;
 using UnityEngine;
 using Defiance.SaveSystem;
-using Defiance.IsolatedTools;
 using DG.Tweening;
 
 namespace Archmage {
@@ -76,7 +75,7 @@ namespace Archmage {
     /// Sells the drink as a service: putInInventory is false and the drink travels as the payload.
     /// </summary>
     public static implicit operator ItemOrService(Drink d) {
-      return new ItemOrService(d.GetName(),"BUY_DRINK",d.GetGoldValue()) { payload = d, putInInventory = false };
+      return new ItemOrService(d.GetName(),"BUY_DRINK",d.GetGoldValue(),0) { payload = d, putInInventory = false };
     }
 
     /// <summary>

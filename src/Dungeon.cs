@@ -1376,7 +1376,7 @@ namespace Archmage
                      })
                   };
                }
-               return new EventCardData(reward.eventCardTitle, reward.imageName, $"You found {reward}!", action: EventCardAction.None, choices: choicesLocal);
+               return new EventCardData(reward.eventCardTitle, reward.imageName, $"You found {reward}!", eventCardAction: EventCardAction.None, payload: choicesLocal);
             }).ToList();
             foreach (var item in mapLoot)
             {
@@ -1689,7 +1689,7 @@ namespace Archmage
                return;
             }
             
-            var data = new EventCardData("Ambush", "ambush", line, action: EventCardAction.StartBattleFromPatrol, text: encounter);
+            var data = new EventCardData("Ambush", "ambush", line, eventCardAction: EventCardAction.StartBattleFromPatrol, payload: encounter);
             EventCardManager.QueueEventCard(data);
          }
       }

@@ -83,9 +83,7 @@ namespace Archmage
             Add("torch", new RoomFeatureDungeon("Library/Torch1", RoomFeatureType.WallProp){container = "doors"},
                 new[] {"light"});
 
-            // chimneyChance is a float (1f), while lootChance here is an integer on the 0-100
-            // style scale used by every other entry. Do not mix the two scales.
-            Add("bookcase", new Cupboard(random, libraryProps + "Cupboard_01", chimneyChance: 1f)
+            Add("bookcase", new Cupboard(random, libraryProps + "Cupboard_01")
                                 {lootChance = 50}, new[] { "storage" });
             Add("wardrobe", new AutoFillableRF(random,"Library/Props/Cabinet_01", RoomFeatureType.Prop)
                                 {againstWall = true, lootChance = 30, trapChance = 10},
@@ -221,8 +219,8 @@ namespace Archmage
 
             // Up and down stairways share the "stairway" key and differ only by tag. A lookup must
             // pass "stairway down" or "stairway up" to get a particular direction.
-            Add("stairway", new Stairway(stairsProps + "Stairway_Down"), new[] { "stairway down" });
-            Add("stairway", new Stairway(stairsProps + "Stairway_Up"), new[] { "stairway up" });
+            Add("stairway", new Stairway(stairsProps + "Stairway_Down", RoomFeatureType.Door), new[] { "stairway down" });
+            Add("stairway", new Stairway(stairsProps + "Stairway_Up", RoomFeatureType.Door), new[] { "stairway up" });
             // A column reserved above an up stairway. isChimney is set so the space is treated
             // like the other chimney features.
             Add("stairway", new RoomFeatureDungeon(stairsProps + "ReservedColumn", RoomFeatureType.Prop)

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Defiance;
 using Defiance.SaveSystem;
-using Defiance.DataStructures;
 using UnityEngine;
 using Random = System.Random;
 namespace Archmage

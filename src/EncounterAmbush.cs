@@ -70,7 +70,7 @@ namespace Archmage
             EncounterMenu.Clear();
             EncounterMenu.SetTopMenu(StartMenu);
 
-            EncounterMenu.MenuAdd("Fight", Fight, null, ignoreBack: true);
+            EncounterMenu.MenuAdd("Fight", Fight, null);
 
             UpdateText(text, dropInitial: true);
         }

@@ -2,7 +2,6 @@ using Defiance;
 using Defiance.SaveSystem;
 
 using UnityEngine.SceneManagement;
-using Defiance.Unity;
 
 namespace Archmage
 {
@@ -47,7 +46,7 @@ namespace Archmage
 
             EncounterMenu.Clear();
             EncounterMenu.SetTopMenu(StartMenu);
-            EncounterMenu.MenuAdd("Continue", MidMenu, ignoreBack: true);
+            EncounterMenu.MenuAdd("Continue", MidMenu);
         }
 
         void MidMenu(object payload = null)
@@ -70,7 +69,7 @@ namespace Archmage
 
             EncounterMenu.Clear();
             EncounterMenu.SetTopMenu(StartMenu);
-            EncounterMenu.MenuAdd("Continue", EndMenu, ignoreBack: true);
+            EncounterMenu.MenuAdd("Continue", EndMenu);
         }
 
         void EndMenu (object payload = null)
@@ -80,7 +79,7 @@ namespace Archmage
             
             EncounterMenu.Clear();
             EncounterMenu.SetTopMenu(StartMenu);
-            EncounterMenu.MenuAdd("Exit Ship", Leave, ignoreBack: true);
+            EncounterMenu.MenuAdd("Exit Ship", Leave);
         }
 
         /// <summary>
@@ -91,7 +90,7 @@ namespace Archmage
         {
             EndEncounter();
             
-            ApplicationMaster.Instance.DoLoadingScreen(new LoadActionQueue(new LoadAction(() => FinishShipTravel(startingLocation, endingLocation), Label: "Traveling")), LoadingType.RandomImages);
+            ApplicationMaster.Instance.DoLoadingScreen(new LoadActionQueue(new LoadAction(() => FinishShipTravel(startingLocation, endingLocation), message: "Traveling")), LoadingType.RandomImages);
         }
 
         public void AddTravelTime (float time)

@@ -1,5 +1,4 @@
 using Defiance;
-using Defiance.Characters.Components.Serialization;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Defiance;
 using Defiance.SaveSystem;
-using Defiance.Unity;
 
 using Task = System.Threading.Tasks.Task;
 namespace Archmage

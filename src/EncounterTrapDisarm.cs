@@ -215,7 +215,7 @@ namespace Archmage
             }
 
             string desc = SpellTooltipTemplate();
-            string stamina = Tag.Stamina(GetStaminaCost(), added: true);
+            string stamina = Tag.Stamina(GetStaminaCost());
             desc = desc.Replace("[Title]", Tag.Title("Freeze Mechanism"));
             desc = desc.Replace("[Description]", "The most ingenious trap is rendered inert encased in ice.");
             desc = desc.Replace("[Stamina Cost]", "Stamina Cost: " + stamina);
@@ -244,7 +244,7 @@ namespace Archmage
             }
 
             string desc = SpellTooltipTemplate();
-            string stamina = Tag.Stamina(GetStaminaCost(), added: true);
+            string stamina = Tag.Stamina(GetStaminaCost());
             desc = desc.Replace("[Title]", Tag.Title("Dispel Magic"));
             desc = desc.Replace("[Description]", "Dispells the threads of enchantment.");
             desc = desc.Replace("[Stamina Cost]", "Stamina Cost: " + stamina);

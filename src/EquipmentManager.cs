@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Archmage.Combat;
 using Defiance.SaveSystem;
-using UI;
 
 namespace Archmage
 {

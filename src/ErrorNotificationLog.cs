@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Defiance;
 using TMPro;
-using C = Defiance.C;
 using LogData = Defiance.LogData;
 
 namespace Archmage

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Defiance;
 using TMPro;
-using C = Defiance.C;
 
 namespace Archmage
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Defiance;
-using C = Defiance.C;
 using ErrorData = Defiance.ErrorData;
 using TMPro;
 

@@ -8,7 +8,6 @@ using Defiance;
 using LogData = Defiance.LogData;
 using ErrorData = Defiance.ErrorData;
 using ErrorSeverity = Defiance.ErrorSeverity;
-using C = Defiance.C;
 
 namespace Archmage
 {

@@ -146,7 +146,8 @@ namespace Archmage
                     cardDatas.Add(new EventCardData(
                         "Majesty of Nature",
                         "earth",
-                        "You are struck by the beauty of nature around you"));
+                        "You are struck by the beauty of nature around you",
+                        EventCardAction.None));
 
                     Debug.Log("Nature Knowledge added!");
                 }

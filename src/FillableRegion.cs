@@ -1,6 +1,5 @@
 using System;
 using Defiance;
-using DunGen;
 using System.Collections.Generic;
 
 namespace Archmage {

@@ -1,5 +1,4 @@
 using Defiance;
-using DunGen;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -227,7 +227,7 @@ namespace Archmage
             }
             // Each earlier extension makes the next harder: 20, then 40, then 60.
             float difficulty = getExtensionBaseDifficulty + debtCommitment.extensions * getExtensionDifficultyAdjustmentPerPriorExtension;
-            if (borrower.SkillCheck(Stat.Persuasion, difficulty).Success)
+            if (borrower.SkillCheck(Stat.Persuasion, difficulty, 0).Success)
             {
                 debtCommitment.AddExtension(loanExtensionMonthDuration);
                 return;

@@ -1034,8 +1034,8 @@ namespace Archmage
         private void EnsureResourcesAreAvailable(Town hometown)
         {
             // The search covers wilderness only, within 10 hexes of the hometown. Towns and
-            // buildings are excluded.
-            var allLocations = this.world.GetLocationsInRange(hometown, 10, includeTown: false, includeBuildings: false, includeWilderness: true);
+            // lairs are excluded.
+            var allLocations = this.world.GetLocationsInRange(hometown, 10, includeTowns: false, includeLairs: false, includeHexLocations: true);
             var allRawMaterials = allLocations.SelectMany(x => x.RawMaterials);
             var allResources = allLocations.SelectMany(x => x.resources).Distinct().ToList();
             var allTerrain = allLocations.Where(x => x.baseEnvironment != BaseEnvironments.BodyOfWater).ToList();
@@ -1332,7 +1332,7 @@ Location terrainLocation = toCreate;
 
             // The integer division drops the partial hour from the logged text only. For example,
             // 90 minutes logs as 1 hour.
-            Player.Log($"Player passed time: {TimeUIText.GetAgeInLargestTimeUnit((float) (minutesToPass / 60), hoursOnly: false)}.");
+            Player.Log($"Player passed time: {TimeUIText.GetAgeInLargestTimeUnit((float) (minutesToPass / 60))}.");
             var now = world.now;
             var lastProcessedTime = new WorldDate(now);
 
@@ -1643,9 +1643,9 @@ Location terrainLocation = toCreate;
                     hero.traveler.AddTask(new TravelTo(spawn, true, true));
                     
                     List<Location> destinations = world.GetClosest(spawn, world.towns).ToNewList();
-                    destinations.AddRange(world.GetLocationsInRange(spawn, 10, includeTown: true, includeBuildings: false, includeWilderness: false));
+                    destinations.AddRange(world.GetLocationsInRange(spawn, 10, includeTowns: true, includeLairs: false, includeHexLocations: false));
                     Location destination = destinations.ChooseOne();
-                    hero.traveler.AddTask(new TravelTo(destination, isWandering: false));
+                    hero.traveler.AddTask(new TravelTo(destination));
                     AddPatrol(hero);
                 }
             }
@@ -3038,7 +3038,7 @@ Location terrainLocation = toCreate;
                 message = additionalMessage + "\n" + message;
             }
             ApplicationMaster.Instance.ShowWarningMessage(message,
-                onYes: () => 
+                onConfirm: () => 
                 { 
                     ApplicationMaster.Instance.ReturnToTitleScreen();
                     if (WindowSettings.instance != null)

@@ -174,7 +174,7 @@ namespace Archmage
                 return;
             }
             // The check result is not used; the harvest always succeeds once the guards pass.
-            Game.Instance.player.SkillCheck(skill);
+            Game.Instance.player.SkillCheck(skill, item.skillRequired, 0);
             Game.Instance.PassHours(time);
             // Time passes and stamina is spent before the item is created and added.
             Game.Instance.player.Stamina -= staminaCost;

@@ -7,7 +7,6 @@ using UnityEngine;
 using Defiance;
 using static Defiance.utility;
 using static UnityEngine.Mathf;
-using static Defiance.Zoology;
 using Defiance.SaveSystem;
 using QFSW.QC;
 

@@ -30,7 +30,7 @@ namespace Archmage {
 
 				hostage.Meet(Game.Instance.player);
 				Game.Instance.SetCurrentNPC(hostage);
-				InteractionTalkMenu.TalkMenu();
+				InteractionTalkMenu.TalkMenu(null);
 			}
 		}
 

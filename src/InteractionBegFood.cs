@@ -115,17 +115,17 @@ namespace Archmage
 				reaction += Tag.Narrator($"  {tmpNpc.FirstName} serves {f.GetName()}.");
 				// The success memory is filed as "Ate together" in addition to the memory recorded
 				// below, so a successful attempt calls Interact twice.
-				tmpNpc.Interact(verb, "Ate together", Game.Instance.player, rel, addToPreviousConversations: true, wellbeing: wb, commitment: null);	//since we are eating together, make sure they memories are grouped together
+				tmpNpc.Interact(verb, "Ate together", Game.Instance.player, rel, true, wb, null);	//since we are eating together, make sure they memories are grouped together
 			}
 
-			if (rel != 0) reaction += $"\n{Tag.Relationship(rel, preceedingSpace: true)}.";
+			if (rel != 0) reaction += $"\n{Tag.Relationship(rel)}.";
 			if (wb != 0) reaction += $" Wellbeing {Tag.GoodBadNumber(wb)}";
 			if (result.Success && f != null)
 			{
 				reaction += $" Nourishment {Tag.GoodBadNumber(f.nourishment)}";
 			}
 
-			SystemConversation.SetPrimaryConversationText(reaction, clear: true);
+			SystemConversation.SetPrimaryConversationText(reaction);
 			// This call runs on both success and failure and passes the same rel and wellbeing
 			// values.
 			tmpNpc.Interact(verb, memory, Game.Instance.player, rel, true, wb, null);

@@ -28,7 +28,7 @@ namespace Archmage
 
 		protected override void ProcessInternal()
 		{
-			Game.Instance.RunEncounter(new EncounterConversation(tmpNpc));
+			Game.Instance.RunEncounter(new EncounterConversation(tmpNpc, 1f));
 			// The text is cleared so the encounter can supply its own dialogue.
 			SystemConversation.SetPrimaryConversationText("", true);
 		}

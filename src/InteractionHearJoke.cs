@@ -37,7 +37,7 @@ namespace Archmage
 		{
 			// The joke is picked from KnownJokes, so this assumes the list is not empty.
 			Joke joke = utility.ChooseOne(tmpNpc.KnownJokes);
-			string response = Game.Instance.player.HearJoke(joke, tmpNpc);
+			string response = Game.Instance.player.HearJoke(joke, tmpNpc, null);
 
 			string laugh = utility.Choose($"{Game.Instance.CurrentNPC.FirstName} giggles as {Game.Instance.CurrentNPC.Pronoun} tries to start", $"{Game.Instance.CurrentNPC.Pronoun.Capitalize()} starts to speak, then turns aside, laughs, recovers, and begins", $"{Game.Instance.CurrentNPC.FirstName} launches right into it", $"{Game.Instance.CurrentNPC.Pronoun.Capitalize()} starts laughing, holds up a finger, recovers, then says");
 

@@ -49,7 +49,7 @@ namespace Archmage
 			{
 				// TryToHireHero runs first. The gold and companion checks only pick the refusal
 				// message, and any other failure leaves the response empty.
-				if (j.TryToHireHero()) response = "My sword in yours to command";
+				if (j.TryToHireHero(true)) response = "My sword in yours to command";
 				else if (Game.Instance.player.inventory.Gold < j.hireCost) response = "Come back when you have more gold.";
 				else if (Game.Instance.player.followers.Count >= Constants.maxCompanions) response = "You already have quite a few companions.";
 			}

@@ -224,7 +224,7 @@ namespace Archmage
 				Game.Instance.player.AdjustStat(Stat.Persuasion, 1);
 			}
 			// The menu refresh below re-evaluates the Haggle option and the prices.
-			EventCardManager.QueueEventCard(new EventCardData(title, callback, reaction, result: result.resultString, value: result.total.ToString(), labels: result.resultLabels, difficulty: result.DisplayDifficulty));
+			EventCardManager.QueueEventCard(new EventCardData(title, callback, reaction, EventCardAction.None, null, "", true, result.resultString, result.total.ToString(), result.resultLabels, result.DisplayDifficulty));
 			Menu.Refresh();
 		}
 	}

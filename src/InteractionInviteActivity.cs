@@ -1,4 +1,3 @@
-using Defiance.DataTable;
 using UnityEngine;
 
 namespace Archmage

@@ -1,5 +1,4 @@
 using Defiance;
-using Defiance.DataTable;
 
 namespace Archmage
 {

@@ -1,7 +1,4 @@
-using Defiance.DataTable;
 using UnityEngine;
-using Defiance.ObjectGroup;
-using Defiance.DataContainer;
 using static Defiance.utility;
 
 namespace Archmage

@@ -1,6 +1,4 @@
 using Defiance;
-using Defiance.DataTable;
-using Defiance.DataContainer;
 
 namespace Archmage
 {

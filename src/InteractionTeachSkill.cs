@@ -1,6 +1,5 @@
 using System.Linq;
 using Defiance;
-using Defiance.DataTable;
 
 namespace Archmage
 {

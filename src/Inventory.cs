@@ -5,12 +5,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using Archmage.Scripts;
 using Archmage.DataStructure;
 using Archmage;
 using Archmage.Creatures;
 using UnityEngine;
-using Archmage.Settings;
 using Debug = UnityEngine.Debug;
 
 namespace Archmage

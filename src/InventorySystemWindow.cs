@@ -276,7 +276,7 @@ namespace Archmage
 			InventoryTabButton tabBtn = GetAllTabButtons().FirstOrDefault(b => b.inventory == inventory);
 			if (tabBtn != null)
             {
-				tabBtn.SetTabBtnImage(inventoryActive: true);
+				tabBtn.SetTabBtnImage(inventoryTabOpen: true);
             }
 		}
 
@@ -308,7 +308,7 @@ namespace Archmage
 			InventoryTabButton tabBtn = GetAllTabButtons().FirstOrDefault(b => b.inventory == inventory);
 			if (tabBtn != null)
 			{
-				tabBtn.SetTabBtnImage(inventoryActive: false);
+				tabBtn.SetTabBtnImage(inventoryTabOpen: false);
 			}
 		}
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using Defiance;
 using Archmage.ItemSystem;
-using Defiance.PathfindingNS;
 
 namespace Archmage
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using Defiance;
-using Defiance.PathfindingNS;
 using Archmage.ItemSystem;
 
 namespace Archmage

@@ -55,7 +55,7 @@ namespace Archmage {
 		
 		public ItemOrService GetHireObject() {
 			Character self = Character;
-			return new ItemOrService($"Hire {self.FullName} the hero", "HIRE_HERO", GetHireCost()) {
+			return new ItemOrService($"Hire {self.FullName} the hero", "HIRE_HERO", GetHireCost(), 0) {
 				executeMethod = DoHireHero,
 				payload = self,
 				duration = 0

@@ -1,6 +1,5 @@
 using Defiance;
 using Defiance.SaveSystem;
-using Defiance.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;

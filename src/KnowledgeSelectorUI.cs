@@ -1,5 +1,4 @@
 using Defiance;
-using Defiance.UI;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

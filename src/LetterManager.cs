@@ -6,7 +6,6 @@ using UnityEngine;
 using System.Text;
 using Defiance;
 using Defiance.SaveSystem;
-using Defiance.Storylets;
 using Newtonsoft.Json;
 
 namespace Archmage

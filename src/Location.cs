@@ -2,23 +2,18 @@ using System.Collections.Generic;
 using Archmage;
 using Archmage.Bard.Shared;
 using Archmage.Creatures;
-using Archmage.NPCs.Bonds;
-using Archmage.StorySystem.lib;
 using Archmage.TimelineSystem;
-using Archmage.Traits;
 using Defiance.SaveSystem;
 using DG.Tweening;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = System.Random;
-using Sound.MusicEventSystem;
 using DarkTonic.MasterAudio;
 using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Text;
-using Archmage.NPCs.Bonds.Types;
 using Defiance;
 using Newtonsoft.Json;
 using Facet = System.Collections.Generic.List<string>;
@@ -3023,7 +3018,7 @@ public class Location : ISimulatable, IFactable, ISaveable, ITextGenContext, Sch
         topChoice.Invoke(null);
 
         Menu.MenuAdd(Tag.Highlight("Leave"), MenuOptionLeave,
-            condEnable: true);
+            _active: true);
         Menu.RegisterMenuLeaveCallback(MenuOptionLeave);
     }
 
@@ -3693,9 +3688,9 @@ public class Location : ISimulatable, IFactable, ISaveable, ITextGenContext, Sch
 
         string subTitle = Stat.Survival.ToString();
 
-        EventCardData eventData = new(title, subTitle, "", forcedResult: testResult.resultString,
-            forcedTotal: testResult.total.ToString(), resultLabels: testResult.resultLabels,
-            showDifficulty: testResult.DisplayDifficulty)
+        EventCardData eventData = new(title, subTitle, "", EventCardAction.None, skillCheckResult: true, resultRight: testResult.resultString,
+            totalRight: testResult.total.ToString(), resultLeft: testResult.resultLabels,
+            difficulty: testResult.DisplayDifficulty)
         {
             onClose = (payload) => SearchTrackFinal(payload, tracks),
             payload = testResult
@@ -3787,32 +3782,32 @@ public class Location : ISimulatable, IFactable, ISaveable, ITextGenContext, Sch
         {
             if (Game.Instance.Now.IsSunUp())
             {
-                Menu.MenuAdd("Enter Town Gate", TownTooltip(), EnterTown, condEnable: true);
+                Menu.MenuAdd("Enter Town Gate", TownTooltip(), EnterTown, _active: true);
             }
             else
             {
-                Menu.MenuAdd("Wait Until Open", "The Town Gate is closed.  It reopens at dawn.\nYou can wait until dawn to enter normally into the town.", WaitUntilDawn, condEnable: true);
+                Menu.MenuAdd("Wait Until Open", "The Town Gate is closed.  It reopens at dawn.\nYou can wait until dawn to enter normally into the town.", WaitUntilDawn, _active: true);
             }
 
             if (town.guardOnGateDuty != null)
             {
-                Menu.MenuAdd("Bribe Guard", BribeTooltip(), BribeGuard, condEnable: true);
+                Menu.MenuAdd("Bribe Guard", BribeTooltip(), BribeGuard, _active: true);
             }
 
             string fullSneakTooltip = "Attempt to enter the town by other means.";
-            Menu.MenuAdd("Sneak In", fullSneakTooltip, SneakMenu, condEnable: true);
+            Menu.MenuAdd("Sneak In", fullSneakTooltip, SneakMenu, _active: true);
 
             // The turn-in option appears only when wanted is above 10 and a guard is at the gate.
             if (town.wanted > 10 && town.guardOnGateDuty != null)
             {
                 Menu.MenuAdd("Turn Yourself In",
                     "You are wanted in this town.  If you turn yourself in you can either pay the fine or serve your sentence in jail.",
-                    TurnIn, condEnable: true);
+                    TurnIn, _active: true);
             }
         }
         else
         {
-            Menu.MenuAdd("Enter Town", TownTooltip(), EnterTown, condEnable: true);
+            Menu.MenuAdd("Enter Town", TownTooltip(), EnterTown, _active: true);
         }
 
         Menu.AddOptionTower();
@@ -3907,8 +3902,8 @@ public class Location : ISimulatable, IFactable, ISaveable, ITextGenContext, Sch
     private void SneakMenu(object payload = null)
     {
         Menu.SetSubMenu(SneakMenu);
-        Menu.SubMenuAdd("Front Gate", town.SneakTooltip(true), SneakIn, condEnable: true);
-        Menu.SubMenuAdd("Climb Over Wall", town.ClimbTooltip(true), ClimbIn, condEnable: true);
+        Menu.SubMenuAdd("Front Gate", town.SneakTooltip(true), SneakIn, _active: true);
+        Menu.SubMenuAdd("Climb Over Wall", town.ClimbTooltip(true), ClimbIn, _active: true);
     }
 
     private void SneakIn(object payload = null)
@@ -3927,8 +3922,8 @@ public class Location : ISimulatable, IFactable, ISaveable, ITextGenContext, Sch
         }
 
         EventCardData eventData = new(title, "stealth", "",
-            forcedResult: testResult.resultString, forcedTotal: testResult.total.ToString(),
-            resultLabels: testResult.resultLabels, showDifficulty: testResult.DisplayDifficulty)
+            EventCardAction.None, skillCheckResult: true, resultRight: testResult.resultString, totalRight: testResult.total.ToString(),
+            resultLeft: testResult.resultLabels, difficulty: testResult.DisplayDifficulty)
         {
             onClose = SneakInFinal,
             payload = testResult
@@ -3972,8 +3967,8 @@ public class Location : ISimulatable, IFactable, ISaveable, ITextGenContext, Sch
         }
 
         EventCardData eventData = new(title, "persuasion", "",
-            forcedResult: testResult.resultString, forcedTotal: testResult.total.ToString(),
-            resultLabels: testResult.resultLabels, showDifficulty: testResult.DisplayDifficulty)
+            EventCardAction.None, skillCheckResult: true, resultRight: testResult.resultString, totalRight: testResult.total.ToString(),
+            resultLeft: testResult.resultLabels, difficulty: testResult.DisplayDifficulty)
         {
             onClose = BribeFinal,
             payload = testResult
@@ -4027,8 +4022,8 @@ public class Location : ISimulatable, IFactable, ISaveable, ITextGenContext, Sch
         }
 
         EventCardData eventData = new(title, "climb", "",
-            forcedResult: testResult.resultString, forcedTotal: testResult.total.ToString(),
-            resultLabels: testResult.resultLabels, showDifficulty: testResult.DisplayDifficulty)
+            EventCardAction.None, skillCheckResult: true, resultRight: testResult.resultString, totalRight: testResult.total.ToString(),
+            resultLeft: testResult.resultLabels, difficulty: testResult.DisplayDifficulty)
         {
             onClose = ClimbFinal,
             payload = testResult

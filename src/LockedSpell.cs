@@ -5,7 +5,6 @@ using Archmage.GameSaveSystems;
 using Archmage.Combat;
 using Archmage.DataStructure;
 using Archmage.UI;
-using Archmage.ValueEvaluation;
 using Defiance;
 
 namespace Archmage

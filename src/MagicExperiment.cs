@@ -5,7 +5,6 @@ using UnityEngine;
 using System.Linq;
 using Archmage;
 using static Defiance.DLogger;
-using Defiance.DataContainers;
 
 namespace Archmage
 {

@@ -1,4 +1,3 @@
-using Defiance.DataContainers;
 
 namespace Archmage
 {

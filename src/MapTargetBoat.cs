@@ -1,4 +1,3 @@
-using Defiance.DataContainers;
 using System.Collections.Generic;
 
 namespace Archmage

@@ -4,7 +4,6 @@ using Defiance.SaveSystem;
 using System;
 using System.Linq;
 using System.Text;
-using Defiance.DataContainers;
 using Random = Defiance.utility;
 
 namespace Archmage

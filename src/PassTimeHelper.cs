@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 
-using Archmage.DialogueEval;
-using Archmage.GrimoireSystem;
 using Archmage.BuffSystem;
 using Archmage.UI;
 using DG.Tweening;

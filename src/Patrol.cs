@@ -71,13 +71,13 @@ namespace Archmage
         }
 
         /// <summary>
-        /// Warbands travel at speed 2 and stop scheduling on arrival, then attack and return.
+        /// Warbands travel to the town, then attack and return.
         /// IsWarband detects them by the pending TaskAttackTown.
         /// </summary>
         public void SetupAttack(Town destination)
         {
             List<AITask> tasks = new List<AITask>();
-            tasks.Add(new TravelTo(destination, stopScheduling: true, speed: 2));
+            tasks.Add(new TravelTo(destination));
             tasks.Add(new TaskAttackTown(destination));
             tasks.Add(new TravelTo(lair));
             

@@ -1,5 +1,3 @@
-using Defiance.ObjectGroup;
-using Defiance.DataContainer;
 
 namespace Archmage
 {

@@ -223,7 +223,7 @@ namespace Archmage
             relBonus = j.funniness * 3;
 
             report += string.Format("\nRelationship {0}.  Wellbeing {1}", Tag.GoodBadNumber(relBonus),
-                Tag.GoodBadNumber(wbChange, alsoZero: false));
+                Tag.GoodBadNumber(wbChange));
             Wellbeing += wbChange;
             teller.Wellbeing += wbChange;
             teller.Interact(MemoryType.Joke, "Joke " + j.name, this, relBonus);

@@ -25,7 +25,7 @@ namespace Archmage
             if (npc != null && message.IsContent())
             {
                 // For example, an NPC with first name Ada gives the title "From Ada".
-                NPCLetterData letter = new NPCLetterData(npc, $"From {npc.FirstName}", message);
+                NPCLetterData letter = new NPCLetterData(npc, $"From {npc.FirstName}", message, Game.Instance.Now);
                 Game.Instance.letterManager.SendLetterToPlayer(letter);
             }
         }

@@ -3,7 +3,6 @@ namespace Archmage
     using Archmage.Bard.Shared;
     using Archmage.Combat;
     using Archmage.Legacy;
-    using Archmage.Utilities;
     using Defiance;
 
     /// <summary>

@@ -25,7 +25,7 @@ namespace Archmage
         {
             // The tower gets an empty room and the location's coordinates before it is registered.
             var mageTower = new MageTower();
-            mageTower.GetFreeRoom("RoomEmpty");
+            mageTower.GetFreeRoom("RoomEmpty", 0, 0);
             mageTower.X = rootLocation.x;
             mageTower.Y = rootLocation.y;
             MageTowers.Add(mageTower);

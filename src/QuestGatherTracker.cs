@@ -4,7 +4,6 @@ using Defiance.SaveSystem;
 using System.Linq;
 using Archmage.Bard.Shared;
 using Defiance;
-using Defiance.Analytics;
 using QFSW.QC;
 using TMPro;
 using UnityEngine;

@@ -356,7 +356,7 @@ namespace Archmage
 		
 		private static QuestPromptTimeExtension CreateExtensionPrompt()
 		{
-			SkillCheck skillCheck = new SkillCheck(Stat.Persuasion, (float) QuestDateExtensionDC);
+			SkillCheck skillCheck = new SkillCheck(Stat.Persuasion, (float) QuestDateExtensionDC, 0);
 			DialogueOption option = new DialogueOption
 			{
 				skillCheck = skillCheck
@@ -930,7 +930,7 @@ namespace Archmage
 
 					foreach (var buildingType in town.buildingTypes)
 					{
-						Building building = Building.GetBuildingInstance(buildingType, instantiate: true);
+						Building building = Building.GetBuildingInstance(buildingType, useCached: true);
 						if(building.OwnerJobType != jobType)
 							continue;
 
@@ -940,9 +940,9 @@ namespace Archmage
 							continue;
 						}
 
-						// The instance made with instantiate true only serves to read the owner
-						// job; a separate instance is built for the town.
-						building = Building.GetBuildingInstance(buildingType, instantiate: false);
+						// The cached instance only serves to read the owner job; a fresh instance
+						// is built for the town.
+						building = Building.GetBuildingInstance(buildingType, useCached: false);
 						town.ForceBuildBuilding(building, town);
 						targetBuilding = building;
 						break;
@@ -975,7 +975,7 @@ namespace Archmage
 				}
 			}
 			
-			Game.Instance.TravelTo(targetBuilding, includeEncounters: false, includeEffects: false);
+			Game.Instance.TravelTo(targetBuilding, isPassingTime: false);
 		}
 		#endregion
 		

@@ -1,6 +1,5 @@
 using Defiance;
 using Defiance.SaveSystem;
-using ProcGen;
 
 namespace Archmage
 {

@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Archmage.Data;
 using UnityEngine;
 
 namespace Archmage

@@ -269,7 +269,7 @@ public abstract class Reaction : Defiance.SaveSystem.ISaveable
 	{
 		// Needs a non-null target and effects, since both are used without checks.
 		target.Interact( MemoryType.ConversationTopic, GetType().Name, character, reactionEffects.relationshipChange,
-			wellbeingDelta: reactionEffects.wellbeingChange );
+			wellbeingEffect: reactionEffects.wellbeingChange );
 	}
 
 	public virtual ReactionEffectRange GetReactionEffectRange()

@@ -50,15 +50,12 @@ namespace Archmage
             var testResult = character.SkillCheck(Stat.Persuasion, GetDifficulty(), modifier, roll);
 
             var wellBeing = 0;
-            var influence = 0;
             result = testResult.testResult;
-            // Outcomes not listed here leave wellbeing and influence at 0. Only a critical fail
-            // costs influence.
+            // Outcomes not listed here leave wellbeing at 0.
             switch (result)
             {
                 case TestResult.FailCritical:
                     wellBeing = -10;
-                    influence = -5;
                     break;
                 case TestResult.Fail:
                     wellBeing = -5;
@@ -71,7 +68,7 @@ namespace Archmage
                     break;
             }
 
-            target.Interact(MemoryType.Social, "Ask Why", character, wellBeing, influence: influence);
+            target.Interact(MemoryType.Social, "Ask Why", character, wellBeing);
             
             // Only the player sees the result card.
             if (character == Game.Instance.player)

@@ -25,7 +25,7 @@ namespace Archmage
                 target.Visit(building.town, false);
             }
             
-            target.Interact(MemoryType.Attacked, "Attacked", character, violence:true);
+            target.Interact(MemoryType.Attacked, "Attacked", character, 0);
             // A fight scene starts only when the player is involved, and it is passed whichever
             // character is not the player. Attacks between NPCs are only remembered.
             if (character == Game.Instance.player || target == Game.Instance.player)

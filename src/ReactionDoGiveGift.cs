@@ -147,8 +147,8 @@ namespace Archmage
             
             SystemConversation.SetPrimaryConversationText(utility.Choose("I'm sorry, I just cannot accept this.", "Your generosity embarasses me, I cannot accept.", "You are too kind, I cannot accept."));
             // A refusal is still remembered as a gift memory, but with zero relationship,
-            // influence and data.
-            target.Interact(MemoryType.GaveGift, "Refused gift worth "+Tag.Gold(value.ToString("N0"),true), Game.Instance.player, 0, true, influence: 0, data: 0);
+            // wellbeing and payload.
+            target.Interact(MemoryType.GaveGift, "Refused gift worth "+Tag.Gold(value.ToString("N0"),true), Game.Instance.player, 0, true, 0, 0);
             return false;
         }
 

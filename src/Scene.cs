@@ -6,7 +6,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
-using SceneT = Scenes.SceneType;
 
 namespace Archmage
 {

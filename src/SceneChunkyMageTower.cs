@@ -50,7 +50,7 @@ namespace Archmage
 
         private const int towerMaxHeight = 15;
 
-        [GetByTag("MageTowerHUD", null)]
+        [GetByTag("MageTowerHUD")]
         [SerializeField]
         public MageTowerHUD HUD;
 
@@ -188,7 +188,7 @@ namespace Archmage
                 currentFoundationText.text = "Foundation: " + MageTower.GetTowerGrounding();
             }
             UpdateTowerOptions();
-            HUDController.Instance?.SetLocationTitle();
+            HUDController.Instance?.SetLocationTitleToCurrentPlayerLocation();
             InventorySystemWindow.RefreshShowingInventories();
         }
 

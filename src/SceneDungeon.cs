@@ -7,8 +7,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
-using static AbilityEffectHeal;
-using static UISpellSlot;
 using JetBrains.Annotations;
 using static UnityEngine.EventSystems.EventTrigger;
 using Defiance;
@@ -2064,7 +2062,7 @@ namespace Archmage
                 DLogger.Log($"No place to hide treasure. Placing all {items.Count} treasures in the ground inventory.", ProcessTag.View);
                 foreach (Reward treasure in items)
                 {
-                    dungeon.currentCard.inventory.Add(treasure.item, dropItem: true);
+                    dungeon.currentCard.inventory.Add(treasure.item);
                     dungeon.itemPlacement.Add(new(treasure, room, null));
                 }
 
@@ -2099,7 +2097,7 @@ namespace Archmage
                 // If we detected a trap, start disarm encounter - Basically, its not a trap anymore, its just an obstacle
                 case TrapState.Detected:
 
-                    Game.Instance.RunEncounter(new EncounterTrapDisarm(this, roomFeature, wasDetectedOnly: false));
+                    Game.Instance.RunEncounter(new EncounterTrapDisarm(this, roomFeature, isTenFootPoleOnly: false));
                     break;
 
                 // If we haven't run into the trap yet, start encounter depending on if the player has a ten foot pole
@@ -2107,7 +2105,7 @@ namespace Archmage
 
                     if (IsStoppableWithTenFootPole(roomFeature))
                     {
-                        Game.Instance.RunEncounter(new EncounterTrapDisarm(this, roomFeature, wasDetectedOnly: true));
+                        Game.Instance.RunEncounter(new EncounterTrapDisarm(this, roomFeature, isTenFootPoleOnly: true));
                     }
                     else
                     {
@@ -2626,7 +2624,7 @@ namespace Archmage
                 character.Visit(dungeon.lair);
                 Dungeons.CurrentDungeon = dungeon;
                 SystemConversation.SetPrimaryConversationText(character.GreetThePlayer());
-                InteractionTalkMenu.TalkMenu();
+                InteractionTalkMenu.TalkMenu(null);
             }
             else
             {
@@ -2882,7 +2880,7 @@ namespace Archmage
             {
                 // Each feature's click runs as a separate chained action through the sequencer, so
                 // every loot dialog runs in turn.
-                chain.actions.Add(new ActionDelegate(() => rf.OnClick(currentDungeonScene), "rf.OnClick()", isIndependent: true));
+                chain.actions.Add(new ActionDelegate(() => rf.OnClick(currentDungeonScene), "rf.OnClick()"));
             }
 
             Defiance.Sequencer.AddChain(chain);

@@ -2,7 +2,7 @@ using Archmage.Combat;
 using Archmage.Stats;
 using Defiance;
 using Defiance.SaveSystem;
-using DeveloperTools;
+using static Archmage.DeveloperTools;
 
 namespace Archmage;
 

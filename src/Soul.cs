@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Defiance.SaveSystem;
 using UnityEngine;
-using Defiance.IsolatedTools;
 
 namespace Archmage
 {

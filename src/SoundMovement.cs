@@ -1,6 +1,5 @@
 using DarkTonic.MasterAudio;
 using Defiance.SaveSystem;
-using RaceRecordsDatabase;
 using UnityEngine;
 using System.Threading.Tasks;
 

@@ -157,7 +157,7 @@ namespace Archmage
                     buff.stacks,
                     buff.template.HasValue("tooltip") ? buff.template.GetEvaluateValue("tooltip") : null,
                     buff.GetOwnerContext(),
-                    isMinorBuff: true
+                    showStackCount: true
                 );
             }
             
@@ -205,7 +205,7 @@ namespace Archmage
                         level,
                         template.HasValue("tooltip") ? template.GetEvaluateValue("tooltip") : null,
                         buff.GetOwnerContext(),
-                        isMinorBuff: false
+                        showStackCount: false
                     );
                 }
             }

@@ -1,5 +1,4 @@
 using Defiance;
-using Defiance.IsolatedTools;
 using Defiance.SaveSystem;
 using QFSW.QC;
 using System;

@@ -129,7 +129,7 @@ namespace Archmage
 				{
 					_urgency = "cooking";
 				}
-				EventCardManager.QueueEventCard(new EventCardData("Book Complete!", _urgency, string.Format("{0}!", player.currentBook.GetFeatureDescription())));
+				EventCardManager.QueueEventCard(new EventCardData("Book Complete!", _urgency, string.Format("{0}!", player.currentBook.GetFeatureDescription()), EventCardAction.None));
 			}
 		}
 

@@ -10,6 +10,6 @@ namespace Archmage
     [Serializable]
     public class SubjectKnowledgeDefaultData
     {
-        public List<SubjectPanel.SubjectNoun> nouns;
+        public List<UI.SubjectPanel.SubjectNoun> nouns;
     }
 }

@@ -184,7 +184,7 @@ namespace Archmage
                 : answer;
             
             if (tagKeywords)
-                replacedAnswer = TextGen.Instance.ReplaceAndTagKeywords(replacedAnswer, contexts: contexts);
+                replacedAnswer = TextGen.Instance.ReplaceAndTagKeywords(replacedAnswer, "", contexts);
             else
                 replacedAnswer = TextGen.Instance.Replace(replacedAnswer, "", contexts);
             

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Defiance;
-using Defiance.Tilemaps;
 using JetBrains.Annotations;
 using UnityEngine;
 
@@ -64,7 +63,7 @@ namespace Archmage
             List<ITextGenContext> contexts = createResult.contexts;
             string answer = createResult.things.ChooseOne();
 
-            string transformedResponse = TextGen.Instance.ReplaceAndTagKeywords(answer, contexts: contexts.ToArray());
+            string transformedResponse = TextGen.Instance.ReplaceAndTagKeywords(answer, "", contexts.ToArray());
 
             // The repeat check has to run before this inquiry is added to lastSubjectsAsked, or
             // every answer would count as a repeat.
@@ -88,7 +87,7 @@ namespace Archmage
         {
             (List<ITextGenContext> contexts, IEnumerable<string> things) createResult = WhereIsCreatureInternal();
             List<ITextGenContext> contexts = createResult.contexts;
-            return createResult.things.Select(x => TextGen.Instance.Replace(x, contexts: contexts.ToArray()));
+            return createResult.things.Select(x => TextGen.Instance.Replace(x, "", contexts.ToArray()));
         }
 
         /// <summary>

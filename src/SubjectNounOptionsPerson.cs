@@ -343,7 +343,7 @@ namespace Archmage
             SubjectKnowledgeManager subjectKnowledgeManager = Game.Instance.subjectKnowledgeManager;
             // The name keyword is removed first, then relearned under each matching character's
             // id.
-            subjectKnowledgeManager.RemoveKeyword(fullName, SubjectCategory.Person);
+            subjectKnowledgeManager.RemoveKeyword(fullName, SubjectCategory.Person, -1);
 
             List<Character> npcs = Characters.GetByFullName(fullName);
             if (npcs.IsEmpty())

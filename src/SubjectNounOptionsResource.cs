@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Defiance;
-using static SubjectNounOptions;
 
 namespace Archmage
 {

@@ -1,5 +1,3 @@
-using Core.GameEvents;
-using Core.UI;
 using System.Collections.Generic;
 using UnityEngine;
 

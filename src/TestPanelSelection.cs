@@ -1,4 +1,3 @@
-using Core.UI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Defiance;
 using Archmage.NPCs;
-using EntityEvents;
 using Newtonsoft.Json;
 
 namespace Archmage

@@ -1,4 +1,3 @@
-using Defiance.IsolatedTools;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

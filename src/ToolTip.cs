@@ -2,8 +2,6 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Core.GameEvents;
-using Core.UI;
 using Defiance;
 
 namespace Archmage

@@ -1,4 +1,3 @@
-using Core.UI;
 
 namespace Archmage
 {

@@ -105,7 +105,7 @@ namespace Archmage
 
                 // auto accept
                 QuestSystem.Instance.activeQuests ??= new List<Quest>();
-                QuestSystem.Instance.AcceptQuest(quest);
+                QuestSystem.Instance.AcceptQuest(quest, null);
 
                 // move to correct phase
                 QuestPhase startPhase = quest.phases.Where(phase => phase.name == "StartQuest").FirstOrDefault();

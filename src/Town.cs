@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Text;
 using DarkTonic.MasterAudio;
 using Defiance;
-using Defiance.DataContainers;
 using Defiance.SaveSystem;
 using Archmage.Legacy;
 using Archmage.DataStructure;
@@ -622,15 +621,15 @@ namespace Archmage
 
         private void CompleteSneakOut(int roll)
         {
-            var result = Game.Instance.player.SkillCheck(Stat.Stealth, SneakDifficulty, roll: roll);
+            var result = Game.Instance.player.SkillCheck(Stat.Stealth, SneakDifficulty, 0, roll);
 
             var choice = "Success!";
 
             if (result.Fail) choice = "Fail";
 
-            EventCardManager.QueueEventCard(new EventCardData(choice, "stealth", type: EventCardAction.None,
-                display: result.resultString, displaySub: result.total.ToString(), resultLabels: result.resultLabels,
-                displayDifficulty: result.DisplayDifficulty)
+            EventCardManager.QueueEventCard(new EventCardData(choice, "stealth", "", EventCardAction.None, skillCheckResult: true,
+                resultRight: result.resultString, totalRight: result.total.ToString(), resultLeft: result.resultLabels,
+                difficulty: result.DisplayDifficulty)
                 {
                     onClose = SneakOutFinal, payload = result
                 }
@@ -671,9 +670,9 @@ namespace Archmage
 
             if (result.Fail) choice = "Fail";
 
-            EventCardManager.QueueEventCard(new EventCardData(choice, "climb", type: EventCardAction.None,
-                display: result.resultString, displaySub: result.total.ToString(), resultLabels: result.resultLabels,
-                displayDifficulty: result.DisplayDifficulty)
+            EventCardManager.QueueEventCard(new EventCardData(choice, "climb", "", EventCardAction.None, skillCheckResult: true,
+                resultRight: result.resultString, totalRight: result.total.ToString(), resultLeft: result.resultLabels,
+                difficulty: result.DisplayDifficulty)
                 {
                     onClose = ClimbFinal, payload = result
                 }
@@ -2631,7 +2630,7 @@ namespace Archmage
             var popChange = GetPopulationChange();
             var format = popChange == 0 ? "{0}" : "{0} {1}";
             Messenger<string, string>.Broadcast(Events.AddTownStatsStatRow, "Population",
-                string.Format(format, currentPopulation.ToString(), Tag.GoodBadNumberOrNothing(popChange).WrapParentheses()));
+                string.Format(format, currentPopulation.ToString(), Tag.GoodBadNumberOrNothing(popChange, "").WrapParentheses()));
             Messenger<string, string>.Broadcast(Events.AddTownStatsStatRow, "Unrest", unrest.ToString() + "%");
             Messenger<string, string>.Broadcast(Events.AddTownStatsStatRow, "Economy",
                 string.Format("{0} {1}", economy.ToString(), CurrentEconomyStateDescription().WrapParentheses()));

@@ -205,12 +205,10 @@ namespace Archmage
             player.inventory.Remove(typeof(Wood), Constants.townRebuildCostWood);
             player.inventory.Remove(typeof(Stone), Constants.townRebuildCostStone);
 
-            // The gold cost is taken from the selected pocket and may include non-silver coin.
+            // The gold cost is taken from the player's pockets.
             Game.Instance.SpendPockets(
                 Constants.townRebuildCostGold,
-                new SpendDetails() { reason = SpendReason.BuildTown },
-                silverOnly: false,
-                selectedPocket: true
+                new SpendDetails() { reason = SpendReason.BuildTown }
             );
             
             // Refresh menu to get rid of build button (preventing more clicks, spending, etc).

@@ -1,7 +1,6 @@
 using Defiance;
 using Defiance.SaveSystem;
 using System.Collections.Generic;
-using System.Ext;
 using System.Linq;
 using UnityEngine;
 

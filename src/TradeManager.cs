@@ -83,7 +83,7 @@ namespace Archmage
                 }
                 else
                 {
-                    InteractionTalkMenu.TalkMenu();
+                    InteractionTalkMenu.TalkMenu(null);
                 }
             }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Archmage.Bard.Dialogue.DialogueElements;
 using Archmage.Bard.Shared;
 using Defiance;
 using Defiance.SaveSystem;
@@ -69,13 +68,12 @@ namespace Archmage
 			//map each field to a column in the excel
 			reader.mapping = new List<FieldMap>()
 				{
-					new FieldMap("TraitType", "traitType", mandatory: true),
-					new FieldMap("DataType", "dataType", mandatory: true),
-					new FieldMap("Description", "description", mandatory: false),
+					new FieldMap("TraitType", "traitType"),
+					new FieldMap("DataType", "dataType"),
+					new FieldMap("Description", "description"),
 				};
 
-			// Rows that fail validation are rejected. That includes a missing Description, even
-			// though its column mapping is marked optional.
+			// Rows that fail validation are rejected, including those without a Description.
 			reader.RowValidator = ValidateExcelRow;;
 			reader.ReadAndParseExcel("Data/TraitDescriptions");
 			
@@ -300,33 +298,33 @@ namespace Archmage
 		protected virtual List<ReactionBranch> GetReactionTree()
 		{
 			return new List<ReactionBranch>(){
-				Trait.ListenTo( Ask.Info ).If( ( Reaction r ) => ( r as ReactionAskInfo ).question == ReactionAskInfo.Question.Birthday ).AndReactBy( Tell.Birthday ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
-				Trait.ListenTo( Ask.Info ).If( ( Reaction r ) => ( r as ReactionAskInfo ).question == ReactionAskInfo.Question.Family ).AndReactBy( Tell.Family ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
-				Trait.ListenTo( Ask.Info ).If( ( Reaction r ) => ( r as ReactionAskInfo ).question == ReactionAskInfo.Question.FavoriteFood ).AndReactBy( Tell.FavoriteFood ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
-				Trait.ListenTo( Ask.Info ).If( ( Reaction r ) => ( r as ReactionAskInfo ).question == ReactionAskInfo.Question.Job ).AndReactBy( Tell.Job ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
-				Trait.ListenTo( Ask.Info ).If( ( Reaction r ) => ( r as ReactionAskInfo ).question == ReactionAskInfo.Question.ReasonHere ).AndReactBy( Tell.ReasonHere ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
-				Trait.ListenTo( Ask.Info ).If( ( Reaction r ) => ( r as ReactionAskInfo ).question == ReactionAskInfo.Question.Reputation ).AndReactBy( Tell.Reputation ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
-				Trait.ListenTo( Ask.Info ).If( ( Reaction r ) => ( r as ReactionAskInfo ).question == ReactionAskInfo.Question.Skills ).AndReactBy( Tell.Skills ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
+				Trait.ListenTo( Ask.Info ).If( ( Reaction r ) => ( r as ReactionAskInfo ).question == ReactionAskInfo.Question.Birthday ).AndReactBy( Tell.Birthday ).WithImpetus( 10f, 10f ),
+				Trait.ListenTo( Ask.Info ).If( ( Reaction r ) => ( r as ReactionAskInfo ).question == ReactionAskInfo.Question.Family ).AndReactBy( Tell.Family ).WithImpetus( 10f, 10f ),
+				Trait.ListenTo( Ask.Info ).If( ( Reaction r ) => ( r as ReactionAskInfo ).question == ReactionAskInfo.Question.FavoriteFood ).AndReactBy( Tell.FavoriteFood ).WithImpetus( 10f, 10f ),
+				Trait.ListenTo( Ask.Info ).If( ( Reaction r ) => ( r as ReactionAskInfo ).question == ReactionAskInfo.Question.Job ).AndReactBy( Tell.Job ).WithImpetus( 10f, 10f ),
+				Trait.ListenTo( Ask.Info ).If( ( Reaction r ) => ( r as ReactionAskInfo ).question == ReactionAskInfo.Question.ReasonHere ).AndReactBy( Tell.ReasonHere ).WithImpetus( 10f, 10f ),
+				Trait.ListenTo( Ask.Info ).If( ( Reaction r ) => ( r as ReactionAskInfo ).question == ReactionAskInfo.Question.Reputation ).AndReactBy( Tell.Reputation ).WithImpetus( 10f, 10f ),
+				Trait.ListenTo( Ask.Info ).If( ( Reaction r ) => ( r as ReactionAskInfo ).question == ReactionAskInfo.Question.Skills ).AndReactBy( Tell.Skills ).WithImpetus( 10f, 10f ),
 				
-				Trait.ListenTo( Ask.Interest ).AndReactBy( Tell.Interest ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
+				Trait.ListenTo( Ask.Interest ).AndReactBy( Tell.Interest ).WithImpetus( 10f, 10f ),
 				
-				Trait.ListenTo( Ask.InterestDetail ).AndReactBy( Tell.InterestDetail ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f )
+				Trait.ListenTo( Ask.InterestDetail ).AndReactBy( Tell.InterestDetail ).WithImpetus( 10f, 10f )
 					.AndReactBy( Tell.InterestDetail ).WithOdds(50f)
 					.AndReactBy( Tell.InterestDetail ).WithOdds(50f)
 					.AndReactBy( Tell.InterestDetail ).WithOdds(50f)
 					.AndReactBy( Tell.InterestDetail ).WithOdds(50f)
 					.AndReactBy( Tell.InterestDetail ).WithOdds(50f),
 				
-				Trait.ListenTo( Ask.Job ).AndReactBy( Tell.Job ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
+				Trait.ListenTo( Ask.Job ).AndReactBy( Tell.Job ).WithImpetus( 10f, 10f ),
 				Trait.ListenTo( Ask.Job ).IfNoRecent( Ask.Job ).From( Anybody ).To( Them ).AndReactBy( Ask.Job ).AndWait( null ),
-				Trait.ListenTo( Ask.JobOpinion ).AndReactBy( Tell.JobOpinion ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
-				Trait.ListenTo( Ask.News ).AndReactBy( Ask.EventKnow ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
+				Trait.ListenTo( Ask.JobOpinion ).AndReactBy( Tell.JobOpinion ).WithImpetus( 10f, 10f ),
+				Trait.ListenTo( Ask.News ).AndReactBy( Ask.EventKnow ).WithImpetus( 10f, 10f ),
 				
-				Trait.ListenTo( Ask.Secret ).If( r => r.target.relationships[r.character].IsBestFriend( ) ).AndReactBy( Tell.Secret ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
-				Trait.ListenTo( Ask.Secret ).If( r => !r.target.relationships[r.character].IsBestFriend( ) ).AndReactBy( Tell.No ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ).AndReactBy( Ask.Why ),
-				Trait.ListenTo( Ask.Secret ).If( r => r.target.relationships[r.character].IsEnemy ).AndReactBy( Tell.No ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ).AndReactBy( Tell.Insult ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
+				Trait.ListenTo( Ask.Secret ).If( r => r.target.relationships[r.character].IsBestFriend( ) ).AndReactBy( Tell.Secret ).WithImpetus( 10f, 10f ),
+				Trait.ListenTo( Ask.Secret ).If( r => !r.target.relationships[r.character].IsBestFriend( ) ).AndReactBy( Tell.No ).WithImpetus( 10f, 10f ).AndReactBy( Ask.Why ),
+				Trait.ListenTo( Ask.Secret ).If( r => r.target.relationships[r.character].IsEnemy ).AndReactBy( Tell.No ).WithImpetus( 10f, 10f ).AndReactBy( Tell.Insult ).WithImpetus( 10f, 10f ),
 
-				Trait.ListenTo( Ask.Wellbeing ).AndReactBy( Tell.Wellbeing ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ).AndReactBy( Tell.RecentMemory ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
+				Trait.ListenTo( Ask.Wellbeing ).AndReactBy( Tell.Wellbeing ).WithImpetus( 10f, 10f ).AndReactBy( Tell.RecentMemory ).WithImpetus( 10f, 10f ),
 				Trait.ListenTo( Ask.Wellbeing ).IfNoRecent( Ask.Wellbeing ).From( Anybody ).To( Them ).AndReactBy( Ask.Wellbeing ).AndWait( null ),
 				
 				Trait.ListenTo( Ask.Why ).If( ( Reaction r ) => ( r as ReactionAskWhyAction ).result == TestResult.FailCritical )
@@ -356,7 +354,7 @@ namespace Archmage
 				Trait.ListenTo( Tell.Compliment ).If( ( Reaction r ) => ( r as ReactionTellCompliment ).result == TestResult.Success )
 					.AndReactBy( Tell.Thanks ).AdjustEmotion(Emotion.Happy, +20),
 				Trait.ListenTo( Tell.Compliment ).If( ( Reaction r ) => ( r as ReactionTellCompliment ).result == TestResult.SuccessCritical )
-					.AndReactBy( Tell.Thanks ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ).AndReactBy( Tell.Compliment ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f )
+					.AndReactBy( Tell.Thanks ).WithImpetus( 10f, 10f ).AndReactBy( Tell.Compliment ).WithImpetus( 10f, 10f )
 					.AdjustEmotion(Emotion.Happy, +30),
 				
 				Trait.ListenTo( Ask.EventDetail ).AndReactBy( Tell.EventDetail ),
@@ -398,17 +396,17 @@ namespace Archmage
 				Trait.ListenTo( Tell.Job ).AndReactBy( Ask.JobOpinion ).AndWait( null ),
 				
 				Trait.ListenTo( Tell.No ).IfRightAfter( Ask.EventKnow ).From( Anybody ).To( Them )
-					.AndReactBy( Tell.EventOpinion ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f )
+					.AndReactBy( Tell.EventOpinion ).WithImpetus( 10f, 10f )
 					.AndReactBy( Ask.EventOpinion ).AndWait( null ),
 				
-				Trait.ListenTo( Tell.Secret ).If(r => !r.target.relationships[r.character].IsEnemy ).AndReactBy( Tell.Sympathy ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
+				Trait.ListenTo( Tell.Secret ).If(r => !r.target.relationships[r.character].IsEnemy ).AndReactBy( Tell.Sympathy ).WithImpetus( 10f, 10f ),
 				Trait.ListenTo( Tell.Secret ).If(r => !r.target.relationships[r.character].IsCasualFriend() )
 						.AndReactBy( Ask.Why ),
 				Trait.ListenTo( Tell.Secret ).If( r => r.target.relationships[r.character].IsEnemy ).AndReactBy( Tell.Insult ).WithImpetus( 10f, 10f ),
 				
 				ListenTo(Tell.StopTopic).IfRightAfter(Tell.Apology).From(Me).To(Them).Not().AndReactBy(Tell.Apology).AndWait(),
 
-				Trait.ListenTo( Tell.Sympathy ).AndReactBy( Tell.Thanks ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
+				Trait.ListenTo( Tell.Sympathy ).AndReactBy( Tell.Thanks ).WithImpetus( 10f, 10f ),
 				
 				Trait.ListenTo( Tell.Thanks ).AndWait( Exclaim.Pleasure ),
 				
@@ -418,16 +416,16 @@ namespace Archmage
 				
 				Trait.ListenTo( Tell.Why ).IfRightAfter( Ask.Why ).From( Anybody ).To( Them ).IfRightAfter( Tell.Wellbeing ).To( Anybody ).IfDeliveryWellbeingIs( Bad ).AndReactBy( Tell.Sympathy ),
 				
-				Trait.ListenTo( Tell.Yes ).IfRightAfter( Ask.EventKnow ).From( Anybody ).To( Them ).AndReactBy( Ask.EventOpinion ).AndWait( null ).AndReactBy( Tell.EventOpinion ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
-				Trait.ListenTo( Ask.EventKnow ).AndReactBy( Tell.EventOpinion ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
+				Trait.ListenTo( Tell.Yes ).IfRightAfter( Ask.EventKnow ).From( Anybody ).To( Them ).AndReactBy( Ask.EventOpinion ).AndWait( null ).AndReactBy( Tell.EventOpinion ).WithImpetus( 10f, 10f ),
+				Trait.ListenTo( Ask.EventKnow ).AndReactBy( Tell.EventOpinion ).WithImpetus( 10f, 10f ),
 
-				Trait.ListenTo( Ask.EventOpinion ).AndReactBy( Tell.EventOpinion ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ),
+				Trait.ListenTo( Ask.EventOpinion ).AndReactBy( Tell.EventOpinion ).WithImpetus( 10f, 10f ),
 				
 				Trait.ListenTo( Trait.Do.Enter ).To( Anybody ).If( (Character me, Character other)=>{ return SystemConversation.Instance.IsCharacterWorker( me );} )
 					.AndReactBy( Tell.Greet ).AndReactBy( Ask.EventOpinion ).AndWait( null ),
 				
-				Trait.ListenTo( Tell.Greet ).From(ActorType.Player).IfRightAfter( Tell.Greet ).Not().AndReactBy( Tell.Greet ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ).AndWait( null ),
-				Trait.ListenTo( Tell.Greet ).From(ActorType.Player).IfRightAfter( Tell.Greet ).AndReactBy( Ask.EventKnow ).WithImpetus( adjustment: 10f, additiveMultiplier: 10f ).AndWait( null ),
+				Trait.ListenTo( Tell.Greet ).From(ActorType.Player).IfRightAfter( Tell.Greet ).Not().AndReactBy( Tell.Greet ).WithImpetus( 10f, 10f ).AndWait( null ),
+				Trait.ListenTo( Tell.Greet ).From(ActorType.Player).IfRightAfter( Tell.Greet ).AndReactBy( Ask.EventKnow ).WithImpetus( 10f, 10f ).AndWait( null ),
 				
 				Trait.ListenTo( Tell.Greet ).If( (Character me, Character other)=>{ return me==Game.Instance.player && (other.GetRelationship(me)?.IsBestFriend() ?? false);} ).IfNoRecent( Tell.Greet )
 					// Player is best friend

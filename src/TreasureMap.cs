@@ -63,7 +63,8 @@ namespace Archmage
             var notice = new EventCardData(
                 $"Information on {GetRealQuestItem(questItem)}!",
                 Stat.Scholarship.ToString(),
-                GetMapDescription());
+                GetMapDescription(),
+                EventCardAction.None);
             EventCardManager.QueueEventCard(notice);
             Game.Instance.Notice("Location added to your map.");
         }

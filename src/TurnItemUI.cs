@@ -1,6 +1,5 @@
 using System;
 using Archmage.DataStructure;
-using Combat;
 using Defiance;
 using TMPro;
 using UnityEngine;

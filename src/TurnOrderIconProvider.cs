@@ -1,7 +1,6 @@
 using Archmage.DataStructure;
 using Defiance;
 using UnityEngine;
-using Combat;
 using Archmage.Combat;
 
 namespace Archmage

@@ -1,4 +1,3 @@
-using DataStructure;
 using Defiance;
 using UnityEngine;
 

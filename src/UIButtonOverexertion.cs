@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Archmage.Combat;
 using Archmage.DataStructure;
-using Combat;
 using Defiance;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using Archmage.Combat;
-using Combat;
 using Defiance;
 
 namespace Archmage

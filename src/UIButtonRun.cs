@@ -1,7 +1,6 @@
 using Archmage.Combat;
 using Archmage.DataStructure;
 using Archmage.UI;
-using Combat;
 using Defiance;
 using System;
 using System.Collections.Generic;

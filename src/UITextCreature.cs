@@ -1,5 +1,4 @@
 using Archmage.Creatures;
-using Archmage.UI.Creature;
 using Defiance;
 using System.Text;
 

@@ -1,6 +1,5 @@
 using System;
 using Archmage.DataStructure;
-using Archmage.GrimoireSystem;
 using System.Threading.Tasks;
 
 namespace Archmage

@@ -1,7 +1,6 @@
 using System;
 using Archmage.DataStructure;
 using System.Threading.Tasks;
-using Archmage.GrimoireSystem;
 
 namespace Archmage
 {

@@ -1,7 +1,6 @@
 using System;
 using Defiance;
 using Defiance.SaveSystem;
-using System.Ext;
 using UnityEngine;
 
 namespace Archmage

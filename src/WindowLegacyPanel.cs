@@ -99,7 +99,7 @@ namespace Archmage {
     /// Scores use "N0", e.g. 1234567 shows as "1,234,567" under an en-US culture.
     /// </summary>
     private void ShowLegacyDetails(LegacyPayload legacyPayload) {
-      mainCharacterInfo.Initialize(legacyPayload.character);
+      mainCharacterInfo.Initialize(legacyPayload.character, null);
       textLegacyValue.text = legacyPayload.legacyScore.ToString("N0");
       textRenownValue.text = legacyPayload.renownScore.ToString("N0");
       textAffluenceValue.text = legacyPayload.affluenceScore.ToString("N0");

@@ -1,6 +1,5 @@
 using System;
 using Defiance;
-using Defiance.IsolatedTools;
 using TMPro;
 using UnityEngine;
 

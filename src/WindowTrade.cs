@@ -983,10 +983,10 @@ namespace Archmage
             
             EventCardManager.QueueEventCard(new EventCardData(title, outcomeResult, resultText,
                                                               EventCardAction.None, null,
-                                                              addResult: true, 
-                                                              resultText: testResult.resultString,
-                                                              resultValue: testResult.total.ToString(),
-                                                              resultLabels: testResult.resultLabels,
+                                                              skillCheckResult: true, 
+                                                              resultRight: testResult.resultString,
+                                                              totalRight: testResult.total.ToString(),
+                                                              resultLeft: testResult.resultLabels,
                                                               difficulty: testResult.DisplayDifficulty));
 
             response += " " + string.Format(offerlines.ChooseOne(), deal.GetTotal());

@@ -1,9 +1,7 @@
-using Defiance.DataContainers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using Archmage.Data;
 using Archmage.GameSaveSystems;
 using Defiance;
 using Defiance.SaveSystem;

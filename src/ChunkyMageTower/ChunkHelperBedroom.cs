@@ -145,7 +145,7 @@ namespace Archmage.ChunkyMageTower {
         /// </summary>
         private bool IsHealerInRangeOfLocation(Location location) {
             var locations = new List<Location> {location.GetTopLevelLocation()};
-            locations.AddRange(Game.Instance.world.GetLocationsInRange(location));
+            locations.AddRange(Game.Instance.world.GetLocationsInRange(location, Constants.MaxDistanceFromMageTowerToSearchForNearbyTown));
 
             foreach (var loc in locations) {
                 if (loc.Have(Facts.buildings) && loc.Buildings.ContainsType(typeof(Healer))) {

@@ -129,7 +129,7 @@ namespace Archmage.ChunkyMageTower {
         /// </summary>
         private bool IsFoodAvailable(MageTower tower) {
             var currentLocation = Game.Instance.player.currentLocation;
-            var currentLocationTowns = Game.Instance.world.GetTownsByHexDistance(currentLocation);
+            var currentLocationTowns = Game.Instance.world.GetTownsByHexDistance(currentLocation, Constants.MaxDistanceFromMageTowerToSearchForNearbyTown);
             var hasInn = currentLocationTowns.Any(x => x.IsBuildingPresent(BuildingType.Inn));
             if (hasInn) {
                 return true;
@@ -150,7 +150,7 @@ namespace Archmage.ChunkyMageTower {
                     continue;
                 }
 
-                var towns = Game.Instance.world.GetTownsByHexDistance(otherLocationObject);
+                var towns = Game.Instance.world.GetTownsByHexDistance(otherLocationObject, Constants.MaxDistanceFromMageTowerToSearchForNearbyTown);
                 hasInn = towns.Any(x => x.IsBuildingPresent(BuildingType.Inn));
                 if (hasInn) {
                     return true;
@@ -167,7 +167,7 @@ namespace Archmage.ChunkyMageTower {
         private List<DineInData> GetDineInOptions(MageTower tower) {
             LoadData();
             var currentLocation = Game.Instance.player.currentLocation;
-            var townsAround = Game.Instance.world.GetTownsByHexDistance(currentLocation);
+            var townsAround = Game.Instance.world.GetTownsByHexDistance(currentLocation, Constants.MaxDistanceFromMageTowerToSearchForNearbyTown);
             var dineInData = new List<DineInData>();
             foreach (var town in townsAround) {
                 dineInData.AddRange(GetDiningOptionsForTown(town));
@@ -187,7 +187,7 @@ namespace Archmage.ChunkyMageTower {
                     continue;
                 }
 
-                var towns = Game.Instance.world.GetTownsByHexDistance(otherLocationObject)
+                var towns = Game.Instance.world.GetTownsByHexDistance(otherLocationObject, Constants.MaxDistanceFromMageTowerToSearchForNearbyTown)
                     .Where(x => x.IsBuildingPresent(BuildingType.Inn))
                     .ToList();
                 foreach (var town in towns) {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Defiance;
 using JetBrains.Annotations;
-using SharedEvents;
 using UnityEngine;
 
 namespace Archmage.ChunkyMageTower

@@ -1,6 +1,5 @@
 using System;
 using Archmage.ChunkyMageTower;
-using SharedEvents;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Actor_Components;
 
 namespace Archmage.ChunkyMageTower
 {

@@ -1,4 +1,3 @@
-using Actor_Components;
 using UnityEngine;
 
 namespace Archmage.ChunkyMageTower

@@ -2,7 +2,6 @@ using Archmage;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SharedEvents;
 using UnityEngine;
 
 namespace Archmage.ChunkyMageTower

@@ -3,8 +3,6 @@ using System.Linq;
 using Archmage;
 using Code.UI.MageTowerUI;
 using Defiance;
-using QuestSystem;
-using SharedEvents;
 using UnityEngine;
 using UnityEngine.UI;
 

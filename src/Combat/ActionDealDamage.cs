@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Archmage.Combat;
 using Archmage.DataStructure;
-using Archmage.Util;
 using Defiance;
 using UnityEngine;
 

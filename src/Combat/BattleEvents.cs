@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Archmage.DataStructure;
-using static Archmage.DataStructure.Events;
 
 namespace Archmage.Combat
 {

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Archmage.DataStructure;
-using Archmage.DataStructure.Lookups;
-using Archmage.Util;
 using Defiance;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Archmage.Data.Triggers;
 using Archmage.DataStructure;
 using Defiance;
 using UnityEngine;

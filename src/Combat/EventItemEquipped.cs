@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Archmage.DataStructure;
 using UnityEngine;
-using static Archmage.DataStructure.Events;
 
 namespace Archmage.Combat
 {

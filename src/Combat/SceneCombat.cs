@@ -8,14 +8,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using Archmage.Legacy;
 using QFSW.QC;
-using Archmage.SaveVersionProcessing;
 using Archmage.Combat.UI;
 using Archmage.DataStructure;
 using Archmage.UI;
 using Archmage.UI.Transition;
 using Defiance;
-using Defiance.UI;
-using Defiance.Spatial.Geometry;
 using Steamworks;
 
 namespace Archmage.Combat {
@@ -563,7 +560,7 @@ namespace Archmage.Combat {
             // Clears graphics left from any earlier battle before the grid is rebuilt.
             GraphicBattleObjectManager.DisposeInstances();
 
-            uiGridController.Initialize(gridDimensions.x, gridDimensions.y);
+            uiGridController.Initialize(gridDimensions.x, gridDimensions.y, 1);
             bool isDaytime = Game.Instance.Now.IsSunUp();
             // Day or night art is chosen from the in-game clock at battle start only.
             SetBackgroundImage(isDaytime ? battle.terrain.backgroundImage : battle.terrain.backgroundNightImage);

@@ -34,7 +34,7 @@ namespace Archmage.Combat
             spellNameText.text = template.GetName();
 
             Context ownerContext = spell.GetOwnerContext();
-            Setup(ownerContext: ownerContext);
+            Setup(null, ownerContext);
             
             evaluateValueTooltip = template.GetEvaluateValue("tooltip");
         }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using QFSW.QC;
 using Defiance;
-using Defiance.DataContainers;
 using Archmage.DataStructure;
 
 namespace Archmage.Combat

@@ -1,7 +1,6 @@
 using System;
 using Defiance;
 using Archmage.BuffSystem;
-using Archmage.SeasonPass;
 using SquirrelNoise5;
 using System.Collections.Generic;
 using Archmage.GameSaveSystems;
@@ -60,7 +59,7 @@ namespace Archmage.Creatures
         public static implicit operator ItemOrService(Creature c)
         {
             int price = 100;
-            return new ItemOrService(c.raceTemplate.Name + " ''", "BUY_ANIMAL", price) { payload = c };
+            return new ItemOrService(c.raceTemplate.Name + " ''", "BUY_ANIMAL", price, 0) { payload = c };
         }
 
         [SerializeField]
@@ -144,13 +143,13 @@ namespace Archmage.Creatures
             foreach (var templateId in constantBuffTemplates)
             {
                 Buff newBuff = Buff.CreateFromTemplateId(templateId);
-                constantBuffManager.AddBuff(newBuff, applyBuff: false);
+                constantBuffManager.AddBuff(newBuff, doOnApplyEffects: false, removeBuffsOfSameType: true);
             }
 
             foreach (var templateId in mountBuffTemplates)
             {
                 Buff newBuff = Buff.CreateFromTemplateId(templateId);
-                mountedBuffManager.AddBuff(newBuff, applyBuff: false);
+                mountedBuffManager.AddBuff(newBuff, doOnApplyEffects: false, removeBuffsOfSameType: true);
             }
         }
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Archmage.BuffSystem;
 using Defiance;
-using Defiance.SpreadFlex.RichHighlightableText;
-using Defiance.VPL;
 using JetBrains.Annotations;
 using QFSW.QC;
 using UnityEngine;

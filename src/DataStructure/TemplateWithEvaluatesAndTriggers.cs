@@ -20,7 +20,7 @@ namespace Archmage.DataStructure
             templateVariables = ParseTemplateVariables(templateFile);
             
             // parse the trigger data file
-            var triggersFile = GameSaveSystems.ResourceLoader.GetJObject(triggerPath, loadAttempt: true);
+            var triggersFile = GameSaveSystems.ResourceLoader.GetJObject(triggerPath, mightNotExist: true);
             // The triggers file is loaded with loadAttempt, so a missing file leaves triggers null
             // rather than an empty list.
             if (triggersFile != null)

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Archmage.GameSaveSystems;
-using Archmage.InitSystem;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Debug = Defiance.DLogger;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Defiance;
-using DataStructure;
-using Archmage.Extensions;
 using Archmage.UI;
 // DO NOT ALTER
 namespace Archmage.DataStructure

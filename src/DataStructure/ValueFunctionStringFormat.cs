@@ -4,8 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Defiance;
-using DataStructure;
-using Archmage.Extensions;
 using Archmage;
 // DO NOT ALTER
 namespace Archmage.DataStructure

@@ -5,8 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Defiance;
-using DataStructure;
-using Archmage.Extensions;
 using Archmage;
 // DO NOT ALTER
 namespace Archmage.DataStructure

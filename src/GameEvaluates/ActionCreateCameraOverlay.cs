@@ -25,7 +25,7 @@ namespace Archmage.GameEvaluates
 
             // Camera.main is null when no camera is tagged MainCamera. The overlay call is not
             // awaited.
-            CameraVFXOverlay.Create(Camera.main, path);
+            CameraVFXOverlay.Create(Camera.main, path, 1f);
         }
 
 		public override string GetTypeName()

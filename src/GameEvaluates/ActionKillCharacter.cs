@@ -26,7 +26,7 @@ namespace Archmage.GameEvaluates
             // context must be able to supply ValueFunctionMyGame.
             var game = await triggerContext.Get<ValueFunctionMyGame, Game>();
             WorldDate worldDate = game.Now;
-            characterToKill.Die(worldDate);
+            characterToKill.Die(worldDate, "Died.");
         }
 
         public override string GetTypeName()

@@ -1,6 +1,5 @@
 using QFSW.QC;
 using Archmage.DataStructure;
-using Archmage.Data;
 
 // we suppress the warning to not await when using async, this is because we don't 
 // need to await the task, as we don't need to wait for it to finish

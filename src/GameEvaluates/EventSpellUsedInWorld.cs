@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Archmage.Combat;
 using Archmage.DataStructure;
-using Archmage.Definition;
 
 namespace Archmage.GameEvaluates
 {

@@ -168,7 +168,7 @@ namespace Archmage.GameSaveSystems
                     // the "as" cast and is skipped without an error.
                     var action = EvaluateParser.ParseEval(startupActionObj) as ActionEvaluate;
                     if (action != null)
-                        await action.Execute();
+                        await action.Execute(new Context(null, "StartupActions"));
                 }
             }
         }

@@ -42,45 +42,45 @@ namespace Archmage.GameSaveSystems
             
             // The steps run in the order they are added, and each label is the progress text for
             // its step. The first three only wait.
-            queue.Add(() => { return gl.FakeDelay(delay: 100); } , actionName: "Warming Up CPU");
-            queue.Add(() => { return gl.FakeDelay(delay: 400); } , actionName: "Inspiring RAM");
-            queue.Add(() => { return gl.FakeDelay(delay: 200); } , actionName: "Checking Pixel Morale");
+            queue.Add(() => { return gl.FakeDelay(delay: 100); } , message: "Warming Up CPU");
+            queue.Add(() => { return gl.FakeDelay(delay: 400); } , message: "Inspiring RAM");
+            queue.Add(() => { return gl.FakeDelay(delay: 200); } , message: "Checking Pixel Morale");
             // Clearing happens before any load step, so systems loaded later never mix with data
             // from the last session.
-            queue.Add(() => { return gl.DisposePreviousGame(); } , actionName: "Early Disposal");
-            queue.Add(() => { return gl.LoadBuffsManagers(); } , actionName: "Loading Buffs Managers");
-            queue.Add(() => { return gl.LoadInventories(); } , actionName: "Loading Inventories");
-            queue.Add(() => { return gl.LoadStatsManagers(); } , actionName: "Loading Stats Managers");
-            queue.Add(() => { return gl.LoadCreatures(); } , actionName: "Loading Creatures");
+            queue.Add(() => { return gl.DisposePreviousGame(); } , message: "Early Disposal");
+            queue.Add(() => { return gl.LoadBuffsManagers(); } , message: "Loading Buffs Managers");
+            queue.Add(() => { return gl.LoadInventories(); } , message: "Loading Inventories");
+            queue.Add(() => { return gl.LoadStatsManagers(); } , message: "Loading Stats Managers");
+            queue.Add(() => { return gl.LoadCreatures(); } , message: "Loading Creatures");
             // The main save file loads after creatures and stats managers but before the steps
             // that read towers, dungeons and legacies.
-            queue.Add(() => { return gl.Start(); },  actionName: "Loading the game save file");
-            queue.Add(() => { return gl.LoadGameStatsTracker(); }, actionName: "Loading Game Stats Tracker");
-            queue.Add(() => { return gl.LoadSpells(); }, actionName: "Loading Spells");
-            queue.Add(() => { return gl.LoadMageTowers(); }, actionName: "Loading Mage Towers");
-            queue.Add(() => { return gl.LoadTowerPlaylists(); }, actionName: "Loading Tower Playlists");
-            queue.Add(() => { return gl.ParseDungeons(); }, actionName: "Parsing Dungeons");
-            queue.Add(() => { return gl.LoadLegacyManager(); }, actionName: "Loading Legacy Manager");
-            queue.Add(() => { return gl.LoadLegacyActivityManager(); }, actionName: "Loading Legacy Activity Manager");
-            queue.Add(() => { return gl.LoadRivalLegacyManagers(); }, actionName: "Loading Rival Legacy Managers");
-            queue.Add(() => { return gl.LoadTopicTrackers(); }, actionName: "Loading Topic Trackers");
+            queue.Add(() => { return gl.Start(); },  message: "Loading the game save file");
+            queue.Add(() => { return gl.LoadGameStatsTracker(); }, message: "Loading Game Stats Tracker");
+            queue.Add(() => { return gl.LoadSpells(); }, message: "Loading Spells");
+            queue.Add(() => { return gl.LoadMageTowers(); }, message: "Loading Mage Towers");
+            queue.Add(() => { return gl.LoadTowerPlaylists(); }, message: "Loading Tower Playlists");
+            queue.Add(() => { return gl.ParseDungeons(); }, message: "Parsing Dungeons");
+            queue.Add(() => { return gl.LoadLegacyManager(); }, message: "Loading Legacy Manager");
+            queue.Add(() => { return gl.LoadLegacyActivityManager(); }, message: "Loading Legacy Activity Manager");
+            queue.Add(() => { return gl.LoadRivalLegacyManagers(); }, message: "Loading Rival Legacy Managers");
+            queue.Add(() => { return gl.LoadTopicTrackers(); }, message: "Loading Topic Trackers");
             // Hookup runs only after every system has loaded, because it links objects across
             // those systems.
-            queue.Add(() => { return gl.PostLoadingHookup(); }, actionName: "Hooking Things Up");
-            queue.Add(() => { return gl.PostLoadingDataCleanup(); }, actionName: "Cleaning up bad data");
+            queue.Add(() => { return gl.PostLoadingHookup(); }, message: "Hooking Things Up");
+            queue.Add(() => { return gl.PostLoadingDataCleanup(); }, message: "Cleaning up bad data");
             // These steps only wait about 10 ms each, while reusing the same progress label.
-            queue.Add(() => { return gl.ParseNothing(); }, actionName: "Hooking Things Up");
-            queue.Add(() => { return gl.ParseNothing(); }, actionName: "Hooking Things Up");
-            queue.Add(() => { return gl.ParseNothing(); }, actionName: "Hooking Things Up");
-            queue.Add(() => { return gl.ParseNothing(); }, actionName: "Hooking Things Up");
-            queue.Add(() => { return gl.ParseNothing(); }, actionName: "Hooking Things Up");
-            queue.Add(() => { return gl.ParseNothing(); }, actionName: "Hooking Things Up");
-            queue.Add(() => { return gl.ParseNothing(); }, actionName: "Hooking Things Up");
-            queue.Add(() => { return gl.ParseNothing(); }, actionName: "Hooking Things Up");
-            queue.Add(() => { return gl.ParseNothing(); }, actionName: "Hooking Things Up");
-            queue.Add(() => { return gl.ParseNothing(); }, actionName: "Hooking Things Up");
+            queue.Add(() => { return gl.ParseNothing(); }, message: "Hooking Things Up");
+            queue.Add(() => { return gl.ParseNothing(); }, message: "Hooking Things Up");
+            queue.Add(() => { return gl.ParseNothing(); }, message: "Hooking Things Up");
+            queue.Add(() => { return gl.ParseNothing(); }, message: "Hooking Things Up");
+            queue.Add(() => { return gl.ParseNothing(); }, message: "Hooking Things Up");
+            queue.Add(() => { return gl.ParseNothing(); }, message: "Hooking Things Up");
+            queue.Add(() => { return gl.ParseNothing(); }, message: "Hooking Things Up");
+            queue.Add(() => { return gl.ParseNothing(); }, message: "Hooking Things Up");
+            queue.Add(() => { return gl.ParseNothing(); }, message: "Hooking Things Up");
+            queue.Add(() => { return gl.ParseNothing(); }, message: "Hooking Things Up");
 
-            queue.Add(() => { return gl.ParseNothing(); }, actionName: "Hooking Things Up done");
+            queue.Add(() => { return gl.ParseNothing(); }, message: "Hooking Things Up done");
             return gl;
         }
 
@@ -97,7 +97,7 @@ namespace Archmage.GameSaveSystems
         {
             await Task.Delay(millisecondsDelay: 10);
             // This call is synchronous, so its cost falls inside this one step.
-            GameSaveSystem.Load(savePath: savePath, saveFolder: saveFolder, updateFileName: updateFileName);
+            GameSaveSystem.Load(basePath: savePath, folderName: saveFolder, updateFileName: updateFileName);
         }
 
         private async Task DisposePreviousGame()
@@ -156,7 +156,7 @@ namespace Archmage.GameSaveSystems
             {
                 // The tower file is optional. If it is missing, towers stay as DisposeAll left
                 // them.
-                MageTowers.Load(JSONSaveData: await File.ReadAllTextAsync(path: mageTowersFilePath));
+                MageTowers.Load(json: await File.ReadAllTextAsync(path: mageTowersFilePath));
             }
         }
 
@@ -167,7 +167,7 @@ namespace Archmage.GameSaveSystems
             var spellsFilePath = $"{savePath}{saveFolder}{GameSaveSystem.SpellsFile}";
             if (File.Exists(path: spellsFilePath) == true)
             {
-                Spells.Load(JSONSaveData: await File.ReadAllTextAsync(path: spellsFilePath));
+                Spells.Load(json: await File.ReadAllTextAsync(path: spellsFilePath));
             }
         }
 
@@ -179,7 +179,7 @@ namespace Archmage.GameSaveSystems
             var mageTowerPlaylistFilePath = $"{savePath}{saveFolder}{GameSaveSystem.MageTowerPlaylistFile}";
             if (File.Exists(path: mageTowerPlaylistFilePath) == true)
             {
-                TowerPlaylistController.Load(JSONSaveData: await File.ReadAllTextAsync(path: mageTowerPlaylistFilePath));
+                TowerPlaylistController.Load(json: await File.ReadAllTextAsync(path: mageTowerPlaylistFilePath));
             }
         }
 
@@ -188,7 +188,7 @@ namespace Archmage.GameSaveSystems
             await Task.Delay(millisecondsDelay: 10);
             // There is no existence check here, so a missing creatures file throws and stops the
             // load. The same goes for the stats managers and dungeon files.
-            Creatures.Creatures.Load(JSONSaveData: await File.ReadAllTextAsync(path: $"{savePath}{saveFolder}{GameSaveSystem.CreaturesFile}"));
+            Creatures.Creatures.Load(json: await File.ReadAllTextAsync(path: $"{savePath}{saveFolder}{GameSaveSystem.CreaturesFile}"));
         }
 
         private async Task LoadLegacyManager()
@@ -202,7 +202,7 @@ namespace Archmage.GameSaveSystems
                 return;
             }
 
-            LegacyManager.Load(JSONSaveData: await File.ReadAllTextAsync(path: filePath));
+            LegacyManager.Load(json: await File.ReadAllTextAsync(path: filePath));
         }
 
         private async Task LoadLegacyActivityManager()
@@ -216,7 +216,7 @@ namespace Archmage.GameSaveSystems
                 return;
             }
 
-            LegacyActivityManager.Load(JSONSaveData: await File.ReadAllTextAsync(path: filePath));
+            LegacyActivityManager.Load(json: await File.ReadAllTextAsync(path: filePath));
         }
 
         private async Task LoadRivalLegacyManagers()
@@ -234,7 +234,7 @@ namespace Archmage.GameSaveSystems
                 return;
             }
 
-            RivalLegacyManager.Load(JSONSaveData: await File.ReadAllTextAsync(path: filePath));
+            RivalLegacyManager.Load(json: await File.ReadAllTextAsync(path: filePath));
         }
 
         private async Task LoadGameStatsTracker()
@@ -248,13 +248,13 @@ namespace Archmage.GameSaveSystems
                 return;
             }
 
-            GameStatsTracker.Load(JSONSaveData: await File.ReadAllTextAsync(path: filePath));
+            GameStatsTracker.Load(json: await File.ReadAllTextAsync(path: filePath));
         }
 
         private async Task LoadStatsManagers()
         {
             await Task.Delay(millisecondsDelay: 10);
-            StatsManagers.Load(JSONSaveData: await File.ReadAllTextAsync(path: $"{savePath}{saveFolder}{GameSaveSystem.StatsManagersFile}"));
+            StatsManagers.Load(json: await File.ReadAllTextAsync(path: $"{savePath}{saveFolder}{GameSaveSystem.StatsManagersFile}"));
         }
         
         /// <summary>
@@ -281,13 +281,13 @@ namespace Archmage.GameSaveSystems
                 return;
             }
 
-            DynamicTopicTracker.Load(JSONSaveData: await File.ReadAllTextAsync(path: filePath));
+            DynamicTopicTracker.Load(json: await File.ReadAllTextAsync(path: filePath));
         }
 
         private async Task ParseDungeons()
         {
             await Task.Delay(millisecondsDelay: 10);
-            Dungeons.Load(JSONSaveData: await File.ReadAllTextAsync(path: $"{savePath}{saveFolder}{GameSaveSystem.DungeonFile}" ));
+            Dungeons.Load(json: await File.ReadAllTextAsync(path: $"{savePath}{saveFolder}{GameSaveSystem.DungeonFile}" ));
 
         }
 

@@ -55,8 +55,7 @@ namespace Archmage.Legacy
         {
             legacyData = new Dictionary<string, ItemLegacyStatData>();
 
-            // Unity .meta files are not excluded, so each of them is also parsed as stat data.
-            var fileContents = ResourceLoader.GetDirectoryFileContents(DataPath, excludeUnityMetaFiles: false);
+            var fileContents = ResourceLoader.GetDirectoryFileContents(DataPath);
             foreach (var fileContent in fileContents)
             {
                 var data = JsonUtility.FromJson<ItemLegacyStatData>(fileContent);

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Archmage.Core;
 using Defiance;
-using Defiance.VPL;
 using QFSW.QC;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using Defiance;
 using UnityEngine;
 using System;
 using System.Linq;
-using Archmage.SeasonPass;
 using System.Collections.Generic;
 using Archmage.GameSaveSystems;
 

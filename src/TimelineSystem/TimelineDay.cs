@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Defiance;
-using Archmage.Initializer;
 using SquirrelNoise5;
 
 namespace Archmage.TimelineSystem

@@ -4,7 +4,6 @@ using System.Linq;
 using Archmage.GameSaveSystems;
 using UnityEngine;
 using Defiance;
-using Archmage.Initializer;
 using SquirrelNoise5;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;

@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Archmage.DataStructure;
 using Archmage.Combat;
-using Archmage.Cast.Math;
-using Archmage.Cast;
-using Archmage.UnitProperty;
-using Archmage.Cast.UnitProperty;
 
 namespace Archmage.UI
 {

@@ -1,4 +1,3 @@
-using DefianceExtensions;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -6,8 +5,6 @@ using UnityEngine.UI;
 
 using Archmage.DataStructure;
 using Archmage.Combat;
-using Archmage.SaveLoadFramework;
-using Archmage.EditorTools;
 using System;
 using Archmage.GameSaveSystems;
 using Defiance;

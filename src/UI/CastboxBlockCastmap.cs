@@ -1,5 +1,4 @@
 using Archmage.DataStructure;
-using Archmage.SaveLoadFramework;
 using UnityEngine;
 using TMPro;
 using Archmage.GameSaveSystems;

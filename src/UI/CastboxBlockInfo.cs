@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using UnityEngine.EventSystems;
-using Archmage.SaveLoadFramework;
 using Archmage.DataStructure;
 using QFSW.QC;
 using Archmage.GameSaveSystems;

@@ -1,5 +1,4 @@
 using Archmage.DataStructure;
-using Archmage.SaveLoadFramework;
 using System;
 using UnityEngine;
 using Archmage.GameSaveSystems;

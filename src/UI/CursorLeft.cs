@@ -5,8 +5,6 @@ using UnityEngine.UI;
 using TMPro;
 using Archmage.DataStructure;
 using Archmage.Combat;
-using Archmage.UnitProperty;
-using Archmage.SaveLoadFramework;
 
 namespace Archmage.UI
 {

@@ -1,12 +1,9 @@
-using DefianceExtensions;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
 using Archmage.DataStructure;
 using Archmage.Combat;
-using Archmage.SaveLoadFramework;
-using Archmage.EditorTools;
 using TMPro;
 using Archmage.GameSaveSystems;
 using Defiance;

@@ -1,6 +1,5 @@
 using Archmage.DataStructure;
 using Defiance;
-using Defiance.ObjectDataAccessGenerator;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using UnityEngine;
 using Archmage.DataStructure;
 using Archmage.Combat;
-using Archmage.SaveLoadFramework;
 
 namespace Archmage.UI
 {

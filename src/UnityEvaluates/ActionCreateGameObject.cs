@@ -23,7 +23,7 @@ namespace Archmage.UnityEvaluates
             contract.AddText(" at ");
             contract.AddRequirement<Vector3>("Position");
             contract.AddText(" as a child of ");
-            contract.AddRequirement<Transform>("Parent Transform", isOptional: true);
+            contract.AddRequirement<Transform>("Parent Transform", supportsDefault: true);
             contract.AddText(".");
         }
 

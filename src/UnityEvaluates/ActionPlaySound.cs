@@ -21,9 +21,9 @@ namespace Archmage.UnityEvaluates
             contract.AddText(" at ");
             // The -1, -1 arguments are passed as they stand; their meaning is defined by
             // AddRequirement.
-            contract.AddRequirement<Vector3>("Position", -1, -1, isOptional: true);
+            contract.AddRequirement<Vector3>("Position", -1, -1, supportsDefault: true);
             contract.AddText(" with blocking set to ");
-            contract.AddRequirement<bool>("Is Blocking", isOptional: true);
+            contract.AddRequirement<bool>("Is Blocking", supportsDefault: true);
             contract.AddText(".");
         }
 

@@ -18,7 +18,7 @@ namespace Archmage.UnityEvaluates
             contract.AddText("Shake the screen for ");
             contract.AddRequirement<float>("Seconds");
             contract.AddText(" seconds at ");
-            contract.AddRequirement<float>("Strength", isOptional: true);
+            contract.AddRequirement<float>("Strength", supportsDefault: true);
             contract.AddText(" strength.");
         }
 

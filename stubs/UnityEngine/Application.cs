@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: Application. Paths come from the host; Quit asks the host to stop.
 using System;
 using System.IO;
-using System.Threading;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -23,7 +23,7 @@ namespace UnityEngine
 		public static bool isFocused => true;
 		public static bool runInBackground { get; set; } = true;
 		public static string version => "1.0";
-		public static string productName => "Archmage";
+		public static string productName => Assembly.GetEntryAssembly()?.GetName().Name ?? "";
 		public static int targetFrameRate { get; set; } = -1;
 		public static RuntimePlatform platform => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
 

@@ -19,7 +19,7 @@ namespace Archmage.Combat.UI
             EventBase eventBase = EventManager.GetEvent(id);
             // Fresh context with no owner, so events that need a parent context or arguments may
             // fail.
-            Context context = new(ownerContext: null, tag: "Quantum");
+            Context context = new(context: null, name: "Quantum");
             await eventBase.DispatchEvent(null, context);
         }
         

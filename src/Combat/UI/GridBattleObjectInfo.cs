@@ -80,7 +80,7 @@ namespace Archmage.Combat.UI
             // unhooking matches.
             if (healthComponent != null)
             {
-                healthBar.Initialize(healthComponent.hp, 0, healthComponent.GetMaxHP());
+                healthBar.Initialize(healthComponent.hp, 0, healthComponent.GetMaxHP(), null);
                 healthComponent.OnHealthChanged += healthBar.UpdateValue;
                 healthComponent.OnDie += DestroySelf;
                 // Numbers start hidden and appear only while advanced data is shown.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Lanbera.Attributes;
 using System.Text.RegularExpressions;
 using System.Text;
 using System;
