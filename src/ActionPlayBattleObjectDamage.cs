@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 
 using Archmage.DataStructure;
+using Archmage.Combat;
 
 namespace Archmage
 {
@@ -18,7 +19,7 @@ namespace Archmage
             contract.AddText("Play damage animations on ");
             contract.AddRequirement<BattleObject>("Battle Object");
             contract.AddText(" with ");
-            contract.AddRequirement<Damage>("Damage");
+            contract.AddRequirement<Combat.Damage>("Damage");
             contract.AddText(".");
         }
 
@@ -26,7 +27,7 @@ namespace Archmage
         public override async Task Execute(List<Evaluate> args, Context triggerContext)
         {
             BattleObject battleObject = await Extract<BattleObject>(args, 0, triggerContext);
-            Damage damage = await Extract<Damage>(args, 1, triggerContext);
+            Combat.Damage damage = await Extract<Combat.Damage>(args, 1, triggerContext);
 
             GraphicBattleObject graphicBattleObject = GraphicBattleObjectManager.GetGraphicBattleObject(battleObject);
             // Awaited so following actions run after the damage display. A missing visual gives

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 
 using Archmage.DataStructure;
+using Archmage.Combat;
 
 namespace Archmage
 {

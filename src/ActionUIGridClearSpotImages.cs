@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 
 using Archmage.DataStructure;
+using Archmage.Combat;
 
 namespace Archmage
 {

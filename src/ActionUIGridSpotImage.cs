@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 
 using Archmage.DataStructure;
+using Archmage.Combat;
 
 namespace Archmage
 {

@@ -858,7 +858,7 @@ namespace Archmage
         {
             // True when at least one active Light buff comes from a Spell; buffs from other
             // sources do not count.
-            return System.Linq.Enumerable.Any(Game.Instance.player.GetActiveBuffs(BuffType.Light), x => x.source is Archmage.Combat.Spell);
+            return System.Linq.Enumerable.Any(Game.Instance.player.GetActiveBuffs(BuffType.Light), x => x.source is Archmage.Spell);
         }
         public bool IsTorchLightBuffActive()
         {

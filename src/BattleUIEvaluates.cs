@@ -1,4 +1,5 @@
 using Archmage.DataStructure;
+using Archmage.Combat.UI;
 using UnityEngine;
 
 namespace Archmage

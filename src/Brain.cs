@@ -945,7 +945,7 @@ namespace Archmage
             // "It's been a very long time"
             if (memory == null) return 9999f;
 
-            TimeSpan time = Game.Instance.Now - memory.date;
+            WorldDateDifference time = Game.Instance.Now - memory.date;
 
             return time.InPartialHours;
         }

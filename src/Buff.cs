@@ -164,7 +164,7 @@ namespace Archmage
 		{
 			if (durationType != DurationType.Time) return "";
 			// Shows time left until expiration in minutes; only timed buffs have text.
-			return TimeUIText.GetDescriptiveTime((ulong)((WorldDate)(expirationDate - Game.Instance.Now)).InMinutes);
+			return TimeUIText.GetDescriptiveTime((ulong)(expirationDate - Game.Instance.Now).InMinutes);
 		}
 
 		private string GetProcessTimeText()
@@ -177,7 +177,7 @@ namespace Archmage
 		private string GetNextProcessTimeText()
 		{
 			if (processCycle == 0 || runNext == null) return "";
-			return TimeUIText.GetDescriptiveTime((ulong)((WorldDate)(runNext - Game.Instance.Now)).InMinutes);
+			return TimeUIText.GetDescriptiveTime((ulong)(runNext - Game.Instance.Now).InMinutes);
 		}
 
 		/// <summary>
@@ -526,7 +526,7 @@ namespace Archmage
 		public int GetLifetimeInMinutes()
 		{
 			if (creationDate == null) return 0;
-			return ((WorldDate)(Game.Instance.Now - creationDate)).InMinutes;
+			return (Game.Instance.Now - creationDate).InMinutes;
 		}
 
 		/// <summary>

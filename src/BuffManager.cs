@@ -165,7 +165,7 @@ namespace Archmage
 
 
             // Things that we'd consider strange would be if the buff have its context fail to be destroyed.
-            Assert(buff.GetOwnerContext() != null, () => BuffToLogStr(buff) + " is being removed but it has null Context. Something's wrong!");
+            DLogger.Assert(buff.GetOwnerContext() != null, () => BuffToLogStr(buff) + " is being removed but it has null Context. Something's wrong!");
             
             // The buff now have the right to die with context when buff manager no longer owns it.
             buff.SetParentContext(null).Wait();

@@ -73,7 +73,7 @@ namespace Archmage
             public override SaveSystem.ISaveable Extract()
             {
                 BuffSailingInspiration sailingInspiration = new BuffSailingInspiration();
-                this.SetBaseBuff((SaveSystem.ISaveable)sailingInspiration);
+                this.SetBaseBuff(sailingInspiration);
                 return (SaveSystem.ISaveable)sailingInspiration;
             }
         }

@@ -65,7 +65,7 @@ namespace Archmage
             public override SaveSystem.ISaveable Extract()
             {
                 BuffSatisfied buffSatisfied = new BuffSatisfied();
-                this.SetBaseBuff((SaveSystem.ISaveable)buffSatisfied);
+                this.SetBaseBuff(buffSatisfied);
                 return (SaveSystem.ISaveable)buffSatisfied;
             }
         }

@@ -56,7 +56,7 @@ namespace Archmage
                 // The private constructor skips Init, so name, icon and type come only from
                 // SetBaseBuff.
                 BuffSleep buffSleep = new BuffSleep();
-                this.SetBaseBuff((SaveSystem.ISaveable)buffSleep);
+                this.SetBaseBuff(buffSleep);
                 return (SaveSystem.ISaveable)buffSleep;
             }
         }

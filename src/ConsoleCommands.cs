@@ -7,6 +7,7 @@ namespace Archmage
 {
     public class ConsoleCommands
     {
+        [Command]
         [CommandDescription("Spawns two patrols who will move into each other spot")]
         public static void TestSkirmish()
         {
@@ -37,6 +38,7 @@ namespace Archmage
             HUDController.QueueUpdates(UIUpdate.HexMap);
         }
 
+        [Command]
         [CommandDescription("Spawns an NPC + patrol")]
         public static void TestSkirmishNPC()
         {
@@ -64,6 +66,7 @@ namespace Archmage
             HUDController.QueueUpdates(UIUpdate.HexMap);
         }
 
+        [Command]
         [CommandDescription("Creates and uses a torch in the dungeons")]
         public static void CreateTorch()
         {
@@ -74,6 +77,7 @@ namespace Archmage
             Messenger.Broadcast(Events.RefreshDarkenedBackground);
         }
 
+        [Command]
         [CommandDescription("Randomly picks an NPC who is then forced into joining your party")]
         public static void SummonCompanion()
         {
@@ -83,12 +87,14 @@ namespace Archmage
             Debug.Log($"Added {npc.NameEx} to your party.");
         }
 
+        [Command]
         [CommandDescription("Reveals the full map in both the overworld and the dungeon")]
         public static void RevealMap()
         {
             DeveloperTools.DevMap.RevealAll();
         }
 
+        [Command]
         [CommandDescription("Improve all your skills by a random amount")]
         public static void SkillUp()
         {
@@ -122,6 +128,7 @@ namespace Archmage
             Game.Instance.player.AdjustStat(Stat.Ice, 10);
         }
 
+        [Command]
         [CommandDescription("Resets all skills back to 1.")]
         public static void ResetSkills()
         {
@@ -134,6 +141,7 @@ namespace Archmage
             LoggerEx.Log("Reset skill levels");
         }
 
+        [Command]
         [CommandDescription("Passes a week's worth of time, logging history generation")]
         public static void PassWeek()
         {
@@ -142,6 +150,7 @@ namespace Archmage
             Game.Instance.PassHours(WorldDate.hoursPerWeek);
             Game.Instance.HistoryGenerationOn(false);
         }
+        [Command]
         [CommandDescription("Passes n week's worth of time, logging history generation")]
         public static void PassWeek(int weeks)
         {
@@ -151,6 +160,7 @@ namespace Archmage
             Game.Instance.HistoryGenerationOn(false);
         }
 
+        [Command]
         [CommandDescription("Passes a month's worth of time, logging history generation")]
         public static void PassMonth()
         {
@@ -159,6 +169,7 @@ namespace Archmage
             Game.Instance.HistoryGenerationOn(false);
         }
 
+        [Command]
         [CommandDescription("Passes a year's worth of time, logging history generation")]
         public static void PassYear()
         {
@@ -167,6 +178,7 @@ namespace Archmage
             Game.Instance.HistoryGenerationOn(false);
         }
 
+        [Command]
         [CommandDescription("Lists all the player's stats including stats under 5")]
         public static void PrintPlayerStats()
         {
@@ -179,6 +191,7 @@ namespace Archmage
             Debug.Log(toString);
         }
 
+        [Command]
         [CommandDescription("Lists all the starred characters, by town")]
         public static void PrintStarCharacters()
         {
@@ -201,6 +214,7 @@ namespace Archmage
             Debug.Log(txt);
         }
 
+        [Command]
         [CommandDescription("Dumps all the entire game state to gamestate.txt")]
         public static void DumpGameState()
         {

@@ -1,5 +1,4 @@
 using Defiance;
-using ObjectDataAccess;
 
 namespace Archmage
 {

@@ -11,7 +11,7 @@ namespace Archmage
 		public string formula;
 		public float variable;
 		private FormulaParser.Token formulaNode;
-		public override float Value => FormulaNode.Evaluate(variable);
+		public override float Value => FormulaNode.Evaluate(FormulaParser.Mode.Regular, variable);
 		public FormulaParser.Token FormulaNode
 		{
 			get

@@ -126,6 +126,7 @@ namespace Archmage
         /// Each Choice callback stores its selection in a local variable before the next yield
         /// resumes, so target and callChoice are set by the time they are used.
         /// </summary>
+        [Command]
         [CommandDescription("A layered call that lets you specify a character and get whatever information on them you want.")]
         public static IEnumerator<ICommandAction> DevCharacterActions() 
         {
@@ -214,6 +215,7 @@ namespace Archmage
         [CommandPrefix("Announcements.")]
 		public static class DevAnnouncements
 		{
+            [Command]
             [CommandDescription("Uses files in the /DevTestAnnouncements folder to display announcements.")]
             public static void DisplayDevTestAnnouncements()
             {
@@ -226,6 +228,7 @@ namespace Archmage
 				mainWindow.InitWithDevTestFiles();
             }
 
+            [Command]
             [CommandDescription("Uses files from the live server to display announcements.")]
             public static void DisplayLiveAnnouncements()
             {
@@ -242,6 +245,7 @@ namespace Archmage
 		[CommandPrefix("Application.")]
 		public static class DevApplication
 		{
+            [Command]
             [CommandDescription("Runs a series of tests to validate the current game state. These tests may pass, and your game state still be invalid. This will not make the game state valid if it is currently invalid.")]
             public static void ValidateState()
             {
@@ -253,6 +257,7 @@ namespace Archmage
                 ApplicationMaster.Instance.OnDetectingPiratedCopy();
             }
             
+            [Command]
             [CommandDescription("Returns all valid Archmage Rises types.")]
             public static void GetAllArchmageTypeNames() 
             {
@@ -266,6 +271,7 @@ namespace Archmage
                 Debug.Log(builder.ToString());
             }
 
+            [Command]
             [CommandDescription("Returns a list of all types which inherit from the passed-in type.")]
             public static void GetAllTypesInheritingFromType(string typeName) 
             {
@@ -286,6 +292,7 @@ namespace Archmage
                 Debug.Log(builder.ToString());
             }
 
+            [Command]
             [CommandDescription("Returns all valid values in an enum.")]
             public static void GetEnumValues(string enumName) 
             {
@@ -305,6 +312,7 @@ namespace Archmage
                 Debug.Log(builder.ToString());
             }
 
+            [Command]
             [CommandDescription("Pass in a type name to see if it's a valid Archmage type, and get some additional info on it.")]
             public static void IsValidType(string typeName) 
             {
@@ -368,6 +376,7 @@ namespace Archmage
                 Game.Instance.player.inventory.Add(book, true);
             }
             
+            [Command]
             [CommandDescription("Generates a bunch of books so you can confirm no errors happen on mass generation.")]
             public static void TestBookGeneration(BookType type, int iterations = 100)
             {
@@ -383,6 +392,7 @@ namespace Archmage
         [CommandPrefix("Dungeon.")]
         public static class DevDungeon
         {
+            [Command]
             [CommandDescription("Generates and enters a random dungeon")]
             public static void Generate()
             {
@@ -391,6 +401,7 @@ namespace Archmage
                 Game.Instance.world.AddRandomAdventureLocation(random, Game.Instance.player.currentLocation, 5);
             }
 
+            [Command]
             [CommandDescription("Generates and enters a dungeon for a race")]
             public static void Generate(RaceType raceType)
             {
@@ -408,6 +419,7 @@ namespace Archmage
                 (HUDController.Instance.currentScene as SceneDungeon)?.GoUpADungeonLevel();
             }
 
+            [Command]
             [CommandDescription("Creates a dummy room feature and trap to test the Trap Encounters with.")]
             public static void SpringTrap(TrapState state = TrapState.Undetected, TrapType type = TrapType.Mechanical, string typeName = "BladeTrap")
             {
@@ -471,6 +483,7 @@ namespace Archmage
                 (HUDController.Instance.currentScene as SceneDungeon)?.ToggleAllMapVisibility();
             }
 
+            [Command]
             [CommandDescription("Set yourself up for camping in a dungeon.")]
             public static void PrepareForCamp()
             {
@@ -546,6 +559,7 @@ namespace Archmage
         [CommandPrefix("Game.")]
         public static class DevGame
         {
+            [Command]
             [CommandDescription("Same as the Continue functionality from the Title Screen. will load the previous save.")]
             public static void LoadLastSave()
             {
@@ -572,6 +586,7 @@ namespace Archmage
                 return Game.GetStatFromSchool(school);
             }
 
+            [Command]
             [CommandDescription("Sees if the player is in an encounter, if a card is up, the menu open, etc- things that should block other, general activities (like NPC conversations).")]
             public static bool IsWorldBlocked()
             {
@@ -588,36 +603,42 @@ namespace Archmage
                 return Game.Exists;
             }
 
+            [Command]
             [CommandDescription("Pass a given number of minutes in the game world.")]
             public static void PassMinutes(ulong minutes)
             {
                 Game.Instance.PassMinutes(minutes);
             }
 
+            [Command]
             [CommandDescription("Pass a given number of hours in the game world. Can use decimal values.")]
             public static void PassHours(float hours)
             {
                 Game.Instance.PassHours(hours);
             }
 
+            [Command]
             [CommandDescription("Pass a given number of days in the game world. Can use decimal values.")]
             public static void PassDays(float days)
             {
                 Game.Instance.PassDays(days);
             }
 
+            [Command]
             [CommandDescription("Pass a given number of weeks in the game world. Can use decimal values.")]
             public static void PassWeeks(float weeks)
             {
                 Game.Instance.PassWeeks(weeks);
             }
 
+            [Command]
             [CommandDescription("Pass a given number of months in the game world. Can use decimal values.")]
             public static void PassMonths(float months)
             {
                 Game.Instance.PassMonths(months);
             }
 
+            [Command]
             [CommandDescription("Pass a given number of years in the game world. Can use decimal values.")]
             public static void PassYears(float years)
             {
@@ -629,12 +650,14 @@ namespace Archmage
                 return Game.Instance.GetCurrentCastingContext();
             }
 
+            [Command]
             [CommandDescription("Run a Game Over on the current game instance with a set reason.")]
             public static void CurrentGameOver(GameOverReason gameOverReason = GameOverReason.None)
             {
                 Game.Instance.GameOver(gameOverReason);
             }
 
+            [Command]
             [CommandDescription("Creates a fake game and tests the Game Over screen with it.")]
             public static void FakeGameOver(GameOverReason gameOverReason = GameOverReason.None, SceneSetup sceneSetup = SceneSetup.HexMap)
             {
@@ -649,18 +672,21 @@ namespace Archmage
             /// <summary>
             /// A value of 0 means no forced roll.
             /// </summary>
+            [Command]
             [CommandDescription("Set to 0 to disable. Will not display 3D dice.")]
             public static void ForceDiceValue(int value)
             {
                 diceRollForced = value;
             }
 
+            [Command]
             [CommandDescription("Runs ForceDiceValue(0). Will not display 3D dice.")]
             public static void DisableForcedDiceValue()
             {
                 ForceDiceValue(0);
             }
 
+            [Command]
             [CommandDescription("Saves the current state of the game immediately.")]
             public static void Save()
             {
@@ -681,6 +707,7 @@ namespace Archmage
         [CommandPrefix("EventCard.")]
         public static class DevEventCard
         {
+            [Command]
             [CommandDescription("Generate a sample card with sample data.")]
             public static void Show(string title = "Lorem ipsum", string description = "Lorem ipsum", string image = "strength")
             {
@@ -732,6 +759,7 @@ namespace Archmage
             /// Inside a dungeon this toggles only the dungeon map. Otherwise it flips forced
             /// tooltips and reveals the whole hex map. That reveal is not undone by toggling again.
             /// </summary>
+            [Command]
             [CommandDescription("Toggles the Dungeon Map or the Hex Map display, whichever is currently up.")]
             public static void ToggleKnowAllMap()
             {
@@ -745,6 +773,7 @@ namespace Archmage
                 RevealAll();
             }
 
+            [Command]
             [CommandDescription("Get info on the player's distance to a target.")]
             public static string GetPlayerPathToTown(string target)
             {
@@ -753,6 +782,7 @@ namespace Archmage
                 return GetPathBetweenLocations(Game.Instance.player.currentLocation, town);
             }
 
+            [Command]
             [CommandDescription("Return info on a recommend travel path.")]
             public static string GetPathBetweenHexes(int x1, int y1, int x2, int y2)
             {
@@ -846,6 +876,7 @@ namespace Archmage
                 }
             }
 
+            [Command]
             [CommandDescription("Teleport to given location on the hex map")]
             public static void TeleportTo(int x, int y)
             {
@@ -863,6 +894,7 @@ namespace Archmage
                 Debug.Log($"Teleported to ({x},{y}).");
             }
 
+            [Command]
             [CommandDescription("Teleport to given town on the hex map")]
             public static void TeleportTo(string townName)
             {
@@ -880,6 +912,7 @@ namespace Archmage
                 Debug.Log("Teleported to " + town.NameAndPosition + ".");
             }
 
+            [Command]
             [CommandDescription("Output a debug log of various stats of the player's hex")]
             public static void LogHexStats()
             {
@@ -1059,6 +1092,7 @@ namespace Archmage
                     }
                 }
 
+                [Command]
                 [CommandDescription("Make an NPC like you (defaults to +20).")]
                 public static void RelationshipAdjust(int adjustment = 20)
                 {
@@ -1071,6 +1105,7 @@ namespace Archmage
                     }
                 }
 
+                [Command]
                 [CommandDescription("Make an NPC dislike you (defaults to -20).")]
                 public static void DislikeMe(int adjustment = -20)
                 {
@@ -1083,12 +1118,14 @@ namespace Archmage
                     }
                 }
 
+                [Command]
                 [CommandDescription("Update emotional levels.")]
                 public static void UpdateEmotion(Archmage.Bard.Shared.Emotion emotion, float amount)
                 {
                     Game.Instance.CurrentNPC.Personality.emotionalState.Adjust(emotion, amount);
                 }
 
+                [Command]
                 [CommandDescription("Make this NPC be married to you.")]
                 public static void Marry()
                 {
@@ -1101,6 +1138,7 @@ namespace Archmage
                     }
                 }
 
+                [Command]
                 [CommandDescription("Output this NPC's current wealth level to the Unity console.")]
                 public static void LogWealth()
                 {
@@ -1112,6 +1150,7 @@ namespace Archmage
                     }
                 }
 
+                [Command]
                 [CommandDescription("Set the current NPC's wealth level")]
                 public static void UpdateWealth(WealthLevel level)
                 {
@@ -1166,6 +1205,7 @@ namespace Archmage
                         }
                     }
 
+                    [Command]
                     [CommandDescription("Resets all emotions to 0.")]
                     public static void Reset()
                     {
@@ -1176,6 +1216,7 @@ namespace Archmage
                         }
                     }
 
+                    [Command]
                     [CommandDescription("Sets this emotion to 100 and resets all the others to 0.")]
                     public static void SetHard(Archmage.Bard.Shared.Emotion emotion)
                     {
@@ -1196,6 +1237,7 @@ namespace Archmage
             /// This sets the flag that the description says stops HP, Stamina, AP and Ara from
             /// being adjusted. The method returns the new value.
             /// </summary>
+            [Command]
             [CommandDescription("HP, Stamina, AP, and Ara can no longer be adjusted. Useful for testing combat and such.")]
             public static bool LockCoreStats(bool value)
             {
@@ -1306,6 +1348,7 @@ namespace Archmage
                 Game.Instance.player.statExp.Spend(stat, amount);
             }
 
+            [Command]
             [CommandDescription("Get gold. Default is 10000")]
             public static void GetGold(int amount = 10000)
             {
@@ -1317,6 +1360,7 @@ namespace Archmage
             /// the HP, so it is set there, and the healed event is fired so listeners see the
             /// change.
             /// </summary>
+            [Command]
             [CommandDescription("Resets health to full")]
             public static void RefillHP()
             {
@@ -1335,6 +1379,7 @@ namespace Archmage
             /// The same split as RefillHP: the combat health component is adjusted when in combat.
             /// A negative amount still goes through FireEventsHealed.
             /// </summary>
+            [Command]
             [CommandDescription("Adjusts health by amount")]
             public static void AdjustHP(int amount)
             {
@@ -1353,6 +1398,7 @@ namespace Archmage
             /// Protection only exists on the combat health component, so outside combat this does
             /// nothing.
             /// </summary>
+            [Command]
             [CommandDescription("Resets protection to full")]
             public static void RefillProtection()
             {
@@ -1366,6 +1412,7 @@ namespace Archmage
             /// Outside combat this changes HP, not protection. In combat the amount is passed to
             /// RestoreProtection.
             /// </summary>
+            [Command]
             [CommandDescription("Adjusts health by amount")]
             public static void AdjustProtection(int amount)
             {
@@ -1378,24 +1425,28 @@ namespace Archmage
                 Archmage.Combat.SceneCombat.battle.Player.Get<Archmage.Combat.HealthComponent>().RestoreProtection(null, amount);
             }
 
+            [Command]
             [CommandDescription("Resets stamina to full")]
             public static void RefillStamina()
             {
                 Game.Instance.player.Stamina = Game.Instance.player.maxStamina;
             }
 
+            [Command]
             [CommandDescription("Adjusts stamina by amount")]
             public static void AdjustStamina(float amount)
             {
                 Game.Instance.player.Stamina += amount;
             }
 
+            [Command]
             [CommandDescription("Hoover up all the bodies into inventory")]
             public static void MoveLocalInventoryIntoPlayerInventory()
             {
                 Game.Instance.LocalInventory.MoveAllItemsAndGold(Game.Instance.player.inventory);
             }
 
+            [Command]
             [CommandDescription("Adjust the CurrentNPC's Rival School. NOTE: Cant be Arcane")]
             public static void AdjustNPCSchoolAffinity(School school)
             {
@@ -1569,7 +1620,7 @@ namespace Archmage
                 public static void CastSpellInWorldByTemplateId(string id)
                 {
                     // This blocks until the cast task completes.
-                    Archmage.Combat.SpellExtensions.CastInWorld(Archmage.Spells.GetSpellByTemplateId(id), Game.Instance.player).Wait();
+                    Archmage.Spells.GetSpellByTemplateId(id).CastInWorld(Game.Instance.player).Wait();
                 }
             }
 
@@ -1991,6 +2042,7 @@ namespace Archmage
         [CommandPrefix("CurrentLocation.")]
         public static class DevLocation
         {
+            [Command]
             [CommandDescription("Pass in the type name of a building to build it at this location. Note that if you are directly outside of a town, you will want to enter it to build this building within it.")]
             public static void BuildBuildingHere(string type)
             {
@@ -2010,6 +2062,7 @@ namespace Archmage
                 Menu.Refresh();
             }
 
+            [Command]
             [CommandDescription("Clears and regenerates the inventory at this location.")]
             public static void RegenerateInventory()
             {
@@ -2289,6 +2342,7 @@ namespace Archmage
         [CommandPrefix("Tutorial.")]
         public static class DevTutorial
         {
+            [Command]
             [CommandDescription("Resets all the tutorials. Let the reading commence once more.")]
             public static void ResetAll()
             {
@@ -2296,6 +2350,7 @@ namespace Archmage
                 Game.Instance.ResetTutorials();
             }
 
+            [Command]
             [CommandDescription("Runs the given tutorial. Tutorials may not work properly outside of their expected contexts.")]
             public static void RunTutorial(Tutorial tutorialType)
             {
@@ -2347,6 +2402,7 @@ namespace Archmage
         [CommandPrefix("Combat.")]
         public static class DevCombat
         {
+            [Command]
             [CommandDescription("Launch a battle using the provided parameters")]
             public static void SpawnBattle(RaceType race = RaceType.Human, string difficulty = null, string terrain = null)
             {
@@ -2387,7 +2443,7 @@ namespace Archmage
                     terrain = lair == null ? Game.Instance.player.currentLocation.GetBattleTerrainGuid() : lair.GetBattleTerrainGuid();
                 }
                 
-                await Game.Instance.SpawnBattle(family, BattleDifficulties.GetTemplate(difficulty), BattleTerrain.Create(terrain)).DLogMultithreadedExceptions();
+                await Game.Instance.SpawnBattle(family, BattleDifficulties.GetTemplate(difficulty), BattleTerrain.Create(terrain), null).DLogMultithreadedExceptions();
             }
         }
 
@@ -2409,6 +2465,7 @@ namespace Archmage
                 HUDController.Instance.encounterManagerUI.ShowImage(imageName);
             }
 
+            [Command]
             [CommandDescription("Spawns a random battle encounter based on the closest lair.")]
             public static void GenerateFromRandomLair()
             {
@@ -2429,6 +2486,7 @@ namespace Archmage
                 }
             }
 
+            [Command]
             [CommandDescription("Spawns a random patrol encounter. Doesn't just jump into combat.")]
             public static void GenerateEncounter()
             {
@@ -2443,6 +2501,7 @@ namespace Archmage
                 }
             }
 
+            [Command]
             [CommandDescription("Tests a given encounter in Bard.")]
             public static void SpawnEncounter(string title)
             {

@@ -107,7 +107,7 @@ namespace Archmage
             public override SaveSystem.ISaveable Extract()
             {
                 Diseased diseased = new Diseased();
-                this.SetBaseBuff((SaveSystem.ISaveable)diseased);
+                this.SetBaseBuff(diseased);
                 return (SaveSystem.ISaveable)diseased;
             }
         }

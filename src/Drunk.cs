@@ -82,7 +82,7 @@ namespace Archmage
             public override SaveSystem.ISaveable Extract()
             {
                 Drunk buff = new Drunk();
-                this.SetBaseBuff((SaveSystem.ISaveable)buff);
+                this.SetBaseBuff(buff);
                 return (SaveSystem.ISaveable)buff;
             }
         }

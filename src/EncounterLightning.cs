@@ -106,7 +106,7 @@ namespace Archmage
 
             // Any result from Success upward counts as a dodge, so results ranked above Success
             // also avoid damage.
-            if (result.testResult >= SkillCheckResult.Success)
+            if (result.testResult >= TestResult.Success)
             {
                 MasterAudioObjectController.PlaySound("ActionClimbSuccessful");
 

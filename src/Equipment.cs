@@ -488,7 +488,7 @@ namespace Archmage
 
                 Archmage.Armor armor = item as Archmage.Armor;
 
-                armor.buffModifiersAppliedWhenEquiped.ToID(this.buffModifiersAppliedWhenEquiped);
+                this.buffModifiersAppliedWhenEquiped.ToID(armor.buffModifiersAppliedWhenEquiped);
 
                 // Only the template guid is saved; everything derived from it is rebuilt by
                 // SetTemplate on load.

@@ -187,7 +187,7 @@ namespace Archmage {
             child.z = finalpos.z;
 
             AssignMapCoordinates(finalpos, child, model);
-            debug.FilledSlot(region, this, child);
+            DunGen.debug.FilledSlot(region, this, child);
         }
 
         /// <summary>

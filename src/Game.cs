@@ -1339,10 +1339,10 @@ Location terrainLocation = toCreate;
             var realDiff = new WorldDate(now).AddMinutes(minutesToPass) - lastProcessedTime;
             // Fraction of a partial hour in the total time passed. For example, 150 minutes gives
             // 30 / 60 = 0.5.
-            float check = realDiff.InMinutes % WorldDate.minutesPerHour / (float)WorldDate.minutesPerHour;
+            float check = realDiff.InMinutes % (int)WorldDate.minutesPerHour / (float)WorldDate.minutesPerHour;
             // Total hours passed as a float, broadcast below with PassHours. For example, 150
             // minutes gives 2 + 0.5 = 2.5.
-            float h = realDiff.InMinutes / WorldDate.minutesPerHour + check;
+            float h = realDiff.InMinutes / (int)WorldDate.minutesPerHour + check;
             // Iteration cap for the loop below. The loop takes one step per hour boundary crossed,
             // plus one for a partial first hour, plus a margin of 50. For example, 150 minutes
             // gives 2 + 1 + 50 = 53.
@@ -1642,7 +1642,7 @@ Location terrainLocation = toCreate;
 
                     hero.traveler.AddTask(new TravelTo(spawn, true, true));
                     
-                    List<Location> destinations = world.GetClosest(spawn, world.towns).ToNewList();
+                    List<Location> destinations = new List<Location> { world.GetClosest(spawn, world.towns) };
                     destinations.AddRange(world.GetLocationsInRange(spawn, 10, includeTowns: true, includeLairs: false, includeHexLocations: false));
                     Location destination = destinations.ChooseOne();
                     hero.traveler.AddTask(new TravelTo(destination));

@@ -78,7 +78,7 @@ namespace Archmage
             public override SaveSystem.ISaveable Extract()
             {
                 Grieving grieving = new Grieving();
-                this.SetBaseBuff((SaveSystem.ISaveable)grieving);
+                this.SetBaseBuff(grieving);
                 return (SaveSystem.ISaveable)grieving;
             }
         }

@@ -71,7 +71,7 @@ namespace Archmage
             public override SaveSystem.ISaveable Extract()
             {
                 Hangover hangover = new Hangover();
-                this.SetBaseBuff((SaveSystem.ISaveable)hangover);
+                this.SetBaseBuff(hangover);
                 return (SaveSystem.ISaveable)hangover;
             }
         }

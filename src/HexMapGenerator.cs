@@ -368,7 +368,7 @@ namespace Archmage
             if (branchingChance >= d100(settings.random))
             {
                 List<Location> unassignedNeighbors = new List<Location>();
-                foreach (Vector2Int position in location.Position.GetNeighborsPositions())
+                foreach (Vector2Int position in HexMapUtility.GetNeighborsPositions(location.Position))
                 {
                     Location neighbor;
                     map.TryGetValue(position, out neighbor);
@@ -492,7 +492,7 @@ namespace Archmage
                     if (regionCondition.Invoke(point))
                     {
                         region.AddLocation(point);
-                        foreach (Vector2Int position in tmpPos.GetNeighborsPositions())
+                        foreach (Vector2Int position in HexMapUtility.GetNeighborsPositions(tmpPos))
                         {
                             if (world.ContainsKey(position) && !world[position].cacheRegions.Contains(region) && !locationToCheck.Contains(position))
                             {
@@ -566,7 +566,7 @@ namespace Archmage
         {
             foreach (KeyValuePair<Vector2Int, Location> point in region)
             {
-                foreach (Vector2Int position in point.Key.GetNeighborsPositions())
+                foreach (Vector2Int position in HexMapUtility.GetNeighborsPositions(point.Key))
                 {
                     // A neighbor position that is missing from the world means this tile lies on
                     // the map edge.

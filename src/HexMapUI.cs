@@ -421,7 +421,7 @@ namespace Archmage
 
                 // A town takes priority over a lair at the same coordinates; a destroyed lair
                 // falls back to the plain tile's tooltip.
-                var targetLocation = World.GetTown(underMouseLocationNew.x, underMouseLocationNew.y);
+                Location targetLocation = World.GetTown(underMouseLocationNew.x, underMouseLocationNew.y);
                 if (targetLocation == null)
                     targetLocation = World.GetLair(underMouseLocationNew.x, underMouseLocationNew.y);
 

@@ -119,7 +119,7 @@ namespace Archmage
 
             var menuButtonLayout = gameObject.GetChildByCustomTag("MenuButtonLayout").transform;
             // Old buttons are destroyed first so they don't pile up when the menu is reopened.
-            menuButtonLayout.DestroyChildrenOf();
+            UnityUtility.DestroyChildrenOf(menuButtonLayout);
 
             AddButtons(menuButtonLayout);
             // Positioning runs after the buttons are added, as the last step of setup.

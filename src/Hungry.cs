@@ -87,7 +87,7 @@ namespace Archmage
             public override SaveSystem.ISaveable Extract()
             {
                 Hungry hungry = new Hungry();
-                this.SetBaseBuff((SaveSystem.ISaveable)hungry);
+                this.SetBaseBuff(hungry);
                 return (SaveSystem.ISaveable)hungry;
             }
         }

@@ -70,7 +70,7 @@ namespace Archmage
             public override SaveSystem.ISaveable Extract()
             {
                 Incapacitated incapacitated = new Incapacitated();
-                this.SetBaseBuff((SaveSystem.ISaveable)incapacitated);
+                this.SetBaseBuff(incapacitated);
                 return (SaveSystem.ISaveable)incapacitated;
             }
         }

@@ -33,7 +33,7 @@ namespace Archmage
 		
 			// The comparison with <= depends on the enum ordering, where lower means worse
 			// wellbeing.
-			if (npc.GetWellbeingStatus() <= WellBeingStatus.Troubled || npc.IsBuffActive(BuffType.Grieving) == true) return true;
+			if (npc.GetWellbeingStatus() <= Wellbeing.Unhappy || npc.IsBuffActive(BuffType.Grieving) == true) return true;
 			
 			return false;
 		}

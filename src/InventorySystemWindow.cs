@@ -1,4 +1,5 @@
 using Defiance;
+using Archmage.GameSaveSystems;
 using System;
 using System.Collections.Generic;
 using System.Linq;

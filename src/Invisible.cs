@@ -75,7 +75,7 @@ namespace Archmage
             public override SaveSystem.ISaveable Extract()
             {
                 Invisible invisible = new Invisible();
-                this.SetBaseBuff((SaveSystem.ISaveable)invisible);
+                this.SetBaseBuff(invisible);
                 return (SaveSystem.ISaveable)invisible;
             }
         }

@@ -43,7 +43,7 @@ namespace Archmage
 
             // Without tiers, a key skill or multiple tiers, only the name is shown, or
             // "Unemployed" when there is no job, and the bar is hidden.
-            if (job == null || job.SkillTiers == null || job.SkillTiers.Length == 0 || job.KeySkill == JobSkill.None || job.data.skillTiers.Length <= 1)
+            if (job == null || job.SkillTiers == null || job.SkillTiers.Length == 0 || job.KeySkill == Stat.None || job.data.skillTiers.Length <= 1)
             {
                 jobBarText.text = job?.Name?.ToTitleCase() ?? "Unemployed";
                 jobBarPanel.SetActive(false);

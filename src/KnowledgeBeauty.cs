@@ -54,7 +54,7 @@ namespace Archmage
             KnowledgeDataRow row = new KnowledgeDataRow();
             // The row is registered before its fields are filled, so any reference back to this
             // object during SetBaseKnowledgeRow hits the visited check above.
-            GameSaveSystem.SaveRow<KnowledgeDataRow>(row, this);
+            GameSaveSystem.SaveRow(row, this);
             row.SetBaseKnowledgeRow(this);
             return row.id;
         }

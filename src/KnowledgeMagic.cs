@@ -82,7 +82,7 @@ namespace Archmage
             KnowledgeDataRow row = new KnowledgeDataRow();
             // Registered before filling, so a reference back to this card during the base row fill
             // reuses this row.
-            GameSaveSystem.SaveRow<KnowledgeDataRow>(row, this);
+            GameSaveSystem.SaveRow(row, this);
             row.SetBaseKnowledgeRow(this);
             // School is saved on its own because the tint is not saved and is derived from it on
             // load.

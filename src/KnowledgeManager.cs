@@ -181,7 +181,7 @@ namespace Archmage
             }
 
             DataRow row = new DataRow();
-            GameSaveSystem.SaveRow<DataRow>(row, this);
+            GameSaveSystem.SaveRow(row, this);
             // Child rows are written in list order; FillReference reads them back in the same
             // order.
             foreach (ISaveable allK in allKnowledge)

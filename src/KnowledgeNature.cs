@@ -52,7 +52,7 @@ namespace Archmage
             KnowledgeDataRow row = new KnowledgeDataRow();
             // Registered before the base fill so that references back to this card resolve to this
             // row.
-            GameSaveSystem.SaveRow<KnowledgeDataRow>(row, this);
+            GameSaveSystem.SaveRow(row, this);
             row.SetBaseKnowledgeRow(this);
             return row.id;
         }

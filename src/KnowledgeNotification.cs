@@ -201,7 +201,7 @@ namespace Archmage
             }
 
             DataRow row = new DataRow();
-            GameSaveSystem.SaveRow<DataRow>(row, this);
+            GameSaveSystem.SaveRow(row, this);
             // Each date is saved as its own row, with 0 meaning null.
             row.eventDate = this.eventDate == null ? 0 : this.eventDate.CreateDataRow();
             row.notificationDate = this.notificationDate == null ? 0 : this.notificationDate.CreateDataRow();

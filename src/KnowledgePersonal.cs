@@ -57,7 +57,7 @@ namespace Archmage
             KnowledgeDataRow row = new KnowledgeDataRow();
             // Registered before the base fill; the notification-aware row also writes the
             // notification data's row.
-            GameSaveSystem.SaveRow<KnowledgeDataRow>(row, this);
+            GameSaveSystem.SaveRow(row, this);
             row.SetBaseKnowledgeRow(this);
             return row.id;
         }

@@ -53,7 +53,7 @@ namespace Archmage
             KnowledgeDataRow row = new KnowledgeDataRow();
             // Registered before filling so a reference back to this card during the base fill
             // resolves to this row.
-            GameSaveSystem.SaveRow<KnowledgeDataRow>(row, this);
+            GameSaveSystem.SaveRow(row, this);
             row.SetBaseKnowledgeRow(this);
             return row.id;
         }

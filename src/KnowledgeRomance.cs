@@ -58,7 +58,7 @@ namespace Archmage
 
             KnowledgeDataRow row = new KnowledgeDataRow();
             // Registered before the base fill; the base fill also writes the reminder data row.
-            GameSaveSystem.SaveRow<KnowledgeDataRow>(row, this);
+            GameSaveSystem.SaveRow(row, this);
             row.SetBaseKnowledgeRow(this);
             return row.id;
         }

@@ -25,7 +25,7 @@ namespace Archmage
 										/// </summary>
 										public void Initialize(SpellButtonUnlockData unlockData)
 										{
-															Combat.Spell spell = Spells.GetSpellByTemplateId(unlockData.unlockSpells[0].spellGuid);
+															Spell spell = Spells.GetSpellByTemplateId(unlockData.unlockSpells[0].spellGuid);
 															SpellTemplate spellTemplate = spell.template;
 															background.sprite = SpriteCache.GetIcon(spellTemplate.GetIcon());
 															requirementText.text = "Level Required: " + unlockData.unlockLevelRequisite;

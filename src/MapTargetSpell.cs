@@ -1,5 +1,3 @@
-using Defiance.DataContainers;
-
 namespace Archmage
 {
     /// <summary>
@@ -30,9 +28,9 @@ namespace Archmage
             // gathered.
             spell.castLocation = location;
 
-            WorldContextCastingData contextData = spell.GetWorldContextCastingData();
+            SpellCastingData contextData = spell.GetWorldContextCastingData();
             Stat stat1 = Game.GetStatFromSchool(spell.school);            
-            int power = Game.Instance.player.GetStats().GetTotalStatValue(stat1, null);
+            int power = (int)Game.Instance.player.GetStats().GetTotalStatValue(stat1, null);
         }
     }
 }

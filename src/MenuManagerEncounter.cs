@@ -76,7 +76,7 @@ namespace Archmage
 				return;
 			}
 
-			if (ApplicationMaster.Instance.Settings.inputType == GameInputType.Gamepad)
+			if (ApplicationMaster.Instance.Settings.inputType == InputType.Controller)
 			{
 				CheckInput();
 			}
@@ -335,7 +335,7 @@ namespace Archmage
 		/// </summary>
 		public void LinkMenuSelectionsForControllerInput(List<MenuSelection> menuList)
 		{
-			if (ApplicationMaster.Instance.Settings.inputType != GameInputType.Gamepad)
+			if (ApplicationMaster.Instance.Settings.inputType != InputType.Controller)
 			{
 				return;
 			}

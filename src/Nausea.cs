@@ -116,7 +116,7 @@ namespace Archmage
             public override SaveSystem.ISaveable Extract()
             {
                 Nausea nausea = new Nausea();
-                this.SetBaseBuff((SaveSystem.ISaveable)nausea);
+                this.SetBaseBuff(nausea);
                 // The private constructor skips Init, so only name and icon are restored here.
                 nausea.Setup();
                 return (SaveSystem.ISaveable)nausea;

@@ -10,7 +10,7 @@ namespace Archmage
         {
             // The range must be set before the text below, which reads its min and max, for
             // example 5 and 10 giving "5-10 turns".
-            durationOfEffectRange = new Defiance.Range(5, 10);
+            durationOfEffectRange = new Range(5, 10);
             // The outer Format gets no arguments; it only works while the finished text holds no
             // braces.
             itemSpecificText = String.Format(String.Format("Ensnares the target for {0}-{1} turns. The higher the target's health the more likely they are to break out of the net on their turn.", durationOfEffectRange.min, durationOfEffectRange.max));

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Defiance;
 using Defiance.SaveSystem;
+using Archmage.Services;
 
 namespace Archmage
 {

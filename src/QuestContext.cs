@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Defiance;
 using Defiance.ObjectDataAccess;
-using ObjectDataAccess;
 
 namespace Archmage
 {

@@ -147,7 +147,7 @@ namespace Archmage
             RaceEttin.DataRow dataRow = new RaceEttin.DataRow();
             // The row is registered against this object before the base fields are filled in. A
             // nested save that reaches this race can then find it already recorded.
-            GameSaveSystem.SaveRow((ISaveable)dataRow, (object)this);
+            GameSaveSystem.SaveRow(dataRow, this);
             dataRow.SetBaseRaceRow((Race)this);
             return dataRow.id;
         }

@@ -53,7 +53,7 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             RaceFish.DataRow dataRow = new RaceFish.DataRow();
-            GameSaveSystem.SaveRow((ISaveable)dataRow, (object)this);
+            GameSaveSystem.SaveRow(dataRow, this);
             dataRow.SetBaseRaceRow((Race)this);
             return dataRow.id;
         }

@@ -33,7 +33,7 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             RaceFox.DataRow dataRow = new RaceFox.DataRow();
-            GameSaveSystem.SaveRow((ISaveable)dataRow, (object)this);
+            GameSaveSystem.SaveRow(dataRow, this);
             dataRow.SetBaseRaceRow((Race)this);
             return dataRow.id;
         }

@@ -128,7 +128,7 @@ namespace Archmage
             RaceGargoyle.DataRow dataRow = new RaceGargoyle.DataRow();
             // Registered before the base fields are filled, so a save that reaches this race again
             // finds it.
-            GameSaveSystem.SaveRow((ISaveable)dataRow, (object)this);
+            GameSaveSystem.SaveRow(dataRow, this);
             dataRow.SetBaseRaceRow((Race)this);
             return dataRow.id;
         }

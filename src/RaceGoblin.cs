@@ -317,7 +317,7 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             RaceGoblin.DataRow dataRow = new RaceGoblin.DataRow();
-            GameSaveSystem.SaveRow((ISaveable)dataRow, (object)this);
+            GameSaveSystem.SaveRow(dataRow, this);
             dataRow.SetBaseRaceRow((Race)this);
             return dataRow.id;
         }

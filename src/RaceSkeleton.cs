@@ -207,7 +207,7 @@ namespace Archmage
             RaceSkeleton.DataRow dataRow = new RaceSkeleton.DataRow();
             // The object is registered before its base fields are written, so a save that comes
             // back to it finds it.
-            GameSaveSystem.SaveRow((ISaveable)dataRow, (object)this);
+            GameSaveSystem.SaveRow(dataRow, this);
             dataRow.SetBaseRaceRow((Race)this);
             return dataRow.id;
         }

@@ -41,7 +41,7 @@ namespace Archmage
         private static string GetValueGoodBad(float value, bool isPositiveGood)
         {
             bool isGood = isPositiveGood && (value >= 0);
-            return Defiance.Tag.GoodBad(value.ToString(), isGood);
+            return Tag.GoodBad(value.ToString(), isGood);
         }
     }
 }

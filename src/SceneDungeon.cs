@@ -225,7 +225,7 @@ namespace Archmage
             // Only Lantern spell light buffs count when you're underwater.
             if (dungeon.currentCard.WaterLevel >= 2.8f)
             {
-                if (Game.Instance.player.GetActiveBuffs(BuffType.Light).Any(x => x.source is Combat.Spell) == false)
+                if (Game.Instance.player.GetActiveBuffs(BuffType.Light).Any(x => x.source is Spell) == false)
                     playerHasLightBuff = false;
 
                 arePlayerTorchesLit = false; // Torches aren't lit by magic. They should not work in dungeon levels that are fully underwater.
@@ -1206,7 +1206,7 @@ namespace Archmage
                 switch (roomFeature)
                 {
                     // More than one highlightable south door clicks each of them in turn.
-                    case RoomFeature when roomFeature is Door && roomFeature.facing == WallFacing.South && this.ShouldHighlight(roomFeature):
+                    case Door when roomFeature.facing == WallFacing.South && this.ShouldHighlight(roomFeature):
                         (roomFeature as Door)?.OnClick(this);
                         break;
                 }
@@ -2422,7 +2422,7 @@ namespace Archmage
 
                     switch (roomFeature)
                     {
-                        case RoomFeature when roomFeature is Door && roomFeature.facing == directionFacing && this.ShouldHighlight(roomFeature):
+                        case Door when roomFeature.facing == directionFacing && this.ShouldHighlight(roomFeature):
                             (roomFeature as Door)?.OnClick(this);
 
                             break;
@@ -2791,6 +2791,7 @@ namespace Archmage
             }
         }
 
+        [QFSW.QC.Command]
         [QFSW.QC.CommandDescription("Lists the available quest items, keys, and levers that have been placed in the current dungeon.")]
         public static void ListTreasureLocations()
         {

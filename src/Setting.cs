@@ -23,12 +23,12 @@ namespace Archmage
                 // 0.
                 if (value >= options.Count)
                 {
-                    this.LogError($"Default index must be less than options. Index: {value}, Current options: {options.Count}. Setting to (count - 1).");
+                    this.Error($"Default index must be less than options. Index: {value}, Current options: {options.Count}. Setting to (count - 1).");
                     value = options.Count - 1;
                 }
                 if (value < 0)
                 {
-                    this.LogError($"Default index must be at least 0. Was passed {value}. Setting to 0.");
+                    this.Error($"Default index must be at least 0. Was passed {value}. Setting to 0.");
                     value = 0;
                 }
                 defaultIndex = value;
@@ -80,7 +80,7 @@ namespace Archmage
                     return;
                 }
             }
-            this.LogError("Invalid name given. String optionName must match the name of one of the difficulty settings options. optionName = " + optionName);
+            this.Error("Invalid name given. String optionName must match the name of one of the difficulty settings options. optionName = " + optionName);
         }
         /// <summary>
         /// Clamped the same way as DefaultIndex, but only the current choice changes.
@@ -89,12 +89,12 @@ namespace Archmage
         {
             if (index >= options.Count)
             {
-                this.LogError($"Index must be less than options. Index: {index}, Current options: {options.Count}. Setting to (count - 1).");
+                this.Error($"Index must be less than options. Index: {index}, Current options: {options.Count}. Setting to (count - 1).");
                 index = options.Count - 1;
             }
             if (index < 0)
             {
-                this.LogError($"Default index must be at least 0. Was given {index}. Setting to 0.");
+                this.Error($"Default index must be at least 0. Was given {index}. Setting to 0.");
                 index = 0;
             }
             currentChoice = options[index];

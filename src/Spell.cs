@@ -13,7 +13,7 @@ using Random = UnityEngine.Random;
 namespace Archmage
 {
 	[Obsolete("We have some static methods here, but other than that we're free to start deleting this.")]
-	public class Spell
+	public partial class Spell
 	{
 		#region data members
 

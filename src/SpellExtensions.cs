@@ -18,6 +18,19 @@ namespace Archmage
 			return data;
 		}
 
+		public static SpellCastingData GetWorldContextCastingData(this Spell spell)
+		{
+			return new SpellCastingData
+			{
+				name = spell.GetName(),
+				description = spell.GetWorldDescription(),
+				canCastOnSelf = spell.GetWorldCanCastOnSelf(),
+				canCastOnWorld = spell.GetWorldCanCastOnWorld(),
+				icon = spell.GetIcon(),
+				dynamicDataGetter = spell.GetWorldCastingContextDynamicData,
+			};
+		}
+
 		public static Sprite GetIcon(this Spell spell)
 		{
 			return SpriteCache.GetIcon(spell.icon);

@@ -86,7 +86,7 @@ namespace Archmage
             public override SaveSystem.ISaveable Extract()
             {
                 Starving starving = new Starving();
-                this.SetBaseBuff((SaveSystem.ISaveable)starving);
+                this.SetBaseBuff(starving);
                 return (SaveSystem.ISaveable)starving;
             }
         }

@@ -2649,7 +2649,7 @@ namespace Archmage
                 from n in Buildings.ToList().Where(x => !x.doNotDisplay && (x.buildingCategory == BuildingCategory.Raw || x.buildingCategory == BuildingCategory.Workshop))
                 group n by n.GetType().Name.SpaceByCapitals()
                 into grp
-                select new k<string, int>(grp.Key, grp.Count());
+                select (Item: grp.Key, Count: grp.Count());
 
             var formattedOutput = "";
             foreach (var kp in buildingsGrouped)

@@ -44,7 +44,7 @@ namespace Archmage
             base.Execute(character);
 
             Brain.EducationLevel educationLevel = character.brain.educationLevel;
-            Mood mood = character.brain.mood;
+            Brain.Mood mood = character.brain.mood;
 
             // When outOfTimeText is null, the concatenation adds nothing, so only the day response
             // is shown.

@@ -179,7 +179,7 @@ namespace Archmage
             public override SaveSystem.ISaveable Extract()
             {
                 WellbeingBuff wellbeingBuff = new WellbeingBuff();
-                this.SetBaseBuff((SaveSystem.ISaveable)wellbeingBuff);
+                this.SetBaseBuff(wellbeingBuff);
                 wellbeingBuff.staminaBoost = this.staminaBoost;
                 return (SaveSystem.ISaveable)wellbeingBuff;
             }

@@ -30,7 +30,7 @@ namespace Archmage.Combat
         public AraIncrease()
         {
             showInCoreTab = false;
-            stat = Combat.Stat.ManaGainedPerRound;
+            stat = Stat.ManaGainedPerRound;
         }
     }
 
@@ -119,7 +119,7 @@ namespace Archmage.Combat
         public MaxAra()
         {
             showInCoreTab = false;
-            stat = Combat.Stat.MaxMana;
+            stat = Stat.MaxMana;
         }
     }
 
@@ -182,7 +182,7 @@ namespace Archmage.Combat
         public StartingAP()
         {
             showInCoreTab = false;
-            stat = Combat.Stat.BattleStartAP;
+            stat = Stat.BattleStartAP;
         }
     }
 

@@ -13,7 +13,7 @@ namespace Archmage.Combat {
             BattleDifficulty battleDifficulty = BattleDifficulties.GetTemplate(template.difficulty);
             BattleTerrain terrain = BattleTerrain.Create(Game.Instance.player.currentLocation.GetBattleTerrainGuid());
 
-            await Game.Instance.SpawnBattle(battleFamily, battleDifficulty, terrain);
+            await Game.Instance.SpawnBattle(battleFamily, battleDifficulty, terrain, null);
         }
     }
 }

@@ -94,7 +94,7 @@ namespace Archmage.DataStructure
             availableActionAliasesById.Clear();
         }
 
-        public static void GetAllActionData()
+        public static List<JObject> GetAllActionData()
         {
             var availableActions = new List<JObject>();
 
@@ -103,6 +103,8 @@ namespace Archmage.DataStructure
                 var jObject = actionBase.Serialize();
                 availableActions.Add(jObject);
             }
+
+            return availableActions;
         }
     }
 }

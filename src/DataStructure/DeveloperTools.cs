@@ -15,6 +15,7 @@ namespace Archmage.DataStructure
     [CommandPrefix("DataStructure.")]
     public static class DeveloperTools
     {
+        [Command]
         [CommandDescription("Run the given Action globally, without a context.")]
         public static async void RunAction(string action, string a = null, string b = null, string c = null, string d = null, string e = null) {
             // Five static arguments are always passed, unused ones as null, so the action sees
@@ -35,6 +36,7 @@ namespace Archmage.DataStructure
         /// <summary>
         /// Exports all active events, valueFunctions, and actions used in the game.
         /// </summary>
+        [Command]
         [CommandDescription("Exports all active contracts for events, value functions, and actions used throughout the game.")]
         public static void ExportAllActiveContracts() {
             var result = new JObject();

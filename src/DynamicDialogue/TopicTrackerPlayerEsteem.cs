@@ -1,4 +1,5 @@
 using UnityEngine;
+using Archmage.GameSaveSystems;
 
 namespace Archmage.DynamicDialogue
 {

@@ -17,6 +17,7 @@ namespace Archmage.GameEvaluates
         /// The file is loaded into the game-level owner context, so its triggers apply game-wide.
         /// The call runs without being awaited.
         /// </summary>
+        [Command]
         [CommandDescription("Adds the passed-in file's triggers to the Game-level context, from the persistent data path folder.")]
         public static async void AddTriggerFromFileToGame(string path)
         {
@@ -26,6 +27,7 @@ namespace Archmage.GameEvaluates
         /// <summary>
         /// The path argument is ignored. All triggers in the game owner context are disposed.
         /// </summary>
+        [Command]
         [CommandDescription("Removes all triggers from the Game. NOTE: may completely break the game.")]
         public static async void RemoveGameTriggers(string path)
         {

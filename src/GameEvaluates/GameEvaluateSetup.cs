@@ -58,7 +58,7 @@ namespace Archmage.GameEvaluates
             ValueFunctionManager.Register<ValueFunctionTargetCharacter>();
             ValueFunctionManager.Register<ValueFunctionTargetServiceProvider>();
             ValueFunctionManager.Register<ValueFunctionTargetService>();
-            ValueFunctionManager.Register<ValueFunctionTargetItem>();
+            ValueFunctionManager.Register<Combat.ValueFunctionTargetItem>();
 
             // Content Generation Tools (AKA: Story building tools)
             ValueFunctionManager.Register<ValueFunctionGetPlayer>();

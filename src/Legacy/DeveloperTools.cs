@@ -11,6 +11,7 @@ namespace Archmage.Legacy
             return LegacyManager.GetPlayerLegacyPayload().legacyScore;
         }
         
+        [Command]
         [CommandDescription("Get the legacy score for any character in the game, if they have one.")]
         public static int GetCharacterLegacyScore(string fullName)
         {

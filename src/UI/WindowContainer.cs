@@ -1,4 +1,5 @@
 using UnityEngine;
+using Defiance;
 
 namespace Archmage.UI
 {

@@ -10,6 +10,12 @@
 // Component types are looked up by full name across the loaded assemblies ("UnityEngine.RectTransform" makes the
 // transform a RectTransform). The result is a template GameObject outside every scene: it receives no messages and
 // Instantiate copies it into the active scene.
+//
+// ScriptableObject assets are read from "<path>.asset.json", a plain format of this stand-in: a JSON object of the
+// asset's serialized fields as JsonUtility writes them, plus "m_Script" with the full name of the asset's class
+// (needed when the asset is loaded without a type):
+//   { "m_Script": "Full.Type.Name", "someField": 1, ... }
+// The fields are filled with JsonUtility.FromJsonOverwrite before the asset's Awake and OnEnable.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,6 +32,7 @@ namespace UnityEngine
 	public static class Resources
 	{
 		private const string PrefabSuffix = ".prefab.json";
+		private const string AssetSuffix = ".asset.json";
 		private static readonly object gate = new();
 		private static readonly Dictionary<(string file, Type type), Object> cache = new();
 		private static readonly Dictionary<string, Type> typeCache = new();
@@ -81,9 +88,12 @@ namespace UnityEngine
 
 		private static bool IsPrefab(string file) => file.EndsWith(PrefabSuffix, StringComparison.OrdinalIgnoreCase);
 
+		private static bool IsAsset(string file) => file.EndsWith(AssetSuffix, StringComparison.OrdinalIgnoreCase);
+
 		private static string AssetName(string file)
 		{
 			string name = Path.GetFileName(file);
+			if (IsAsset(name)) return name[..^AssetSuffix.Length];
 			return IsPrefab(name) ? name[..^PrefabSuffix.Length] : Path.GetFileNameWithoutExtension(name);
 		}
 
@@ -123,7 +133,8 @@ namespace UnityEngine
 
 		private static Object LoadFile(string file, Type type)
 		{
-			if (type == typeof(Object)) type = IsPrefab(file) ? typeof(GameObject) : typeof(TextAsset);
+			if (type == typeof(Object)) type = IsPrefab(file) ? typeof(GameObject) : IsAsset(file) ? ScriptType(file) : typeof(TextAsset);
+			if (type == null) return null;
 			if (cache.TryGetValue((file, type), out Object asset)) return asset;
 
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
@@ -140,6 +151,13 @@ namespace UnityEngine
 			{
 				asset = new TextAsset(File.ReadAllBytes(file));
 			}
+			else if (typeof(ScriptableObject).IsAssignableFrom(type) && IsAsset(file))
+			{
+				var so = (ScriptableObject)Activator.CreateInstance(type, true);
+				JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
+				so.SendCreated();
+				asset = so;
+			}
 			else if (typeof(ScriptableObject).IsAssignableFrom(type))
 			{
 				asset = ScriptableObject.CreateInstance(type);
@@ -152,6 +170,16 @@ namespace UnityEngine
 			if (asset == null) return null;
 			if (asset is not Component) asset.name = AssetName(file);
 			return cache[(file, type)] = asset;
+		}
+
+		// The class named by an asset file's "m_Script" entry.
+		private static Type ScriptType(string file)
+		{
+			string typeName = (string)JObject.Parse(File.ReadAllText(file))["m_Script"];
+			Type type = typeName == null ? null : FindType(typeName);
+			if (type != null && typeof(ScriptableObject).IsAssignableFrom(type)) return type;
+			Debug.LogError($"Asset {file}: no ScriptableObject type {typeName}");
+			return null;
 		}
 
 		private static GameObject BuildPrefab(JObject node)

@@ -13,6 +13,7 @@ namespace Archmage.Combat.UI
     [CommandPrefix("Battle.UI.")]
     public class DeveloperTools
     {
+        [Command]
         [CommandDescription("Runs the given event. Note: will not pass any parameters, so will not work with all given events.")]
         public static async void RunEvent(string id)
         {

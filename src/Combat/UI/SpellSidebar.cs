@@ -4,6 +4,7 @@ using Archmage;
 using Defiance;
 using Archmage.UI;
 using Archmage.GameSaveSystems;
+using Archmage.DataStructure;
 
 namespace Archmage.Combat.UI
 {
@@ -136,7 +137,7 @@ namespace Archmage.Combat.UI
             Context datasource = spell.GetOwnerContext();
             SpellTemplate spellTemplate = spell.template;
             School spellSchool = spellTemplate.GetSchool();
-            Sprite icon = spellTemplate.GetIcon();
+            Sprite icon = SpriteCache.GetIcon(spellTemplate.GetIcon());
             
             // The container is shown even when no button is created below, so a school can appear
             // empty.

@@ -1,0 +1,10 @@
+namespace Archmage
+{
+    public enum InnRoomType
+    {
+        Undefined,
+        Single,
+        Suite,
+        CommonRoom,
+    }
+}
