@@ -1,10 +1,12 @@
 // The start: a console program that does the Unity engine's part. It points the stand-in engine at the persistent-data
-// folder and the game's Resources folder, calls the game's [RuntimeInitializeOnLoadMethod] methods as the engine does
-// before the first scene, then runs frames until Application.Quit is called or the given number of frames has run.
+// folder and the game's Resources folder, has each scene the game loads built (Scenes) and each prefab filled
+// (Placeholders), calls the game's [RuntimeInitializeOnLoadMethod] methods as the engine does before the first scene,
+// then runs frames at the engine's pace until Application.Quit is called or the given number of frames has run.
 using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 
 namespace Archmage.Host
@@ -15,7 +17,7 @@ namespace Archmage.Host
 
 		public static int Main(string[] args)
 		{
-			string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".archmage");
+			string data = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), ".archmage");
 			string resources = FindResources();
 			int frames = 0;
 
@@ -33,6 +35,8 @@ namespace Archmage.Host
 
 			Directory.CreateDirectory(data);
 			EngineHost.Initialize(Path.GetFullPath(data), resources == null ? null : Path.GetFullPath(resources));
+			EngineHost.SceneBuilder = Scenes.Build;
+			EngineHost.PrefabBuilder = Placeholders.Fill;
 			Console.WriteLine($"Host: persistent data {Application.persistentDataPath}, resources {EngineHost.ResourcesPath ?? "(none)"}");
 
 			var game = Assembly.Load("Archmage.Core");
@@ -59,8 +63,15 @@ namespace Archmage.Host
 			if (starts.Count == 0)
 				Console.WriteLine("Host: the game's build holds no [RuntimeInitializeOnLoadMethod] method yet");
 
+			// One frame per FrameStep of real time, as the engine's clock runs (awaited delays take real time too).
+			var clock = System.Diagnostics.Stopwatch.StartNew();
 			while (!EngineHost.QuitRequested && (frames == 0 || EngineHost.FrameCount < frames))
+			{
 				EngineHost.RunFrame();
+				Scenes.PrintScreen();
+				int ahead = (int)(EngineHost.FrameCount * EngineHost.FrameStep * 1000 - clock.ElapsedMilliseconds);
+				if (ahead > 0) Thread.Sleep(ahead);
+			}
 
 			Console.WriteLine($"Host: ran {EngineHost.FrameCount} frames{(EngineHost.QuitRequested ? ", the game quit" : "")}");
 			return 0;
@@ -78,11 +89,14 @@ namespace Archmage.Host
 
 		private static string FindResources()
 		{
-			for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
 			{
-				string path = Path.Combine(dir.FullName, "src", "Resources");
-				if (Directory.Exists(path))
-					return path;
+				for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+				{
+					string path = Path.Combine(dir.FullName, "src", "Resources");
+					if (Directory.Exists(path))
+						return path;
+				}
 			}
 			return null;
 		}

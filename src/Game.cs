@@ -2774,6 +2774,13 @@ Location terrainLocation = toCreate;
                     
         }
 
+        public void AttackCharacter(Character character)
+        {
+            AttackRival(character.GetRivalFamilyGuid(), "easy", "terrain_town", character).DLogMultithreadedExceptions();
+        }
+
+        public void DuelCharacter(Character character) => AttackCharacter(character);
+
         public async Task SpawnBattle(BattlePlan plan)
         {
             await SpawnBattle(plan?.family, plan?.difficulty, plan?.terrain, plan?.patrol);

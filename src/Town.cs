@@ -1810,6 +1810,12 @@ namespace Archmage
 
         #region Defending
 
+        public void DefendTown()
+        {
+            timesDefended++;
+            Game.Instance.RunEncounter(new EncounterGuards(this));
+        }
+
         private void OnDefenseFinish()
         {
             // Walks the list backwards because each entry is removed inside the loop. Every guard

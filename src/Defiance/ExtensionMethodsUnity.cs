@@ -290,5 +290,19 @@ namespace Defiance
         /// <param name="alpha"> The new alpha blending value. </param>
         /// <returns> A new colour with the new alpha blending value. </returns>
         public static Color WithNewAlpha(this Color color, float alpha) => new Color(color.r, color.g, color.b, alpha);
+
+        /* Camera Extension Methods */
+
+        /// <summary> Zooms the orthographic camera to fit the target's renderers, with padding. </summary>
+        /// <returns> The position that centres the camera on the target, moved by offset on z. </returns>
+        public static Vector3 FocusOn(this Camera camera, GameObject target, float padding, float offset)
+        {
+            var bounds = new Bounds(target.transform.position, Vector3.zero);
+            foreach (var renderer in target.GetComponentsInChildren<Renderer>())
+                bounds.Encapsulate(renderer.bounds);
+
+            camera.orthographicSize = Mathf.Max(bounds.extents.y, bounds.extents.x / camera.aspect) * padding;
+            return bounds.center + new Vector3(0f, 0f, offset);
+        }
     }
 }

@@ -1,9 +1,10 @@
+using System.Collections.Generic;
 using SquirrelNoise5;
 
 namespace Defiance
 {
     /// <summary>
-    /// Squirrel Noise 5 hashes of seeds, for turning a seed string or number into a fixed seed.
+    /// Squirrel Noise 5 hashes of seeds, and picks fixed by a noise position.
     /// </summary>
     public static class RandomSquirrelNoiseExtensions
     {
@@ -26,6 +27,15 @@ namespace Defiance
                 hash = RandomSquirrelNoise.Noise(c, hash);
             }
             return hash;
+        }
+
+        /// <summary>
+        /// The item at a place fixed by the position (x, y), so the same noise and position always
+        /// pick the same item.
+        /// </summary>
+        public static T ChooseOne<T>(this IList<T> list, RandomSquirrelNoise random, int x, int y)
+        {
+            return list[random.Random(list.Count - 1, x, y)];
         }
     }
 }

@@ -167,6 +167,7 @@ namespace UnityEngine
 
 			public float duration => 5f;
 			public MinMaxCurve startLifetime => new MinMaxCurve { constantMax = 5f };
+			public MinMaxCurve startDelay => new MinMaxCurve();
 
 			public float simulationSpeed
 			{

@@ -22,8 +22,13 @@ namespace UnityEngine
 		// Called by every scene load with the new scene, before sceneLoaded is raised; new GameObjects go into that scene.
 		public static Action<SceneManagement.Scene> SceneBuilder { get; set; }
 
+		// Called with each prefab that Resources builds from its file, before it is handed out.
+		public static Action<GameObject> PrefabBuilder { get; set; }
+
 		public static void Initialize(string persistentDataPath, string resourcesPath)
 		{
+			// The engine's runtime carries the Windows code pages (1252 and others) that readers of older files ask for.
+			System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
 			Application.persistentDataPath = persistentDataPath;
 			ResourcesPath = resourcesPath;
 			MainThreadContext = new MainThreadSynchronizationContext(Thread.CurrentThread);

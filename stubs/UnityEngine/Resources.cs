@@ -7,6 +7,8 @@
 // Prefabs (Load<GameObject>, or a Component type, or Load(path) of a prefab) are read from "<path>.prefab.json",
 // a plain format of this stand-in:
 //   { "name": "Root", "components": ["Full.Type.Name", ...], "children": [ { same shape }, ... ] }
+// A component may be given with serialized field values instead: { "type": "Full.Type.Name", "field": value, ... },
+// filled as JsonUtility.FromJsonOverwrite does.
 // Component types are looked up by full name across the loaded assemblies ("UnityEngine.RectTransform" makes the
 // transform a RectTransform). The result is a template GameObject outside every scene: it receives no messages and
 // Instantiate copies it into the active scene.
@@ -142,6 +144,7 @@ namespace UnityEngine
 				if (!cache.TryGetValue((file, typeof(GameObject)), out Object template))
 				{
 					template = IsPrefab(file) ? BuildPrefab(JObject.Parse(File.ReadAllText(file))) : new GameObject(AssetName(file), (SceneManagement.SceneData)null);
+					if (IsPrefab(file)) EngineHost.PrefabBuilder?.Invoke((GameObject)template);
 					cache[(file, typeof(GameObject))] = template;
 				}
 
@@ -185,10 +188,15 @@ namespace UnityEngine
 		private static GameObject BuildPrefab(JObject node)
 		{
 			var go = new GameObject((string)node["name"] ?? "", (SceneManagement.SceneData)null);
-			foreach (string typeName in node["components"]?.Values<string>() ?? Enumerable.Empty<string>())
+			foreach (JToken entry in node["components"] ?? new JArray())
 			{
+				string typeName = (string)(entry is JObject ? entry["type"] : entry);
 				Type type = FindType(typeName);
-				if (type != null && typeof(Component).IsAssignableFrom(type)) go.AddComponent(type);
+				if (type != null && typeof(Component).IsAssignableFrom(type))
+				{
+					Component component = go.AddComponent(type);
+					if (entry is JObject fields) JsonUtility.FromJsonOverwrite(fields.ToString(), component);
+				}
 				else Debug.LogError($"Prefab {go.name}: no component type {typeName}");
 			}
 

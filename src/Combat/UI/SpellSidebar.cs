@@ -147,7 +147,7 @@ namespace Archmage.Combat.UI
             ButtonElement castButtonElement = null;
             if (spellTemplate.GetCastButton() != null)
             {
-                castButtonElement = ButtonElement.Create(container, spellTemplate.GetCastButton(), datasource, UIElementTag.PlayerAction);
+                castButtonElement = ButtonElement.Create(container, spellTemplate.GetCastButton(), datasource, UIElementTag.PlayerAction, "UI/Buttons/SpellCastButton");
             }
 
             return castButtonElement;
