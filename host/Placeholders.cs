@@ -29,7 +29,13 @@ namespace Archmage.Host
 		}
 
 		// Fills the game's components in the tree of root, and the placeholders of the game's types that this adds.
+		// Prefabs may be built on worker threads: one fill at a time.
 		internal static void Fill(GameObject root)
+		{
+			lock (lookups) FillTree(root);
+		}
+
+		private static void FillTree(GameObject root)
 		{
 			var work = new Queue<(MonoBehaviour component, int depth)>(root.GetComponentsInChildren<MonoBehaviour>(true).Select(c => (c, 0)));
 			while (work.TryDequeue(out var item))
