@@ -9,6 +9,8 @@ using System.Reflection;
 using System.Threading;
 using UnityEngine;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Archmage.Tests")]
+
 namespace Archmage.Host
 {
 	public static class Program
