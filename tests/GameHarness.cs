@@ -61,16 +61,19 @@ namespace Archmage.Tests
 
 		public static void Do(Action job) => Do(() => { job(); return true; });
 
-		/// <summary> Runs the game's startup queue (the DataLoader stages that ApplicationMaster.Start queues). </summary>
-		public static bool RunStartupQueue()
+		private static readonly Lazy<(bool completed, string[] errors)> startup = new(() =>
 		{
-			return Run(() =>
+			bool completed = Run(() =>
 			{
 				var queue = new LoadActionQueue();
 				GameSaveSystems.DataLoader.Load(queue);
 				return queue.TryRunLoadActions();
 			});
-		}
+			lock (Errors) return (completed, Errors.ToArray());
+		});
+
+		/// <summary> Runs the game's startup queue (the DataLoader stages that ApplicationMaster.Start queues), once. </summary>
+		public static (bool completed, string[] errors) EnsureStartupData() => startup.Value;
 
 		private static bool Start()
 		{

@@ -1,6 +1,3 @@
-using System.IO;
-using System.Linq;
-using Archmage.GameSaveSystems;
 using Xunit;
 
 namespace Archmage.Tests
@@ -10,8 +7,9 @@ namespace Archmage.Tests
 		[Fact]
 		public void StartupQueueLoadsTheShippedData()
 		{
-			Assert.True(GameHarness.RunStartupQueue());
-			Assert.Empty(GameHarness.Errors);
+			var (completed, errors) = GameHarness.EnsureStartupData();
+			Assert.True(completed);
+			Assert.Empty(errors);
 		}
 	}
 }
