@@ -107,6 +107,8 @@ namespace Archmage.Tests
 			return ready.Task.GetAwaiter().GetResult();
 		}
 
+		public static string ResourcesPath => FindResources();
+
 		private static string FindResources([System.Runtime.CompilerServices.CallerFilePath] string thisFile = "")
 		{
 			for (var dir = new DirectoryInfo(Path.GetDirectoryName(thisFile)); dir != null; dir = dir.Parent)

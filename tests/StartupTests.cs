@@ -1,3 +1,5 @@
+using System.Diagnostics;
+using System.IO;
 using Xunit;
 
 namespace Archmage.Tests
@@ -10,6 +12,31 @@ namespace Archmage.Tests
 			var (completed, errors) = GameHarness.EnsureStartupData();
 			Assert.True(completed);
 			Assert.Empty(errors);
+		}
+
+		// The start as the README runs it: the host boots the game through its startup queue to the title screen, whose
+		// licence check (Steam ownership, which the stand-in never reports) shows the game's dialog.
+		[Fact]
+		public void TheStartBootsToTheTitleScreenWhoseLicenceCheckStaysInForce()
+		{
+			string data = Path.Combine(Path.GetTempPath(), "archmage-start-" + System.Environment.ProcessId);
+			var start = new ProcessStartInfo("dotnet", $"\"{typeof(Host.Program).Assembly.Location}\" --frames 900 --data \"{data}\" --resources \"{GameHarness.ResourcesPath}\"")
+			{
+				RedirectStandardOutput = true,
+				RedirectStandardError = true,
+			};
+			using var host = Process.Start(start);
+			var error = host.StandardError.ReadToEndAsync();
+			string output = host.StandardOutput.ReadToEnd();
+			host.WaitForExit();
+
+			Assert.Equal(0, host.ExitCode);
+			Assert.Contains("Host: starting Archmage.ApplicationMaster.OnGameStart", output);
+			Assert.Contains("with 0 errors", output);
+			Assert.Contains("Host: scene TitleScreen loaded", output);
+			Assert.Contains("We had trouble validating your game license", output);
+			Assert.Equal("", error.Result);
+			Assert.True(File.Exists(Path.Combine(data, "Settings.json")));
 		}
 	}
 }
