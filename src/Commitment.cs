@@ -151,7 +151,7 @@ namespace Archmage
                 {
                     // A date that did not move would loop forever, so it is logged and the
                     // commitment is closed as a success.
-                    if (onWorldDate <= nextProcessDate)
+                    if (nextProcessDate <= onWorldDate)
                     {
                         DLogger.Error(558, "Process date did not move into the future for Commitment " + ToString(), ProcessTag.Realm);
                         OnSuccess();

@@ -185,16 +185,17 @@ namespace Archmage
         public int Year => PureHours / hoursPerYear; // the year
 
         /// <summary>
-        /// Gives 1..7, used as a 1-based index into days and daysFullname. C# remainder keeps the
-        /// sign of a negative operand, so results of 0 or below are shifted up by a week. Example:
-        /// year 0, month 1, day 1 gives a month adjustment of -1 and a day of -1, which becomes 6.
+        /// Gives 1..7, used as a 1-based index into days and daysFullname. A 360-day year shifts
+        /// the weekday by 3 and a 30-day month by 2. C# remainder keeps the sign of a negative
+        /// operand, so results of 0 or below are shifted up by a week. Example: year 0, month 1,
+        /// day 1 gives a month adjustment of -1 and a day of -1, which becomes 6.
         /// </summary>
         public int DayOfWeek // Day within the week
         {
             get
             {
                 int yearAdjustment = (Year * 3) % daysPerWeek;
-                int monthAdjustment = (Month - 2) % daysPerWeek;
+                int monthAdjustment = ((Month - 1) * 2 - 1) % daysPerWeek;
                 monthAdjustment += yearAdjustment % daysPerWeek;
                 int day = ((Day - 1) + (monthAdjustment)) % daysPerWeek;
                 if (day <= 0) day += daysPerWeek;
@@ -800,7 +801,12 @@ namespace Archmage
 
         public WorldDate AddHours(float hours)
         {
-            // Fractional minutes are truncated when cast to ulong.
+            // Fractional minutes are truncated when cast to ulong. A negative float has no ulong
+            // value, so negative hours (SetValuesDirectly steps back this way) are subtracted.
+            if (hours < 0)
+            {
+                return SubtractMinutes((ulong)(-hours * minutesPerHour));
+            }
             return AddMinutes((ulong)(hours * minutesPerHour));
         }
 
@@ -872,7 +878,7 @@ namespace Archmage
 
         public WorldDate SetToEndOfYear()
         {
-            return SetValuesDirectly(null, monthsPerYear - 1, daysPerMonth - 1, hoursPerDay - 1, (int)(minutesPerHour - 1));
+            return SetValuesDirectly(null, monthsPerYear, daysPerMonth, hoursPerDay - 1, (int)(minutesPerHour - 1));
         }
 
         public WorldDate SetToBeginningOfMonth()
@@ -882,7 +888,7 @@ namespace Archmage
 
         public WorldDate SetToEndOfMonth()
         {
-            return SetValuesDirectly(null, null, daysPerMonth - 1, hoursPerDay - 1, (int)(minutesPerHour - 1));
+            return SetValuesDirectly(null, null, daysPerMonth, hoursPerDay - 1, (int)(minutesPerHour - 1));
         }
 
         public WorldDate SetToBeginningOfDay()

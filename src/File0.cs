@@ -152,10 +152,9 @@ namespace Archmage
                 //Check previous tasks. If one failed, it will return false.
                 foreach (Task task in tasks)
                 {
-                    // An earlier task that has not completed successfully, including one that is
-                    // still running, ends the whole run with false. Remaining actions are left
-                    // undone.
-                    if (!task.IsCompletedSuccessfully)
+                    // An earlier task that has failed ends the whole run with false; one still
+                    // running goes on. Remaining actions are left undone.
+                    if (task.IsFaulted)
                         return false;
                 }
 

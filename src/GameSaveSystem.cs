@@ -190,6 +190,7 @@ namespace Archmage
             if (!File.Exists(fullPath + MainFile))
             {
                 DLogger.Error(417, "Save file was not found at this path: " + fullPath);
+                isLoadSystemRunning = false;
                 return;
             }
 

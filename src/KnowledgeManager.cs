@@ -109,11 +109,11 @@ namespace Archmage
                 else
                     knowledgeOrder = 7;
 
-                // Sums the counts of all earlier kinds to find where this kind's group ends.
+                // Sums the counts of this and all earlier kinds to find where this kind's group ends.
                 // Example: counts 2,1,0,... put a religion card at index 2+1=3, after the existing
                 // religion card.
                 int totalCounts = 0;
-                for (int k = 0; k < knowledgeOrder; k++)
+                for (int k = 0; k <= knowledgeOrder; k++)
                     totalCounts += orderCounts[k];
 
                 orderedKnowledge.Insert(totalCounts, knowledge);

@@ -197,16 +197,15 @@ namespace Archmage
         }
 
         /// <summary>
-        /// Needs at least one close character and three months since the last such letter. When
-        /// none has ever arrived, the gap counts as zero months, so the first one only comes after
-        /// one has been set. Then a d10 above 8 passes, a 1 in 5 chance per call.
+        /// Needs at least one close character and three months since the last such letter (none
+        /// yet counts as long enough). Then a d10 above 8 passes, a 1 in 5 chance per call.
         /// </summary>
         bool ShouldPlayerReceiveRelationshipLetter()
         {
             if (GetCloseCharacters().Count == 0)
                 return false;
             
-            float monthsSinceLast = 0f;
+            float monthsSinceLast = float.MaxValue;
             if (playerLastReceivedLetter != null)
             {
                 monthsSinceLast = (Game.Instance.Now - playerLastReceivedLetter).InMonths;

@@ -60,7 +60,7 @@ public abstract class Milestone : ISaveable
 
         // Milestones with no occurrences in the range are dropped here, because MoveNext returns
         // false for them.
-        var iterators = milestones.Select(x => x.GetOccurrences(start, end).GetEnumerator()).Where(x => x.MoveNext()).ToList();
+        var iterators = milestones.Select(x => (IEnumerator<Occurrence>)x.GetOccurrences(start, end).GetEnumerator()).Where(x => x.MoveNext()).ToList();
 
         utility.While(() => iterators.Any(), () =>
         {

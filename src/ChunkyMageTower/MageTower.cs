@@ -58,9 +58,8 @@ namespace Archmage.ChunkyMageTower
             }
 
             GetFreeRoom("RoomBed", -1, 0);
-            // (0, 1) is already inside the block whenever sizeCubed is 2 or more, so this call
-            // only logs an error and keeps the empty room.
-            GetFreeRoom("RoomPortalChamber", 0, 1);
+            // The portal chamber goes on top of the block.
+            GetFreeRoom("RoomPortalChamber", 0, sizeCubed);
             GetFreeRoom("RoomStorage", 0, -1);
         }
 

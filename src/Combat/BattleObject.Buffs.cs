@@ -124,9 +124,8 @@ namespace Archmage.Combat
             if (buff == null)
             {
                 buff = await BattleBuffManager.Create(template, battleObject.context, source);
-                // The requested stacks are set as given; maxStacks is not applied on first
-                // creation.
-                buff.stacks = stacks;
+                // A maxStacks of -1 means unlimited, as in AddBuffStacks.
+                buff.stacks = template.maxStacks == -1 ? stacks : Math.Min(stacks, template.maxStacks);
 
                 // The buff is listed before the record is dispatched, so listeners see it as
                 // present.

@@ -472,9 +472,7 @@ namespace Archmage.Combat
             resistanceTypes.Add((typeof(IceResistance), DamageType.Ice));
             resistanceTypes.Add((typeof(EarthResistance), DamageType.Earth));
             resistanceTypes.Add((typeof(StormResistance), DamageType.Storm));
-            // Celestial resistance also maps to Storm damage, so both stats add a Storm resistance
-            // modifier.
-            resistanceTypes.Add((typeof(CelestialResistance), DamageType.Storm));
+            resistanceTypes.Add((typeof(CelestialResistance), DamageType.Celestial));
 
             foreach ((Type, DamageType) resistanceType in resistanceTypes)
             {

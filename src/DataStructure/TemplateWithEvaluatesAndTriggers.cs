@@ -21,12 +21,8 @@ namespace Archmage.DataStructure
             
             // parse the trigger data file
             var triggersFile = GameSaveSystems.ResourceLoader.GetJObject(triggerPath, mightNotExist: true);
-            // The triggers file is loaded with loadAttempt, so a missing file leaves triggers null
-            // rather than an empty list.
-            if (triggersFile != null)
-            {
-                triggers = ParseTriggers(triggersFile);
-            }
+            // A template without a triggers file has no triggers.
+            triggers = triggersFile != null ? ParseTriggers(triggersFile) : new List<Trigger>();
             
             templateContext = new Context(null, "TemplateContext");
             // Set is waited synchronously because constructors cannot await; the context has no

@@ -108,7 +108,7 @@ namespace Defiance
     /// <summary> Extension methods on any sequence. </summary>
     public static class ExtensionMethodIEnumerable
     {
-        public static bool IsEmpty<T>(this IEnumerable<T> source) => !source.Any();
+        public static bool IsEmpty<T>(this IEnumerable<T> source) => source == null || !source.Any();
         public static bool None<T>(this IEnumerable<T> source) => !source.Any();
         public static bool None<T>(this IEnumerable<T> source, Func<T, bool> predicate) => !source.Any(predicate);
 

@@ -47,7 +47,7 @@ namespace Defiance
         #region Numbers and dice
 
         /// <summary> Whole number from min to max, both included, in steps of step counted from min. </summary>
-        public static int RandomRange(System.Random r, int min, int max, int step = 1) => min + step * r.Next((max - min) / step + 1);
+        public static int RandomRange(System.Random r, int min, int max, int step = 1) => min + step * (r ?? random).Next((max - min) / step + 1);
         public static int RandomRange(int min, int max, int step = 1) => RandomRange(random, min, max, step);
         public static float RandomRange(System.Random r, float min, float max) => min + (float)r.NextDouble() * (max - min);
         public static float RandomRange(float min, float max) => RandomRange(random, min, max);
@@ -99,7 +99,7 @@ namespace Defiance
         public static int d100() => d100(random);
 
         /// <summary> The sum of count dice that each show min to max. </summary>
-        public static int RollBunchOfDice(System.Random r, int count, int min, int max) => RollBunchOfDiceSeparated(r, count, min, max).Sum();
+        public static float RollBunchOfDice(System.Random r, int count, int min, int max) => RollBunchOfDiceSeparated(r, count, min, max).Sum();
         public static float RollBunchOfDice(float count, float min, float max) => RollBunchOfDice(random, (int)count, (int)min, (int)max);
 
         /// <summary> Each of count dice that show min to max; by default d20s. </summary>

@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Archmage.ChunkyMageTower;
+using Defiance;
+using Xunit;
+
+namespace Archmage.Tests
+{
+	public class ItemsTests
+	{
+		/// <summary> The game's quick test game, with its start date set (books date themselves from it). </summary>
+		private static Game NewGame()
+		{
+			var game = Game.CreateTestGameInstance();
+			game.world.startDate = new WorldDate(game.world.now);
+			return game;
+		}
+
+		/// <summary> Errors other than the missing 3D assets (meshes, props, materials) that headless rooms ask for. </summary>
+		private static string[] DataErrors() => GameHarness.Errors
+			.Where(e => !e.Contains("Can't find the asset") && !e.Contains("Couldn't find material")).ToArray();
+
+		[Fact]
+		public void DungeonGeneratesItsLevelsWithoutEntering()
+		{
+			GameHarness.EnsureStartupData();
+			var levels = GameHarness.Do(() =>
+			{
+				NewGame();
+				var lair = new Lair { name = "Test Lair" };
+				Lair.CreateNewDungeon(utility.NewRandom("lair"), lair);
+				lair.dungeon.GenerateDataWithoutEntering();
+				return lair.dungeon.dungeonLevels.Select(l => l.cards.Select(c => (c.roomType, c.x, c.y, model: c.dungeonRoomModel != null)).ToList()).ToList();
+			});
+			Assert.Empty(DataErrors());
+			Assert.InRange(levels.Count, 1, 3);
+			Assert.Contains(levels[0], c => c.roomType == RoomTypeDungeon.Entrance && c.x == 0 && c.y == 0);
+			Assert.Contains(levels.Last(), c => c.roomType == RoomTypeDungeon.Exit);
+			Assert.All(levels.SelectMany(l => l), c => Assert.True(c.model));
+		}
+
+		[Fact]
+		public void DungeonMapKeepsRoomsApartAndPutsEveryUnlockerOnTheStartSideOfItsDoor()
+		{
+			for (int seed = 0; seed < 40; seed++)
+			{
+				var map = new DungeonArchitect();
+				map.GenerateMap(new Random(seed), 8, 14);
+				var rooms = map.rooms;
+
+				Assert.Equal(rooms.Count, rooms.Select(r => (r.x, r.y)).Distinct().Count());
+				Assert.Same(rooms[0], map.startRoom);
+				Assert.True(map.endRoom.end);
+				Assert.Single(map.endRoom.GetDoors());
+				Assert.Equal(rooms.Where(r => r.GetDoors().Count == 1).Max(r => r.distanceFromStart), map.endRoom.distanceFromStart);
+
+				var doors = rooms.SelectMany(r => r.GetDoors()).Distinct().ToList();
+				foreach (var door in doors)
+				{
+					Assert.NotNull(door.room2);
+					// Both rooms of a door sit next to each other.
+					Assert.Equal(1, Math.Abs(door.room1.x - door.room2.x) + Math.Abs(door.room1.y - door.room2.y));
+					Assert.False(door.locked && door.stuck);
+					if (door.locked)
+					{
+						var unlocker = door.keyLocation ?? door.leverLocation;
+						Assert.NotNull(unlocker);
+						Assert.Contains(unlocker, Reachable(map.startRoom, door));
+					}
+				}
+			}
+		}
+
+		/// <summary> Rooms reached from the start without passing the given door (stuck doors can be forced). </summary>
+		private static HashSet<RoomDD> Reachable(RoomDD start, DoorDD without)
+		{
+			var seen = new HashSet<RoomDD> { start };
+			var queue = new Queue<RoomDD>(seen);
+			while (queue.Count > 0)
+				foreach (var d in queue.Dequeue().GetDoors().Where(d => d != without))
+					foreach (var next in new[] { d.room1, d.room2 })
+						if (next != null && seen.Add(next))
+							queue.Enqueue(next);
+			return seen;
+		}
+
+		[Fact]
+		public void KnowledgeIsOrderedByKindAndKeepsTheOrderItWasAddedInWithinAKind()
+		{
+			GameHarness.EnsureStartupData();
+			var order = GameHarness.Do(() =>
+			{
+				NewGame();
+				var manager = new KnowledgeManager();
+				var r1 = new KnowledgeReligion { title = "r1" };
+				var m1 = new KnowledgeMagic { title = "m1" };
+				var r2 = new KnowledgeReligion { title = "r2" };
+				var p1 = new KnowledgePersonal { title = "p1" };
+				var m2 = new KnowledgeMagic { title = "m2" };
+				// Added straight to the list (Add also posts a HUD notification); Remove marks the order stale.
+				manager.GetAllKnowledge().AddRange(new Knowledge[] { r1, m1, r2, p1, m2, new KnowledgeArt() });
+				manager.Remove(manager.GetAllKnowledge().Last());
+				return string.Join(",", manager.GetOrderedKnowledge().Select(k => k.title));
+			});
+			Assert.Equal("m1,m2,r1,r2,p1", order);
+		}
+	
+		[Fact]
+		public void DemoMageTowerHoldsItsBlockAndThreeFixedRoomsAndPricesNewRooms()
+		{
+			GameHarness.EnsureStartupData();
+			var (rooms, cost, grounding) = GameHarness.Do(() =>
+			{
+				NewGame();
+				var tower = new MageTower(true);
+				var result = (tower.TowerRooms.Select(r => (r.RoomType, r.X, r.Y)).ToList(), tower.GetNewRoomGoldCost(1, 2), tower.GetTowerGrounding());
+				MageTowers.Dispose();
+				return result;
+			});
+			Assert.Empty(GameHarness.Errors);
+			Assert.Equal(7, rooms.Count);
+			Assert.Equal(4, rooms.Count(r => r.RoomType == "RoomEmpty"));
+			Assert.Contains(("RoomPortalChamber", 0, 2), rooms);
+			// Row 2 costs 200 and column 1 costs 50 over the base 100, less 50 for the room below.
+			Assert.Equal(300, cost);
+			Assert.Equal(4, grounding);
+		}
+
+		[Fact]
+		public void ArchopediaParserBuildsTheMenuTreeAndPageBlocks()
+		{
+			var menu = ArchopediaParser.CreateSideMenu("Magic\n\tSpells\n\t\tFire\n\tRituals\n// hidden\nTowns");
+			var nodes = menu.GetAllNodes();
+			Assert.Equal(new[] { "Magic", "Spells", "Fire", "Rituals", "Towns" }, nodes.Select(n => n.GetName()));
+			Assert.Equal(new[] { 0, 1, 2, 1, 0 }, nodes.Select(n => n.GetDepth()));
+			Assert.Equal("Magic", nodes[3].GetParent().GetName());
+
+			var blocks = ArchopediaParser.ParseContentFileText("<h1>Title</h1>\nfirst line\nsecond line\n<hr>\n// note\n<h2>Part</h2>\nlast");
+			Assert.Equal(new[] { typeof(Archopedia.AHeader1), typeof(Archopedia.AText), typeof(Archopedia.ASpacer), typeof(Archopedia.AHeader2), typeof(Archopedia.AText) },
+				blocks.Select(b => b.GetType()));
+		}
+
+		[Fact]
+		public void TradeDealAddsBothPercentagesToTheBaseTotal()
+		{
+			var deal = new TradeDeal();
+			deal.AdjustBaseTotal(200);
+			Assert.Equal(200, deal.GetTotal());
+			deal.AdjustNegotiatedPercent(10);
+			deal.SetRelationshipPercent(5);
+			Assert.Equal(230, deal.GetTotal());
+			deal.itemBasePricesInCart["cup"] = 40;
+			Assert.Equal(46, deal.GetItemAdjustedPrice("cup"));
+			deal.AdjustNegotiatedPercent(-25);
+			Assert.Equal(180, deal.GetTotal());
+		}
+
+		[Fact]
+		public void RecipeChecksAndConsumesItsIngredients()
+		{
+			GameHarness.EnsureStartupData();
+			var (before, after, food, torches, lacking) = GameHarness.Do(() =>
+			{
+				NewGame();
+				var inventory = new Inventory();
+				inventory.Add(new Foodstuff(), 3);
+				inventory.Add(new Torch(), 1);
+				var recipe = new Recipe
+				{
+					name = "Supper",
+					requiredIngredients = new List<KeyValuePair<Type, int>> { new(typeof(Foodstuff), 2) },
+					oneOfTheseIngredients = new List<KeyValuePair<Type, int>> { new(typeof(Wine), 1), new(typeof(Torch), 1) },
+					makes = new Foodstuff(),
+				};
+				bool has = recipe.HasIngredients(inventory);
+				recipe.ConsumeIngredients(inventory);
+				int Count(Type t) => inventory.GetItemAggregatesOfType(t).Sum(a => a.quantity);
+				return (has, recipe.HasIngredients(inventory), Count(typeof(Foodstuff)), Count(typeof(Torch)), recipe.HasIngredients(new Inventory()));
+			});
+			Assert.True(before);
+			Assert.False(after);
+			Assert.Equal(1, food);
+			Assert.Equal(0, torches);
+			Assert.False(lacking);
+		}
+
+		[Fact]
+		public void ShippedTemplatesMakeWeaponsAndArmorAndEquippingASlotReplacesItsItem()
+		{
+			GameHarness.EnsureStartupData();
+			var (weapon, first, second, equipped) = GameHarness.Do(() =>
+			{
+				var game = NewGame();
+				var random = new Random(5);
+				var w = Weapon.CreateWeaponRandom(random, 10);
+				var a1 = Armor.CreateArmorRandom(random, Slot.Body, 1);
+				var a2 = Armor.CreateArmorRandom(random, Slot.Body, 1);
+				// Only what the wearer carries stays equipped (the manager keeps the inventory the player was made with).
+				game.player.EquipmentManager.equipmentInventory.Add(a1);
+				game.player.EquipmentManager.equipmentInventory.Add(a2);
+				game.player.Equip(a1);
+				game.player.Equip(a2);
+				return (w, a1, a2, game.player.EquipmentManager.EquipmentList());
+			});
+			Assert.False(string.IsNullOrEmpty(weapon.GetName()));
+			Assert.True(weapon.GetGoldValue() > 0);
+			Assert.Contains(second, equipped);
+			Assert.DoesNotContain(first, equipped);
+		}
+}
+}

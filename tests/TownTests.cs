@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Archmage.Legacy;
+using Defiance;
+using UnityEngine;
+using Xunit;
+
+namespace Archmage.Tests
+{
+	public class TownTests
+	{
+		[Fact]
+		public void WorldDateCalendarArithmetic()
+		{
+			GameHarness.Do(() =>
+			{
+				var d = new WorldDate(1, 2, 3, 4, 5);
+				Assert.Equal(564725UL, d.pureMinutes);
+				Assert.Equal((1, 2, 3, 4f, 5), (d.Year, d.Month, d.Day, d.Hour, d.Minute));
+
+				// The day of the week moves on by one every day, month and year ends included.
+				var day = new WorldDate(10270, 1, 1, 12);
+				for (int i = 0; i < 400; i++)
+				{
+					int before = day.DayOfWeek;
+					day.AddDays(1);
+					Assert.Equal(before % WorldDate.daysPerWeek + 1, day.DayOfWeek);
+				}
+
+				// Snapping to the ends of units keeps the month / year and lands on its last minute.
+				var mid = new WorldDate(10270, 5, 12, 16, 30);
+				var endOfMonth = new WorldDate(mid).SetToEndOfMonth();
+				Assert.Equal((10270, 5, 30, 23f, 59), (endOfMonth.Year, endOfMonth.Month, endOfMonth.Day, endOfMonth.Hour, endOfMonth.Minute));
+				var endOfYear = new WorldDate(mid).SetToEndOfYear();
+				Assert.Equal((10270, 12, 30), (endOfYear.Year, endOfYear.Month, endOfYear.Day));
+				Assert.Equal(new WorldDate(10271, 1, 1).pureMinutes - 1, endOfYear.pureMinutes);
+				// Snapping backwards (a negative step) moves the date back.
+				Assert.Equal(new WorldDate(10270, 5, 12), new WorldDate(mid).SetToBeginningOfDay());
+				Assert.Equal(new WorldDate(10270, 5, 1), new WorldDate(mid).SetToBeginningOfMonth());
+				Assert.Equal(new WorldDate(10271, 1, 1), new WorldDate(10270, 12, 30, 5).GetBeginningOfNextMonth());
+
+				// Comparison and differences.
+				var later = new WorldDate(mid).AddHours(36);
+				Assert.True(later > mid && mid < later && mid <= new WorldDate(mid) && !(mid > new WorldDate(mid)));
+				Assert.Equal(1, (later - mid).InDays);
+				Assert.Equal(-36, (mid - later).InHours);
+				Assert.True(mid.IsDatePast(later) && !later.IsDatePast(mid));
+				Assert.Equal(Season.Winter, new WorldDate(10270, 12, 1).Season);
+				Assert.Equal(Season.Spring, new WorldDate(10270, 3, 1).Season);
+			});
+		}
+			[Fact]
+		public void MonthlyCommitmentsAreMetEachMonthAndKeepRunning()
+		{
+			GameHarness.EnsureStartupData();
+			GameHarness.Do(() =>
+			{
+				var game = Game.CreateTestGameInstance(); // 8 Decen 10270, 16:00
+				var random = utility.NewRandom("t-town commitments");
+				var payer = Character.NewCharacter(random, "Ana", "Reed", false, 30);
+				var payee = Character.NewCharacter(random, "Bo", "Reed", true, 30);
+				game.world.startDate = new WorldDate(game.Now);
+				var town = new Town(random, "Testholm", 0, 0, LocationType.Town);
+				game.world.towns.Add(town);
+				game.player.workers = 0; // the hirelings' wage is the player's: nothing due
+				var wages = new CommitmentHirelings();
+				wages.Start(payer, payee, town);
+				Assert.Equal(new WorldDate(10271, 1, 1), wages.nextProcessDate);
+
+				// Sixty days cross two month starts (and the year end): met twice, still running.
+				// (Game.ProcessNewHour does this each hour; the quick test game can't pass time.)
+				game.world.now.AddDays(60);
+				payer.ProcessCommitments();
+				Assert.DoesNotContain(GameHarness.Errors, e => e.Contains("did not move"));
+				Assert.Equal(Commitment.State.Active, wages.state);
+				Assert.False(wages.IsEnded);
+				Assert.Equal(new WorldDate(10271, 3, 1), wages.nextProcessDate);
+				Assert.Contains(wages, payer.commitments);
+			});
+		}
+
+		[Fact]
+		public void LegacyScoresSumTheShippedActivityTemplates()
+		{
+			GameHarness.EnsureStartupData();
+			GameHarness.Do(() =>
+			{
+				Game.CreateTestGameInstance();
+				LegacyManager.DisposeInstances();
+				LegacyActivityManager.DisposeInstances();
+				Game.AddLegacyActivityToPlayer("ClearMonsterLair", new List<int> { 1, 2 });
+				Game.AddLegacyActivityToPlayer("EradicateMonsterRace", new List<int> { 3 });
+				Game.AddLegacyActivityToPlayer("ClearMonsterLair", new List<int> { 4, 2 });
+
+				var payload = LegacyManager.GetPlayerLegacyPayload();
+				Assert.Equal(50 + 200 + 50, payload.baseLegacyScore);
+				Assert.Equal(3, payload.legacyActivities.Count);
+				Assert.Equal(LegacyManager.GetFullLegacyScore(payload.baseLegacyScore, payload.renownScore, payload.affluenceScore, payload.powerScore), payload.legacyScore);
+				Assert.Equal(100 + 22 + 1 + 2, LegacyManager.GetFullLegacyScore(100, 50, 10, 7));
+
+				// The all-time table ranks the player among the shipped great people, highest first.
+				var table = LegacyManager.GetAllTimeAndPlayerLegacyPayloadsSorted();
+				Assert.Equal(3, table.Count);
+				Assert.Equal(table.Select(x => x.legacyScore).OrderByDescending(x => x), table.Select(x => x.legacyScore));
+				Assert.Contains(table, x => x.name == "Oda the Bridge Builder" && x.legacyScore == 800);
+
+				// An unknown activity is refused.
+				Assert.ThrowsAny<Exception>(() => Game.AddLegacyActivityToPlayer("NoSuchActivity", new List<int>()));
+				LegacyManager.DisposeInstances();
+				LegacyActivityManager.DisposeInstances();
+			});
+		}
+
+		[Fact]
+		public void RivalLegaciesCatchUpOncePerMonth()
+		{
+			GameHarness.EnsureStartupData();
+			GameHarness.Do(() =>
+			{
+				var game = Game.CreateTestGameInstance(); // 8 Decen 10270, 16:00
+				RivalLegacyManager.DisposeInstances();
+				RivalLegacyManager.Initialize(game.Now); // first update a week later, 15 Decen
+				var rival = Character.NewCharacter(utility.NewRandom("t-town rival"), "Bran", "Hale", true, 40);
+				var legacy = rival.GetLegacy();
+				Assert.Same(legacy, rival.GetLegacy());
+				Assert.NotEqual(legacy.excelsInScore, legacy.strugglesInScore);
+				int updates = 0;
+				RivalLegacyManager.LegaciesUpdated += () => updates++;
+
+				RivalLegacyManager.UpdateLegaciesToTime(new WorldDate(10270, 12, 14));
+				Assert.Equal(0, updates);
+				Assert.All(legacy.scores.Values, v => Assert.Equal(0, v));
+
+				// Updates at 15 Decen, then at the start of each month: 1 Janing, 1 Febing.
+				RivalLegacyManager.UpdateLegaciesToTime(new WorldDate(10271, 2, 13));
+				Assert.Equal(1, updates);
+				var scores = legacy.scores.Values.ToList();
+				Assert.All(scores, v => Assert.True(v >= 0));
+				RivalLegacyManager.UpdateLegaciesToTime(new WorldDate(10271, 2, 28));
+				Assert.Equal(1, updates);
+				Assert.Equal(scores, legacy.scores.Values.ToList());
+				RivalLegacyManager.UpdateLegaciesToTime(new WorldDate(10271, 3, 1));
+				Assert.Equal(2, updates);
+				RivalLegacyManager.DisposeInstances();
+			});
+		}
+
+		[Fact]
+		public void LettersAreDeliveredAsHoursPass()
+		{
+			GameHarness.EnsureStartupData();
+			GameHarness.Do(() =>
+			{
+				var game = Game.CreateTestGameInstance();
+				var letters = new LetterManager();
+				// The HUD's notification strip, which the game's Main scene holds.
+				var strip = new GameObject("Notifications").AddComponent<NotificationSystem>();
+				var icon = new GameObject("Notification");
+				var ui = icon.AddComponent<NotificationUI>();
+				(ui.icon, ui.toolTip, ui.canvasGroup) = (icon.AddComponent<UnityEngine.UI.Image>(), icon.AddComponent<HoverToolTip>(), icon.AddComponent<CanvasGroup>());
+				(strip.notificationParent, strip.notificationGO) = (strip.transform, icon);
+				var friend = Character.NewCharacter(utility.NewRandom("t-town letters"), "Cara", "Wold", false, 25);
+
+				// A queued NPC letter arrives once its send date has passed.
+				letters.QueueNPCLetter(friend, "Hello", "Hi there", new WorldDate(game.Now).AddHours(5));
+				// (Game.PassMinutes broadcasts PassHours; the quick test game can't pass time itself.)
+				game.world.now.AddHours(2);
+				Messenger<float>.Broadcast(Events.PassHours, 2f);
+				Assert.DoesNotContain(game.notifications, n => n.GetToolTipText().Contains("Cara"));
+				game.world.now.AddHours(4);
+				Messenger<float>.Broadcast(Events.PassHours, 4f);
+				Assert.Single(game.notifications, n => n.GetToolTipText().Contains("Cara"));
+
+				// A close friend writes to the player now and then, but not again within three months.
+				game.notifications.Clear();
+				game.player.relationships[friend] = new Relationship() { romantic = true };
+				for (int i = 0; i < 60; i++)
+					Messenger<float>.Broadcast(Events.PassHours, 1f);
+				Assert.Single(game.notifications, n => n.GetToolTipText().Contains("Cara"));
+			});
+		}
+	}
+}
