@@ -414,9 +414,8 @@ namespace Archmage
 
             if (fromLevel)
             {
-                // The counter is raised on the passed object, not on the stored status found
-                // above.
-                upgradeUnlockData.levelsFromLevelProgression++;
+                // The stored status is the one the level-progression cap is checked against.
+                (upgrade ?? upgradeUnlockData).levelsFromLevelProgression++;
             }
 
             if (upgrade == null)

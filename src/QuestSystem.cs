@@ -86,7 +86,8 @@ namespace Archmage
 			if(activeQuests.IsEmpty())
 				return;
 
-			foreach(Quest quest in activeQuests)
+			// A trigger may complete or fail its quest, which removes it from activeQuests.
+			foreach(Quest quest in activeQuests.ToList())
 			{
 				if(quest == null)
 				{

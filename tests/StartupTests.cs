@@ -1,5 +1,8 @@
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using Archmage.BuffSystem;
+using Archmage.ItemSystem;
 using Xunit;
 
 namespace Archmage.Tests
@@ -12,6 +15,16 @@ namespace Archmage.Tests
 			var (completed, errors) = GameHarness.EnsureStartupData();
 			Assert.True(completed);
 			Assert.Empty(errors);
+
+			GameHarness.Do(() =>
+			{
+				Assert.Equal("Loaf of Bread", Items.TryGetItemTemplate("Bread").Name);
+				Assert.Equal("Field Hand", JobDataCache.GetData("Fieldworker").name);
+				Assert.Equal("Horse", Creatures.Creatures.GetCreatureTemplate("Horse").Name);
+				Assert.NotNull(Buffs.TryGetBuffTemplate("Stinky"));
+				Assert.Equal(new[] { "quest_goblin_scouts", "quest_lost_satchel" },
+					QuestSystem.GetQuestTemplatesFromJSON().Select(q => q.guid).OrderBy(g => g));
+			});
 		}
 
 		// The start as the README runs it: the host boots the game through its startup queue to the title screen, whose

@@ -1,0 +1,195 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Archmage.Combat;
+using Archmage.DataStructure;
+using Xunit;
+
+namespace Archmage.Tests
+{
+	public class CombatTests
+	{
+		private static async Task<Battle> StartShippedBattle(string family = "family_wolves", string difficulty = "easy", string terrain = "default")
+		{
+			Game.CreateTestGameInstance();
+			BattleFamily battleFamily = BattleFamily.Create(family);
+			BattleTerrain battleTerrain = BattleTerrain.Create(terrain);
+			BattleLayout layout = battleFamily.GetLayout(BattleDifficulties.GetTemplate(difficulty));
+			Battle battle = await Battle.CreateBattle(Game.Instance.ownerContext);
+			SceneCombat.battle = battle;
+			await battle.context.StartNewBattleStrand();
+			await battle.StartBattle(layout, battleFamily, battleTerrain);
+			return battle;
+		}
+
+		[Fact]
+		public void BattleStartsFromShippedTemplatesAndTheFirstTurnIsThePlayers()
+		{
+			GameHarness.EnsureStartupData();
+			var (enemies, props, blocking, ap) = GameHarness.Run(async () =>
+			{
+				Battle battle = await StartShippedBattle();
+				bool goesOn = await battle.turnOrder.ProcessNext(battle.context.CreateChildContext("Start Round"));
+				return (battle.Enemies.Count, battle.Props.Count, !goesOn, battle.Player.ap);
+			});
+			Assert.Equal(2, enemies);
+			Assert.Equal(1, props);
+			Assert.True(blocking);
+			Assert.Equal(3, ap);
+		}
+	
+		private static async Task<int> Hit(BattleObject target, int amount, DamageType type, Context context)
+		{
+			var damage = new Combat.Damage(amount, type, target, null, context);
+			await damage.CalculateDamage(context);
+			await target.Get<HealthComponent>().ReceiveDamage(damage, context);
+			return damage.GetFinalDamageAmount();
+		}
+
+		// Resistances scale only their own damage type (celestial resistance once also cut storm damage),
+		// protection soaks before hp, and the last kill ends the battle as a win with loot.
+		[Fact]
+		public void DamageResistanceProtectionDeathAndTheBattlesEnd()
+		{
+			GameHarness.EnsureStartupData();
+			var r = GameHarness.Run(async () =>
+			{
+				Battle battle = await StartShippedBattle();
+				Context context = battle.context;
+				BattleObject wolf = battle.Enemies[0];
+				HealthComponent health = wolf.Get<HealthComponent>();
+				health.baseResistances[Combat.Stats.Find("Celestial Resistance")] = 100;
+				int storm = await Hit(wolf, 4, DamageType.Storm, context);
+				int celestial = await Hit(wolf, 4, DamageType.Celestial, context);
+				int hpAfterHits = health.hp;
+
+				health.protection = 3;
+				await Hit(wolf, 5, DamageType.Physical, context);
+				var (protection, hp) = (health.protection, health.hp);
+
+				bool finishedWithOneLeft = battle.IsCombatFinished();
+				foreach (BattleObject enemy in battle.Enemies.ToList())
+					await Hit(enemy, 100, DamageType.Physical, context);
+				bool over = await battle.CheckBattleOver(context);
+				battle.CalculateCombatLoot();
+				return (storm, celestial, hpAfterHits, protection, hp, finishedWithOneLeft, over, battle.Enemies.Count,
+					battle.kills.Count, battle.GetBattleOverRecord().battleResult, battle.loot.GetAllItemReferences().OfType<Purse>().Count());
+			});
+			Assert.Equal(4, r.storm);
+			Assert.Equal(2, r.celestial);
+			Assert.Equal(12 - 4 - 2, r.hpAfterHits);
+			Assert.Equal(0, r.protection);
+			Assert.Equal(6 - 2, r.hp);
+			Assert.False(r.finishedWithOneLeft);
+			Assert.True(r.over);
+			Assert.Equal(0, r.Item8);
+			Assert.Equal(2, r.Item9);
+			Assert.Equal(BattleResult.PlayerWon, r.Item10);
+			Assert.Equal(1, r.Item11);
+		}
+
+		// AP refills to the round's target each player turn (capped at max AP); ara is zeroed on the first turn and
+		// then grows by the per-round increase, capped per turn.
+		[Fact]
+		public void PlayerTurnsRefillAPAndAra()
+		{
+			GameHarness.EnsureStartupData();
+			var turns = GameHarness.Run(async () =>
+			{
+				Battle battle = await StartShippedBattle();
+				battle.Player.ara = 5;
+				var seen = new List<(int ap, int ara)>();
+				for (int i = 0; i < 4; i++)
+				{
+					await battle.OnPlayerTurn();
+					seen.Add((battle.Player.ap, battle.Player.ara));
+					await battle.Player.AdjustAP(-1, battle.context);
+				}
+				return seen;
+			});
+			Assert.Equal(new List<(int, int)> { (3, 0), (6, 1), (6, 3), (6, 6) }, turns);
+		}
+
+		// Stacks are capped at the template's maximum on the first add as on later ones; a tick of the buff's
+		// duration type counts it down; consuming the last stack removes the buff.
+		[Fact]
+		public void BattleBuffStacksDurationAndRemoval()
+		{
+			GameHarness.EnsureStartupData();
+			var r = GameHarness.Run(async () =>
+			{
+				Battle battle = await StartShippedBattle();
+				BattleObject wolf = battle.Enemies[0];
+				BuffComponent buffs = wolf.Get<BuffComponent>();
+				await buffs.AddBuffByID("buff_guarded", 2);
+				BattleBuff guarded = buffs.GetBuffByID("buff_guarded");
+				int firstStacks = guarded.stacks;
+				await buffs.AddBuffStacks(guarded, 3);
+				int laterStacks = guarded.stacks;
+
+				await buffs.AddBuffByID("buff_kindled", 2);
+				BattleBuff kindled = buffs.GetBuffByID("buff_kindled");
+				await kindled.ProcessBuffDuration(wolf, "not its type", battle.context);
+				int untouched = kindled.durationAmount;
+				await kindled.ProcessBuffDuration(wolf, kindled.myTemplate.durationType, battle.context);
+				int ticked = kindled.durationAmount;
+				await buffs.AddBuffByID("buff_kindled", 5);
+				var kindledAfterAdd = (kindled.stacks, kindled.durationAmount);
+
+				await buffs.ConsumeBuffStackByID("buff_guarded");
+				return (firstStacks, laterStacks, untouched, ticked, kindledAfterAdd, buffs.GetBuffCount(),
+					buffs.GetBuffByID("buff_guarded"), GameHarness.Errors.ToList());
+			});
+			Assert.Empty(r.Item8);
+			Assert.Equal(1, r.firstStacks);
+			Assert.Equal(1, r.laterStacks);
+			Assert.Equal(3, r.untouched);
+			Assert.Equal(2, r.ticked);
+			Assert.Equal((3, 3), r.kindledAfterAdd);
+			Assert.Equal(1, r.Item6);
+			Assert.Null(r.Item7);
+		}
+
+		// School XP raises the level (carrying the rest over), the level unlocks the config's spell, which then
+		// costs its AP to cast; a further level of an owned upgrade counts on the stored status (as after a load,
+		// where the offered one is another object), so the level-progression cap holds.
+		[Fact]
+		public void SchoolXPLevelsUnlockSpellsAndUpgrades()
+		{
+			GameHarness.EnsureStartupData();
+			var r = GameHarness.Run(async () =>
+			{
+				Battle battle = await StartShippedBattle();
+				PlayerMagicProgressionManager progression = Spells.GetPlayerMagicProgressionManager();
+				progression.unlockedSpellsGuids.Clear();
+				progression.schoolUpgradeStatuses.Clear();
+				Game.Instance.player.statExp.Add(Stat.Fire, 130, true);
+				ExpController fire = Game.Instance.player.statExp.GetExpController(Stat.Fire);
+				var level = (fire.GetLevel(), fire.Get());
+				bool sparkKnown = Spells.IsSpellKnownByPlayer("spell_spark");
+
+				Spell spark = Spells.GetPlayerUnlockedSpells().Single();
+				battle.Player.ap = 2;
+				bool castable = await spark.IsAbleToCast(battle.Player);
+				battle.Player.ap = 1;
+				bool castableShort = await spark.IsAbleToCast(battle.Player);
+
+				UpgradeUnlockData upgrade = new UpgradeUnlockData { guid = "upgrade_test", buffGuidsPerLevel = new List<string> { "Ambush_Bonus_AP", "Stinky", "Ambush_Bonus_AP" } };
+				var stored = new SchoolUpgradeStatus { upgrade = upgrade, school = "Fire", guid = "upgrade_test", currentLevel = 1 };
+				progression.GetUpgradeStatusForSchool("Fire");
+				progression.schoolUpgradeStatuses["Fire"].Add(stored);
+				progression.IncreaseUpgradeLevel(new SchoolUpgradeStatus { upgrade = upgrade, school = "Fire", guid = "upgrade_test" }, true);
+				progression.schoolUpgradeStatuses.Clear();
+				return (level, sparkKnown, castable, castableShort, stored.currentLevel, stored.levelsFromLevelProgression,
+					Game.Instance.player.GetBuffByGuid("Stinky") != null);
+			});
+			Assert.Equal((1, 30f), r.level);
+			Assert.True(r.sparkKnown);
+			Assert.True(r.castable);
+			Assert.False(r.castableShort);
+			Assert.Equal(2, r.Item5);
+			Assert.Equal(1, r.Item6);
+			Assert.True(r.Item7);
+		}
+}
+}

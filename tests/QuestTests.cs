@@ -1,0 +1,162 @@
+using System.Linq;
+using Archmage.DataStructure;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Archmage.Tests
+{
+	public class QuestTests
+	{
+		public QuestTests() => GameHarness.EnsureStartupData();
+
+		// Runs on the game's main thread.
+		private static Game NewGame()
+		{
+			var game = Game.CreateTestGameInstance();
+			QuestSystem.ResetQuests();
+			return game;
+		}
+
+		[Fact]
+		public void ShippedQuestStartsRunsItsPhaseAndPaysOnCompletion()
+		{
+			GameHarness.Do(() =>
+			{
+				var game = NewGame();
+				var templates = QuestSystem.GetQuestTemplatesFromJSON(fullReload: true);
+				Assert.Contains(templates, q => q.guid == "quest_lost_satchel");
+				Assert.Contains(templates, q => q.guid == "quest_goblin_scouts");
+
+				Quest quest = QuestSystem.GetCloneQuestByGUID("quest_lost_satchel");
+				Assert.Equal(JobType.Fieldworker, quest.questGiverJob);
+				Assert.NotNull(quest.questDuration);
+
+				// The quest giver accepts: the "Leave it to me" option runs the accept effect.
+				var accept = quest.initialPrompt.options[0].next.options.First(o => o.effects.Any(e => e is QuestEffectAcceptQuest));
+				foreach (var effect in accept.effects)
+					effect.Execute(quest);
+				Assert.Contains(quest, QuestSystem.Instance.activeQuests);
+				Assert.NotNull(quest.dueDate);
+
+				quest.MoveToPhase(quest.GetPhase(quest.startingPhase));
+				Assert.Equal("Search the field", quest.CurrentPhase.name);
+
+				int gold = game.player.inventory.Gold;
+				foreach (var effect in quest.CurrentPhase.prompts[0].options[0].effects)
+					effect.Execute(quest);
+				Assert.DoesNotContain(quest, QuestSystem.Instance.activeQuests);
+				Assert.True(QuestSystem.Instance.IsQuestComplete("quest_lost_satchel"));
+				Assert.Equal(gold + 10, game.player.inventory.Gold);
+			});
+		}
+	
+		[Fact]
+		public void TriggerThatCompletesItsQuestRunsOnceWithoutBreakingTheLoop()
+		{
+			GameHarness.Do(() =>
+			{
+				var game = NewGame();
+				Quest quest = QuestSystem.GetCloneQuestByGUID("quest_lost_satchel");
+				new QuestEffectAcceptQuest().Execute(quest);
+				quest.MoveToPhase(quest.GetPhase(quest.startingPhase));
+				quest.CurrentPhase.triggers.Add(new QuestTrigger
+				{
+					types = { TriggerType.OnPassTime },
+					conditions = { new ConditionAlwaysTrue() },
+					effects = { new QuestEffectCompleteQuest() },
+				});
+
+				int gold = game.player.inventory.Gold;
+				QuestSystem.Instance.ProcessTriggers(TriggerType.OnPassTime);
+				Assert.True(QuestSystem.Instance.IsQuestComplete("quest_lost_satchel"));
+				Assert.Empty(QuestSystem.Instance.activeQuests);
+				Assert.Equal(gold + 10, game.player.inventory.Gold);
+			});
+		}
+
+		private static object Eval(string json) =>
+			((EvaluateValue) EvaluateParser.ParseEval(JObject.Parse(json))).Get<object>(new Context(null, "test"));
+
+		[Theory]
+		[InlineData("{valueFunction:'GetIntPlusInt',args:[{staticValue:'2'},{staticValue:'3'}]}", 5)]
+		[InlineData("{valueFunction:'GetFloatDividedByFloat',args:[{staticValue:'7.0'},{staticValue:'2.0'}]}", 3.5f)]
+		[InlineData("{valueFunction:'IsIntGreaterThanOrEqualToInt',args:[{staticValue:'3'},{staticValue:'3'}]}", true)]
+		[InlineData("{valueFunction:'AreAllTrue',args:[{staticValue:'2'},{staticValue:'true'},{staticValue:'false'}]}", false)]
+		[InlineData("{valueFunction:'StringFormat',args:[{staticValue:'2'},{staticValue:'{1} hits {2}'},{staticValue:'A'},{staticValue:'B'}]}", "A hits B")]
+		[InlineData("{valueFunction:'Switch',args:[{staticValue:'b'},{staticValue:'2'},{staticValue:'a'},{staticValue:'1'},{staticValue:'b'},{staticValue:'2'}]}", 2)]
+		[InlineData("{valueFunction:'MultiplyInts',args:[{staticValue:'3'},{staticValue:'2'},{staticValue:'3'},{valueFunction:'Ceiling',args:[{staticValue:'1.2'}]}]}", 12)]
+		public void ValueFunctionsParsedFromJsonDoWhatTheirNamesSay(string json, object expected)
+		{
+			Assert.Equal(expected, GameHarness.Do(() => Eval(json)));
+			Assert.Empty(GameHarness.Errors);
+		}
+
+		[Fact]
+		public void MissingOrUnknownValueFunctionArgumentsAreReported()
+		{
+			// A missing argument with no default is logged through DLogger (the evaluation gives no value).
+			GameHarness.Do(() => Eval("{valueFunction:'GetIntPlusInt',args:[{staticValue:'2'}]}"));
+			Assert.Contains(GameHarness.Errors, e => e.Contains("Index 1 exceeds vars length of 1") && e.Contains("GetIntPlusInt"));
+
+			// A value of the wrong type is logged and read as the default.
+			Assert.Equal(2, GameHarness.Do(() => Eval("{valueFunction:'GetIntPlusInt',args:[{staticValue:'2'},{staticValue:'true'}]}")));
+			Assert.Contains(GameHarness.Errors, e => e.Contains("Can not convert EvaluateValue"));
+
+			Assert.Null(GameHarness.Do(() => Eval("{valueFunction:'NoSuchFunction'}")));
+			Assert.Contains(GameHarness.Errors, e => e.Contains("No ValueFunction by name \"NoSuchFunction\""));
+		}
+
+		private class Person
+		{
+			public int FactAge;
+			public string name;
+		}
+
+		[Fact]
+		public void QuestConstraintsReadTheContextThroughObjectDataAccess()
+		{
+			GameHarness.Do(() =>
+			{
+				NewGame();
+				Quest quest = QuestSystem.GetCloneQuestByGUID("quest_goblin_scouts");
+				var person = new Person { FactAge = 25, name = "Ada" };
+				quest.variables["Helper"] = person;
+				QuestContext context = quest.GetContext(person);
+
+				Assert.Equal(25, context.GetInt("self.FactAge"));
+				Assert.Equal("Ada", context.Get("helper.name"));
+				Assert.Equal("Scouts on the Road", context.Get("quest.title"));
+				context.Set("self.FactAge", 40);
+				Assert.Equal(40, person.FactAge);
+
+				// Between includes both ends.
+				Assert.True(ConstraintParser.Parse("[self.FactAge] between [16, 40]").IsAcceptable(context));
+				Assert.False(ConstraintParser.Parse("[self.FactAge] between [41, 99]").IsAcceptable(context));
+				Assert.True(ConstraintParser.Parse("[self.FactAge] >= 40").IsAcceptable(context));
+				Assert.False(ConstraintParser.Parse("50 <= [self.FactAge]").IsAcceptable(context));
+				Assert.Empty(GameHarness.Errors);
+
+				// An unknown source is reported and reads as nothing.
+				Assert.Null(context.Get("nobody.name"));
+				Assert.Contains(GameHarness.Errors, e => e.Contains("nobody isn't a source"));
+			});
+		}
+
+		[Fact]
+		public void ShippedEncountersAreIndexedByTypeTerrainAndTag()
+		{
+			GameHarness.Do(() =>
+			{
+				var game = NewGame();
+				var cart = RandomEncounters.GetSpecificEncounterById(1001);
+				Assert.Equal("A Fallen Cart", cart.titleText);
+				Assert.Contains(1001, RandomEncounters.table[(Bard.Shared.EncounterType) 10][(Bard.Shared.TerrainType) 60]);
+				Assert.Contains(1002, RandomEncounters.table[(Bard.Shared.EncounterType) 10][(Bard.Shared.TerrainType) 50]);
+				Assert.Equal(new[] { 1001, 1002 }, RandomEncounters.GetEncountersWithTag("Travel").Select(e => e.id).OrderBy(x => x));
+
+				Assert.Null(RandomEncounters.GetSpecificEncounterById(4242));
+				Assert.Contains(GameHarness.Errors, e => e.Contains("none found with id 4242"));
+			});
+		}
+	}
+}
