@@ -21,7 +21,7 @@ namespace Archmage {
 	/// emotion.
 	/// </summary>
 	public class EmotionalState :ISaveable {
-		public Dictionary<Emotion, float> states = new Dictionary<Emotion, float>() { { Emotion.Happy, 0 }, { Emotion.Disgust, 0 }, { Emotion.Neutral, 0 }, { Emotion.Sad, 0 } };
+		public Dictionary<Emotion, float> states = new Dictionary<Emotion, float>() { { Emotion.Neutral, 0 }, { Emotion.Happy, 0 }, { Emotion.Disgust, 0 }, { Emotion.Sad, 0 } };
 		public WorldDate lastBalance;
 
 		public event System.Action OnUpdate;
@@ -57,7 +57,7 @@ namespace Archmage {
 				return temporaryEmotionalState;
 			}
 			// Ties keep the earlier entry because only a strictly greater value replaces it; with
-			// all scores at 0 this is the first key, Happy.
+			// all scores at 0 this is the first key, Neutral.
 			KeyValuePair<Emotion, float> ans = states.FirstOrDefault();
 			foreach (KeyValuePair<Emotion, float> pair in states) {
 				if (pair.Value > ans.Value) {

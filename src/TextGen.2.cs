@@ -144,9 +144,8 @@ namespace Archmage
         }
 
         /// <summary>
-        /// Fills each ^a^/^A^ from the word after it. The n-th article goes into the n-th marker,
-        /// because Replace is called with each article in turn and the first call replaces every
-        /// marker still present.
+        /// Fills each ^a^/^A^ from the word after it: the n-th article goes into the n-th marker,
+        /// each article replacing only the first marker still present.
         /// </summary>
         private string FixArticles(string text)
         {
@@ -167,7 +166,8 @@ namespace Archmage
 
                 foreach (var article in articlesToBeInserted)
                 {
-                    text = text.Replace(articleTemplate, article);
+                    int at = text.IndexOf(articleTemplate, StringComparison.Ordinal);
+                    text = text.Remove(at, articleTemplate.Length).Insert(at, article);
                 }
             }
 

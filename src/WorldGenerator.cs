@@ -515,7 +515,7 @@ namespace Archmage
 				
 				foreach (var oceanNearbyTown in nearbyOceanTowns)
 				{
-					if (oceanTowns.Contains(oceanNearbyTown))
+					if (oceanNearbyTown != oceanTown && oceanTowns.Contains(oceanNearbyTown))
 					{
 						if (CheckIfLocationsShareRegions(oceanTownCoastalTiles, oceanNearbyTown.GetAdjacentWaterHexes()))
 						{

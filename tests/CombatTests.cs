@@ -7,8 +7,11 @@ using Xunit;
 
 namespace Archmage.Tests
 {
-	public class CombatTests
+	public class CombatTests : System.IDisposable
 	{
+		// The battle a test starts stays the scene's current one; disposing it after the test keeps it from later tests.
+		public void Dispose() => GameHarness.Do(() => { SceneCombat.Dispose(); SceneCombat.battle = null; });
+
 		private static async Task<Battle> StartShippedBattle(string family = "family_wolves", string difficulty = "easy", string terrain = "default")
 		{
 			Game.CreateTestGameInstance();

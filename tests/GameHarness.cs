@@ -35,6 +35,14 @@ namespace Archmage.Tests
 			var result = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
 			work.Add(() =>
 			{
+				// What an earlier job left on the loading screen (a scene change it queued) finishes first.
+				var settle = System.Diagnostics.Stopwatch.StartNew();
+				while (LoadingScreenManager.Instance?.LoadingProgress < 1 && settle.Elapsed.TotalSeconds < 30)
+				{
+					EngineHost.RunFrame();
+					Thread.Sleep(1);
+				}
+
 				lock (Errors) Errors.Clear();
 				Task<T> task;
 				try { task = job(); }

@@ -152,6 +152,8 @@ namespace Archmage.Tests
 			GameHarness.EnsureStartupData();
 			GameHarness.Do(() =>
 			{
+				// Listeners of earlier tests' games go, as when the game returns to the title screen.
+				Messenger.Clear();
 				var game = Game.CreateTestGameInstance();
 				var letters = new LetterManager();
 				// The HUD's notification strip, which the game's Main scene holds.

@@ -162,10 +162,9 @@ namespace Archmage.Creatures
             birthDate = Game.Instance.Now.SubtractMinutes(age);
             deathDate = birthDate.Clone().AddMinutes(lifeExpectancy);
 
-            // The second assignment overrides the first, so death depends only on the
-            // LifetimeInMinutes buff adjustment, not on LifeExpectancy.
+            // Buffs on LifetimeInMinutes lengthen the life expectancy.
             var lifetimeAdjustment = (ulong)constantBuffManager.GetStatAdjustment(Stat.LifetimeInMinutes);
-            deathDate = birthDate.Clone().AddMinutes(lifetimeAdjustment);
+            deathDate.AddMinutes(lifetimeAdjustment);
         }
 
         public void GenerateInventory()

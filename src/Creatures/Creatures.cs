@@ -124,7 +124,7 @@ namespace Archmage.Creatures
                             // ones added later never show.
                             if (index == 0 && addPrefixTemplate.DisplayName)
                             {
-                                prefixName += $"{newPrefix.Name} ";
+                                prefixName += $" {newPrefix.Name}";
                             }
 
                             newCreature.prefixTemplates.Add(newPrefix);
@@ -132,9 +132,7 @@ namespace Archmage.Creatures
                     }
                 }
 
-                // The first prefix is joined with no trailing space, so a shown extra prefix sits
-                // directly after it, then a space is added, e.g. "Old" + "Swift " gives "OldSwift
-                // Grey Wolf" with a double space.
+                // Shown extra prefixes follow the first one space apart, e.g. "Old Swift Grey Wolf".
                 newCreature.name = prefixName + " " + descriptor + " " + creatureTemplate.Name;
             }
             else

@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Archmage.Bard.Shared;
+using Defiance;
+using Xunit;
+
+namespace Archmage.Tests
+{
+	public class ConversationTests
+	{
+		private static Character NewNpcBesidePlayer(Game game, string seed)
+		{
+			var random = utility.NewRandom(seed);
+			var npc = Character.NewCharacter(random, "Tamsin", "Orley", false, 30);
+			game.world.startDate = new WorldDate(game.Now);
+			var town = new Town(random, "Testholm", 0, 0, LocationType.Town);
+			game.world.towns.Add(town);
+			game.player.currentLocation = town;
+			// A rested, fed player: the shipped greeting sheet holds the general templates only.
+			(game.player.Hunger, game.player.Stamina, game.player.Wellbeing) = (100, 100, 100);
+			npc.currentLocation = town;
+			return npc;
+		}
+
+		[Fact]
+		public void AnNpcGreetsAndAnswersFromTheShippedSheets()
+		{
+			GameHarness.EnsureStartupData();
+			var (greeting, answer, prompts, errors) = GameHarness.Do(() =>
+			{
+				var game = Game.CreateTestGameInstance();
+				var npc = NewNpcBesidePlayer(game, "t-talk start");
+				// As Game.SetCurrentNPC does before the conversation window opens (the window's art is not shipped).
+				typeof(Game).GetProperty(nameof(Game.CurrentNPC)).SetValue(game, npc);
+				npc.Meet(game.player);
+				string greet = npc.GreetThePlayer();
+				// The shipped sheet answers a low-educated hostile shopkeeper.
+				npc.brain.educationLevel = Brain.EducationLevel.Low;
+				npc.brain.mood = Brain.Mood.Hostile;
+				string reply = Brain.GetResponse(npc.brain.educationLevel, npc.brain.mood, Brain.Stimulus.PurchaseActive);
+				var verbs = new[] { Character.Verb.Purchase, Character.Verb.Chat, Character.Verb.AboutDay, Character.Verb.Compliment };
+				return (greet, reply, verbs.Select(SystemConversation.GetPrompt).ToArray(), GameHarness.Errors.ToArray());
+			});
+			Assert.DoesNotContain(errors, e => e.Contains("Couldn't find"));
+			// A general template ("[Greeting:Hello] I'm [npc]. [Remark:Weather]" or without the name), filled from the Dialogue sheet.
+			Assert.Matches(@"^(Good morning to you\.|Well met, traveler\.) (I'm Tamsin\. )?The (clouds are low today|wind has turned cold)\.$", greeting);
+			Assert.Equal("Buy it or get out.", answer);
+			Assert.Contains(prompts[0], new[] { "What do you have for sale?", "I'd like to buy something." });
+			Assert.Equal(new[] { "How are things?", "How has your day been?", "You have a good eye for this work." }, prompts.Skip(1));
+		}
+
+		[Fact]
+		public void TextGenFillsShippedTokensArticlesAndRevertsUnknownOnes()
+		{
+			GameHarness.EnsureStartupData();
+			var (greeting, farewell, articles, unknown, errors) = GameHarness.Do(() =>
+			{
+				var gen = TextGen.Instance;
+				string greet = gen.Replace("[greeting] Fine weather.", "alt");
+				string bye = gen.Replace("[farewell]", "alt");
+				string a = gen.Replace("[a] apple and [a] pear; [A] owl.", "alt");
+				var before = GameHarness.Errors.Count;
+				string u = gen.Replace("[no-such-token] here", "the alternate text");
+				return (greet, bye, a, u, GameHarness.Errors.Skip(before).ToArray());
+			});
+			Assert.Matches(@"^(Good day\.|Well met, (traveler|stranger|friend)\.|Ah, hello there\.) Fine weather\.$", greeting);
+			Assert.Matches(@"^(Safe travels\.|Mind the road, (traveler|stranger|friend)\.)$", farewell);
+			// Each article agrees with its own noun.
+			Assert.Equal("an apple and a pear; An owl.", articles);
+			// An unknown token reports and the template falls back to its alternate text.
+			Assert.Contains(errors, e => e.Contains("Unable to replace template"));
+			Assert.DoesNotContain("[no-such-token]", unknown);
+		}
+
+		[Fact]
+		public void EmotionAndRelationshipRules()
+		{
+			GameHarness.EnsureStartupData();
+			GameHarness.Do(() =>
+			{
+				Game.CreateTestGameInstance();
+				var mood = new EmotionalState();
+				// No feeling at all reads as neutral, as Reset ("set the character to neutral") means.
+				Assert.Equal(Emotion.Neutral, mood.Get());
+				mood.Adjust(Emotion.Sad, 95);
+				mood.Adjust(Emotion.Sad, 10);
+				mood.Adjust(Emotion.Happy, -30);
+				Assert.Equal((100f, 0f), (mood.states[Emotion.Sad], mood.states[Emotion.Happy]));
+				Assert.Equal(Emotion.Sad, mood.Get());
+				mood.SetTemporaryEmotionState(Emotion.Disgust);
+				Assert.Equal(Emotion.Disgust, mood.Get());
+				mood.ResetTemporaryEmotionState();
+				mood.SetEmotionState(Emotion.Happy);
+				Assert.Equal((Emotion.Happy, 0f), (mood.Get(), mood.states[Emotion.Sad]));
+				mood.Reset();
+				Assert.Equal(Emotion.Neutral, mood.Get());
+
+				// Band edges: negative bands end at their constant, positive ones start at it.
+				Assert.Equal(RelationshipState.Hate, Relationship.GetState(-400));
+				Assert.Equal(RelationshipState.Despise, Relationship.GetState(-399));
+				Assert.Equal(RelationshipState.Ambivalent, Relationship.GetState(-1));
+				Assert.Equal(RelationshipState.NoOpinion, Relationship.GetState(0));
+				Assert.Equal(RelationshipState.Acquaintance, Relationship.GetState(25));
+				Assert.Equal(RelationshipState.BestFriend, Relationship.GetState(900));
+				Assert.Equal(RelationshipState.CasualFriend, Relationship.GetNextHighestRelationshipState(RelationshipState.Acquaintance));
+				Assert.Equal(RelationshipState.None, Relationship.GetNextHighestRelationshipState(RelationshipState.BestFriend));
+				Assert.Equal(RelationshipState.None, Relationship.GetNextLowestRelationshipState(RelationshipState.Loathe));
+				var r = new Relationship { strength = 150 };
+				Assert.Equal(75f / 149f, r.GetProgressPercent(), 4);
+				Assert.Equal("casual friend", r.AsText());
+				Assert.True(new Relationship { strength = -400 }.IsEnemy && !new Relationship { strength = -399 }.IsEnemy);
+			});
+		}
+
+		[Fact]
+		public void BrainResponsesRotateAndReportMissingLines()
+		{
+			GameHarness.EnsureStartupData();
+			var (lines, missing, errors) = GameHarness.Do(() =>
+			{
+				Game.CreateTestGameInstance();
+				// A single shipped line serves again and again (the used list clears when all are used).
+				var got = Enumerable.Range(0, 3).Select(_ => Brain.GetResponse(Brain.EducationLevel.Low, Brain.Mood.Neutral, Brain.Stimulus.PurchaseActive)).ToArray();
+				var none = Brain.GetResponse(Brain.EducationLevel.High, Brain.Mood.Hostile, Brain.Stimulus.Chat);
+				return (got, none, GameHarness.Errors.ToArray());
+			});
+			Assert.All(lines, l => Assert.Equal("That'll be the price, then.", l));
+			Assert.Equal("", missing);
+			Assert.Contains(errors, e => e.Contains("Couldn't find any relevant lines"));
+		}
+	}
+}

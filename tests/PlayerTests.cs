@@ -1,0 +1,174 @@
+// Creatures and mounts, player stats/skills/death, notifications and announcements, tutorials.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Archmage;
+using Archmage.Creatures;
+using Defiance;
+using Xunit;
+
+namespace Archmage.Tests
+{
+	public class PlayerTests
+	{
+		[Fact]
+		public void CreatureFromTheHorseTemplateHasNamePriceAgeAndIsAlive()
+		{
+			GameHarness.EnsureStartupData();
+			var r = GameHarness.Do(() =>
+			{
+				var game = Game.CreateTestGameInstance();
+				Creatures.Creatures.DisposeInstances();
+				Creature young = Creatures.Creatures.CreateNewCreature(1, "Horse");
+				Creature sturdy = Creatures.Creatures.CreateNewCreature(2, "Horse");
+				return (young.name, sturdy.name, young.GetGoldValue(), young.GetAnimalTrainingSkillRequired(),
+					sturdy.GetAnimalTrainingSkillRequired(), young.IsDead(game.Now), young.birthDate < game.Now,
+					young.creatureId, sturdy.creatureId, Creatures.Creatures.GetCreatureById(sturdy.creatureId) == sturdy,
+					GameHarness.Errors.ToArray());
+			});
+			Assert.Empty(r.Item11);
+			Assert.Matches("^Young (Brown|Grey|Spotted) Horse$", r.Item1);
+			// A shown extra prefix sits after the first, one space apart.
+			Assert.Matches("^Sturdy Young (Brown|Grey|Spotted) Horse$", r.Item2);
+			Assert.InRange(r.Item3, 80 - 10, 120 - 10);
+			Assert.Equal(2 + 1, r.Item4);
+			Assert.Equal(2 + 3 + 1, r.Item5);
+			// Bought young, it lives its life expectancy from birth: not dead on the day it is made.
+			Assert.False(r.Item6);
+			Assert.True(r.Item7);
+			Assert.Equal((0, 1), (r.Item8, r.Item9));
+			Assert.True(r.Item10);
+		}
+			[Fact]
+		public void SkillCheckFollowsTheD20RulesAndOnlySuccessGivesExperience()
+		{
+			GameHarness.EnsureStartupData();
+			var r = GameHarness.Do(() =>
+			{
+				var game = Game.CreateTestGameInstance();
+				var stats = game.player.GetStats();
+				int Exp() => stats.GetStatExpProgress(Stat.HandleAnimal).Item1 + stats.GetStatExpProgress(Stat.HandleAnimal).Item2 * 1000;
+				int e0 = Exp();
+				var easy = new SkillCheck(Stat.HandleAnimal, -100, 0);
+				var hard = new SkillCheck(Stat.HandleAnimal, 1000, 0);
+				var crit1 = easy.Perform(game.player, 1);       // a natural 1 fails even an easy check
+				int e1 = Exp();
+				var ok = easy.Perform(game.player, 10);
+				int e2 = Exp();
+				var crit20 = easy.Perform(game.player, 20);
+				var fail20 = hard.Perform(game.player, 20);     // a natural 20 does not pass an impossible check
+				int e3 = Exp();
+				var quietCheck = new SkillCheck(Stat.HandleAnimal, -100, 0, suppressSkillUp: true);
+				var quiet = quietCheck.Perform(game.player, 10);
+				int e4 = Exp();
+				int rollCounts = quietCheck.Perform(game.player, 20).total - quiet.total;
+				return (crit1, ok, crit20, fail20, quiet, e0, e1, e2, e3, e4, GameHarness.Errors.ToArray(), rollCounts);
+			});
+			Assert.Empty(r.Item11);
+			Assert.True(r.crit1.CritFail);
+			Assert.Equal(TestResult.Success, r.ok.testResult);
+			Assert.True(r.crit20.CritSuccess);
+			Assert.Equal(TestResult.Fail, r.fail20.testResult);
+			Assert.Equal(10, r.rollCounts);
+			Assert.True(r.quiet.Success);
+			Assert.Equal(r.e0, r.e1);
+			Assert.True(r.e2 > r.e1);
+			Assert.True(r.e3 > r.e2);
+			Assert.Equal(r.e3, r.e4);
+		}
+
+		[Fact]
+		public void DamageToZeroHPKillsThePlayerAndEndsTheGame()
+		{
+			GameHarness.EnsureStartupData();
+			var r = GameHarness.Do(() =>
+			{
+				var game = Game.CreateTestGameInstance();
+				game.player.Set(Facts.birth, new WorldDate(10240, 1, 1));
+				game.player.HP = 50;
+				float dealt = game.player.TakeDamage(new Damage(-5f, new List<DamageType>()), "test");
+				float afterHeal = game.player.HP;
+				var reasonBefore = game.gameOverReason;
+				game.player.TakeDamage(new Damage(80f, new List<DamageType>()), "test");
+				return (dealt, afterHeal, reasonBefore, game.player.HP, game.gameOverReason);
+			});
+			// Negative damage never heals; overkill leaves 0 HP and the game is over with the player dead.
+			Assert.Equal((0f, 50f), (r.dealt, r.afterHeal));
+			Assert.NotEqual(GameOverReason.Dead, r.reasonBefore);
+			Assert.Equal((0f, GameOverReason.Dead), (r.Item4, r.Item5));
+		}
+
+		[Fact]
+		public void AnnouncementsFileIsParsedIntoBlocksAndFilteredByDate()
+		{
+			var r = GameHarness.Do(() =>
+			{
+				var go = new UnityEngine.GameObject("Announcements");
+				go.SetActive(false);
+				var window = go.AddComponent<UIAnnouncementsWindow>();
+				if (Directory.Exists(window.CachePath)) Directory.Delete(window.CachePath, true);
+				window.ParseAnnouncementData();
+				var missing = window.announcementDataSet.Select(a => a.title).ToList();
+				Directory.CreateDirectory(window.CachePath);
+				File.WriteAllText(window.CachePathAnnouncementData, string.Join("\n",
+					"// a comment", "First News", "1/1/2000 00:00 - 12/31/2099 23:59", "https://example.org/a", "first.png",
+					"Line one", "Line two", "", "Expired", "1/1/2000 00:00 - 1/2/2000 00:00", "Gone", "", "  ", "Untimed", "Always shown"));
+				window.ParseAnnouncementData();
+				Directory.Delete(window.CachePath, true);
+				UnityEngine.Object.Destroy(go);
+				return (missing, window.announcementDataSet);
+			});
+			Assert.Equal(new[] { "Failed to Load Announcements" }, r.missing);
+			Assert.Equal(new[] { "First News", "Untimed" }, r.announcementDataSet.Select(a => a.title));
+			var first = r.announcementDataSet[0];
+			Assert.Equal(("https://example.org/a", "first.png", "Line one\nLine two"), (first.url, first.imageRef, first.description));
+			Assert.Equal(new DateTime(2099, 12, 31, 23, 59, 0, DateTimeKind.Utc), first.endDate.Value.ToUniversalTime());
+			Assert.Equal("Always shown", r.announcementDataSet[1].description);
+		}
+
+		[Fact]
+		public void TutorialRunsOnceUnlessForcedAndWaitsForTheClick()
+		{
+			GameHarness.EnsureStartupData();
+			var r = GameHarness.Do(() =>
+			{
+				var game = Game.CreateTestGameInstance();
+				var cards = new List<string>();
+				Action<EventCardData, UnityEngine.Vector3, UnityEngine.Vector3> onCard = (c, _, _) => cards.Add(c.title);
+				Messenger<EventCardData, UnityEngine.Vector3, UnityEngine.Vector3>.AddListener(Events.CreateTutorialCard, onCard);
+				bool show = ApplicationMaster.Instance.Settings.showTutorials;
+				try
+				{
+					Sequencer.Clear();
+					ApplicationMaster.Instance.Settings.showTutorials = true;
+					game.CheckTutorial(Tutorial.HP);
+					game.CheckTutorial(Tutorial.HP);
+					for (int i = 0; i < 5; i++) Sequencer.Process();
+					int shown = cards.Count;
+					bool waiting = !Sequencer.IsTimelineEmpty(TimelineType.Global);
+					game.tutorialStepComplete = true;
+					for (int i = 0; i < 5; i++) Sequencer.Process();
+					bool done = Sequencer.IsTimelineEmpty(TimelineType.Global);
+					game.CheckTutorial(Tutorial.HP, forceRun: true);
+					for (int i = 0; i < 5; i++) Sequencer.Process();
+					ApplicationMaster.Instance.Settings.showTutorials = false;
+					game.CheckTutorial(Tutorial.Stamina);
+					for (int i = 0; i < 5; i++) Sequencer.Process();
+					return (shown, waiting, done, cards.ToList(), game.tutorialsSeen[Tutorial.HP]);
+				}
+				finally
+				{
+					Sequencer.Clear();
+					ApplicationMaster.Instance.Settings.showTutorials = show;
+					Messenger<EventCardData, UnityEngine.Vector3, UnityEngine.Vector3>.RemoveListener(Events.CreateTutorialCard, onCard);
+				}
+			});
+			Assert.Equal(1, r.shown);
+			Assert.True(r.waiting);
+			Assert.True(r.done);
+			Assert.Equal(new[] { "Health", "Health" }, r.Item4);
+			Assert.True(r.Item5);
+		}
+	}
+}
