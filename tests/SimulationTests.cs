@@ -1,0 +1,118 @@
+using System.Linq;
+using System.Threading.Tasks;
+using Defiance;
+using Xunit;
+
+namespace Archmage.Tests
+{
+	/// <summary> Town simulation on a generated world, and time passing through Game.PassMinutes. </summary>
+	public class SimulationTests : System.IDisposable
+	{
+		// A generated game stays the current one; clearing it after each test keeps it from later tests.
+		public void Dispose() => GameHarness.Do(Game.ClearOldDataAndCaches);
+
+		// As WorldTests: NewGameSimple's 20x20 map without history, then the rest of StartGameFromInstance.
+		private static async Task<Game> StartSmallGame(string seed)
+		{
+			ApplicationMaster.Instance.WorldGenScreen.isSkipping = true;
+			var settings = new WorldGeneratorSettings { worldName = "Autosave", isGeneratingHistory = false };
+			settings.Seed = seed;
+			settings.hexMapGeneratorSettings.SetWidthHeightDirectly(new Range(20, 20), new Range(20, 20));
+			Game game = await settings.GenerateWorld(false);
+			System.Random random = utility.NewRandom("start");
+			utility.SetRandom(random);
+			Game.InitializeGlobalRNGs(random);
+			game.FinalNewGameSetup(false);
+			// What setup logs (its own quest-source gaps) is not the simulation's to answer for.
+			lock (GameHarness.Errors) GameHarness.Errors.Clear();
+			return game;
+		}
+
+		// Town.Simulate(PlayerIsHere) on a town the player has not seen: the first visit builds it, each
+		// building's needs get a trade source (a producer the town plans if it has one, else the nearest
+		// town planning one), and the visit moves its processed and visited dates to now.
+		[Fact]
+		public void AVisitSimulatesAnUnseenTownUpToNow()
+		{
+			GameHarness.EnsureStartupData();
+			GameHarness.Run(async () =>
+			{
+				Game game = await StartSmallGame("1234");
+				Town town = game.world.towns.First(t => t != game.player.Hometown);
+				Assert.Empty(town.Buildings);
+
+				town.Simulate(utility.NewRandom("t-sim visit"), SimContext.PlayerIsHere);
+
+				Assert.NotEmpty(town.Buildings);
+				Assert.NotEmpty(town.tradeSources);
+				foreach (TradeSource source in town.tradeSources)
+				{
+					bool madeHere = town.Buildings.Any(b => b.produces.Contains(source.tag));
+					Assert.True(!madeHere || source.isLocal, $"{source.tag} is made in {town.name} but comes from {source.town?.name}");
+					Assert.Equal(source.isLocal, source.town == town);
+					Assert.Contains(source.buildingType, source.town.buildingTypes);
+					if (source.isLocal)
+						Assert.True(source.distance == 0 && (source.building == null || source.building.produces.Contains(source.tag) && source.building.buildingType == source.buildingType));
+					else
+						Assert.Equal(town.DistanceTo(source.town), game.world.towns.Where(t => t != town && t.buildingTypes.Contains(source.buildingType)).Min(t => town.DistanceTo(t)));
+				}
+				Assert.Equal(game.Now, town.GetLastVisited());
+				Assert.Equal(0, town.GetTimeSinceProcessed().InMinutes);
+				// Only the game's own reports of needs no town in this small world makes.
+				Assert.All(GameHarness.Errors, e => Assert.Matches("trade source|quest source for a .* lair", e));
+			});
+		}
+
+		private sealed class DueAt : Schedulable
+		{
+			private readonly WorldDate due;
+			public WorldDate ranAt;
+			public DueAt(WorldDate due) => this.due = due;
+			public bool IsReady() => Game.Instance.Now.pureMinutes >= due.pureMinutes;
+			public void OnProcessed() => ranAt = new WorldDate(Game.Instance.Now);
+		}
+
+		// Game.PassHours / PassDays on a generated world: the clock moves on by exactly the time passed,
+		// across day boundaries; a scheduled event runs at the first hour past its due time, once; the
+		// hours passed (partial hour included) are broadcast; no error is logged.
+		[Fact]
+		public void PassingTimeMovesTheDateOnAndRunsThePeriodicProcessing()
+		{
+			GameHarness.EnsureStartupData();
+			GameHarness.Run(async () =>
+			{
+				Game game = await StartSmallGame("1234");
+				var start = new WorldDate(game.Now);
+				WorldDate told = null;
+				float hours = 0;
+				void Listener(WorldDate d) => told = d;
+				void HoursListener(float h) => hours = h;
+				Messenger<WorldDate>.AddListener(Events.PassTimeTo, Listener);
+				Messenger<float>.AddListener(Events.PassHours, HoursListener);
+				var due = new DueAt(new WorldDate(start).AddMinutes(150));
+				game.ScheduleEvent(due);
+				try
+				{
+					game.PassHours(5.5f);
+					Assert.Equal(start.pureMinutes + 330, game.Now.pureMinutes);
+					Assert.Equal(game.Now, told);
+					Assert.Equal(5.5f, hours);
+					Assert.NotNull(due.ranAt);
+					Assert.Equal(0, due.ranAt.Minute);
+					Assert.InRange(due.ranAt.pureMinutes, start.pureMinutes + 150, start.pureMinutes + 209);
+					var ranAt = due.ranAt;
+					game.PassDays(2);
+					Assert.Equal(start.pureMinutes + 330 + 2 * (ulong)WorldDate.minutesPerDay, game.Now.pureMinutes);
+					Assert.Equal(new WorldDate(start).AddMinutes(330).AddDays(2).Day, game.Now.Day);
+					Assert.Same(ranAt, due.ranAt);
+				}
+				finally
+				{
+					Messenger<WorldDate>.RemoveListener(Events.PassTimeTo, Listener);
+					Messenger<float>.RemoveListener(Events.PassHours, HoursListener);
+				}
+				Assert.True(GameHarness.Errors.Count == 0, string.Join("\n", GameHarness.Errors));
+			});
+		}
+	}
+}
