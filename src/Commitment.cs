@@ -323,6 +323,32 @@ namespace Archmage
         protected abstract bool TryMeetingCommitmentInternal(WorldDate onWorldDate);
 
         /// <summary>
+        /// Pays the amount due into the target inventories, as a follower fee is paid, and moves the due date on by
+        /// the given months when it is paid, so the base loop continues.
+        /// </summary>
+        protected bool PayMonthlyToTargetInventories(int months = 1)
+        {
+            var amountOwed = GetGoldAmountDueOnNextProcessDate();
+
+            var paid = PayToTargetInventories(amountOwed);
+
+            if (paid)
+            {
+                if (from is Player)
+                {
+                    LoggerEx.Log("Expense of " + Tag.Gold(amountOwed) + " for " + name + " paid successfully.");
+                }
+                nextProcessDate.AddMonths(months);
+            }
+            else if (from is Player)
+            {
+                LoggerEx.Log("You could not pay " + to.NameEx + " " + Tag.Gold(amountOwed) + " for " + name + ".");
+            }
+
+            return paid;
+        }
+
+        /// <summary>
         /// Called once when the commitment starts to set the first process date.  Later dates are moved by TryMeetingCommitmentInternal.
         /// </summary>
         public abstract void SetInitialProcessDate();
