@@ -83,6 +83,12 @@ namespace Archmage.Tests
 		/// <summary> Runs the game's startup queue (the DataLoader stages that ApplicationMaster.Start queues), once. </summary>
 		public static (bool completed, string[] errors) EnsureStartupData() => startup.Value;
 
+		/// <summary>
+		/// Starts a new game as a player does, behind the licence check: the title screen's New game handler, a new world made
+		/// in WindowWorldGeneration, Begin, and the game's own loading into scenes Main and Location. Returns the game in play.
+		/// </summary>
+		public static Game StartNewGame(bool withHistory = false) => throw new NotImplementedException("lands with the gameplay scenes");
+
 		private static bool Start()
 		{
 			var ready = new TaskCompletionSource<bool>();
