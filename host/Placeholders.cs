@@ -127,8 +127,10 @@ namespace Archmage.Host
 			return c;
 		}
 
+		// A child that the prefab names after the reference is the one it points to.
 		private static GameObject Child(GameObject owner, string name)
 		{
+			if (owner.transform.Find(name) is Transform named) return named.gameObject;
 			var child = new GameObject(name);
 			child.transform.SetParent(owner.transform, false);
 			return child;

@@ -1180,6 +1180,8 @@ namespace Archmage
 				if(quest == null)
 				{
 					//Remove the source and the weight from the list, then pick a new source, or just break
+					if(source == null)
+						break;
 					int idx = questSources.IndexOf(source);
 					questSources.RemoveAt(idx);
 					questSourcePriorities.RemoveAt(idx);

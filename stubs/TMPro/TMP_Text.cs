@@ -1,5 +1,6 @@
 // Stand-in for TextMeshPro (TMPro): the text components and their text info. The text and style are held;
-// no mesh is built headless, so the text info has zero counts and empty arrays.
+// no glyph is laid out headless: ForceMeshUpdate fills the text info with one character for each character of the
+// parsed text (a sprite counts as one), each with four blank vertices of the text's colour in a single mesh.
 using System;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -48,6 +49,7 @@ namespace TMPro
 	public abstract class TMP_Text : MaskableGraphic
 	{
 		private static readonly Regex Tags = new Regex("<[^<>]*>");
+		private static readonly Regex Sprites = new Regex("<sprite[^<>]*>");
 
 		public virtual string text { get; set; } = "";
 		public float fontSize { get; set; } = 36f;
@@ -70,7 +72,18 @@ namespace TMPro
 			text = sourceText;
 		}
 
-		public virtual void ForceMeshUpdate() { }
+		public virtual void ForceMeshUpdate()
+		{
+			string parsed = Tags.Replace(Sprites.Replace(text ?? "", "*"), "");
+			var characters = new TMP_CharacterInfo[parsed.Length];
+			for (int i = 0; i < parsed.Length; i++)
+				characters[i] = new TMP_CharacterInfo { character = parsed[i], index = i, pointSize = fontSize, vertexIndex = 4 * i };
+			textInfo.characterCount = parsed.Length;
+			textInfo.characterInfo = characters;
+			var colors = new Color32[4 * parsed.Length];
+			Array.Fill(colors, (Color32)color);
+			textInfo.meshInfo = new[] { new TMP_MeshInfo { vertices = new Vector3[4 * parsed.Length], colors32 = colors } };
+		}
 
 		public virtual void UpdateVertexData(TMP_VertexDataUpdateFlags flags) { }
 

@@ -147,6 +147,9 @@ namespace UnityEngine
 
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
 			{
+				// A list of a type the serializer can't write (System.Type, say) is not serialized: the copy keeps its own.
+				Type of = type.GetGenericArguments()[0];
+				if (!of.IsValueType && of != typeof(string) && !typeof(Object).IsAssignableFrom(of) && (of.Attributes & TypeAttributes.Serializable) == 0) return Skip;
 				var copy = (IList)Activator.CreateInstance(type);
 				map[value] = copy;
 				foreach (object element in (IList)value)
