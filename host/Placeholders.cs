@@ -21,6 +21,7 @@ namespace Archmage.Host
 		private static readonly Assembly Engine = typeof(Object).Assembly;
 		private static readonly OpCode[] OneByte = new OpCode[256], TwoByte = new OpCode[256];
 		private static readonly Dictionary<Type, List<(string tag, Type type, bool parent)>> lookups = new();
+		private static readonly Dictionary<(Module, int), HashSet<Type>> fieldComponents = new();
 
 		static Placeholders()
 		{
@@ -73,6 +74,10 @@ namespace Archmage.Host
 						value = type.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list;
 					}
 					else value = type == typeof(string) ? "" : IsRecord(type) ? Record(type, owner, depth, work) : null;
+					// A GameObject that the code asks for a component (field.GetComponent<T>()) holds one.
+					if (value is GameObject go)
+						foreach (Type needed in fieldComponents.GetValueOrDefault((f.Module, f.MetadataToken)) ?? new())
+							Add(go, needed, depth, work);
 					if (value != null) f.SetValue(target, value);
 				}
 			}
@@ -116,8 +121,9 @@ namespace Archmage.Host
 
 		private static CustomTag TagOf(GameObject go) => go.GetComponent<CustomTag>() ?? go.AddComponent<CustomTag>();
 
-		// An abstract type's first concrete kind in its own assembly (TMP_Text: TextMeshPro).
-		private static Type Concrete(Type type) => !type.IsAbstract ? type
+		// An abstract type's first concrete kind in its own assembly (TMP_Text: TextMeshPro). An abstract type of the game's
+		// own (a Scene) stays empty: which of its kinds the scene would hold is the game's choice, made at run time.
+		private static Type Concrete(Type type) => !type.IsAbstract ? type : type.Assembly == typeof(ExtensionsCustomTag).Assembly ? null
 			: type.Assembly.GetTypes().Where(t => type.IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters).OrderBy(t => t.FullName).FirstOrDefault();
 
 		private static Component Add(GameObject go, Type type, int depth, Queue<(MonoBehaviour, int)> work)
@@ -127,48 +133,69 @@ namespace Archmage.Host
 			return c;
 		}
 
+		// A UI element, as the scenes' and prefabs' objects are: its transform is a RectTransform.
 		private static GameObject Child(GameObject owner, string name)
 		{
-			var child = new GameObject(name);
+			var child = new GameObject(name, typeof(RectTransform));
 			child.transform.SetParent(owner.transform, false);
 			return child;
 		}
 
 		// The tags passed as constants to the tag look-ups in the type's code (its methods, lambdas and coroutines,
 		// and those of its base classes), with the component type asked for (GameObject for the plain look-ups) and
-		// whether an ancestor is looked for (GetParentByCustomTag) rather than a child.
+		// whether an ancestor is looked for (GetParentByCustomTag) rather than a child. A method of that code which hands
+		// a string parameter on to a look-up is a look-up too: the constants passed to it are tags. On the way, the
+		// components that the code asks of its GameObject fields (field.GetComponent<T>()) are noted (fieldComponents).
 		private static List<(string tag, Type type, bool parent)> TagLookups(Type type)
 		{
 			if (lookups.TryGetValue(type, out var found)) return found;
 			found = lookups[type] = new List<(string, Type, bool)>();
+			var methods = new List<(MethodBase method, List<object> operands)>();
 			for (Type t = type; t != null && t.Assembly != Engine; t = t.BaseType)
 			{
 				foreach (MethodBase m in AllTypes(t).SelectMany(n => n.GetMethods(Declared).Cast<MethodBase>().Concat(n.GetConstructors(Declared))))
+					methods.Add((m, Operands(m)));
+			}
+
+			var forwarders = new Dictionary<(Module, int), List<(Type type, bool parent)>>();
+			for (int known = -1; known != forwarders.Values.Sum(l => l.Count);)
+			{
+				known = forwarders.Values.Sum(l => l.Count);
+				found.Clear();
+				foreach ((MethodBase m, List<object> operands) in methods)
 				{
-					byte[] il = m.GetMethodBody()?.GetILAsByteArray();
-					var strings = new List<string>();
-					for (int i = 0; il != null && i < il.Length;)
+					var strings = new List<object>();
+					object previous = null;
+					foreach (object operand in operands)
 					{
-						OpCode op = il[i] == 0xFE ? TwoByte[il[i + 1]] : OneByte[il[i]];
-						i += op.Size;
-						int token = op.OperandType is OperandType.InlineString or OperandType.InlineMethod ? BitConverter.ToInt32(il, i) : 0;
-						i += op.OperandType switch
+						if (previous is FieldInfo { FieldType: var fieldType } field && fieldType == typeof(GameObject) && operand is MethodInfo
+							{ Name: "GetComponent", IsGenericMethod: true } getComponent && getComponent.DeclaringType == typeof(GameObject))
 						{
-							OperandType.InlineNone => 0,
-							OperandType.ShortInlineBrTarget or OperandType.ShortInlineI or OperandType.ShortInlineVar => 1,
-							OperandType.InlineVar => 2,
-							OperandType.InlineI8 or OperandType.InlineR => 8,
-							OperandType.InlineSwitch => 4 + 4 * BitConverter.ToInt32(il, i),
-							_ => 4,
-						};
-						if (op == OpCodes.Ldstr) strings.Add(m.Module.ResolveString(token));
-						else if (op.OperandType == OperandType.InlineMethod)
-						{
-							MethodBase called = Resolve(m, token);
-							if (called?.DeclaringType == typeof(ExtensionsCustomTag) && called.Name.StartsWith("Get"))
-								found.AddRange(strings.Select(s => (s, called.IsGenericMethod ? called.GetGenericArguments()[0] : typeof(GameObject), called.Name.StartsWith("GetParent"))));
-							strings.Clear();
+							if (!fieldComponents.TryGetValue((field.Module, field.MetadataToken), out var needed))
+								fieldComponents[(field.Module, field.MetadataToken)] = needed = new HashSet<Type>();
+							needed.Add(getComponent.GetGenericArguments()[0]);
 						}
+
+						previous = operand;
+						if (operand is FieldInfo) continue;
+						if (operand is string or ParameterInfo)
+						{
+							strings.Add(operand);
+							continue;
+						}
+
+						var called = operand as MethodBase;
+						List<(Type type, bool parent)> asked = called?.DeclaringType == typeof(ExtensionsCustomTag) && called.Name.StartsWith("Get")
+							? new() { (called.IsGenericMethod ? called.GetGenericArguments()[0] : typeof(GameObject), called.Name.StartsWith("GetParent")) }
+							: called == null ? null : forwarders.GetValueOrDefault((called.Module, called.MetadataToken));
+						foreach ((Type t, bool parent) in asked ?? new())
+						{
+							found.AddRange(strings.OfType<string>().Select(s => (s, t, parent)));
+							if (strings.Any(s => s is ParameterInfo) && !forwarders.TryAdd((m.Module, m.MetadataToken), new() { (t, parent) })
+								&& !forwarders[(m.Module, m.MetadataToken)].Contains((t, parent)))
+								forwarders[(m.Module, m.MetadataToken)].Add((t, parent));
+						}
+						strings.Clear();
 					}
 				}
 			}
@@ -176,7 +203,51 @@ namespace Archmage.Host
 			return found;
 		}
 
+		// The method's string constants, string parameters read, fields read and methods called, in order.
+		private static List<object> Operands(MethodBase m)
+		{
+			var operands = new List<object>();
+			byte[] il = m.GetMethodBody()?.GetILAsByteArray();
+			ParameterInfo[] parameters = m.GetParameters();
+			for (int i = 0; il != null && i < il.Length;)
+			{
+				OpCode op = il[i] == 0xFE ? TwoByte[il[i + 1]] : OneByte[il[i]];
+				i += op.Size;
+				int token = op.OperandType is OperandType.InlineString or OperandType.InlineMethod ? BitConverter.ToInt32(il, i) : 0;
+				int arg = op == OpCodes.Ldarg_0 ? 0 : op == OpCodes.Ldarg_1 ? 1 : op == OpCodes.Ldarg_2 ? 2 : op == OpCodes.Ldarg_3 ? 3
+					: op == OpCodes.Ldarg_S ? il[i] : op == OpCodes.Ldarg ? BitConverter.ToInt16(il, i) : -1;
+				i += op.OperandType switch
+				{
+					OperandType.InlineNone => 0,
+					OperandType.ShortInlineBrTarget or OperandType.ShortInlineI or OperandType.ShortInlineVar => 1,
+					OperandType.InlineVar => 2,
+					OperandType.InlineI8 or OperandType.InlineR => 8,
+					OperandType.InlineSwitch => 4 + 4 * BitConverter.ToInt32(il, i),
+					_ => 4,
+				};
+				if (!m.IsStatic) arg--;
+				if (op == OpCodes.Ldstr) operands.Add(m.Module.ResolveString(token));
+				else if (arg >= 0 && arg < parameters.Length && parameters[arg].ParameterType == typeof(string)) operands.Add(parameters[arg]);
+				else if (op.OperandType == OperandType.InlineMethod) operands.Add((object)Resolve(m, token) ?? op);
+				else if (op == OpCodes.Ldfld) operands.Add(ResolveField(m, BitConverter.ToInt32(il, i - 4)));
+			}
+
+			return operands;
+		}
+
 		private static IEnumerable<Type> AllTypes(Type t) => t.GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public).SelectMany(AllTypes).Prepend(t);
+
+		private static FieldInfo ResolveField(MethodBase m, int token)
+		{
+			try
+			{
+				return m.Module.ResolveField(token, m.DeclaringType.IsGenericType ? m.DeclaringType.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null);
+			}
+			catch (ArgumentException)
+			{
+				return null;
+			}
+		}
 
 		private static MethodBase Resolve(MethodBase m, int token)
 		{

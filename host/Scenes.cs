@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -13,38 +14,78 @@ namespace Archmage.Host
 	internal static class Scenes
 	{
 		// Which of the game's components each scene holds, as the code finds them (boot chain: shared/gaps/boot-and-jobs.md).
+		// "Type" is an object of its own; "Owner/Type" a child of the object holding Owner (found with GetComponentInChildren);
+		// "Owner.field/Type" such a child set into Owner's field (a GameObject, or a component found through it);
+		// "Owner.field=path" the prefab under src/Resources that Owner's field refers to.
 		private static readonly Dictionary<string, string[]> Contents = new()
 		{
 			["Base"] = new[] { "Archmage.LoadingScreenManager", "Archmage.ErrorNotificationUI", "Archmage.WorldGenScreen", "Archmage.UI.WindowContainer",
-				"Archmage.UI.WindowContainerOverlay", "QFSW.QC.QuantumConsole" },
+				"Archmage.UI.WindowContainerOverlay", "QFSW.QC.QuantumConsole", "Archmage.WorldGenScreen.floatingTextPrefab=Prefabs/WorldGenScreen/FloatingText" },
 			["TitleScreen"] = new[] { "Archmage.TitleScreen", "Archmage.WindowWorldGeneration" },
+			["AudioInstances"] = new[] { "DarkTonic.MasterAudio.MasterAudio", "Archmage.MasterAudioObjectController" },
+			["Main"] = new[] { "Archmage.HUDController", "Archmage.HUDController/Archmage.StudyBox",
+				"Archmage.HUDController/Archmage.WindowCommissionSlider", "Archmage.HUDController/Archmage.WindowDescription", "Archmage.EventCardManager",
+				"Archmage.NotificationSystem", "Archmage.WindowNotificationPanel", "Archmage.SoundManager", "Archmage.TutorialManager" },
+			["Location"] = new[] { "Archmage.SceneSwitcher", "Archmage.SceneSwitcher/Archmage.SceneLocation", "Archmage.SceneSwitcher/Archmage.SceneTown" },
+			["Dungeon"] = new[] { "Archmage.SceneDungeon" },
+			["!MageTower"] = new[] { "Archmage.SceneChunkyMageTower" },
+			["Combat"] = new[] { "Archmage.Combat.SceneCombat" },
+			["SceneGameOver"] = new[] { "Archmage.GameOverController" },
 		};
 
 		private static readonly Dictionary<TMP_Text, string> shown = new();
 
 		internal static void Build(UnityEngine.SceneManagement.Scene scene)
 		{
-			string[] names = Contents.GetValueOrDefault(scene.name, Array.Empty<string>());
+			string[] entries = Contents.GetValueOrDefault(scene.name, Array.Empty<string>());
 			var objects = new List<GameObject>();
-			foreach (string name in names)
+			foreach (string entry in entries.Where(e => !e.Contains('=')))
 			{
-				Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
+				string[] parts = entry.Split('/');
+				Type type = Find(parts[^1]);
 				if (type == null)
 				{
-					Debug.LogError($"Scene {scene.name}: the build holds no {name}");
+					Debug.LogError($"Scene {scene.name}: the build holds no {parts[^1]}");
 					continue;
 				}
 
 				var go = new GameObject(type.Name);
 				go.SetActive(false);
 				go.AddComponent(type);
-				Placeholders.Fill(go);
-				objects.Add(go);
+				if (parts.Length == 1) objects.Add(go);
+				else PlaceUnder(go, parts[0], objects);
 			}
 
-			Console.WriteLine($"Host: scene {scene.name} loaded{(names.Length > 0 ? ": " + string.Join(", ", objects.Select(o => o.name)) : "")}");
+			foreach (string[] reference in entries.Where(e => e.Contains('=')).Select(e => e.Split('=')))
+				SetField(objects, reference[0], Resources.Load<GameObject>(reference[1]));
+
+			foreach (GameObject go in objects) Placeholders.Fill(go);
+			Console.WriteLine($"Host: scene {scene.name} loaded{(entries.Length > 0 ? ": " + string.Join(", ", objects.Select(o => o.name)) : "")}");
 			foreach (GameObject go in objects) go.SetActive(true);
 		}
+
+		// Puts the object below the scene object that holds the owner's type, into the owner's field when one is named.
+		private static void PlaceUnder(GameObject go, string owner, List<GameObject> objects)
+		{
+			go.SetActive(true);
+			if (Find(owner) is Type type) go.transform.SetParent(Holder(objects, type).transform, false);
+			else go.transform.SetParent(SetField(objects, owner, go).transform, false);
+		}
+
+		// Sets "Type.field" of the scene object holding the type to the object (or its component of the field's type).
+		private static Component SetField(List<GameObject> objects, string ownerField, GameObject value)
+		{
+			int dot = ownerField.LastIndexOf('.');
+			Type type = Find(ownerField[..dot]);
+			Component holder = Holder(objects, type);
+			FieldInfo f = type.GetField(ownerField[(dot + 1)..], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			f.SetValue(holder, f.FieldType == typeof(GameObject) ? value : value.GetComponent(f.FieldType));
+			return holder;
+		}
+
+		private static Component Holder(List<GameObject> objects, Type type) => objects.Select(o => o.GetComponentInChildren(type, true)).First(c => c != null);
+
+		private static Type Find(string name) => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
 
 		// Prints the texts on screen (active, not empty) that changed since the last frame.
 		internal static void PrintScreen()

@@ -132,7 +132,7 @@ namespace Archmage {
         }
 
         List<GameSaveHeader> LoadWorldData() {
-            string[] folders = GameSaveSystem.GetAllWorldFolderNamesAtPath(FolderName);
+            string[] folders = GameSaveSystem.GetAllWorldFolderNamesAtPath(FolderName, false);
 
             int numFolders = folders.Length;
             List<GameSaveHeader> headers = new List<GameSaveHeader>();

@@ -5,14 +5,18 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Archmage.Host;
 using Defiance;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -44,6 +48,7 @@ namespace Archmage.Tests
 				}
 
 				lock (Errors) Errors.Clear();
+				lock (LoadingScreens) LoadingScreens.Clear();
 				Task<T> task;
 				try { task = job(); }
 				catch (Exception e) { task = Task.FromException<T>(e); }
@@ -87,7 +92,113 @@ namespace Archmage.Tests
 		/// Starts a new game as a player does, behind the licence check: the title screen's New game handler, a new world made
 		/// in WindowWorldGeneration, Begin, and the game's own loading into scenes Main and Location. Returns the game in play.
 		/// </summary>
-		public static Game StartNewGame(bool withHistory = false) => throw new NotImplementedException("lands with the gameplay scenes");
+		public static Game StartNewGame(bool withHistory = false)
+		{
+			EnsureStartupData();
+			return Run(async () =>
+			{
+				TitleScreen title = await OpenTitleScreen();
+				Call(title, "OnClickNewGame");
+				var chooseWorld = title.GetComponentInChildren<WindowChooseWorld>();
+				Get<Button>(chooseWorld, "buttonCreateNewWorld").onClick.Invoke();
+
+				// The window's own fields: a name and a seed; the size is the Small preset with history, else NewGameSimple's
+				// map without history (ApplicationMaster.RunStartupSettings).
+				var generation = title.GetComponentInChildren<WindowWorldGeneration>();
+				string name = "Testland" + ++worlds;
+				Get<TMP_InputField>(generation, "worldName").text = name;
+				Get<TMP_InputField>(generation, "worldSeed").text = "1234";
+				var settings = Get<WorldGeneratorSettings>(generation, "settings");
+				settings.isGeneratingHistory = withHistory;
+				if (withHistory) settings.hexMapGeneratorSettings.SetWidthHeightFromPreset(WorldSizePreset.Small);
+				else settings.hexMapGeneratorSettings.SetWidthHeightDirectly(new Range(20, 20), new Range(20, 20));
+				settings.hexMapGeneratorSettings.UpdateHexMapSettings();
+
+				// The world-generation screen plays out (skipping is a developer-mode setting); its summary waits for Continue.
+				WorldGenScreen screen = ApplicationMaster.Instance.WorldGenScreen;
+				screen.isSkipping = false;
+				Get<Button>(generation, "buttonGenerateWorld").onClick.Invoke();
+				await Until(() => Get<List<GameSaveHeader>>(chooseWorld, "headers").Any(h => h.name == name), 300);
+				screen.OnDetailsContinue();
+
+				Get<Button>(chooseWorld, "buttonStartGame").onClick.Invoke();
+				return await InPlay();
+			}, 400);
+		}
+
+		private static int worlds;
+
+		/// <summary>
+		/// Opens the title screen behind its licence check, leaving a game in play first as the game does
+		/// (ApplicationMaster.ReturnToTitleScreen). The title screen's Start is that check: the Steam stand-in never reports the
+		/// game owned, so it shows its dialog and clears the scene loaded on top. The title screen the tests use is loaded
+		/// while none is on top, as in a testing session, and then recorded as the scene on top, as LoadSceneOnTop records
+		/// it, so that the game's next scene load closes it.
+		/// </summary>
+		public static async Task<TitleScreen> OpenTitleScreen()
+		{
+			ApplicationMaster master = ApplicationMaster.Instance;
+			if (!SceneManager.GetSceneByName("AudioInstances").IsValid())
+				await SceneManager.LoadSceneAsync("AudioInstances", LoadSceneMode.Additive).ToAsync();
+			if (Game.Instance != null)
+				await master.ReturnToTitleScreen();
+			if (SceneManager.GetSceneByName(ApplicationMaster.SCENE_NAME_START).IsValid())
+				await SceneManager.UnloadSceneAsync(ApplicationMaster.SCENE_NAME_START).ToAsync();
+
+			master.sceneLoadedOnTop = null;
+			await SceneManager.LoadSceneAsync(ApplicationMaster.SCENE_NAME_START, LoadSceneMode.Additive).ToAsync();
+			await Frames(1);
+			master.sceneLoadedOnTop = ApplicationMaster.SCENE_NAME_START;
+			return Object.FindObjectOfType<TitleScreen>();
+		}
+
+		/// <summary> Leaves the game in play for the title screen, as the game's menu does (ApplicationMaster.ReturnToTitleScreen). </summary>
+		public static void EndGame() => Run(async () =>
+		{
+			if (Game.Instance != null) await ApplicationMaster.Instance.ReturnToTitleScreen();
+		});
+
+		/// <summary>
+		/// Waits for the game's loading (StartGameFromInstance) to drop the player into the world: Game.OnInitialLoad ran and
+		/// the loading screen ended. Throws with the errors when the loading screen reported any or the game fell back.
+		/// </summary>
+		public static async Task<Game> InPlay(double timeoutSeconds = 120)
+		{
+			await Until(() => Game.Instance?.hasGameStarted == true && LoadingScreenManager.Instance.LoadingProgress >= 1
+				|| LoadingScreens.Any(l => !l.Contains("with 0 errors")), timeoutSeconds);
+			if (LoadingScreens.Any(l => !l.Contains("with 0 errors")))
+				throw new InvalidOperationException($"The loading screen failed: {string.Join("; ", LoadingScreens)}\n{string.Join("\n", Errors)}");
+			return Game.Instance;
+		}
+
+		/// <summary> The loading screen's closing lines ("Finished: Loading screen. ... with N errors.") since the job began. </summary>
+		public static readonly List<string> LoadingScreens = new();
+
+		/// <summary> Waits, frame by frame, until the condition holds. </summary>
+		public static async Task Until(Func<bool> condition, double timeoutSeconds = 60)
+		{
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			while (!condition())
+			{
+				if (clock.Elapsed.TotalSeconds > timeoutSeconds)
+					throw new TimeoutException($"Waited {timeoutSeconds} s in vain\n{string.Join("\n", Errors)}");
+				await Task.Delay(1);
+			}
+		}
+
+		public static async Task Frames(int count)
+		{
+			for (int end = Time.frameCount + count; Time.frameCount < end;)
+				await Task.Delay(1);
+		}
+
+		/// <summary> A private field of one of the game's objects, as its handlers see it. </summary>
+		public static T Get<T>(object target, string field) =>
+			(T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+
+		/// <summary> Calls a private handler of one of the game's objects (a UI callback wired in the scene). </summary>
+		public static object Call(object target, string method, params object[] args) =>
+			target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
 
 		private static bool Start()
 		{
@@ -103,6 +214,8 @@ namespace Archmage.Tests
 				{
 					if (type is LogType.Error or LogType.Exception or LogType.Assert)
 						lock (Errors) Errors.Add(message);
+					else if (message.Contains("Finished: Loading screen."))
+						lock (LoadingScreens) LoadingScreens.Add(message);
 				};
 				DLogger.OnWriteLog += log => { lock (Errors) Errors.Add(log.GetMessage(false)); };
 

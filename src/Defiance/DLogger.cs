@@ -143,7 +143,7 @@ namespace Defiance
             }
             catch (Exception e)
             {
-                Error($"Exception while {context()}: {e}", ErrorSeverity.Exception, tags);
+                Error($"Exception while {context()}: {e}", ErrorSeverity.Exception, tags.Append(ProcessTag.EXCEPTION).ToArray());
                 return false;
             }
         }
@@ -166,8 +166,9 @@ namespace Defiance
         public static Tracker Track(string label, params LogTag[] tags) => new Tracker(label, tags, true);
 
         /// <summary>
-        /// Like Track, and Errors then counts the errors logged until disposal: from every thread when allThreads,
-        /// else only from this thread.
+        /// Like Track, and Errors then counts the exceptions logged until disposal (errors with the EXCEPTION tag: DLog,
+        /// TryCatchHelper, a task's exception), wherever they were caught: on every thread when allThreads, else only on this
+        /// thread. Errors that the code logs and then handles itself (a warning, a skipped need) are not counted.
         /// </summary>
         public static Tracker TrackErrors(string label, bool allThreads) => new Tracker(label, Array.Empty<LogTag>(), allThreads);
 
@@ -231,7 +232,7 @@ namespace Defiance
 
             internal void Count(LogData data)
             {
-                if (allThreads || data.threadId == threadId)
+                if ((allThreads || data.threadId == threadId) && data.tags.Any(tag => tag.names.Split(',').Contains(nameof(ProcessTag.EXCEPTION))))
                     Interlocked.Increment(ref errors);
             }
 

@@ -15,7 +15,7 @@ namespace Defiance
             }
             catch (Exception e)
             {
-                DLogger.Error(e.ToString(), tags);
+                DLogger.Error(e.ToString(), ErrorSeverity.Exception, ProcessTag.EXCEPTION, tags);
             }
         }
 
@@ -28,7 +28,7 @@ namespace Defiance
             }
             catch (Exception e)
             {
-                DLogger.Error(e.ToString(), tags);
+                DLogger.Error(e.ToString(), ErrorSeverity.Exception, ProcessTag.EXCEPTION, tags);
                 return default;
             }
         }

@@ -8,7 +8,11 @@ namespace UnityEngine.UI
 	public abstract class Graphic : UIBehaviour
 	{
 		public virtual Color color { get; set; } = Color.white;
-		public virtual Material material { get; set; }
+		private static readonly Material defaultMaterial = new() { name = "Default UI Material" };
+		private Material m_Material;
+
+		// Without a material of its own a graphic uses the default UI material, as in the engine.
+		public virtual Material material { get => m_Material ?? defaultMaterial; set => m_Material = value; }
 		public virtual bool raycastTarget { get; set; } = true;
 
 		public RectTransform rectTransform => transform as RectTransform;
