@@ -9,47 +9,6 @@ namespace Archmage.Tests
 {
 	public class ConversationTests
 	{
-		private static Character NewNpcBesidePlayer(Game game, string seed)
-		{
-			var random = utility.NewRandom(seed);
-			var npc = Character.NewCharacter(random, "Tamsin", "Orley", false, 30);
-			game.world.startDate = new WorldDate(game.Now);
-			var town = new Town(random, "Testholm", 0, 0, LocationType.Town);
-			game.world.towns.Add(town);
-			game.player.currentLocation = town;
-			// A rested, fed player: the shipped greeting sheet holds the general templates only.
-			(game.player.Hunger, game.player.Stamina, game.player.Wellbeing) = (100, 100, 100);
-			npc.currentLocation = town;
-			return npc;
-		}
-
-		[Fact]
-		public void AnNpcGreetsAndAnswersFromTheShippedSheets()
-		{
-			GameHarness.EnsureStartupData();
-			var (greeting, answer, prompts, errors) = GameHarness.Do(() =>
-			{
-				var game = Game.CreateTestGameInstance();
-				var npc = NewNpcBesidePlayer(game, "t-talk start");
-				// As Game.SetCurrentNPC does before the conversation window opens (the window's art is not shipped).
-				typeof(Game).GetProperty(nameof(Game.CurrentNPC)).SetValue(game, npc);
-				npc.Meet(game.player);
-				string greet = npc.GreetThePlayer();
-				// The shipped sheet answers a low-educated hostile shopkeeper.
-				npc.brain.educationLevel = Brain.EducationLevel.Low;
-				npc.brain.mood = Brain.Mood.Hostile;
-				string reply = Brain.GetResponse(npc.brain.educationLevel, npc.brain.mood, Brain.Stimulus.PurchaseActive);
-				var verbs = new[] { Character.Verb.Purchase, Character.Verb.Chat, Character.Verb.AboutDay, Character.Verb.Compliment };
-				return (greet, reply, verbs.Select(SystemConversation.GetPrompt).ToArray(), GameHarness.Errors.ToArray());
-			});
-			Assert.DoesNotContain(errors, e => e.Contains("Couldn't find"));
-			// A general template ("[Greeting:Hello] I'm [npc]. [Remark:Weather]" or without the name), filled from the Dialogue sheet.
-			Assert.Matches(@"^(Good morning to you\.|Well met, traveler\.) (I'm Tamsin\. )?The (clouds are low today|wind has turned cold)\.$", greeting);
-			Assert.Equal("Buy it or get out.", answer);
-			Assert.Contains(prompts[0], new[] { "What do you have for sale?", "I'd like to buy something." });
-			Assert.Equal(new[] { "How are things?", "How has your day been?", "You have a good eye for this work." }, prompts.Skip(1));
-		}
-
 		[Fact]
 		public void TextGenFillsShippedTokensArticlesAndRevertsUnknownOnes()
 		{

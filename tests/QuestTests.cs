@@ -18,39 +18,6 @@ namespace Archmage.Tests
 		}
 
 		[Fact]
-		public void ShippedQuestStartsRunsItsPhaseAndPaysOnCompletion()
-		{
-			GameHarness.Do(() =>
-			{
-				var game = NewGame();
-				var templates = QuestSystem.GetQuestTemplatesFromJSON(fullReload: true);
-				Assert.Contains(templates, q => q.guid == "quest_lost_satchel");
-				Assert.Contains(templates, q => q.guid == "quest_goblin_scouts");
-
-				Quest quest = QuestSystem.GetCloneQuestByGUID("quest_lost_satchel");
-				Assert.Equal(JobType.Fieldworker, quest.questGiverJob);
-				Assert.NotNull(quest.questDuration);
-
-				// The quest giver accepts: the "Leave it to me" option runs the accept effect.
-				var accept = quest.initialPrompt.options[0].next.options.First(o => o.effects.Any(e => e is QuestEffectAcceptQuest));
-				foreach (var effect in accept.effects)
-					effect.Execute(quest);
-				Assert.Contains(quest, QuestSystem.Instance.activeQuests);
-				Assert.NotNull(quest.dueDate);
-
-				quest.MoveToPhase(quest.GetPhase(quest.startingPhase));
-				Assert.Equal("Search the field", quest.CurrentPhase.name);
-
-				int gold = game.player.inventory.Gold;
-				foreach (var effect in quest.CurrentPhase.prompts[0].options[0].effects)
-					effect.Execute(quest);
-				Assert.DoesNotContain(quest, QuestSystem.Instance.activeQuests);
-				Assert.True(QuestSystem.Instance.IsQuestComplete("quest_lost_satchel"));
-				Assert.Equal(gold + 10, game.player.inventory.Gold);
-			});
-		}
-	
-		[Fact]
 		public void TriggerThatCompletesItsQuestRunsOnceWithoutBreakingTheLoop()
 		{
 			GameHarness.Do(() =>

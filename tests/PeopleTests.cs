@@ -1,0 +1,180 @@
+// In play with people: conversation, quests, encounters, letters and tutorials, each from the handler the UI calls in a
+// game started through the game's own new-game path.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Defiance;
+using QFSW.QC;
+using Xunit;
+
+namespace Archmage.Tests
+{
+	public class PeopleTests
+	{
+		[Fact]
+		public void ThePeopleMenuOpensAConversationWhosePromptsAreAnswered()
+		{
+			GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				Game game = Game.Instance;
+				Town town = game.player.Hometown;
+
+				// Two people of the hometown, chosen from the People menu where they work: each greets with a portrait.
+				Marketplace market = town.GetBuildingByType<Marketplace>();
+				Inn inn = town.GetBuildingByType<Inn>();
+				Character merchant = market.GetAllPeopleHere().First(), innkeeper = town.Innkeeper;
+				foreach ((Building place, Character person) in new (Building, Character)[] { (market, merchant), (inn, innkeeper) })
+				{
+					await TravelTo(place);
+					await PersonSelect(person);
+					Assert.Equal(person, game.CurrentNPC);
+					Assert.False(string.IsNullOrWhiteSpace(Said()));
+					Assert.Equal(person.FullName, Shown("PrimaryCharacter", "Name"));
+					Assert.Equal(person, GameHarness.Get<Character>(WindowConversation.instance.gameObject.GetChildByCustomTag("PrimaryCharacter")
+						.GetChildByCustomTag<CharacterPortraitImage>("PortraitImage"), "character"));
+					if (person != merchant) break;
+
+					// Leave goes back out of the building and closes the window.
+					await Click("Leave");
+					await GameHarness.Until(() => game.player.currentLocation == town && !game.traveling);
+					Assert.Null(WindowConversation.instance);
+					Assert.Null(game.CurrentNPC);
+				}
+
+				// The offered verb prompts, each answered from the sheets, until the innkeeper's talk time for the day is used
+				// up: friendly ones never lower the relationship or the mood, an insult lowers both (flattery goes either way,
+				// by its check); a prompt used up today is not offered again, and the last answer says time is up.
+				// Flattery's check is rolled at once (the settings' real dice are off), so its answer and the prompts come
+				// before the verb is marked used: it is left out of the daily check.
+				ApplicationMaster.Instance.Settings.rollRealDice = false;
+				string[] friendly = { "You have a good eye", "How are things?", "How has your day been?", "What brings you here?" };
+				string[] verbs = friendly.Concat(new[] { "You are a disgrace", "I have heard great things" }).ToArray();
+				string[] daily = { "You have a good eye", "How has your day been?", "You are a disgrace" };
+				string[] outOfTime = { "Now leave me be.", "I have work to get back to.", "I should get back to work now.", "I'm afraid I have to go now.", "I'd love to talk more, but I must go." };
+				for (PlayerConversationOptionUI verb; (verb = Options().FirstOrDefault(o => verbs.Any(v => Prompt(o).StartsWith(v)))) != null;)
+				{
+					string used = Prompt(verb);
+					float relationship = innkeeper.RelationshipWithPlayer().strength;
+					Brain.Mood mood = innkeeper.brain.mood;
+					await Click(used);
+					Assert.False(string.IsNullOrWhiteSpace(Said()), used);
+					if (used.StartsWith("You are a disgrace"))
+						Assert.True(innkeeper.RelationshipWithPlayer().strength < relationship && (innkeeper.brain.mood < mood || mood == Brain.Mood.Hostile), used);
+					else if (friendly.Any(f => used.StartsWith(f)))
+						Assert.True(innkeeper.RelationshipWithPlayer().strength >= relationship && innkeeper.brain.mood >= mood,
+							$"{used}: {relationship} -> {innkeeper.RelationshipWithPlayer().strength}, {mood} -> {innkeeper.brain.mood}");
+					if (daily.Any(d => used.StartsWith(d)))
+						Assert.DoesNotContain(Options(), o => Prompt(o) == used);
+				}
+				Assert.Contains(outOfTime, line => Said().EndsWith(line));
+
+				// The services prompt opens the inn's trade panel; its Leave goes back out.
+				await Click("What services do you offer?");
+				Assert.True(WindowConversation.IsTradeWindowShowing());
+				GameHarness.Get<UnityEngine.UI.Button>(HUDController.Instance.GetWindowTrade(), "leaveButton").onClick.Invoke();
+				await GameHarness.Until(() => game.player.currentLocation == town && !game.traveling);
+				Assert.Null(WindowConversation.instance);
+				Assert.DoesNotContain(GameHarness.Errors, e => e.Contains("Couldn't find any relevant lines") || e.Contains("Error encounterd"));
+				ApplicationMaster.Instance.Settings.rollRealDice = true;
+			});
+		}
+
+		[Fact]
+		public void HometownQuestsAreOfferedAcceptedCompletedAndFailed()
+		{
+			GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				Game game = Game.Instance;
+				Town town = game.player.Hometown;
+				// The new game's starter quests come from the hometown's quest buildings.
+				Assert.Contains(town.townQuestSources.ActiveSources, s => s.tagsRequired.Contains("starter"));
+
+				// The innkeeper offers the lost satchel: accepted, it enters its phase; its prompt completes it with its reward.
+				await TravelTo(town.GetBuildingByType<Inn>());
+				await PersonSelect(town.Innkeeper);
+				await Click("Is something wrong?");
+				Assert.Contains("I need this done in about", Said());
+				await Click("I'll find it.");
+				Quest satchel = QuestSystem.Instance.activeQuests.Single(q => q.guid == "quest_lost_satchel");
+				Assert.Equal("Search the field", satchel.CurrentPhase.name);
+				int gold = game.player.inventory.Gold;
+				await Click("I found your satchel.");
+				Assert.True(QuestSystem.Instance.IsQuestComplete("quest_lost_satchel"));
+				Assert.Equal(gold + 10, game.player.inventory.Gold);
+				await Click("Leave");
+
+				// The mayor's scouts, accepted and left undone past their due date, fail.
+				await TravelTo(town.GetBuildingByType<TownCenter>());
+				await PersonSelect(town.Mayor);
+				await Click("You look worried.");
+				await Click("Leave it to me.");
+				Assert.Contains(QuestSystem.Instance.activeQuests, q => q.guid == "quest_goblin_scouts");
+				await Click("Leave");
+				game.PassHours(49);
+				await GameHarness.Frames(2);
+				Assert.Contains("quest_goblin_scouts", QuestSystem.Instance.failedQuests);
+			});
+		}
+
+		[Fact]
+		public void TheConsolesTestQuestIsOfferedByTheNextPersonTalkedTo()
+		{
+			GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				Game game = Game.Instance;
+				Town town = game.player.Hometown;
+				// An unknown quest is not set up; a shipped one is offered by the next person talked to, whatever their job.
+				QuantumConsoleProcessor.InvokeCommand("Quest.SpawnTestQuest \"No Such Quest\"");
+				Assert.False(QuestSystem.Instance.hasTestQuest);
+				QuantumConsoleProcessor.InvokeCommand("Quest.SpawnTestQuest \"Scouts on the Road\"");
+				Assert.True(QuestSystem.Instance.hasTestQuest);
+				await TravelTo(town.GetBuildingByType<Inn>());
+				await PersonSelect(town.Innkeeper);
+				await Click("You look worried.");
+				Assert.Contains("Goblin scouts", Said());
+				Assert.False(QuestSystem.Instance.hasTestQuest);
+			});
+		}
+
+		// The conversation window's offered prompts, as its buttons read.
+		private static List<PlayerConversationOptionUI> Options() =>
+			WindowConversation.instance.playerOptionsList.GetComponentsInChildren<PlayerConversationOptionUI>(true).ToList();
+
+		private static string Prompt(PlayerConversationOptionUI option) => option.promptText.Substring(option.promptText.IndexOf(". ") + 2);
+
+		private static string Said() =>
+			WindowConversation.instance.primaryTextAnimator.GetComponentInChildren<TMPro.TMP_Text>(true).text;
+
+		private static string Shown(string panel, string tag) =>
+			WindowConversation.instance.gameObject.GetChildByCustomTag(panel).GetChildByCustomTag<TMPro.TMP_Text>(tag).text;
+
+		// Clicks the offered prompt that starts with the text, and lets the frame end (the old buttons go).
+		private static async Task Click(string text)
+		{
+			PlayerConversationOptionUI option = Options().FirstOrDefault(o => Prompt(o).StartsWith(text));
+			Assert.True(option != null, $"No prompt '{text}' among: {string.Join(" | ", Options().Select(o => o.promptText))}");
+			option.button.onClick.Invoke();
+			await GameHarness.Frames(2);
+		}
+
+		// Travels as a click on the place does, and waits for the scene of the place.
+		private static async Task TravelTo(Location place)
+		{
+			Game.Instance.TravelTo(place);
+			await GameHarness.Until(() => Game.Instance.player.currentLocation == place && !Game.Instance.traveling);
+			await GameHarness.Frames(2);
+		}
+
+		// The People menu's choice of a person (PeopleList.PersonSelect, the handler of its sub-menu item).
+		private static async Task PersonSelect(Character person)
+		{
+			typeof(PeopleList).GetMethod("PersonSelect", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { person });
+			await GameHarness.Frames(2);
+		}
+	}
+}
