@@ -141,6 +141,36 @@ namespace Archmage.Tests
 			});
 		}
 
+		[Fact]
+		public void ShippedEncountersAreShownAndPlayedToTheirEnd()
+		{
+			GameHarness.StartNewGame();
+			string log = GameHarness.Run(async () =>
+			{
+				var sb = new System.Text.StringBuilder();
+				UnityEngine.Application.logMessageReceived += (m, st, t) => { if (t == UnityEngine.LogType.Exception) sb.AppendLine("EXC " + m + "\n" + st); };
+				Game game = Game.Instance;
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+				foreach (string line in new[] { "Encounter.SpawnEncounter \"A Fallen Cart\"", "Encounter.SpawnEncounter \"A Quiet Grove\"", "Encounter.GenerateEncounter" })
+				{
+					QuantumConsoleProcessor.InvokeCommand(line);
+					await GameHarness.Frames(2);
+					sb.AppendLine($"{line}: {ui.CurrentEncounter?.GetType().Name} title {GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "titleText")?.text} desc {GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "encounterDescription")?.text}");
+					for (int i = 0; i < 10 && ui.CurrentEncounter != null; i++)
+					{
+						sb.AppendLine("  options: " + string.Join(" | ", ui.encounterMenu.selectionList.Select(m => m.nameText?.text)));
+						if (!ui.encounterMenu.selectionList.Any()) break;
+						ui.encounterMenu.selectionList.First().Submit();
+						await GameHarness.Frames(2);
+						sb.AppendLine($"  after: {ui.CurrentEncounter?.GetType().Name} {GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "encounterDescription")?.text}");
+					}
+				}
+				sb.AppendLine("errors: " + string.Join("\n", GameHarness.Errors.Where(e => !e.Contains("Sprite Not"))));
+				return sb.ToString();
+			});
+			Assert.Fail(log);
+		}
+
 		// The conversation window's offered prompts, as its buttons read.
 		private static List<PlayerConversationOptionUI> Options() =>
 			WindowConversation.instance.playerOptionsList.GetComponentsInChildren<PlayerConversationOptionUI>(true).ToList();
