@@ -171,6 +171,84 @@ namespace Archmage.Tests
 			Assert.Fail(log);
 		}
 
+		[Fact]
+		public void LettersArriveAsTimePassesAndOpenFromTheirNotification()
+		{
+			GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				Game game = Game.Instance;
+				Character friend = game.player.Hometown.Innkeeper;
+				// A good friend (as many days of talk make one) writes now and then as the hours pass.
+				friend.Meet(game.player);
+				game.player.relationships[friend].strength = Relationship.GoodFriend;
+				for (int hour = 0; hour < 200 && !game.notifications.Any(n => n.notificationCategory == NotificationCategory.Mail); hour++)
+					game.PassHours(1);
+				Notification mail = game.notifications.Single(n => n.notificationCategory == NotificationCategory.Mail);
+				Assert.Contains(friend.FirstName, mail.GetToolTipText());
+				await GameHarness.Frames(2);
+
+				// Clicked, the notification opens the letter; closed, the letter is kept.
+				WindowLetter window = await OpenFromNotification(mail);
+				Assert.Equal("From " + friend.FirstName, GameHarness.Get<TMPro.TMP_Text>(window, "title").text);
+				GameHarness.Get<UnityEngine.UI.Button>(window, "closeButton").onClick.Invoke();
+				await GameHarness.Frames(2);
+				Assert.Contains(game.player.inventory.GetAllItemsSelf(), i => i is Letter);
+				Assert.DoesNotContain(mail, game.notifications);
+
+				// A gift letter (a friend's monthly gift from their work): its gift goes to the inventory when it is opened.
+				game.player.GetLetterGiftFrom(friend);
+				Notification gift = game.notifications.Single(n => n.notificationCategory == NotificationCategory.Mail);
+				int items = game.player.inventory.GetAllItemsSelf().Count;
+				window = await OpenFromNotification(gift);
+				Assert.Equal($"{friend.FullName} has sent you a gift.", GameHarness.Get<TMPro.TMP_Text>(window, "title").text);
+				Assert.EndsWith(friend.FullName, GameHarness.Get<TMPro.TMP_Text>(window, "text").text);
+				Assert.Equal(items + 1, game.player.inventory.GetAllItemsSelf().Count);
+			});
+		}
+
+		[Fact]
+		public void TutorialCardsShowAndAdvanceOnClick()
+		{
+			GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				Game game = Game.Instance;
+				TutorialManager tutorials = UnityEngine.Object.FindObjectOfType<TutorialManager>();
+				// Entering the hometown shows the towns' tutorial, card by card (Sequencer.Process runs in the HUD's update).
+				await TravelTo(game.player.Hometown);
+				Assert.Equal("1/3 Towns", tutorials.title.text);
+				Assert.True(tutorials.cardGameObject.activeSelf);
+				tutorials.CardClicked();
+				await GameHarness.Frames(3);
+				Assert.Equal("2/3 Towns", tutorials.title.text);
+
+				// Seen, it does not come again; the console runs it on demand, and after a reset it comes again.
+				QuantumConsoleProcessor.InvokeCommand("Tutorial.RunTutorial AutoEat");
+				await GameHarness.Frames(3);
+				Assert.Equal("2/3 Towns", tutorials.title.text);
+				while (tutorials.title.text != "Auto Eating")
+				{
+					tutorials.CardClicked();
+					await GameHarness.Frames(3);
+				}
+				tutorials.CardClicked();
+				await GameHarness.Frames(3);
+				Assert.False(tutorials.cardGameObject.activeSelf);
+				QuantumConsoleProcessor.InvokeCommand("Tutorial.ResetAll");
+				Assert.Empty(game.tutorialsSeen);
+			});
+		}
+
+		private static async Task<WindowLetter> OpenFromNotification(Notification notification)
+		{
+			await GameHarness.Frames(2);
+			NotificationUI shown = UnityEngine.Object.FindObjectsOfType<NotificationUI>().Single(n => GameHarness.Get<Notification>(n, "notification") == notification);
+			shown.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left });
+			await GameHarness.Frames(2);
+			return UnityEngine.Object.FindObjectOfType<WindowLetter>();
+		}
+
 		// The conversation window's offered prompts, as its buttons read.
 		private static List<PlayerConversationOptionUI> Options() =>
 			WindowConversation.instance.playerOptionsList.GetComponentsInChildren<PlayerConversationOptionUI>(true).ToList();
