@@ -22,6 +22,7 @@ namespace Archmage.Host
 		private static readonly OpCode[] OneByte = new OpCode[256], TwoByte = new OpCode[256];
 		private static readonly Dictionary<Type, List<(string tag, Type type, bool parent)>> lookups = new();
 		private static readonly Dictionary<(Module, int), HashSet<Type>> fieldComponents = new();
+		private static readonly HashSet<(Module, int)> handedIn = new();
 
 		static Placeholders()
 		{
@@ -59,7 +60,8 @@ namespace Archmage.Host
 			{
 				foreach (FieldInfo f in t.GetFields(Declared & ~BindingFlags.Static))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly || !f.IsPublic && !f.IsDefined(typeof(SerializeField)) || f.GetValue(target) != null) continue;
+					if (f.IsNotSerialized || f.IsInitOnly || !f.IsPublic && !f.IsDefined(typeof(SerializeField)) || f.GetValue(target) != null
+						|| handedIn.Contains((f.Module, f.MetadataToken))) continue;
 					Type type = f.FieldType;
 					Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
 					object value;
@@ -74,10 +76,11 @@ namespace Archmage.Host
 						value = type.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list;
 					}
 					else value = type == typeof(string) ? "" : IsRecord(type) ? Record(type, owner, depth, work) : null;
-					// A GameObject that the code asks for a component (field.GetComponent<T>()) holds one.
+					// A GameObject that the code asks for a component (field.GetComponent<T>()) holds one; one of the owner's own
+					// kind (a neighbour, as a menu row's next row) is linked by the game, not made here.
 					if (value is GameObject go)
 						foreach (Type needed in fieldComponents.GetValueOrDefault((f.Module, f.MetadataToken)) ?? new())
-							Add(go, needed, depth, work);
+							if (!needed.IsInstanceOfType(target)) Add(go, needed, depth, work);
 					if (value != null) f.SetValue(target, value);
 				}
 			}
@@ -176,13 +179,19 @@ namespace Archmage.Host
 							needed.Add(getComponent.GetGenericArguments()[0]);
 						}
 
+						// A reference field set from a parameter (linkToMenuManager(mm) { menuManager = mm; }) is handed in by the
+						// code at run time: the scene leaves it empty.
+						if (previous is ParameterInfo && operand is (FieldInfo stored, true) && typeof(Object).IsAssignableFrom(stored.FieldType))
+							handedIn.Add((stored.Module, stored.MetadataToken));
 						previous = operand;
-						if (operand is FieldInfo) continue;
-						if (operand is string or ParameterInfo)
+						if (operand is FieldInfo or ValueTuple<FieldInfo, bool>) continue;
+						if (operand is string || operand is ParameterInfo { ParameterType: var parameterType } && parameterType == typeof(string))
 						{
 							strings.Add(operand);
 							continue;
 						}
+
+						if (operand is ParameterInfo) continue;
 
 						var called = operand as MethodBase;
 						List<(Type type, bool parent)> asked = called?.DeclaringType == typeof(ExtensionsCustomTag) && called.Name.StartsWith("Get")
@@ -203,7 +212,7 @@ namespace Archmage.Host
 			return found;
 		}
 
-		// The method's string constants, string parameters read, fields read and methods called, in order.
+		// The method's string constants, parameters read, fields read and set ((field, true)) and methods called, in order.
 		private static List<object> Operands(MethodBase m)
 		{
 			var operands = new List<object>();
@@ -227,9 +236,10 @@ namespace Archmage.Host
 				};
 				if (!m.IsStatic) arg--;
 				if (op == OpCodes.Ldstr) operands.Add(m.Module.ResolveString(token));
-				else if (arg >= 0 && arg < parameters.Length && parameters[arg].ParameterType == typeof(string)) operands.Add(parameters[arg]);
+				else if (arg >= 0 && arg < parameters.Length) operands.Add(parameters[arg]);
 				else if (op.OperandType == OperandType.InlineMethod) operands.Add((object)Resolve(m, token) ?? op);
 				else if (op == OpCodes.Ldfld) operands.Add(ResolveField(m, BitConverter.ToInt32(il, i - 4)));
+				else if (op == OpCodes.Stfld && ResolveField(m, BitConverter.ToInt32(il, i - 4)) is FieldInfo stored) operands.Add((stored, true));
 			}
 
 			return operands;

@@ -14,9 +14,11 @@ namespace Archmage.Host
 	internal static class Scenes
 	{
 		// Which of the game's components each scene holds, as the code finds them (boot chain: shared/gaps/boot-and-jobs.md).
-		// "Type" is an object of its own; "Owner/Type" a child of the object holding Owner (found with GetComponentInChildren);
+		// "Type" is an object of its own ("Type+Type" one with both); "Owner/Type" a child of the object holding Owner (found with GetComponentInChildren);
 		// "Owner.field/Type" such a child set into Owner's field (a GameObject, or a component found through it);
-		// "Owner.field=path" the prefab under src/Resources that Owner's field refers to.
+		// A leading "~" leaves the object inactive (a window the game opens later).
+		// "Owner.field=value" (or "Owner.field.field=value") a value the scene sets (a number or true/false), or else the path of the prefab under
+		// src/Resources that the field refers to.
 		private static readonly Dictionary<string, string[]> Contents = new()
 		{
 			["Base"] = new[] { "Archmage.LoadingScreenManager", "Archmage.ErrorNotificationUI", "Archmage.WorldGenScreen", "Archmage.UI.WindowContainer",
@@ -24,7 +26,12 @@ namespace Archmage.Host
 			["TitleScreen"] = new[] { "Archmage.TitleScreen", "Archmage.WindowWorldGeneration" },
 			["AudioInstances"] = new[] { "DarkTonic.MasterAudio.MasterAudio", "Archmage.MasterAudioObjectController" },
 			["Main"] = new[] { "Archmage.HUDController", "Archmage.HUDController/Archmage.StudyBox",
-				"Archmage.HUDController/Archmage.WindowCommissionSlider", "Archmage.HUDController/Archmage.WindowDescription", "Archmage.EventCardManager",
+				"Archmage.HUDController/Archmage.WindowCommissionSlider", "Archmage.HUDController/Archmage.WindowDescription",
+				"~Archmage.HUDController.CalendarParentGo/Archmage.CalendarUI", "Archmage.CalendarUI.timeBarLength=28",
+				"Archmage.HUDController.hexMapUI/Archmage.HexMapUI+Archmage.HoverToolTip", "Archmage.HexMapUI/UnityEngine.Camera", "Archmage.HexMapUI/Archmage.CameraMovement",
+				"Archmage.HexMapUI/Archmage.HexMapIconManager",
+				"Archmage.HUDController.menuManager.defaultMenuSelectionPrefab=UI/Menu/MenuSelection",
+				"Archmage.HUDController.menuManager.defaultMenuDividerPrefab=UI/Menu/MenuDivider", "Archmage.EventCardManager",
 				"Archmage.NotificationSystem", "Archmage.WindowNotificationPanel", "Archmage.SoundManager", "Archmage.TutorialManager" },
 			["Location"] = new[] { "Archmage.SceneSwitcher", "Archmage.SceneSwitcher/Archmage.SceneLocation", "Archmage.SceneSwitcher/Archmage.SceneTown" },
 			["Dungeon"] = new[] { "Archmage.SceneDungeon" },
@@ -41,46 +48,55 @@ namespace Archmage.Host
 			var objects = new List<GameObject>();
 			foreach (string entry in entries.Where(e => !e.Contains('=')))
 			{
-				string[] parts = entry.Split('/');
-				Type type = Find(parts[^1]);
-				if (type == null)
+				string[] parts = entry.TrimStart('~').Split('/');
+				Type[] types = parts[^1].Split('+').Select(Find).ToArray();
+				if (types.Contains(null))
 				{
 					Debug.LogError($"Scene {scene.name}: the build holds no {parts[^1]}");
 					continue;
 				}
 
-				var go = new GameObject(type.Name);
+				var go = new GameObject(types[0].Name);
 				go.SetActive(false);
-				go.AddComponent(type);
+				foreach (Type type in types) go.AddComponent(type);
 				if (parts.Length == 1) objects.Add(go);
-				else PlaceUnder(go, parts[0], objects);
+				else PlaceUnder(go, parts[0], objects, !entry.StartsWith('~'));
 			}
 
-			foreach (string[] reference in entries.Where(e => e.Contains('=')).Select(e => e.Split('=')))
-				SetField(objects, reference[0], Resources.Load<GameObject>(reference[1]));
-
 			foreach (GameObject go in objects) Placeholders.Fill(go);
+			foreach (string[] setting in entries.Where(e => e.Contains('=')).Select(e => e.Split('=')))
+				SetField(objects, setting[0], double.TryParse(setting[1], out _) || bool.TryParse(setting[1], out _) ? setting[1] : Resources.Load<GameObject>(setting[1]));
+
 			Console.WriteLine($"Host: scene {scene.name} loaded{(entries.Length > 0 ? ": " + string.Join(", ", objects.Select(o => o.name)) : "")}");
 			foreach (GameObject go in objects) go.SetActive(true);
 		}
 
 		// Puts the object below the scene object that holds the owner's type, into the owner's field when one is named.
-		private static void PlaceUnder(GameObject go, string owner, List<GameObject> objects)
+		private static void PlaceUnder(GameObject go, string owner, List<GameObject> objects, bool active)
 		{
-			go.SetActive(true);
 			if (Find(owner) is Type type) go.transform.SetParent(Holder(objects, type).transform, false);
 			else go.transform.SetParent(SetField(objects, owner, go).transform, false);
+			go.SetActive(active);
 		}
 
-		// Sets "Type.field" of the scene object holding the type to the object (or its component of the field's type).
-		private static Component SetField(List<GameObject> objects, string ownerField, GameObject value)
+		// Sets "Type.field" (or "Type.field.field...", through the objects those fields hold) of the scene object holding
+		// the type to the object (or its component of the field's type), or to the value written out.
+		private static Component SetField(List<GameObject> objects, string ownerField, object value)
 		{
-			int dot = ownerField.LastIndexOf('.');
-			Type type = Find(ownerField[..dot]);
-			Component holder = Holder(objects, type);
-			FieldInfo f = type.GetField(ownerField[(dot + 1)..], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			f.SetValue(holder, f.FieldType == typeof(GameObject) ? value : value.GetComponent(f.FieldType));
-			return holder;
+			string[] names = ownerField.Split('.');
+			int typeLength = Enumerable.Range(1, names.Length - 1).Last(n => Find(string.Join('.', names[..n])) != null);
+			Type type = Find(string.Join('.', names[..typeLength]));
+			object holder = Holder(objects, type);
+			FieldInfo f = null;
+			foreach (string name in names[typeLength..])
+			{
+				if (f != null) holder = f.GetValue(holder);
+				f = holder.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			}
+
+			f.SetValue(holder, value is string text ? Convert.ChangeType(text, f.FieldType, System.Globalization.CultureInfo.InvariantCulture)
+				: f.FieldType == typeof(GameObject) ? value : ((GameObject)value).GetComponent(f.FieldType));
+			return (Component)holder;
 		}
 
 		private static Component Holder(List<GameObject> objects, Type type) => objects.Select(o => o.GetComponentInChildren(type, true)).First(c => c != null);

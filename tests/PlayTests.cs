@@ -8,10 +8,12 @@ namespace Archmage.Tests
 	{
 		public void Dispose() => GameHarness.EndGame();
 
-		[Fact]
-		public void NewGameFromTheTitleScreen()
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void NewGameFromTheTitleScreen(bool withHistory)
 		{
-			Game game = GameHarness.StartNewGame();
+			Game game = GameHarness.StartNewGame(withHistory);
 			Assert.NotNull(game.player);
 		}
 	}
