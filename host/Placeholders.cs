@@ -95,6 +95,8 @@ namespace Archmage.Host
 			type = Concrete(type);
 			if (type == null || type.GetConstructor(Declared & ~BindingFlags.Static, Type.EmptyTypes) == null) return null;
 			if (type == typeof(GameObject)) return Child(owner, name);
+			// A Transform reference gets a RectTransform: the UI code asks its references for one, and it is a Transform either way.
+			if (type == typeof(Transform)) type = typeof(RectTransform);
 			if (typeof(Component).IsAssignableFrom(type)) return Add(Child(owner, name), type, depth, work);
 			Object asset = typeof(UnityEngine.ScriptableObject).IsAssignableFrom(type) ? UnityEngine.ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
 			asset.name = name;
@@ -127,8 +129,10 @@ namespace Archmage.Host
 			return c;
 		}
 
+		// A child that the prefab names after the reference is the one it points to.
 		private static GameObject Child(GameObject owner, string name)
 		{
+			if (owner.transform.Find(name) is Transform named) return named.gameObject;
 			var child = new GameObject(name);
 			child.transform.SetParent(owner.transform, false);
 			return child;

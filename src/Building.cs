@@ -1592,7 +1592,7 @@ namespace Archmage
             }
 
             // A day counts as closed only if every job has it off. For example, jobs with days off
-            // {0,6} and {6} give {6}.
+            // {1,7} and {7} give {7}.
             List<int> daysClosed = this.jobs[0].DaysOff;
 
             for (int i = 0; i < this.jobs.Count - 1; i++)

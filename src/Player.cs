@@ -445,6 +445,10 @@ namespace Archmage
             // value captured above.
             if (Hunger <= Constants.HungryThreshold && ApplicationMaster.Instance.Settings.doAutoEat)
                 AutoEat();
+            if (Hunger <= Constants.HungryThreshold && !buffs.IsBuffActive(BuffType.Hungry))
+                AddBuff(new Hungry(this), false);
+            if (Hunger <= Constants.StarvingThreshold && !buffs.IsBuffActive(BuffType.Starving))
+                AddBuff(new Starving(this), false);
             if (Hunger <= Constants.HungerNotificationThreshold && shouldAlert > Constants.HungerNotificationThreshold)
                 Game.Instance.Notice("You are feeling hungry.", true);
         }

@@ -1380,16 +1380,15 @@ namespace Archmage
         }
 
         /// <summary>
-        /// Does nothing once the season's cap in seasonMaxStormCount is reached. lastStormCreated
-        /// is null before the first storm, which leaves the elapsed time at 0 and blocks creation
-        /// that call. After that, each call has a 66 in 100 chance of a new storm once more than 3
-        /// days have passed since the last one.
+        /// Does nothing once the season's cap in seasonMaxStormCount is reached. Before the first
+        /// storm (lastStormCreated null) and once more than 3 days have passed since the last one,
+        /// each call has a 66 in 100 chance of a new storm.
         /// </summary>
         private void CreateStormIfAvailable(WorldDate updateTo)
         {
             if (storms.Count >= seasonMaxStormCount[updateTo.Season]) return;
 
-            var hoursSinceLastStorm = 0f;
+            var hoursSinceLastStorm = float.MaxValue;
 
             if (lastStormCreated != null)
                 hoursSinceLastStorm = (updateTo - lastStormCreated).InDays;

@@ -8,7 +8,10 @@ namespace UnityEngine.UI
 	public abstract class Graphic : UIBehaviour
 	{
 		public virtual Color color { get; set; } = Color.white;
-		public virtual Material material { get; set; }
+		// Unset, a graphic draws with the UI's shared default material, as in the engine.
+		private static Material defaultGraphicMaterial;
+		private Material m_Material;
+		public virtual Material material { get => m_Material ?? (defaultGraphicMaterial ??= new Material((Shader)null)); set => m_Material = value; }
 		public virtual bool raycastTarget { get; set; } = true;
 
 		public RectTransform rectTransform => transform as RectTransform;
