@@ -38,7 +38,7 @@ namespace Archmage
             else
             {
                 // Wellbeing lost here is never refunded on expiry.
-                this.target.Wellbeing += -Constants.HungerWellbeingDamage;
+                this.target.Wellbeing += Constants.HungerWellbeingDamage;
                 base.ProcessInternal();
             }
         }

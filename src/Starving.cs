@@ -16,6 +16,8 @@ namespace Archmage
             durationType = DurationType.None;
             buffType = BuffType.Starving;
             this.source = "Lack of food.";
+            // The damage comes once a day, as the description tells.
+            processCycle = (int)WorldDate.minutesPerDay;
         }
 
         [SaveSystem.ForSerializationOnly]

@@ -85,7 +85,8 @@ namespace Archmage.Tests
 			});
 		}
 
-		// Hunger: a player below the hungry threshold gets the Hungry buff, at 0 the Starving one; eating ends them.
+		// Hunger: a player below the hungry threshold gets the Hungry buff, which drains wellbeing; at 0 the Starving one,
+		// which costs HP once a day; eating ends them.
 		[Fact]
 		public void HungerBringsTheHungryAndStarvingBuffs()
 		{
@@ -99,9 +100,18 @@ namespace Archmage.Tests
 				game.PassDays(1);
 				Assert.True(p.IsBuffActive(BuffType.Hungry));
 				Assert.False(p.IsBuffActive(BuffType.Starving));
-				game.PassDays(3);
+				p.Wellbeing = 50;
+				game.PassHours(3);
+				Assert.True(p.Wellbeing < 50);
+
+				game.PassDays(2);
 				Assert.Equal(0, p.Hunger);
 				Assert.True(p.IsBuffActive(BuffType.Starving));
+				p.HP = p.MaxHP;
+				float hp = p.HP;
+				game.PassDays(1);
+				Assert.Equal(hp - Constants.StarvingDamage, p.HP);
+
 				p.Hunger = 80;
 				game.PassHours(2);
 				Assert.False(p.IsBuffActive(BuffType.Hungry));
