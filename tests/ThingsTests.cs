@@ -39,6 +39,8 @@ namespace Archmage.Tests
 			Assert.All(items.Where(i => i is not BookSkill), i => Assert.True(i.GetGoldValue() > 0, i.GetName()));
 			Assert.All(items.OfType<Food>(), f => Assert.True(f.useOnClick && f.canConsume && f.nourishment > 0, f.GetName()));
 			Assert.Equal(BookType.Skill, ((Book)items.Last()).type);
+			// A bottle holds the drink an inn pours from it.
+			Assert.Equal(typeof(DrinkMead), items.OfType<BottleMead>().Single().contains);
 		}
 
 		[Fact]

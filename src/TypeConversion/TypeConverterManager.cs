@@ -47,6 +47,7 @@ namespace Archmage.TypeConversion
             Register<StringToBuffType>();
             Register<StringToMaterial>();
             Register<StringToSlot>();
+            Register<StringToArchmageType>();
 
             // Placed after the string converters, so any enum input still reaches EnumToString.
             Register<EnumToString>();
