@@ -61,6 +61,8 @@ namespace Archmage.Host
 				{
 					if (f.IsNotSerialized || f.IsInitOnly || !f.IsPublic && !f.IsDefined(typeof(SerializeField)) || f.GetValue(target) != null) continue;
 					Type type = f.FieldType;
+					// A reference to another of the component's own kind names a neighbour (a button's next button): left empty.
+					if (target is MonoBehaviour && type.IsInstanceOfType(target)) continue;
 					Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
 					object value;
 					if (typeof(Object).IsAssignableFrom(type))

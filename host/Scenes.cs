@@ -24,6 +24,7 @@ namespace Archmage.Host
 			["TitleScreen"] = new[] { "Archmage.TitleScreen", "Archmage.WindowWorldGeneration" },
 			["AudioInstances"] = new[] { "DarkTonic.MasterAudio.MasterAudio", "Archmage.MasterAudioObjectController" },
 			["Main"] = new[] { "Archmage.HUDController", "Archmage.HUDController/Archmage.StudyBox",
+				"Archmage.WindowArchopedia", "Archmage.WindowArchopedia/UnityEngine.CanvasGroup",
 				"Archmage.HUDController/Archmage.WindowCommissionSlider", "Archmage.HUDController/Archmage.WindowDescription", "Archmage.EventCardManager",
 				"Archmage.NotificationSystem", "Archmage.WindowNotificationPanel", "Archmage.SoundManager", "Archmage.TutorialManager" },
 			["Location"] = new[] { "Archmage.SceneSwitcher", "Archmage.SceneSwitcher/Archmage.SceneLocation", "Archmage.SceneSwitcher/Archmage.SceneTown" },

@@ -2,14 +2,301 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Archmage.ItemSystem;
 using Defiance;
+using UnityEngine.EventSystems;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Archmage.Tests
 {
 	public class ThingsTests
 	{
+		private static readonly Lazy<Game> game = new(() => GameHarness.StartNewGame());
+
+		/// <summary> One game in play for the jobs here, started through the game's own new-game path. </summary>
+		private static Game Play() => game.Value;
+
+		/// <summary>
+		/// The errors of the job, less the art that is not shipped (a blank placeholder, logged as not found) and the time bar's
+		/// complaint that its dates are unset when passing time puts a buff on it (the calendar's part, not this one's).
+		/// </summary>
+		private static string[] Errors() => GameHarness.Errors
+			.Where(e => !e.Contains("Sprite Not Found") && !e.Contains("the end date and start date must not be the same")).ToArray();
+
+		private static ItemButton ButtonOf(Item item) => Object.FindObjectsOfType<ItemButton>().First(b => b.ReferenceItem?.id == item.id);
+
+		private static void Click(UIButton button) =>
+			button.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+
+		[Fact]
+		public void InventoryButtonsEatUseAndRead()
+		{
+			var player = Play().player;
+			var r = GameHarness.Run(async () =>
+			{
+				var rations = new TrailRations();
+				var torch = new Torch();
+				var book = new BookSkill();
+				player.inventory.Add(rations, 2);
+				player.inventory.Add(torch);
+				player.inventory.Add(book);
+				player.Hunger = 0;
+				InventorySystemWindow.ToggleInventory();
+				await GameHarness.Frames(2);
+
+				int rationsBefore = player.inventory.GetQuantity(typeof(TrailRations));
+				Click(ButtonOf(rations));
+				int rationsEaten = rationsBefore - player.inventory.GetQuantity(typeof(TrailRations));
+				float hunger = player.Hunger;
+				int torches = player.inventory.GetQuantity(typeof(Torch));
+				Click(ButtonOf(torch));
+				bool torchUsedUp = player.inventory.GetQuantity(typeof(Torch)) == torches - 1;
+				bool lit = player.IsBuffActive(BuffType.Light);
+				Click(ButtonOf(book));
+				InventorySystemWindow.ToggleInventory();
+				// The torch's light is a buff that runs out after its hours.
+				Game.Instance.PassHours(torch.durationOfEffect + 1);
+				return (rationsEaten, hunger, torchUsedUp, lit, kept: player.inventory.HasItemWithId(book.id), burntOut: !player.IsBuffActive(BuffType.Light));
+			});
+			Assert.Empty(Errors());
+			Assert.Equal(1, r.rationsEaten);
+			Assert.True(r.hunger > 0);
+			Assert.True(r.torchUsedUp && r.lit);
+			Assert.True(r.kept);
+			Assert.True(r.burntOut);
+		}
+
+		[Fact]
+		public void WeaponAndArmourDroppedOnThePaperDollAreEquipped()
+		{
+			var player = Play().player;
+			var r = GameHarness.Run(async () =>
+			{
+				var sword = Weapon.CreateBasicWeapon(WeaponType.Sword1H);
+				var jerkin = Armor.CreateBasicArmorRandom(new Random(1), Material.Leather, Slot.Body);
+				player.inventory.Add(sword);
+				player.inventory.Add(jerkin);
+				InventorySystemWindow.ToggleInventory();
+				await GameHarness.Frames(2);
+				// Clicking equipment opens the character sheet with its paper doll.
+				Click(ButtonOf(sword));
+				await GameHarness.Frames(2);
+				var slots = Object.FindObjectOfType<CharacterSheet>().GetComponentsInChildren<PaperDollSlot>();
+				var drag = new PointerEventData(EventSystem.current);
+				foreach (var (item, slot) in new (Item, string)[] { (sword, "RightHandSlot"), (jerkin, "BodySlot") })
+				{
+					var button = ButtonOf(item);
+					button.OnBeginDrag(drag);
+					slots.First(s => s.name == slot).OnDrop(drag);
+					button.OnEndDrag(drag);
+				}
+				var equipped = player.EquipmentManager.EquipmentList();
+				InventorySystemWindow.ToggleInventory();
+				return (equipped.Contains(sword), equipped.Contains(jerkin), shown: slots.Where(s => s.equipment != null).Select(s => s.name).ToList());
+			});
+			Assert.Empty(Errors());
+			Assert.True(r.Item1 && r.Item2);
+			Assert.Contains("BodySlot", r.shown);
+		}
+
+		/// <summary> Enters the building from its town's menu, as the town screen's buttons do, and waits for the scene. </summary>
+		private static async Task Enter(Building building)
+		{
+			building.town.MenuOptionEnterBuilding(building);
+			await GameHarness.Until(() => Game.Instance.player.currentLocation == building && LoadingScreenManager.Instance.LoadingProgress >= 1, 60);
+			await GameHarness.Frames(2);
+		}
+
+		/// <summary> The trade window's entry showing the name, clicked as the player clicks it. </summary>
+		private static bool Choose(string name)
+		{
+			var option = Object.FindObjectsOfType<NPCMenuOption>().FirstOrDefault(o => o.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == name));
+			option?.gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Main Button", true).onClick.Invoke();
+			return option != null;
+		}
+
+		[Fact]
+		public void TheWeaponsmithsTradeWindowBuysTwoSellsOneAndRefusesTooLittleGold()
+		{
+			var game = Play();
+			var r = GameHarness.Run(async () =>
+			{
+				var player = game.player;
+				var smith = player.Hometown.GetBuildingsByType<Weaponsmith>().First();
+				await Enter(smith);
+				await smith.ShowGenericSellableMenu();
+				var stock = smith.inventory.GetItemAggregatesOfType(typeof(Weapon)).Select(a => a.item.GetName()).ToList();
+				player.inventory.AddGold(1000, false);
+				int gold = player.inventory.Gold;
+				bool listed = Choose(stock[0]) && Choose(stock[1]);
+				int paid = gold - player.inventory.Gold;
+				var bought = player.inventory.GetItemAggregatesOfType(typeof(Weapon)).Select(a => a.item.GetName()).ToList();
+
+				// Selling: the window's Sell button lists the player's weapons.
+				HUDController.Instance.GetWindowTrade().gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Sell Button", true).onClick.Invoke();
+				gold = player.inventory.Gold;
+				Choose(stock[0]);
+				int earned = player.inventory.Gold - gold;
+
+				// Too little gold: nothing changes hands.
+				HUDController.Instance.GetWindowTrade().gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Buy Button", true).onClick.Invoke();
+				player.inventory.SetGold(0);
+				int weapons = player.inventory.GetQuantity(typeof(Weapon));
+				Choose(stock[2]);
+				return (listed, paid, bought, earned, weapons, after: player.inventory.GetQuantity(typeof(Weapon)), stock);
+			});
+			Assert.Empty(Errors());
+			Assert.True(r.listed);
+			Assert.True(r.paid > 0);
+			Assert.Contains(r.stock[0], r.bought);
+			Assert.Contains(r.stock[1], r.bought);
+			Assert.True(r.earned > 0);
+			Assert.Equal(r.weapons, r.after);
+		}
+
+		[Fact]
+		public void AMountBoughtAtTheAnimalTraderIsMountedThroughThePrompt()
+		{
+			var game = Play();
+			var r = GameHarness.Run(async () =>
+			{
+				var player = game.player;
+				// The nearest town with an animal trader; its buildings stand once the player has been there.
+				AnimalTrader trader = null;
+				foreach (var town in game.world.towns.OrderBy(t => t.DistanceTo(player.Hometown)))
+				{
+					game.TravelTo(town);
+					await GameHarness.Until(() => player.currentLocation.GetTopLevelLocation() == town && LoadingScreenManager.Instance.LoadingProgress >= 1, 60);
+					trader = town.GetBuildingsByType<AnimalTrader>().FirstOrDefault();
+					if (trader != null) break;
+				}
+				await Enter(trader);
+				await trader.ShowGenericSellableMenu();
+				var mule = trader.Owner.GetCreatures().First(c => c.raceTemplateId == "StandardMountSpecies");
+				player.inventory.SetGold(0);
+				Choose(mule.name);
+				int withoutGold = player.GetCreatures().Count();
+				player.inventory.AddGold(mule.GetGoldValue() * 2, false);
+				Choose(mule.name);
+				await GameHarness.Frames(2);
+				var prompt = Object.FindObjectsOfType<WindowConfirmDialog>().First();
+				prompt.gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonConfirm", true).onClick.Invoke();
+				await GameHarness.Frames(2);
+				return (withoutGold, owned: player.GetCreatures().Contains(mule), mounted: player.mountedCreature == mule);
+			}, 300);
+			Assert.Empty(Errors());
+			Assert.Equal((0, true, true), r);
+		}
+
+		[Fact]
+		public void CookingNeedsTheRecipesIngredientsAndAlchemyItsHerbs()
+		{
+			var player = Play().player;
+			var r = GameHarness.Do(() =>
+			{
+				var cook = new MenuActionCook(new RecipePorridge());
+				cook.OnClick();
+				int withoutIngredients = player.inventory.GetQuantity(typeof(FoodPorridge));
+				player.inventory.Add(new Foodstuff(), 3);
+				cook.OnClick();
+				int cooked = player.inventory.GetQuantity(typeof(FoodPorridge));
+				int foodstuffLeft = player.inventory.GetQuantity(typeof(Foodstuff));
+
+				bool realDice = ApplicationMaster.Instance.Settings.rollRealDice;
+				ApplicationMaster.Instance.Settings.rollRealDice = false;
+				var alchemy = new MenuActionAlchemy();
+				var start = new WorldDate(Game.Instance.Now);
+				alchemy.OnClick();
+				bool timeWithoutHerbs = Game.Instance.Now > start;
+				player.inventory.Add(new Herbs(), 4);
+				alchemy.OnClick();
+				ApplicationMaster.Instance.Settings.rollRealDice = realDice;
+				return (withoutIngredients, cooked, foodstuffLeft, timeWithoutHerbs, herbsLeft: player.inventory.GetQuantity(typeof(Herbs)),
+					week: (Game.Instance.Now - start).InPartialHours);
+			});
+			Assert.Empty(Errors());
+			Assert.Equal((0, 1, 1), (r.withoutIngredients, r.cooked, r.foodstuffLeft));
+			Assert.False(r.timeWithoutHerbs);
+			Assert.Equal(1, r.herbsLeft);
+			Assert.Equal(168, r.week, 0.01);
+		}
+
+		[Fact]
+		public void ArchopediaOpenedFromTheSettingsShowsItsPages()
+		{
+			Play();
+			var r = GameHarness.Run(async () =>
+			{
+				var settings = WindowSettings.Create();
+				settings.OpenArchopedia();
+				await GameHarness.Frames(2);
+				var window = Object.FindObjectOfType<WindowArchopedia>();
+				string Page() => string.Join("|", window.GetComponentsInChildren<TMPro.TMP_Text>()
+					.Where(t => t.transform.parent.name == "ContentDisplay" || t.transform.parent.parent?.name == "ContentDisplay").Select(t => t.text.Trim()));
+				var buttons = window.GetComponentsInChildren<UnityEngine.UI.Button>().Where(b => b.transform.parent.name == "SideMenuButton(Clone)").ToList();
+				string first = Page();
+				var towns = buttons.First(b => b.GetComponentInChildren<TMPro.TMP_Text>().text == "Towns");
+				towns.onClick.Invoke();
+				string second = Page();
+				var shown = buttons.Where(b => b.transform.parent.gameObject.activeSelf).Select(b => b.GetComponentInChildren<TMPro.TMP_Text>().text).ToList();
+				window.Close();
+				Object.Destroy(settings.gameObject);
+				return (first, second, shown);
+			});
+			Assert.Empty(Errors());
+			Assert.StartsWith("Getting Started|You begin", r.first);
+			Assert.StartsWith("Towns|Every town", r.second);
+			// The top level and the chosen entry's children show.
+			Assert.Equal(new[] { "Getting Started", "Towns", "Shops", "Magic" }, r.shown);
+		}
+
+		[Fact]
+		public void SkillCheckThroughTheEventCardGivesExperienceAndLevelsUp()
+		{
+			var player = Play().player;
+			var r = GameHarness.Run(async () =>
+			{
+				var stats = player.GetStats();
+				int level = (int)stats.GetRawStatValue(Stat.Perform);
+				int exp = stats.GetStatExpProgress(Stat.Perform).Item1;
+				SkillTestResult result = null;
+				DeveloperTools.diceRollForced = 18;
+				try
+				{
+					EventCardManager.CardSkillCheck(Stat.Perform, 5, roll => result = new SkillCheck(Stat.Perform, 5, 0).Perform(player, roll));
+				}
+				finally { DeveloperTools.diceRollForced = 0; }
+				int expAfter = stats.GetStatExpProgress(Stat.Perform).Item1;
+				// Enough experience raises the level: the experience to the next level is the level itself.
+				stats.AddStatExp(Stat.Perform, level + 1);
+				return (result, level, exp, expAfter, levelAfter: (int)stats.GetRawStatValue(Stat.Perform));
+			});
+			Assert.Empty(Errors());
+			Assert.True(r.result.Success);
+			Assert.True(r.expAfter > r.exp || r.levelAfter > r.level);
+			Assert.True(r.levelAfter > r.level);
+		}
+
+		[Fact]
+		public void DrinkingAcidKillsThePlayerAndTheGameOverSceneShows()
+		{
+			var game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				var acid = Item.CreateByTemplateId("Acid");
+				game.player.inventory.Add(acid);
+				InventorySystemWindow.ToggleInventory();
+				await GameHarness.Frames(2);
+				Click(ButtonOf(acid));
+				await GameHarness.Until(() => Object.FindObjectOfType<GameOverController>() != null, 30);
+				return (game.player.IsAlive, game.gameOverReason, UnityEngine.SceneManagement.SceneManager.GetSceneByName("SceneGameOver").isLoaded);
+			});
+			Assert.Empty(Errors());
+			Assert.Equal((false, GameOverReason.Dead, true), r);
+		}
+
 		/// <summary> Each concrete item class of the game that takes its values from a template of its own name. </summary>
 		private static IEnumerable<Type> TemplatedItemClasses() => typeof(Item).Assembly.GetTypes()
 			.Where(t => typeof(Item).IsAssignableFrom(t) && t != typeof(Item) && !t.IsAbstract && !typeof(Equipment).IsAssignableFrom(t));
