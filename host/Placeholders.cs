@@ -59,6 +59,7 @@ namespace Archmage.Host
 				foreach (FieldInfo f in t.GetFields(Declared & ~BindingFlags.Static))
 				{
 					if (f.IsNotSerialized || f.IsInitOnly || !f.IsPublic && !f.IsDefined(typeof(SerializeField)) || f.GetValue(target) != null) continue;
+					if (target is Component c && Resources.IsLeftEmpty(c, f.Name)) continue;
 					Type type = f.FieldType;
 					Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
 					object value;
@@ -95,6 +96,8 @@ namespace Archmage.Host
 			type = Concrete(type);
 			if (type == null || type.GetConstructor(Declared & ~BindingFlags.Static, Type.EmptyTypes) == null) return null;
 			if (type == typeof(GameObject)) return Child(owner, name);
+			// One of the game's components that the tree already holds is the one referred to, as a prefab links its parts.
+			if (typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly != Engine && owner.transform.root.GetComponentInChildren(type, true) is Component part) return part;
 			if (typeof(Component).IsAssignableFrom(type)) return Add(Child(owner, name), type, depth, work);
 			Object asset = typeof(UnityEngine.ScriptableObject).IsAssignableFrom(type) ? UnityEngine.ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
 			asset.name = name;

@@ -8,7 +8,7 @@
 // a plain format of this stand-in:
 //   { "name": "Root", "components": ["Full.Type.Name", ...], "children": [ { same shape }, ... ] }
 // A component may be given with serialized field values instead: { "type": "Full.Type.Name", "field": value, ... },
-// filled as JsonUtility.FromJsonOverwrite does.
+// filled as JsonUtility.FromJsonOverwrite does; a reference field given as null is left empty (None in the engine).
 // Component types are looked up by full name across the loaded assemblies ("UnityEngine.RectTransform" makes the
 // transform a RectTransform). The result is a template GameObject outside every scene: it receives no messages and
 // Instantiate copies it into the active scene.
@@ -39,6 +39,10 @@ namespace UnityEngine
 		private static readonly Dictionary<(string file, Type type), Object> cache = new();
 		private static readonly Dictionary<string, Type> typeCache = new();
 		private static readonly Dictionary<(string path, bool all), List<string>> fileCache = new();
+		private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Component, HashSet<string>> emptyReferences = new();
+
+		/// <summary> Whether the prefab gives this reference field of the component as null (left empty). </summary>
+		public static bool IsLeftEmpty(Component component, string field) => emptyReferences.TryGetValue(component, out var fields) && fields.Contains(field);
 
 		public static Object Load(string path) => Load(path, typeof(Object));
 
@@ -195,7 +199,11 @@ namespace UnityEngine
 				if (type != null && typeof(Component).IsAssignableFrom(type))
 				{
 					Component component = go.AddComponent(type);
-					if (entry is JObject fields) JsonUtility.FromJsonOverwrite(fields.ToString(), component);
+					if (entry is JObject fields)
+					{
+						JsonUtility.FromJsonOverwrite(fields.ToString(), component);
+						emptyReferences.Add(component, fields.Properties().Where(p => p.Value.Type == JTokenType.Null).Select(p => p.Name).ToHashSet());
+					}
 				}
 				else Debug.LogError($"Prefab {go.name}: no component type {typeName}");
 			}
