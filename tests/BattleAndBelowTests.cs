@@ -11,6 +11,9 @@ namespace Archmage.Tests
 	{
 		public void Dispose() => GameHarness.Do(() => { SceneCombat.Dispose(); SceneCombat.battle = null; });
 
+		// The errors of the job but those of art that is not shipped.
+		private static List<string> Faults() => GameHarness.Errors.Where(e => !e.Contains("Sprite Not Found")).ToList();
+
 		private static async Task<Battle> StartShippedBattle(string family, string terrain)
 		{
 			Game.CreateTestGameInstance();
@@ -35,11 +38,56 @@ namespace Archmage.Tests
 				await battle.turnOrder.ProcessNext(battle.context.CreateChildContext("Start Round"));
 				int hp = battle.Player.Get<HealthComponent>().hp;
 				while (await battle.turnOrder.ProcessNext(battle.context.CreateChildContext("Turn Ended"))) { }
-				return (hp, battle.Player.Get<HealthComponent>().hp, battle.Enemies.Select(e => e.Get<ActionComponent>()?.behavior != null).ToList(), GameHarness.Errors.ToList());
+				return (hp, battle.Player.Get<HealthComponent>().hp, battle.Enemies.Select(e => e.Get<ActionComponent>()?.behavior != null).ToList(), Faults());
 			});
 			Assert.Empty(r.Item4);
 			Assert.All(r.Item3, Assert.True);
 			Assert.True(r.Item2 < r.Item1);
+		}
+
+		// Confirms the level-up popups the game shows, in order, as the player does (a frame apart, as a closed popup goes
+		// at the end of its frame); returns their kinds.
+		private static async Task<List<string>> ConfirmLevelUpPopups()
+		{
+			var shown = new List<string>();
+			for (int frames = 0; frames < 10; frames++)
+			{
+				await Task.Yield();
+				if (UnityEngine.Object.FindObjectOfType<WindowMinorUpgradeLevelGainedNotificationPopup>() is { } minor) { shown.Add("minor"); minor.OnConfirmClicked(); frames = 0; }
+				else if (UnityEngine.Object.FindObjectOfType<WindowSpellUnlockedNotificationPopup>() is { } spell) { shown.Add("spell"); spell.SelectionConfirmed(); frames = 0; }
+				else if (UnityEngine.Object.FindObjectOfType<WindowMajorUpgradeUnlockedNotificationPopup>() is { } major) { shown.Add("major"); major.SelectionConfirmed(); frames = 0; }
+			}
+			return shown;
+		}
+
+		// School XP raises the school's rank, and the rank shows its popup: rank 1 the spell it unlocks, rank 2 the major
+		// upgrade, whose buff the player then carries.
+		[Fact]
+		public void SchoolXPLevelsUpThroughThePopupsAndTheirChoices()
+		{
+			GameHarness.EnsureStartupData();
+			var r = GameHarness.Run(async () =>
+			{
+				Game.CreateTestGameInstance();
+				Player player = Game.Instance.player;
+				PlayerMagicProgressionManager progression = Spells.GetPlayerMagicProgressionManager();
+				progression.unlockedSpellsGuids.Clear();
+				progression.schoolUpgradeStatuses.Clear();
+				player.statExp.Add(Stat.Fire, 100);
+				List<string> first = await ConfirmLevelUpPopups();
+				bool sparkKnown = Spells.IsSpellKnownByPlayer("spell_spark");
+				player.statExp.Add(Stat.Fire, player.statExp.GetExpController(Stat.Fire).GetTotalXPForNextLevel());
+				List<string> second = await ConfirmLevelUpPopups();
+				return (first, sparkKnown, second, player.statExp.GetExpController(Stat.Fire).GetLevel(),
+					progression.GetUpgradeStatusForSchool("Fire").Select(u => u.guid).ToList(), player.GetBuffByGuid("buff_kindled") != null, Faults());
+			});
+			Assert.Empty(r.Item7);
+			Assert.Equal(new List<string> { "spell" }, r.first);
+			Assert.True(r.sparkKnown);
+			Assert.Equal(new List<string> { "major" }, r.second);
+			Assert.Equal(2, r.Item4);
+			Assert.Equal(new List<string> { "upgrade_fire_kindling" }, r.Item5);
+			Assert.True(r.Item6);
 		}
 	}
 }
