@@ -21,6 +21,7 @@ namespace Archmage.Host
 		private static readonly Assembly Engine = typeof(Object).Assembly;
 		private static readonly OpCode[] OneByte = new OpCode[256], TwoByte = new OpCode[256];
 		private static readonly Dictionary<Type, List<(string tag, Type type, bool parent)>> lookups = new();
+		private static readonly Dictionary<Type, List<Type>> ownComponents = new();
 
 		static Placeholders()
 		{
@@ -48,6 +49,8 @@ namespace Archmage.Host
 					else if (component.transform.parent?.GetComponentInParent(type, true) is Component above) TagOf(above.gameObject).tags.Add(tag);
 				}
 				FillFields(component, component.gameObject, depth, work);
+				foreach (Type own in OwnComponents(component.GetType()))
+					if (component.GetComponent(own) == null && Concrete(own) is Type concrete) component.gameObject.AddComponent(concrete);
 			}
 		}
 
@@ -95,6 +98,12 @@ namespace Archmage.Host
 		{
 			type = Concrete(type);
 			if (type == null || type.GetConstructor(Declared & ~BindingFlags.Static, Type.EmptyTypes) == null) return null;
+			// A reference named as a prefab is a template outside every scene, as a prefab asset is: it receives no messages.
+			if (name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase) && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+			{
+				var template = (GameObject)typeof(GameObject).GetConstructors(Declared & ~BindingFlags.Static).First(c => c.GetParameters().Length == 3).Invoke(new object[] { name, null, false });
+				return type == typeof(GameObject) ? template : Add(template, type, depth, work);
+			}
 			if (type == typeof(GameObject)) return Child(owner, name);
 			// One of the game's components that the tree already holds is the one referred to, as a prefab links its parts.
 			if (typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly != Engine && owner.transform.root.GetComponentInChildren(type, true) is Component part) return part;
@@ -180,6 +189,42 @@ namespace Archmage.Host
 		}
 
 		private static IEnumerable<Type> AllTypes(Type t) => t.GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public).SelectMany(AllTypes).Prepend(t);
+
+		// The engine's components that the type's own methods ask of their GameObject (this.GetComponent<T>()), read from
+		// the code as the tags are: a prefab or scene object holding the component holds these beside it.
+		private static List<Type> OwnComponents(Type type)
+		{
+			if (ownComponents.TryGetValue(type, out var found)) return found;
+			found = ownComponents[type] = new List<Type>();
+			foreach (MethodBase m in type.GetMethods(Declared).Cast<MethodBase>())
+			{
+				byte[] il = m.GetMethodBody()?.GetILAsByteArray();
+				for (int i = 0, previous = -1; il != null && i < il.Length;)
+				{
+					OpCode op = il[i] == 0xFE ? TwoByte[il[i + 1]] : OneByte[il[i]];
+					int start = i;
+					i += op.Size;
+					if (op.OperandType == OperandType.InlineMethod && previous >= 0 && il[previous] == 0x02
+						&& Resolve(m, BitConverter.ToInt32(il, i)) is MethodInfo { IsGenericMethod: true, Name: "GetComponent" } called && called.DeclaringType == typeof(Component))
+					{
+						Type asked = called.GetGenericArguments()[0];
+						if (asked.Assembly != type.Assembly && !typeof(Transform).IsAssignableFrom(asked)) found.Add(asked);
+					}
+					i += op.OperandType switch
+					{
+						OperandType.InlineNone => 0,
+						OperandType.ShortInlineBrTarget or OperandType.ShortInlineI or OperandType.ShortInlineVar => 1,
+						OperandType.InlineVar => 2,
+						OperandType.InlineI8 or OperandType.InlineR => 8,
+						OperandType.InlineSwitch => 4 + 4 * BitConverter.ToInt32(il, i),
+						_ => 4,
+					};
+					previous = start;
+				}
+			}
+
+			return found;
+		}
 
 		private static MethodBase Resolve(MethodBase m, int token)
 		{

@@ -18,6 +18,7 @@ namespace Archmage.Host
 			["Base"] = new[] { "Archmage.LoadingScreenManager", "Archmage.ErrorNotificationUI", "Archmage.WorldGenScreen", "Archmage.UI.WindowContainer",
 				"Archmage.UI.WindowContainerOverlay", "QFSW.QC.QuantumConsole" },
 			["TitleScreen"] = new[] { "Archmage.TitleScreen", "Archmage.WindowWorldGeneration" },
+			["Combat"] = new[] { "Archmage.Combat.SceneCombat", "Archmage.Combat.UI.SpellSidebar", "Archmage.WeaponButton", "Archmage.UIButtonRun", "Archmage.UIButtonPassTurn", "Archmage.UIButtonMeditation" },
 		};
 
 		private static readonly Dictionary<TMP_Text, string> shown = new();

@@ -12,7 +12,7 @@ namespace Archmage.Tests
 		public void Dispose() => GameHarness.Do(() => { SceneCombat.Dispose(); SceneCombat.battle = null; });
 
 		// The errors of the job but those of art that is not shipped.
-		private static List<string> Faults() => GameHarness.Errors.Where(e => !e.Contains("Sprite Not Found")).ToList();
+		private static List<string> Faults() => GameHarness.Errors.Where(e => !e.Contains("Sprite Not Found") && !e.Contains("Couldn't find sprite")).ToList();
 
 		private static async Task<Battle> StartShippedBattle(string family, string terrain)
 		{
@@ -88,6 +88,39 @@ namespace Archmage.Tests
 			Assert.Equal(2, r.Item4);
 			Assert.Equal(new List<string> { "upgrade_fire_kindling" }, r.Item5);
 			Assert.True(r.Item6);
+		}
+
+		// The engine's pointer messages on a grid cell: the cursor over it, then a click.
+		private static void ClickSpot(GridSpot spot)
+		{
+			Combat.UI.UIBattleSpot cell = UnityEngine.Object.FindObjectsOfType<Combat.UI.UIBattleSpot>().First(c => c.GetBattleSpot() == spot);
+			foreach (string message in new[] { "OnMouseOver", "OnMouseUpAsButton" })
+				typeof(Combat.UI.UIBattleSpot).GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(cell, null);
+		}
+
+		[Fact]
+		public void ProtoCombatScene()
+		{
+			GameHarness.EnsureStartupData();
+			var r = GameHarness.Run(async () =>
+			{
+				var traces = new List<string>();
+				UnityEngine.Application.logMessageReceived += (m, st, t) => { if (t == UnityEngine.LogType.Exception) traces.Add(m + "\n" + st); };
+				Game.CreateTestGameInstance();
+				UnityEngine.SceneManagement.SceneManager.LoadScene("Combat", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+				await Task.Yield();
+				await SceneCombat.LaunchBattle(BattleFamily.Create("family_wolves"), BattleDifficulties.GetTemplate("easy"), BattleTerrain.Create("default"), null);
+				Battle battle = SceneCombat.battle;
+				BattleObject wolf = battle.Enemies[0];
+				int wolfHp = wolf.Get<HealthComponent>().hp;
+				UnityEngine.Object.FindObjectOfType<WeaponButton>().OnClickedLeft();
+				for (int i = 0; i < 3; i++) await Task.Yield();
+				ClickSpot(wolf.GetGridSpot());
+				for (int i = 0; i < 3; i++) await Task.Yield();
+				return (wolfHp, wolf.Get<HealthComponent>().hp, battle.Player.ap, traces.Concat(Faults()).ToList());
+			}, 30);
+			if (r.Item4.Count > 0) Assert.Fail(string.Join("\n---\n", r.Item4));
+			Assert.True(r.Item2 < r.wolfHp);
 		}
 	}
 }
