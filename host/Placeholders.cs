@@ -23,6 +23,7 @@ namespace Archmage.Host
 		private static readonly Dictionary<Type, List<(string tag, Type type, bool parent)>> lookups = new();
 		private static readonly Dictionary<(Module, int), HashSet<Type>> fieldComponents = new();
 		private static readonly HashSet<(Module, int)> handedIn = new();
+		private static readonly Dictionary<Type, List<Type>> ownComponents = new();
 
 		static Placeholders()
 		{
@@ -50,6 +51,8 @@ namespace Archmage.Host
 					else if (component.transform.parent?.GetComponentInParent(type, true) is Component above) TagOf(above.gameObject).tags.Add(tag);
 				}
 				FillFields(component, component.gameObject, depth, work);
+				foreach (Type own in OwnComponents(component.GetType()))
+					if (component.GetComponent(own) == null && Concrete(own) is Type concrete) component.gameObject.AddComponent(concrete);
 			}
 		}
 
@@ -62,6 +65,7 @@ namespace Archmage.Host
 				{
 					if (f.IsNotSerialized || f.IsInitOnly || !f.IsPublic && !f.IsDefined(typeof(SerializeField)) || f.GetValue(target) != null
 						|| handedIn.Contains((f.Module, f.MetadataToken))) continue;
+					if (target is Component c && Resources.IsLeftEmpty(c, f.Name)) continue;
 					Type type = f.FieldType;
 					// A reference to another of the component's own kind names a neighbour (a button's next button): left empty.
 					if (target is MonoBehaviour && type.IsInstanceOfType(target)) continue;
@@ -104,9 +108,17 @@ namespace Archmage.Host
 		{
 			type = Concrete(type);
 			if (type == null || type.GetConstructor(Declared & ~BindingFlags.Static, Type.EmptyTypes) == null) return null;
+			// A reference named as a prefab is a template outside every scene, as a prefab asset is: it receives no messages.
+			if (name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase) && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+			{
+				var template = (GameObject)typeof(GameObject).GetConstructors(Declared & ~BindingFlags.Static).First(c => c.GetParameters().Length == 3).Invoke(new object[] { name, null, false });
+				return type == typeof(GameObject) ? template : Add(template, type, depth, work);
+			}
 			if (type == typeof(GameObject)) return Child(owner, name);
 			// A Transform reference gets a RectTransform: the UI code asks its references for one, and it is a Transform either way.
 			if (type == typeof(Transform)) type = typeof(RectTransform);
+			// One of the game's components that the tree already holds is the one referred to, as a prefab links its parts.
+			if (typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly != Engine && owner.transform.root.GetComponentInChildren(type, true) is Component part) return part;
 			if (typeof(Component).IsAssignableFrom(type)) return Add(Child(owner, name), type, depth, work);
 			Object asset = typeof(UnityEngine.ScriptableObject).IsAssignableFrom(type) ? UnityEngine.ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
 			asset.name = name;
@@ -252,6 +264,23 @@ namespace Archmage.Host
 		}
 
 		private static IEnumerable<Type> AllTypes(Type t) => t.GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public).SelectMany(AllTypes).Prepend(t);
+
+		// The engine's components that the type's own methods ask for (GetComponent<T>()), read from the code as the tags
+		// are: a prefab or scene object holding the component holds these beside it.
+		private static List<Type> OwnComponents(Type type)
+		{
+			if (ownComponents.TryGetValue(type, out var found)) return found;
+			found = ownComponents[type] = Chain(type).SelectMany(t => t.GetMethods(Declared)).SelectMany(Operands).OfType<MethodInfo>()
+				.Where(called => called is { IsGenericMethod: true, Name: "GetComponent" } && called.DeclaringType == typeof(Component))
+				.Select(called => called.GetGenericArguments()[0]).Where(asked => asked.Assembly != type.Assembly && !typeof(Transform).IsAssignableFrom(asked))
+				.Distinct().ToList();
+			return found;
+		}
+
+		private static IEnumerable<Type> Chain(Type type)
+		{
+			for (Type t = type; t != null && t.Assembly != Engine; t = t.BaseType) yield return t;
+		}
 
 		private static FieldInfo ResolveField(MethodBase m, int token)
 		{

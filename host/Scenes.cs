@@ -37,7 +37,8 @@ namespace Archmage.Host
 			["Location"] = new[] { "Archmage.SceneSwitcher", "Archmage.SceneSwitcher/Archmage.SceneLocation", "Archmage.SceneSwitcher/Archmage.SceneTown" },
 			["Dungeon"] = new[] { "Archmage.SceneDungeon" },
 			["!MageTower"] = new[] { "Archmage.SceneChunkyMageTower" },
-			["Combat"] = new[] { "Archmage.Combat.SceneCombat" },
+			["Combat"] = new[] { "Archmage.Combat.SceneCombat", "Archmage.Combat.UI.SpellSidebar", "Archmage.WeaponButton", "Archmage.UIButtonRun", "Archmage.UIButtonPassTurn",
+				"Archmage.UIButtonMeditation" },
 			["SceneGameOver"] = new[] { "Archmage.GameOverController" },
 		};
 
