@@ -252,6 +252,7 @@ namespace Archmage
                 ApplicationMaster.Instance.ValidateApplicationState();
             }
 
+            [Command]
             public static void ShowPiracyMessage()
             {
                 ApplicationMaster.Instance.OnDetectingPiratedCopy();
@@ -326,6 +327,7 @@ namespace Archmage
                 Debug.Log($"{type.Name} (Class:{type.IsClass}) (Abstract:{type.IsAbstract}) (Enum:{type.IsEnum})");
             }
             
+            [Command]
             public static void Quit()
             {
                 ApplicationMaster.Instance.QuitGame();
@@ -335,11 +337,13 @@ namespace Archmage
         [CommandPrefix("Audio.")]
         public static class DevAudio
         {
+            [Command]
             public static void PlaySound(string sfx)
             {
                 MasterAudioObjectController.PlaySound(sfx, default(Vector3));
             }
 
+            [Command]
             public static void LogSoundGroupsPlaying()
             {
                 var groups = MasterAudio.Instance.gameObject.GetComponentsInChildren<MasterAudioGroup>().ToList();
@@ -354,6 +358,7 @@ namespace Archmage
         [CommandPrefix("Book.")]
         public static class DevBook
         {
+            [Command]
             public static void AddRandomBook()
             {
                 var possibilities = new List<BookType>
@@ -370,6 +375,7 @@ namespace Archmage
                 Game.Instance.player.inventory.Add(book, true);
             }
 
+            [Command]
             public static void AddRandomBookOfType(BookType type)
             {
                 var book = Book.BookFactory(type);
@@ -409,11 +415,13 @@ namespace Archmage
                 Game.Instance.world.AddAdventureLocation(random, Game.Instance.player.currentLocation, race, 5);
             }
 
+            [Command]
             public static void GoDownALevel()
             {
                 (HUDController.Instance.currentScene as SceneDungeon)?.GoDownADungeonLevel();
             }
 
+            [Command]
             public static void GoUpALevel()
             {
                 (HUDController.Instance.currentScene as SceneDungeon)?.GoUpADungeonLevel();
@@ -459,6 +467,7 @@ namespace Archmage
                 currentScene.SpringTrap(roomFeature);
             }
 
+            [Command]
             public static void Leave()
             {
                 (HUDController.Instance.currentScene as SceneDungeon)?.dungeon?.Leave();
@@ -468,6 +477,7 @@ namespace Archmage
             /// This only affects room features with items in the current room. The dungeon scene is
             /// cast without a null check, so this must run inside a dungeon.
             /// </summary>
+            [Command]
             public static void SetTrapStateOfAllContainers(bool trapState)
             {
                 var sceneDungeon = HUDController.Instance.currentScene as SceneDungeon;
@@ -478,6 +488,7 @@ namespace Archmage
                     content.Trapped = trapState;
             }
 
+            [Command]
             public static void ToggleKnowAllMap()
             {
                 (HUDController.Instance.currentScene as SceneDungeon)?.ToggleAllMapVisibility();
@@ -498,6 +509,7 @@ namespace Archmage
                 Generate();
             }
 
+            [Command]
             public static Lair FindNearest()
             {
                 var lair = Game.Instance.world.GetClosestLair(Game.Instance.player.currentLocation);
@@ -509,6 +521,7 @@ namespace Archmage
             /// The lair and its dungeon are marked as discovered before the travel, then the visit
             /// is triggered after arriving.
             /// </summary>
+            [Command]
             public static void GoToNearestDungeon()
             {
                 var lair = FindNearest();
@@ -521,21 +534,25 @@ namespace Archmage
 
         public static class DevFade
         {
+            [Command]
             public static void Fade(float fadeTime)
             {
                 Game.Instance.screenFadeManager.Fade(fadeTime, null, null);
             }
 
+            [Command]
             public static void Fade(float fadeOutTime, float fadeInTime)
             {
                 Game.Instance.screenFadeManager.Fade(fadeOutTime, fadeInTime, null, null);
             }
 
+            [Command]
             public static void Fade(float fadeOutTime, float fadeHoldTime, float fadeInTime)
             {
                 Game.Instance.screenFadeManager.Fade(fadeOutTime, fadeHoldTime, fadeInTime, null, null);
             }
 
+            [Command]
             public static void FadeIn()
             {
                 Game.Instance.screenFadeManager.FadeIn();
@@ -545,11 +562,13 @@ namespace Archmage
         [CommandPrefix("Moon.")]
         public static class DevMoon
         {
+            [Command]
             public static void Add(School school, float orbitDuration)
             {
                 Game.Instance.world.moons.Add(new Moon(random, school, orbitDuration));
             }
 
+            [Command]
             public static void GetAllInfo()
             {
                 Debug.Log(utility.ListToString(Game.Instance.world.moons));
@@ -566,21 +585,25 @@ namespace Archmage
                 Defiance.DLoggerExts.DLogMultithreadedExceptions(ApplicationMaster.Instance.LoadMostRecentGameFile());
             }
 
+            [Command]
             public static void ChangeSceneSetup(SceneSetup sceneSetup)
             {
                 HUDController.Instance.ChangeSceneSetup(sceneSetup);
             }
 
+            [Command]
             public static string LogText()
             {
                 return Game.Instance.logCopy.ToString();
             }
 
+            [Command]
             public static void AddToPlayerLog(string text)
             {
                 LoggerEx.Log(text);
             }
 
+            [Command]
             public static Stat GetStatFromSchool(School school)
             {
                 return Game.GetStatFromSchool(school);
@@ -593,11 +616,13 @@ namespace Archmage
                 return Game.Instance.IsWorldBlocked();
             }
 
+            [Command]
             public static string GetFileName()
             {
                 return Game.Instance.folderName;
             }
 
+            [Command]
             public static bool Exists()
             {
                 return Game.Exists;
@@ -645,6 +670,7 @@ namespace Archmage
                 Game.Instance.PassYears(years);
             }
 
+            [Command]
             public static CastingContext GetCurrentCastingContext()
             {
                 return Game.Instance.GetCurrentCastingContext();
@@ -693,11 +719,13 @@ namespace Archmage
                 ApplicationMaster.Instance.SaveGame();
             }
 
+            [Command]
             public static void LogCastingContext()
             {
                 Debug.Log($"Casting Context: {Game.Instance.GetCurrentCastingContext()}");
             }
 
+            [Command]
             public static void DumpState()
             {
                 Game.Instance.DumpState();
@@ -718,6 +746,7 @@ namespace Archmage
         [CommandPrefix("Knowledge.")]
         public static class DevKnowledge
         {
+            [Command]
             public static void FabricateBirthday()
             {
                 // This makes a fake birthday memory about a generated person and builds a
@@ -731,6 +760,7 @@ namespace Archmage
                 Game.Instance.knowledgeManager.Add(knowledge);
             }
 
+            [Command]
             public static void ShowKnowledgeSelector()
             {
                 Messenger<Action<Knowledge>>.Broadcast(Events.ShowKnowledgeSelector, knowledge => Debug.Log("Knowledge Selected: " + knowledge.title));
@@ -740,6 +770,7 @@ namespace Archmage
         [CommandPrefix("MageTower.")]
         public static class DevMageTower
         {
+            [Command]
             public static void GoTo()
             {
                 Game.Instance.GoToMageTower(null);
@@ -749,6 +780,7 @@ namespace Archmage
         [CommandPrefix("Map.")]
         public static class DevMap
         {
+            [Command]
             public static void ToggleDebugText()
             {
                 Constants.SeeHexMapDebugText = !Constants.SeeHexMapDebugText;
@@ -828,6 +860,7 @@ namespace Archmage
             /// This marks every location, its resources and every lair as known and visited, sets
             /// SeeAllMap, and then asks the hex map UI to refresh and broadcasts UncoverMap.
             /// </summary>
+            [Command]
             public static void RevealAll()
             {
                 foreach (Location location in Game.Instance.world.locations)
@@ -854,6 +887,7 @@ namespace Archmage
                 Messenger.Broadcast(Events.UncoverMap);
             }
 
+            [Command]
             public static void AddTestRainMoistureModifierToAllLandLocations()
             {
                 foreach (Location location in Game.Instance.world.locations)
@@ -865,6 +899,7 @@ namespace Archmage
                 }
             }
 
+            [Command]
             public static void AddTestDroughtMoistureModifierToAllLandLocations()
             {
                 foreach (Location location in Game.Instance.world.locations)
@@ -922,6 +957,7 @@ namespace Archmage
                 Debug.Log($"Base Environment: {location.Environment}");
             }
 
+            [Command]
             public static void LogStorms()
             {
                 foreach (Storm storm in Game.Instance.world.storms)
@@ -930,6 +966,7 @@ namespace Archmage
                 }
             }
 
+            [Command]
             public static void AddStaticMoisture(float adjustment)
             {
                 Location location = Game.Instance.player.currentLocation;
@@ -941,6 +978,7 @@ namespace Archmage
                 location.UpdateBaseEnvironment(random);
             }
 
+            [Command]
             public static void AddRollingMoisture(float adjustment, float interval, float duration)
             {
                 Location location = Game.Instance.player.currentLocation;
@@ -948,6 +986,7 @@ namespace Archmage
                 location.rollingMoistureModifiers["DevTest"] = modifier;
             }
 
+            [Command]
             public static void AdjustMapTemperature(float adjustment)
             {
                 foreach (Location location in Game.Instance.world.locations)
@@ -958,6 +997,7 @@ namespace Archmage
                 }
             }
 
+            [Command]
             public static void CountWorldResources()
             {
                 List<Resource> resources = new List<Resource>();
@@ -976,6 +1016,7 @@ namespace Archmage
         [CommandPrefix("Messenger.")]
         public static class DevMessenger
         {
+            [Command]
             public static void Broadcast(Events eventName)
             {
                 Messenger.Broadcast(eventName);
@@ -985,6 +1026,7 @@ namespace Archmage
         [CommandPrefix("Notification.")]
         public static class DevNotification
         {
+            [Command]
             public static void Display(string text)
             {
                 // The notification is dated 13 days after now. date.AddDays is called on a copy of
@@ -994,6 +1036,7 @@ namespace Archmage
                 Game.Instance.AddNotification(text, NotificationCategory.WorldEvent, date, () => Game.Instance.Notice("notification clicked", false));
             }
 
+            [Command]
             public static void RemoveAll()
             {
                 Game.Instance.RemoveAllNotifications();
@@ -1003,6 +1046,7 @@ namespace Archmage
         [CommandPrefix("NPC.")]
         public static class DevNPC
         {
+            [Command]
             public static void FindByFullName(string name)
             {
                 List<Character> characters = Archmage.NPCs.Characters.GetByFullName(name);
@@ -1018,6 +1062,7 @@ namespace Archmage
                 }
             }
 
+            [Command]
             public static void MakeAllHomeless()
             {
                 foreach (Town town in Game.Instance.world.towns)
@@ -1033,17 +1078,20 @@ namespace Archmage
             [CommandPrefix("Current.")]
             public static class Current
             {
+                [Command]
                 public static void SendPlayerGift()
                 {
                     Game.Instance.player.GetLetterGiftFrom(Game.Instance.CurrentNPC);
                 }
 
+                [Command]
                 public static void RaiseCharacterToJobStatRequirement()
                 {
                     Character npc = Game.Instance.CurrentNPC;
                     npc.Job.RaiseCharacterStatToRequirement(random, npc);
                 }
 
+                [Command]
                 public static void SetJobLevel(int level)
                 {
                     Character npc = Game.Instance.CurrentNPC;
@@ -1065,6 +1113,7 @@ namespace Archmage
                     npc.SetStat(job.KeySkill, requiredExp);
                 }
 
+                [Command]
                 public static int GetAge()
                 {
                     Character npc = Game.Instance.CurrentNPC;
@@ -1075,6 +1124,7 @@ namespace Archmage
                     return 0;
                 }
 
+                [Command]
                 public static void SetAge(int years)
                 {
                     Character npc = Game.Instance.CurrentNPC;
@@ -1161,6 +1211,7 @@ namespace Archmage
                     }
                 }
 
+                [Command]
                 public static void LogTimeForPlayer()
                 {
                     Character npc = Game.Instance.CurrentNPC;
@@ -1176,6 +1227,7 @@ namespace Archmage
                 [CommandPrefix("Wellbeing.")]
                 public static class Wellbeing
                 {
+                    [Command]
                     public static void Set(int amount)
                     {
                         if (Game.Instance.CurrentNPC == null) return;
@@ -1184,6 +1236,7 @@ namespace Archmage
                         InteractionTalkMenu.TalkMenu(null);
                     }
 
+                    [Command]
                     public static void Adjust(int amount)
                     {
                         if (Game.Instance.CurrentNPC == null) return;
@@ -1196,6 +1249,7 @@ namespace Archmage
                 [CommandPrefix("EmotionalState.")]
                 public static class EmotionalState
                 {
+                    [Command]
                     public static void Adjust(Archmage.Bard.Shared.Emotion emotion, float amount)
                     {
                         Character npc = Game.Instance.CurrentNPC;
@@ -1245,44 +1299,52 @@ namespace Archmage
                 return isLockingCorePlayerStats;
             }
 
+            [Command]
             public static void GetDrunk()
             {
                 Game.Instance.player.AddBuff(new Drunk(Game.Instance.player, ""), false);
             }
 
+            [Command]
             public static void AddNewCreature(int level, string templateId = null)
             {
                 Archmage.Creatures.Creature creature = Archmage.Creatures.Creatures.CreateNewCreature(level, templateId);
                 Game.Instance.player.AddCreature(creature);
             }
 
+            [Command]
             public static void RemoveCreature(int index)
             {
                 Archmage.Creatures.Creature creature = Game.Instance.player.GetCreatures()[index];
                 Game.Instance.player.RemoveCreature(creature);
             }
 
+            [Command]
             public static void UnmountCreature()
             {
                 Archmage.Creatures.Creature creature = Game.Instance.player.GetMountedCreature();
                 Game.Instance.player.UnmountCreature(creature);
             }
 
+            [Command]
             public static void SetPersuadeChecks(int newCount)
             {
                 Game.Instance.player.persuadeChecks = newCount;
             }
 
+            [Command]
             public static int GetMaxVisibility()
             {
                 return Game.Instance.MaxPlayerVisibility;
             }
 
+            [Command]
             public static void TravelToParentLocation()
             {
                 Game.Instance.TravelToParentLocation();
             }
 
+            [Command]
             public static int TotalGold()
             {
                 return Game.Instance.TotalGold();
@@ -1292,6 +1354,7 @@ namespace Archmage
             /// The buff name is tried as a template id first. If no template matches, it is tried
             /// as an Archmage type name, and an error is logged only if both fail.
             /// </summary>
+            [Command]
             public static void AddBuff(string buffName)
             {
                 Buff buff = Buff.CreateFromTemplateId(buffName);
@@ -1309,6 +1372,7 @@ namespace Archmage
                 Game.Instance.player.AddBuff(buff, false);
             }
 
+            [Command]
             public static void AddBuffOfCategory(string category)
             {
                 // This picks a random buff from the given category.
@@ -1316,33 +1380,39 @@ namespace Archmage
                 Game.Instance.player.AddBuff(buff, false);
             }
 
+            [Command]
             public static void HealBuffN(int i)
             {
                 Buff buff = Game.Instance.player.buffs.buffs[i];
                 Game.Instance.player.buffs.HealBuff(buff);
             }
 
+            [Command]
             public static void ExpireBuffN(int i)
             {
                 Game.Instance.player.buffs.buffs[i].Expire();
             }
 
+            [Command]
             public static void AddBuffByTemplateId(string templateId)
             {
                 Buff buff = Buff.CreateFromTemplateId(templateId);
                 Game.Instance.player.AddBuff(buff, false);
             }
 
+            [Command]
             public static void AddStatExp(Stat stat, float amount)
             {
                 Game.Instance.player.statExp.Add(stat, amount, false);
             }
 
+            [Command]
             public static void AddStatExpDelayed(Stat stat, float amount)
             {
                 Game.Instance.player.statExp.AddDelay(stat, amount);
             }
 
+            [Command]
             public static void SpendStatExp(Stat stat, float amount)
             {
                 Game.Instance.player.statExp.Spend(stat, amount);
@@ -1453,6 +1523,7 @@ namespace Archmage
                 Game.Instance.CurrentNPC.FactRivalSchool = school;
             }
 
+            [Command]
             public static void LearnNewJoke(int count = 1)
             {
                 for (int i = 0; i < count; i++)
@@ -1461,18 +1532,21 @@ namespace Archmage
                 }
             }
 
+            [Command]
             public static void StressDecrease()
             {
                 Game.Instance.player.DecreaseStress(20);
                 LoggerEx.Log("Stress {0}%", Game.Instance.player.GetTotalStatValue(Stat.Stress));
             }
 
+            [Command]
             public static void StressIncrease()
             {
                 Game.Instance.player.IncreaseStress(20);
                 LoggerEx.Log("Stress {0}%", Game.Instance.player.GetTotalStatValue(Stat.Stress));
             }
 
+            [Command]
             public static void LightAdd()
             {
                 Torch torch = new Torch();
@@ -1480,12 +1554,14 @@ namespace Archmage
                 Messenger.Broadcast(Events.RefreshDarkenedBackground);
             }
 
+            [Command]
             public static void LightRemove()
             {
                 Messenger.Broadcast(Events.TurnOffDungeonRoomLights);
                 Messenger.Broadcast(Events.RefreshDarkenedBackground);
             }
 
+            [Command]
             public static void Injure()
             {
                 Game.Instance.player.GenerateInjury("Test");
@@ -1495,11 +1571,13 @@ namespace Archmage
             /// The damage is current HP + 1, so the hit always exceeds the remaining health
             /// whatever the HP value is.
             /// </summary>
+            [Command]
             public static void Kill()
             {
                 Game.Instance.player.TakeDamage(new Damage(Game.Instance.player.HP + 1f, new List<DamageType> { DamageType.Physical }), "", MemoryType.Local, false);
             }
 
+            [Command]
             public static void DevSetup()
             {
                 Player player = Game.Instance.player;
@@ -1605,6 +1683,7 @@ namespace Archmage
             [CommandPrefix("Spells.")]
             public static class Spells
             {
+                [Command]
                 public static void MasterAllSpellSchools()
                 {
                     Game.Instance.player.SetStat(Stat.Arcane, 100f);
@@ -1617,6 +1696,7 @@ namespace Archmage
                     Game.Instance.player.SetStat(Stat.RangedWeapon, 100f);
                 }
 
+                [Command]
                 public static void CastSpellInWorldByTemplateId(string id)
                 {
                     // This blocks until the cast task completes.
@@ -1627,6 +1707,7 @@ namespace Archmage
             [CommandPrefix("Followers.")]
             public static class Followers
             {
+                [Command]
                 public static void KillAll()
                 {
                     // The loop runs backwards so that indices stay valid if Die removes the
@@ -1641,6 +1722,7 @@ namespace Archmage
             [CommandPrefix("Inventory.")]
             public static class Inventory
             {
+                [Command]
                 public static void EquipBestEquipment()
                 {
                     Game.Instance.player.EquipBestEquipment();
@@ -1651,6 +1733,7 @@ namespace Archmage
                 /// Weapons and armor are replaced with a random one of level 1–100. An unknown type
                 /// name stops the whole loop on the first iteration.
                 /// </summary>
+                [Command]
                 public static void AddItemByTypeName(string type, int number = 1)
                 {
                     for (int i = 0; i < number; i++)
@@ -1671,6 +1754,7 @@ namespace Archmage
                     }
                 }
 
+                [Command]
                 public static void AddItemByTemplateId(string templateId, int number = 1)
                 {
                     for (int i = 0; i < number; i++)
@@ -1680,6 +1764,7 @@ namespace Archmage
                     }
                 }
 
+                [Command]
                 public static void AddItemByNewTemplateId(string templateId, int number = 1)
                 {
                     for (int i = 0; i < number; i++)
@@ -1689,6 +1774,7 @@ namespace Archmage
                     }
                 }
 
+                [Command]
                 public static void AddImbuedGem(int count = 1)
                 {
                     List<Gem> gems = Game.gemList.Values.ToList();
@@ -1700,6 +1786,7 @@ namespace Archmage
                     }
                 }
 
+                [Command]
                 public static void AddRandomArmor(int count = 1)
                 {
                     for (int i = 0; i < count; i++)
@@ -1708,6 +1795,7 @@ namespace Archmage
                     }
                 }
 
+                [Command]
                 public static void AddRandomWeapon(int count = 1)
                 {
                     for (int i = 0; i < count; i++)
@@ -1716,6 +1804,7 @@ namespace Archmage
                     }
                 }
 
+                [Command]
                 public static void TestInventoryGet(bool ignoreAvailability = false)
                 {
                     var inventory = Game.Instance.player.inventory;
@@ -1731,6 +1820,7 @@ namespace Archmage
                     inventory.GetItemAggregatesWithTag(ItemTag.Gear, ignoreAvailability);
                 }
 
+                [Command]
                 public static void TestInventoryCounts(bool ignoreAvailability = false)
                 {
                     var inventory = Game.Instance.player.inventory;
@@ -1746,11 +1836,13 @@ namespace Archmage
             [CommandPrefix("Wellbeing.")]
             public static class Wellbeing
             {
+                [Command]
                 public static void Adjust(int amount)
                 {
                     Game.Instance.player.Wellbeing += amount;
                 }
 
+                [Command]
                 public static void Set(int amount)
                 {
                     Game.Instance.player.Wellbeing = amount;
@@ -1760,6 +1852,7 @@ namespace Archmage
             [CommandPrefix("Stat.")]
             public static class DevStat
             {
+                [Command]
                 public static void AdjustAll(int amount)
                 {
                     foreach (Stat stat in Constants.allLearnableSkills)
@@ -1768,6 +1861,7 @@ namespace Archmage
                     }
                 }
 
+                [Command]
                 public static void SetAll(int amount)
                 {
                     foreach (Stat stat in Constants.allLearnableSkills)
@@ -1776,36 +1870,43 @@ namespace Archmage
                     }
                 }
 
+                [Command]
                 public static void Adjust(Stat stat, int amount)
                 {
                     Game.Instance.player.AdjustStat(stat, amount);
                 }
 
+                [Command]
                 public static void Set(Stat stat, int amount)
                 {
                     Game.Instance.player.SetStat(stat, amount);
                 }
 
+                [Command]
                 public static void Reset()
                 {
                     SetAll(0);
                 }
 
+                [Command]
                 public static bool GetBool(string name)
                 {
                     return Game.Instance.player.GetStats().GetBool(name);
                 }
 
+                [Command]
                 public static bool GetRawBool(string name)
                 {
                     return Game.Instance.player.GetStats().GetRawBool(name);
                 }
 
+                [Command]
                 public static void SetRawBool(string name, bool value)
                 {
                     Game.Instance.player.GetStats().SetBool(name, value);
                 }
 
+                [Command]
                 public static void AddStatEXP(Stat stat, int value = 1)
                 {
                     Game.Instance.player.GetStats().AddStatExp(stat, value);
@@ -1849,6 +1950,7 @@ namespace Archmage
                 /// as it is, so if it is still true from an unread ForceNext, this value also
                 /// becomes one-shot.
                 /// </summary>
+                [Command]
                 public static void Force(int value)
                 {
                     isOverridingSkillChecks = true;
@@ -1860,6 +1962,7 @@ namespace Archmage
                 /// read of D20Value return 20, and every read after that returns null.
                 /// Force(value), by contrast, stays in effect until the flags are cleared.
                 /// </summary>
+                [Command]
                 public static void ForceNext(int value)
                 {
                     isOverridingSkillChecks = true;
@@ -1872,6 +1975,7 @@ namespace Archmage
         [CommandPrefix("Quest.")]
         public static class DevQuest
         {
+            [Command]
             public static IEnumerator<ICommandAction> SpawnTestQuest()
             {
                 List<string> titles = QuestSystem.GetQuestTemplatesFromJSON(false).Select(x => x.title).ToList();
@@ -1885,6 +1989,7 @@ namespace Archmage
                 }
             }
 
+            [Command]
             public static void SpawnTestQuest(string title, bool fullReload = false)
             {
                 if (fullReload)
@@ -1902,6 +2007,7 @@ namespace Archmage
                 }
             }
 
+            [Command]
             public static void CompleteQuest(string title)
             {
                 Quest quest = QuestSystem.GetQuestTemplatesFromJSON(false).FirstOrDefault(x => x.title.ToLower() == title.ToLower());
@@ -1915,6 +2021,7 @@ namespace Archmage
                 Debug.Log("Not found: " + title);
             }
 
+            [Command]
             public static void RefreshQuests()
             {
                 QuestSystem.GetQuestTemplatesFromJSON(true);
@@ -1937,6 +2044,7 @@ namespace Archmage
                 }
             }
 
+            [Command]
             public static IEnumerator<ICommandAction> MoveToPhase()
             {
                 Quest quest = null;
@@ -1969,6 +2077,7 @@ namespace Archmage
         [CommandPrefix("Scene.")]
         public static class DevScene
         {
+            [Command]
             public static void UpdateGUI()
             {
                 HUDController.Instance.currentScene.UpdateGUI();
@@ -1978,6 +2087,7 @@ namespace Archmage
         [CommandPrefix("System.")]
         public static class DevSystem
         {
+            [Command]
             public static void RunDataLoader()
             {
                 LoadActionQueue queue = new LoadActionQueue();
@@ -1985,16 +2095,19 @@ namespace Archmage
                 queue.TryRunLoadActions();
             }
 
+            [Command]
             public static System.Random SetRandomSeed(string seed)
             {
                 return utility.SetRandomSeed(seed);
             }
 
+            [Command]
             public static void LogMessengerListeners()
             {
                 Messenger.LogListeners();
             }
 
+            [Command]
             public static void TestLogError()
             {
                 Debug.LogError("Test Error");
@@ -2004,6 +2117,7 @@ namespace Archmage
         [CommandPrefix("SystemConversation.")]
         public static class DevSystemConversation
         {
+            [Command]
             public static void AddRandomPersonToConversation()
             {
                 Character npc = Character.GenerateRandomNPC(random);
@@ -2012,6 +2126,7 @@ namespace Archmage
                 SystemConversation.Instance.AddCharacters(new Character[] { npc });
             }
 
+            [Command]
             public static void Leave()
             {
                 SystemConversation.Leave();
@@ -2021,11 +2136,13 @@ namespace Archmage
         [CommandPrefix("ExperimentationPanel.")]
         public static class DevExperimentation
         {
+            [Command]
             public static void Show()
             {
                 ExperimentationUI.Create();
             }
 
+            [Command]
             public static void ShowSummaryScreen(bool successful = true, School school = School.Arcane, string successMessage = "Test Success Message", float libraryBonus = 50f, float schoolBonus = 50f)
             {
                 ExperimentationSummaryUI.Create(new ExperimentationResultData
@@ -2056,6 +2173,7 @@ namespace Archmage
                 Menu.Refresh();
             }
 
+            [Command]
             public static void SetPlayerOwnership(bool isOwned)
             {
                 Game.Instance.player.currentLocation.SetPlayerOwnership(isOwned);
@@ -2083,6 +2201,7 @@ namespace Archmage
                 _ = location.inventory;
             }
 
+            [Command]
             public static void AddResource(string resourceName)
             {
                 Resource resource = CreateInstanceByTypeName<Resource>(resourceName);
@@ -2093,6 +2212,7 @@ namespace Archmage
         [CommandPrefix("Town.")]
         public static class DevTown
         {
+            [Command]
             public static void MeetEveryone()
             {
                 Town town = Game.Instance.player.currentLocation.GetTownAtLocation();
@@ -2108,6 +2228,7 @@ namespace Archmage
                 }
             }
 
+            [Command]
             public static void Destroy()
             {
                 Game.Instance.player.currentLocation.GetTownAtLocation().DestroyTown();
@@ -2118,6 +2239,7 @@ namespace Archmage
             /// town in world.towns and wraps from the last town to index 0. Otherwise it goes to
             /// the closest town.
             /// </summary>
+            [Command]
             public static void NextTown()
             {
                 Location location = Game.Instance.player.currentLocation;
@@ -2138,6 +2260,7 @@ namespace Archmage
                 Game.Instance.TravelTo(town, false, false);
             }
 
+            [Command]
             public static void GoToTown(string name)
             {
                 Town town = Game.Instance.world.towns.Where(x => x.name.ToLower() == name.ToLower().Trim()).FirstOrDefault();
@@ -2147,6 +2270,7 @@ namespace Archmage
                 Game.Instance.TravelTo(town, false, false);
             }
 
+            [Command]
             public static void GoToNearestTown()
             {
                 GoToTown(Game.Instance.world.GetClosestTown(Game.Instance.player.currentLocation).name);
@@ -2156,6 +2280,7 @@ namespace Archmage
             /// This mirrors NextTown: it steps back one index and wraps from 0 to the last town,
             /// Count - 1.
             /// </summary>
+            [Command]
             public static void PreviousTown()
             {
                 Location location = Game.Instance.player.currentLocation;
@@ -2178,6 +2303,7 @@ namespace Archmage
             /// The route goes from the first town in the list to a random different town. At least
             /// two towns must exist.
             /// </summary>
+            [Command]
             public static void TownAStar()
             {
                 Town startingTown = Game.Instance.world.towns.FirstOrDefault();
@@ -2185,6 +2311,7 @@ namespace Archmage
                 TownAStar(startingTown.name, endingTown.name);
             }
 
+            [Command]
             public static void TownAStar(string startTown, string endTown)
             {
                 Town start = Game.Instance.world.towns.FirstOrDefault(t => t.name.ToLower() == startTown.ToLower());
@@ -2213,6 +2340,7 @@ namespace Archmage
                 Debug.Log("no solution found");
             }
 
+            [Command]
             public static void LogTheme()
             {
                 Town town = Game.Instance.world.GetTown(Game.Instance.player.currentLocation.Position);
@@ -2221,6 +2349,7 @@ namespace Archmage
                 Debug.Log("Town theme: " + town.theme.ToSpacedString(' '));
             }
 
+            [Command]
             public static void LogBuildings()
             {
                 Town town = Game.Instance.world.GetTown(Game.Instance.player.currentLocation.Position);
@@ -2232,6 +2361,7 @@ namespace Archmage
                 }
             }
 
+            [Command]
             public static void FindTownsWithBuildingType(BuildingType type)
             {
                 // Only towns whose buildingTypes list contains the type are counted.
@@ -2243,6 +2373,7 @@ namespace Archmage
                 }
             }
 
+            [Command]
             public static void LogImportsExports()
             {
                 Town town = Game.Instance.world.GetTown(Game.Instance.player.currentLocation.Position);
@@ -2259,6 +2390,7 @@ namespace Archmage
                 }
             }
 
+            [Command]
             public static void LogWorldImportsExports()
             {
                 List<Town> towns = Game.Instance.world.towns;
@@ -2298,6 +2430,7 @@ namespace Archmage
                 }
             }
 
+            [Command]
             public static void LogTradeSources()
             {
                 Town town = Game.Instance.world.GetTown(Game.Instance.player.currentLocation.Position);
@@ -2310,6 +2443,7 @@ namespace Archmage
                 }
             }
 
+            [Command]
             public static void LogItemsPurchased()
             {
                 Town town = Game.Instance.world.GetTown(Game.Instance.player.currentLocation.Position);
@@ -2321,6 +2455,7 @@ namespace Archmage
                 }
             }
 
+            [Command]
             public static void LogTownPurchaseLimit()
             {
                 Town town = Game.Instance.world.GetTown(Game.Instance.player.currentLocation.Position);
@@ -2329,6 +2464,7 @@ namespace Archmage
                 Debug.Log($"This town will be a maximum of {town.purchaseLimits[town.size]} for each commodity");
             }
 
+            [Command]
             public static void SetEconomy(int value)
             {
                 Town town = Game.Instance.player.currentLocation as Town;
@@ -2361,6 +2497,7 @@ namespace Archmage
         [CommandPrefix("WorldDate.")]
         public static class DevWorldDate
         {
+            [Command]
             public static void SkipHours(float hours)
             {
                 Game.Instance.PassHours(hours);
@@ -2370,11 +2507,13 @@ namespace Archmage
             /// The days are converted to hours before the time passes. For example, 2 days becomes
             /// 2 × hoursPerDay.
             /// </summary>
+            [Command]
             public static void SkipDays(int days)
             {
                 Game.Instance.PassHours(days * WorldDate.hoursPerDay);
             }
 
+            [Command]
             public static void SkipYears(int years)
             {
                 Game.Instance.PassHours(years * WorldDate.hoursPerYear);
@@ -2384,6 +2523,7 @@ namespace Archmage
         [CommandPrefix("WorldGenerator.")]
         public static class DevWorldGenerator
         {
+            [Command]
             public static void RegenerateSpells()
             {
                 WorldGenerator generator = WorldGenerator.GetBasicForTesting();
@@ -2392,6 +2532,7 @@ namespace Archmage
                 Messenger.Broadcast(Events.OnAnyWorldSettingsRegenerated);
             }
 
+            [Command]
             public static void RegenerateMoons()
             {
                 WorldGenerator.GetBasicForTesting().GenerateMoons(Game.Instance.world);
@@ -2411,6 +2552,7 @@ namespace Archmage
                 Defiance.DLoggerExts.DLogMultithreadedExceptions(SpawnBattleAsync(race,difficulty,terrain));
             }
 
+            [Command]
             public static async Task SpawnBattleAsync(RaceType race, string difficulty, string terrain)
             {
                 // The family is set only for a non-Human race. For Human, or when the race gives
@@ -2450,16 +2592,19 @@ namespace Archmage
         [CommandPrefix("Encounter.")]
         public static class DevEncounter
         {
+            [Command]
             public static void End()
             {
                 HUDController.Instance.encounterManagerUI.CurrentEncounter.EndEncounter();
             }
 
+            [Command]
             public static void HideImage()
             {
                 HUDController.Instance.encounterManagerUI.HideImage();
             }
 
+            [Command]
             public static void ShowImage(string imageName)
             {
                 HUDController.Instance.encounterManagerUI.ShowImage(imageName);
@@ -2528,6 +2673,7 @@ namespace Archmage
             /// eventCardSelectionsBuffer holds the option index chosen on each successive card, one
             /// entry per depth, and behaves like an odometer counting down.
             /// </summary>
+            [Command]
             public static void TestAllRandomEncounters()
             {
                 foreach (EncounterCustom customEncounter in RandomEncounters.encounters.Values) 
@@ -2603,6 +2749,7 @@ namespace Archmage
         [CommandPrefix("Window.")]
         public static class DevWindow
         {
+            [Command]
             public static void TestSystemConversation()
             {
                 // The window is looked up among inactive children too, and its active state is
@@ -2611,6 +2758,7 @@ namespace Archmage
                 windowTestSystemConversation.gameObject.SetActive(!windowTestSystemConversation.gameObject.activeSelf);
             }
 
+            [Command]
             public static void SubjectPanel()
             {
                 WindowSubjectPanel.Create(new List<SubjectNoun>{
@@ -2629,6 +2777,7 @@ namespace Archmage
                 });
             }
             
+            [Command]
             public static void SetToggleByString(string componentName)
             {
                 DLogger.Error("Does not work, but I'd like it to!",sideEffect.debugLog);
@@ -2652,16 +2801,19 @@ namespace Archmage
                 windowTypeElement.gameObject.SetActive(!windowTypeElement.gameObject.activeSelf);
             }
 
+            [Command]
             public static void StudyBox()
             {
                 Messenger.Broadcast(Events.ShowStudyBox);
             }
 
+            [Command]
             public static void EnchantBox()
             {
                 Messenger.Broadcast(Events.ShowEnchantBox);
             }
 
+            [Command]
             public static void InfuseBox()
             {
                 Messenger.Broadcast(Events.ShowInfuseBox);
@@ -2671,16 +2823,19 @@ namespace Archmage
         [CommandPrefix("World.")]
         public static class DevWorld
         {
+            [Command]
             public static bool IsMoonSchoolFull(School school)
             {
                 return Game.Instance.IsMoonSchoolFull(school);
             }
 
+            [Command]
             public static void SpawnPatrols(int count)
             {
                 Game.Instance.SpawnPatrols(count);
             }
 
+            [Command]
             public static void PrintPatrols()
             {
                 string text = $"Patrols {Game.Instance.patrols.Count}:\n{string.Join("\n", Game.Instance.patrols.Select(x => x.ToString() + ", " + x.traveler.CurrentLocation))}";
@@ -2688,11 +2843,13 @@ namespace Archmage
                 DLogger.Log(text);
             }
 
+            [Command]
             public static List<School> GetSpellSchools()
             {
                 return Game.Instance.GetSpellSchools();
             }
 
+            [Command]
             public static void UpdateFogBuff()
             {
                 Game.Instance.UpdateFogBuff();
@@ -2706,10 +2863,12 @@ namespace Archmage
             /// This returns answers for every character with that full name. A missing manager
             /// gives an empty list for that character.
             /// </summary>
+            [Command]
             public static List<string> GetTextAnswersForPersonFromCurrentNPC(string fullName, SubjectNounOptions.Question question)
             {
                 return Archmage.NPCs.Characters.GetByFullName(fullName).SelectMany(c => Game.Instance?.subjectKnowledgeManager?.GetTextAnswersForSubject(new SubjectNoun() {subjectName=c.FullName, subjectId= c.characterId, subjectCategory = SubjectCategory.Person}, question)??new List<string> {} ).ToList();
             }
+            [Command]
             public static List<string> GetTextAnswersForResourceFromCurrentNPC(Bard.Shared.ResourceType resource, SubjectNounOptions.Question question)
             {
                 return Game.Instance?.subjectKnowledgeManager?.GetTextAnswersForSubject(new SubjectNoun() {subjectName=resource.ToString(), subjectCategory = SubjectCategory.Items}, question)??new List<string> {};
@@ -2767,9 +2926,12 @@ namespace Archmage
             /// <summary>
             /// "???" is passed as the second argument on every call here.
             /// </summary>
+            [Command]
             public static string Replace(string template) => TextGen.Instance.ReplaceAndTagKeywords(template, "???", new TestContext());
+            [Command]
             public static string Replace(string template, params ITextGenContext[] contexts) => TextGen.Instance.ReplaceAndTagKeywords(template, "???", contexts);
             
+            [Command]
             public static void RunSomeTests()
             {
             	var context = new TestContext();
@@ -2779,10 +2941,12 @@ namespace Archmage
                 }
             }
             
+            [Command]
             public static void TestByConversingWithCurrentNPC() 
             {
                 TestByConversingWithGivenNPC(Game.Instance.CurrentNPC);
             }
+            [Command]
             public static void TestByConversingWithRandomNPC() 
             {
             	// A random NPC is preferred only among NPCs that have a location. If none is
@@ -2797,6 +2961,7 @@ namespace Archmage
                 }
                 TestByConversingWithGivenNPC(npc);
             }
+            [Command]
             public static void TestByConversingWithGivenNPC(Character npc) 
             {
                 if (npc == null) return;

@@ -16,14 +16,17 @@ namespace Archmage.Combat {
     /// </summary>
     [QFSW.QC.CommandPrefix("Combat.")]
     public static class DeveloperTools {
+        [Command]
         public static void StartBattleFromTemplate(string guid) {
             BattleManager.GetBattleTemplateById(guid).CreateAndStartBattle().DLogMultithreadedExceptions();
         }
 
+        [Command]
         public static async void NewPlayerCombatTurn() {
             await new NewTurnStartedRecord() { target = SceneCombat.battle.Player }.Dispatch();
         }
 
+        [Command]
         public static async void EndPlayerCombatTurn() {
             TurnEndedRecord record = new TurnEndedRecord { target = SceneCombat.battle.Player };
             await record.Dispatch();
@@ -33,6 +36,7 @@ namespace Archmage.Combat {
                 Task.CompletedTask);
         }
 
+        [Command]
         public static async void DamagePlayerBattleObject(int amount) {
             BattleObject playerBattleObject = SceneCombat.battle.Player;
             Archmage.DataStructure.Context context = SceneCombat.battle.context;
@@ -51,6 +55,7 @@ namespace Archmage.Combat {
             await renderer.Execute();
         }
 
+        [Command]
         public static void PrintBattleState() {
             Battle battle = SceneCombat.battle;
             if(battle == null) {
@@ -80,6 +85,7 @@ namespace Archmage.Combat {
             Debug.Log(builder);
         }
 
+        [Command]
         public static void ListBuffs() {
             Battle battle = SceneCombat.battle;
             if(battle == null) {
@@ -110,6 +116,7 @@ namespace Archmage.Combat {
             Debug.Log(builder.ToString());
         }
 
+        [Command]
         public static void Close() {
             // The battle-over record is dispatched and awaited before leaving combat, with the
             // result recorded as the player running away.
@@ -118,6 +125,7 @@ namespace Archmage.Combat {
             SceneCombat.instance.FinishAndLeaveCombat();
         }
 
+        [Command]
         public static IEnumerator<ICommandAction> AddBuffToPlayer(int stacks = 1, string buffGuid = "") {
             Battle battle = SceneCombat.battle;
             // An empty guid means the buff is picked from an alphabetically sorted list; the
@@ -131,6 +139,7 @@ namespace Archmage.Combat {
             ApplyBuff(battle.Player, buffGuid, stacks).Wait();
         }
 
+        [Command]
         public static IEnumerator<ICommandAction> AddBuffToEnemy(int stacks = 1, string buffGuid = "") {
             Battle battle = SceneCombat.battle;
             if(buffGuid == "") {
@@ -163,6 +172,7 @@ namespace Archmage.Combat {
             await gpr.Execute();
         }
 
+        [Command]
         public static void EquipWeaponByGuid(string guid) {
             Weapon weapon = Weapon.CreateWeapon(guid, Game.Instance.ownerContext);
             // Equip is only reached once the item has been placed in the inventory; otherwise the
@@ -176,6 +186,7 @@ namespace Archmage.Combat {
             }
         }
 
+        [Command]
         public static void EquipArmorByGuid(string guid) {
             Armor armor = Armor.CreateArmor(utility.random, guid, Game.Instance.ownerContext);
             bool hadEnoughRoom = Game.Instance.player.inventory.Add(armor);
@@ -187,6 +198,7 @@ namespace Archmage.Combat {
             }
         }
 
+        [Command]
         public static async void SpawnBattleObject(string templateGuid, int x, int y) {
             Battle battle = SceneCombat.battle;
             await battle.context.StartNewBattleStrand();
@@ -203,6 +215,7 @@ namespace Archmage.Combat {
         /// appended so both stay selectable; a third duplicate would collide again and make Add
         /// throw.
         /// </summary>
+        [Command]
         public static IEnumerator<ICommandAction> SpawnBattleObject() {
             Dictionary<string, Dictionary<string, string>> templates = new Dictionary<string,
              Dictionary<string, string>>();
@@ -237,10 +250,12 @@ namespace Archmage.Combat {
             SpawnBattleObject(templateGuid, position.position.x, position.position.y);
         }
 
+        [Command]
         public static async void StartNextRound() {
             await SceneCombat.instance.StartNewRound();
         }
 
+        [Command]
         public static async Task KillAllEnemies() {
             Battle battle = SceneCombat.battle;
             await battle.context.StartNewBattleStrand();
@@ -262,6 +277,7 @@ namespace Archmage.Combat {
         /// Winning is done by killing every enemy and letting the turn processing that follows
         /// handle the outcome.
         /// </summary>
+        [Command]
         public static async void Win() {
             await KillAllEnemies();
         }

@@ -10,12 +10,14 @@ namespace Archmage.GameStats
     [CommandPrefix("GameStatsTracker.")]
     public static class DeveloperTools
     {
+        [Command]
         public static void AddGameStatAdjustment(string type, int adjustment)
         {
             var time = Game.Instance.Now;
             GameStatsTracker.AddGameStatAdjustment(type, adjustment, time);
         }
 
+        [Command]
         public static int GetValueOfType(string type)
         {
             var time = Game.Instance.Now;

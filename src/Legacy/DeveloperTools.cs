@@ -6,6 +6,7 @@ namespace Archmage.Legacy
     [CommandPrefix("Legacy.")]
     public static class DeveloperTools
     {
+        [Command]
         public static int GetPlayerLegacyScore()
         {
             return LegacyManager.GetPlayerLegacyPayload().legacyScore;

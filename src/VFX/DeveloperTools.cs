@@ -14,6 +14,7 @@ namespace Archmage.VFX
         /// Fires a projectile from the main camera's position to the given world point. The prefab
         /// is looked up under "VFX/".
         /// </summary>
+        [Command]
         public async static void PlayEffectProjectile(string spellVFXName, float targetX = 0, float targetY = 0, float targetZ = 0, float speedMultiplier = 1)
         {
             Vector3 target = new Vector3(targetX, targetY, targetZ);
@@ -24,6 +25,7 @@ namespace Archmage.VFX
         /// <summary>
         /// Spawns a scene-centre effect with no parent transform.
         /// </summary>
+        [Command]
         public async static void PlayEffectSceneCenter(string spellVFXName, float speedMultiplier = 1)
         {
             string prefab = "VFX/" + spellVFXName;
@@ -33,6 +35,7 @@ namespace Archmage.VFX
         /// <summary>
         /// Attaches an overlay effect to the main camera.
         /// </summary>
+        [Command]
         public async static void PlayEffectCameraOverlay(string spellVFXName, float speedMultiplier = 1)
         {
             string prefab = "VFX/" + spellVFXName;

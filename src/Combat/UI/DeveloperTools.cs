@@ -28,6 +28,7 @@ namespace Archmage.Combat.UI
         /// Plays a projectile from the player's dominant hand to a grid cell; cell (2, 1) by
         /// default.
         /// </summary>
+        [Command]
         public static async void PlaySpellEffectProjectile(string spellVFXName, int targetX = 2, int targetY = 1, float speedMultiplier = 1f)
         {
             // The name is looked up under the VFX folder, so pass it without that prefix.

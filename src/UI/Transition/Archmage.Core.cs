@@ -163,6 +163,7 @@ namespace Archmage.Dice
 	[CommandPrefix ( "Dice." )]
 	public static class DeveloperTools
 	{
+		[Command]
 		public static void Roll ( )
 		{
 			// The callback argument is null, so listeners must handle a missing result callback.
@@ -710,6 +711,7 @@ namespace Archmage.Quests
 	public static class DeveloperTools
 	{
 		///<summary>Lists all current quests</summary>
+		[Command]
 		public static void ListCurrentQuests ( )
 		{
 			foreach ( Quest quest in QuestSystem.Instance.activeQuests )
@@ -730,6 +732,7 @@ namespace Archmage.Quests
 
 
 		///<summary>Removes all active quests without a current phase</summary>
+		[Command]
 		public static void RemoveAllInvalidActiveQuests ( )
 		{
 			List<Quest> quests = QuestSystem.Instance.activeQuests;
@@ -762,6 +765,7 @@ namespace Archmage.Quests
 
 
 		///<summary>Removes quest by GUID</summary>
+		[Command]
 		public static void RemoveActiveQuestByGUID ( string guid )
 		{
 			Quest? quest = QuestSystem.Instance.activeQuests
@@ -780,6 +784,7 @@ namespace Archmage.Quests
 
 
 		///<summary>Removes quest by name</summary>
+		[Command]
 		public static void RemoveActiveQuestByName ( string name )
 		{
 			Quest? quest = QuestSystem.Instance.activeQuests
