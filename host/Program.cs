@@ -35,6 +35,7 @@ namespace Archmage.Host
 				}
 			}
 
+			UseLocalServers();
 			Directory.CreateDirectory(data);
 			EngineHost.Initialize(Path.GetFullPath(data), resources == null ? null : Path.GetFullPath(resources));
 			EngineHost.SceneBuilder = Scenes.Build;
@@ -77,6 +78,14 @@ namespace Archmage.Host
 
 			Console.WriteLine($"Host: ran {EngineHost.FrameCount} frames{(EngineHost.QuitRequested ? ", the game quit" : "")}");
 			return 0;
+		}
+
+		// The game's servers (bug reports, announcements) are the stand-ins on this machine (stubs/Servers), unless the
+		// environment names others.
+		internal static void UseLocalServers()
+		{
+			foreach ((string name, string url) in new[] { ("ARCHMAGE_BUG_REPORT_URL", "http://127.0.0.1:8731/report"), ("ARCHMAGE_ANNOUNCEMENTS_URL", "http://127.0.0.1:8732/announcements") })
+				if (System.Environment.GetEnvironmentVariable(name) == null) System.Environment.SetEnvironmentVariable(name, url);
 		}
 
 		// The engine's order: subsystem registration, assemblies loaded, splash screen, before the scene, after it.

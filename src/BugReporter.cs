@@ -213,7 +213,8 @@ namespace Archmage
 				form[file.Key] = file.Value;
 			}
 
-			var response = await Defiance.HttpClientHelper.Post("https://reports.example/bug-reporting/archmage-rises/report.php", form);
+			// The environment's ARCHMAGE_BUG_REPORT_URL, when set, points the report at another server.
+			var response = await Defiance.HttpClientHelper.Post(System.Environment.GetEnvironmentVariable("ARCHMAGE_BUG_REPORT_URL") ?? "https://reports.example/bug-reporting/archmage-rises/report.php", form);
 
 			BugReportResponse obj;
 			// Streams are disposed once the post returns, whether or not the response parses.

@@ -39,7 +39,8 @@ namespace Archmage
         private List<UIAnnouncementHeader> uiHeaders;
         private int currentAnnouncementId;
 
-        public string RemoteFilePath => "https://news-host.example/announcements";
+        // The environment's ARCHMAGE_ANNOUNCEMENTS_URL, when set, points the window at another server.
+        public string RemoteFilePath => System.Environment.GetEnvironmentVariable("ARCHMAGE_ANNOUNCEMENTS_URL") ?? "https://news-host.example/announcements";
         public string DevTestFilePath => Application.persistentDataPath + "/DevTestAnnouncements";
         public string CachePath => Application.persistentDataPath + "/CacheAnnouncements"; 
         public string CachePathAnnouncementData => CachePath + "/" + fileNameAnnouncement; 

@@ -96,6 +96,7 @@ namespace Archmage.Tests
 			{
 				PersistentDataPath = Path.Combine(Path.GetTempPath(), "archmage-tests-" + System.Environment.ProcessId);
 				Directory.CreateDirectory(PersistentDataPath);
+				Program.UseLocalServers();
 				EngineHost.Initialize(PersistentDataPath, FindResources());
 				EngineHost.SceneBuilder = Scenes.Build;
 				EngineHost.PrefabBuilder = Placeholders.Fill;
