@@ -48,6 +48,7 @@ namespace Archmage.Host
 					else if (component.transform.parent?.GetComponentInParent(type, true) is Component above) TagOf(above.gameObject).tags.Add(tag);
 				}
 				FillFields(component, component.gameObject, depth, work);
+				AddFetched(component.GetType(), null, component.gameObject, depth, work);
 			}
 		}
 
@@ -63,7 +64,10 @@ namespace Archmage.Host
 					Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
 					object value;
 					if (typeof(Object).IsAssignableFrom(type))
+					{
 						value = f.GetCustomAttribute<GetByTag>() is GetByTag byTag ? Tagged(owner, byTag.tag, type, depth, work) : Blank(owner, f.Name, type, depth, work);
+						if (((value as Component)?.gameObject ?? value as GameObject) is GameObject go) AddFetched(target.GetType(), f, go, depth, work);
+					}
 					else if (element != null)
 					{
 						// A collection the code leaves unset is the scene's to fill: one blank reference or record in it.
@@ -145,22 +149,9 @@ namespace Archmage.Host
 			{
 				foreach (MethodBase m in AllTypes(t).SelectMany(n => n.GetMethods(Declared).Cast<MethodBase>().Concat(n.GetConstructors(Declared))))
 				{
-					byte[] il = m.GetMethodBody()?.GetILAsByteArray();
 					var strings = new List<string>();
-					for (int i = 0; il != null && i < il.Length;)
+					foreach ((OpCode op, int token) in Instructions(m))
 					{
-						OpCode op = il[i] == 0xFE ? TwoByte[il[i + 1]] : OneByte[il[i]];
-						i += op.Size;
-						int token = op.OperandType is OperandType.InlineString or OperandType.InlineMethod ? BitConverter.ToInt32(il, i) : 0;
-						i += op.OperandType switch
-						{
-							OperandType.InlineNone => 0,
-							OperandType.ShortInlineBrTarget or OperandType.ShortInlineI or OperandType.ShortInlineVar => 1,
-							OperandType.InlineVar => 2,
-							OperandType.InlineI8 or OperandType.InlineR => 8,
-							OperandType.InlineSwitch => 4 + 4 * BitConverter.ToInt32(il, i),
-							_ => 4,
-						};
 						if (op == OpCodes.Ldstr) strings.Add(m.Module.ResolveString(token));
 						else if (op.OperandType == OperandType.InlineMethod)
 						{
@@ -174,6 +165,112 @@ namespace Archmage.Host
 			}
 
 			return found;
+		}
+
+		// The instructions of a method's body, with the token of those that take a string, method or field.
+		private static IEnumerable<(OpCode op, int token)> Instructions(MethodBase m)
+		{
+			byte[] il = m.GetMethodBody()?.GetILAsByteArray();
+			for (int i = 0; il != null && i < il.Length;)
+			{
+				OpCode op = il[i] == 0xFE ? TwoByte[il[i + 1]] : OneByte[il[i]];
+				i += op.Size;
+				int token = op.OperandType is OperandType.InlineString or OperandType.InlineMethod or OperandType.InlineField ? BitConverter.ToInt32(il, i) : 0;
+				i += op.OperandType switch
+				{
+					OperandType.InlineNone => 0,
+					OperandType.ShortInlineBrTarget or OperandType.ShortInlineI or OperandType.ShortInlineVar => 1,
+					OperandType.InlineVar => 2,
+					OperandType.InlineI8 or OperandType.InlineR => 8,
+					OperandType.InlineSwitch => 4 + 4 * BitConverter.ToInt32(il, i),
+					_ => 4,
+				};
+				yield return (op, token);
+			}
+		}
+
+		// The components that the type's code fetches (GetComponent, GetComponentInChildren) from the copy of a prefab
+		// field it instantiates (by field), or from its own object (by Self): the prefab or the object would hold them.
+		private static Dictionary<FieldInfo, List<Type>> ComponentLookups(Type type)
+		{
+			if (components.TryGetValue(type, out var found)) return found;
+			found = components[type] = new Dictionary<FieldInfo, List<Type>>(new FieldKey());
+			for (Type t = type; t != null && t.Assembly != Engine; t = t.BaseType)
+			foreach (MethodBase m in AllTypes(t).SelectMany(n => n.GetMethods(Declared)))
+			{
+				FieldInfo loaded = null, copied = null;
+				bool self = false;
+				Type fetchedHere = null;
+				foreach ((OpCode op, int token) in Instructions(m))
+				{
+					// What is fetched from the object itself counts when it is used at once (kept in a field or called on),
+					// not when it is only tested for being there.
+					if (fetchedHere != null && (op == OpCodes.Stfld || op.FlowControl == FlowControl.Call)) Found(Self, fetchedHere);
+					fetchedHere = null;
+					MethodInfo called = op.OperandType == OperandType.InlineMethod ? Resolve(m, token) as MethodInfo : null;
+					bool fetch = called?.DeclaringType?.Assembly == Engine && called.IsGenericMethod && called.Name is "GetComponent" or "GetComponentInChildren";
+					if (op == OpCodes.Ldfld && ResolveField(m, token) is FieldInfo field)
+					{
+						// In a lambda or coroutine, the component is a field of the generated class.
+						self = field.FieldType == t;
+						if (field.DeclaringType.IsAssignableFrom(type) && field.FieldType != typeof(Transform)
+							&& (field.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(field.FieldType))) loaded ??= field;
+						continue;
+					}
+
+					if (fetch && typeof(Component).IsAssignableFrom(called.GetGenericArguments()[0]))
+					{
+						// From itself, only the engine's own parts (a button, an image, a text): the game's are the scene's to place.
+						if (self && called.GetGenericArguments()[0].Assembly == Engine) fetchedHere = called.GetGenericArguments()[0];
+						else if (copied != null) Found(copied, called.GetGenericArguments()[0]);
+					}
+
+					if (op.FlowControl == FlowControl.Call)
+					{
+						copied = called?.DeclaringType?.Assembly == Engine && called.Name == "Instantiate" ? loaded : null;
+						loaded = null;
+					}
+					self = op == OpCodes.Ldarg_0 && !m.IsStatic && m.DeclaringType == t || self && (called?.Name == "get_gameObject" || op == OpCodes.Ldc_I4_0 || op == OpCodes.Ldc_I4_1);
+				}
+			}
+
+			return found;
+
+			void Found(FieldInfo key, Type fetched)
+			{
+				if (!found.TryGetValue(key, out var list)) found[key] = list = new List<Type>();
+				list.Add(fetched);
+			}
+		}
+
+		// The key of the components a type fetches from its own object.
+		private static readonly FieldInfo Self = typeof(Placeholders).GetField(nameof(components), Declared);
+		private static readonly Dictionary<Type, Dictionary<FieldInfo, List<Type>>> components = new();
+
+		private sealed class FieldKey : IEqualityComparer<FieldInfo>
+		{
+			public bool Equals(FieldInfo a, FieldInfo b) => a?.Module == b?.Module && a?.MetadataToken == b?.MetadataToken;
+			public int GetHashCode(FieldInfo f) => f.MetadataToken;
+		}
+
+		// Adds to the object what the code of the owner type fetches from it: from its own object (field null), or from
+		// the copies of the prefab that the field holds.
+		private static void AddFetched(Type owner, FieldInfo field, GameObject go, int depth, Queue<(MonoBehaviour, int)> work)
+		{
+			foreach (Type fetched in ComponentLookups(owner).GetValueOrDefault(field ?? Self, new List<Type>()))
+				if (go.GetComponentInChildren(fetched, true) == null && Concrete(fetched) is Type concrete) Add(go, concrete, depth, work);
+		}
+
+		private static FieldInfo ResolveField(MethodBase m, int token)
+		{
+			try
+			{
+				return m.Module.ResolveField(token, m.DeclaringType.IsGenericType ? m.DeclaringType.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null);
+			}
+			catch (ArgumentException)
+			{
+				return null;
+			}
 		}
 
 		private static IEnumerable<Type> AllTypes(Type t) => t.GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public).SelectMany(AllTypes).Prepend(t);
