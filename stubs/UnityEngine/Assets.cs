@@ -86,7 +86,45 @@ namespace UnityEngine
 
 		public byte[] EncodeToPNG() => Array.Empty<byte>();
 
-		public bool LoadImage(byte[] data) => false;
+		// Takes the size of a PNG or JPEG image (from its header; no pixels are kept); anything else is not loaded.
+		public bool LoadImage(byte[] data)
+		{
+			if (!ImageSize(data ?? Array.Empty<byte>(), out int w, out int h)) return false;
+			(width, height) = (w, h);
+			return true;
+		}
+
+		private static bool ImageSize(byte[] d, out int w, out int h)
+		{
+			w = h = 0;
+			int Read16(int i) => d[i] << 8 | d[i + 1];
+			if (d.Length >= 24 && d.AsSpan(0, 8).SequenceEqual(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }) && Encoding.ASCII.GetString(d, 12, 4) == "IHDR")
+			{
+				(w, h) = (Read16(16) << 16 | Read16(18), Read16(20) << 16 | Read16(22));
+				return w > 0 && h > 0;
+			}
+
+			if (d.Length < 4 || d[0] != 0xFF || d[1] != 0xD8) return false;
+			// JPEG: the segments up to the frame header (SOF0-SOF15 but DHT, JPG and DAC), which holds the size.
+			for (int i = 2; i + 3 < d.Length;)
+			{
+				if (d[i] != 0xFF) return false;
+				byte marker = d[i + 1];
+				if (marker == 0xFF) { i++; continue; }
+				if (marker is 0x01 or >= 0xD0 and <= 0xD7) { i += 2; continue; }
+				if (marker is >= 0xC0 and <= 0xCF and not (0xC4 or 0xC8 or 0xCC))
+				{
+					if (i + 8 >= d.Length) return false;
+					(h, w) = (Read16(i + 5), Read16(i + 7));
+					return w > 0 && h > 0;
+				}
+
+				if (marker is 0xD9 or 0xDA) return false;
+				i += 2 + Read16(i + 2);
+			}
+
+			return false;
+		}
 	}
 
 	public class RenderTexture : Texture
