@@ -192,10 +192,12 @@ namespace Defiance
             return string.Concat(frames.Select(frame => new StackTrace(frame).ToString()));
         }
 
+        // An error reaches the game's error handlers once, with its own severity, through OnWriteLog; on the console
+        // it is a warning, which the engine's log handler (ApplicationMaster.OnUnityErrorLogged) takes as information.
         private static void Write(LogData data, bool isError)
         {
             if (isError)
-                UnityEngine.Debug.LogError(data.ToString());
+                UnityEngine.Debug.LogWarning(data.ToString());
             else
                 UnityEngine.Debug.Log(data.ToString());
             WriteToFile(data);
