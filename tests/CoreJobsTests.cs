@@ -1,5 +1,6 @@
-// The core jobs the rest stand on: the dev console, save/load, the settings file, the error and bug-report path, the
-// startup data's error path, and the rules of Messenger and LoadActionQueue.
+// The core jobs the rest stand on: save/load, the settings file, the errors kept for the bug report, the startup
+// data's error path, and the rules of Messenger and LoadActionQueue (the console and the bug report itself:
+// ConsoleAndServicesTests).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,21 +18,6 @@ namespace Archmage.Tests
 {
 	public class CoreJobsTests
 	{
-		[Fact]
-		public void ConsoleLineRunsAGameCommand()
-		{
-			GameHarness.EnsureStartupData();
-			var (gained, errors) = GameHarness.Do(() =>
-			{
-				var game = Game.CreateTestGameInstance();
-				int before = game.player.inventory.Gold;
-				QuantumConsoleProcessor.InvokeCommand("Player.GetGold 250");
-				return (game.player.inventory.Gold - before, GameHarness.Errors.ToArray());
-			});
-			Assert.Empty(errors);
-			Assert.Equal(250, gained);
-		}
-
 		[Fact]
 		public void SaveAndLoadRoundTripAGame()
 		{
@@ -163,38 +149,6 @@ namespace Archmage.Tests
 			Assert.Contains("7319", codes.Split(','));
 			Assert.Contains("core jobs test: a logged error", data);
 			Assert.Contains("core jobs test: an engine error", data);
-		}
-
-		[Fact]
-		public void BugReportZipsTheLogsSettingsAndCurrentSave()
-		{
-			var (names, entries, saveEntries) = GameHarness.Run(async () =>
-			{
-				SettingsFile settings = ApplicationMaster.Instance.Settings;
-				string keptPath = settings.lastLoadedFilePath;
-				string save = Path.Combine(GameHarness.PersistentDataPath, "CoreJobsBugReportSave");
-				Directory.CreateDirectory(save);
-				File.WriteAllText(Path.Combine(save, "Info.save"), "{}");
-				if (!File.Exists(Files.Settings)) settings.Save();
-				settings.lastLoadedFilePath = save;
-				try
-				{
-					using BugReporter.BugReport report = await new BugReporter().GenerateBugReport("title", "description", "", true, "1,2");
-					string zipName = report.files.Keys.Single(k => k.EndsWith("player-files.zip"));
-					using var zip = new ZipArchive(report.files[zipName]);
-					var entries = zip.Entries.Select(e => e.Name).ToArray();
-					using var saveZip = new ZipArchive(zip.GetEntry("save-file.zip").Open());
-					return (report.files.Keys.ToArray(), entries, saveZip.Entries.Select(e => e.Name).ToArray());
-				}
-				finally
-				{
-					settings.lastLoadedFilePath = keptPath;
-				}
-			});
-			Assert.Contains("device-info.json", names);
-			Assert.Contains(entries, e => e.StartsWith("DLogger_") && e.EndsWith(".log"));
-			Assert.Contains("Settings.json", entries);
-			Assert.Equal(new[] { "Info.save" }, saveEntries);
 		}
 
 		[Fact]
