@@ -141,15 +141,25 @@ namespace Archmage.Tests
 			using var server = new AnnouncementsServer(FreeUrl("announcements"), folder);
 			server.Start();
 
-			var r = GameHarness.Do(() =>
+			string setting = "ARCHMAGE_ANNOUNCEMENTS_URL", kept = System.Environment.GetEnvironmentVariable(setting);
+			var r = GameHarness.Run(async () =>
 			{
 				string cache = Path.Combine(Application.persistentDataPath, "CacheAnnouncements");
 				if (Directory.Exists(cache)) Directory.Delete(cache, true);
-				var live = WithServer("ARCHMAGE_ANNOUNCEMENTS_URL", server.Url.TrimEnd('/'), () => ShowAnnouncements());
-				var cached = WithServer("ARCHMAGE_ANNOUNCEMENTS_URL", FreeUrl("announcements").TrimEnd('/'), () => ShowAnnouncements());
-				Directory.Delete(cache, true);
-				var none = WithServer("ARCHMAGE_ANNOUNCEMENTS_URL", FreeUrl("announcements").TrimEnd('/'), () => ShowAnnouncements());
-				return (live, cached, none);
+				try
+				{
+					System.Environment.SetEnvironmentVariable(setting, server.Url.TrimEnd('/'));
+					var live = await ShowAnnouncements();
+					System.Environment.SetEnvironmentVariable(setting, FreeUrl("announcements").TrimEnd('/'));
+					var cached = await ShowAnnouncements();
+					Directory.Delete(cache, true);
+					var none = await ShowAnnouncements();
+					return (live, cached, none);
+				}
+				finally
+				{
+					System.Environment.SetEnvironmentVariable(setting, kept);
+				}
 			});
 
 			Assert.Equal(new[] { "Spring Fair", "Patch Notes" }, r.live.titles);
@@ -163,7 +173,7 @@ namespace Archmage.Tests
 		public void DevTestAnnouncementsAreShownFromTheirFolder()
 		{
 			GameHarness.EnsureStartupData();
-			var titles = GameHarness.Do(() =>
+			var titles = GameHarness.Run(() =>
 			{
 				string dev = Path.Combine(Application.persistentDataPath, "DevTestAnnouncements");
 				Directory.CreateDirectory(dev);
@@ -270,7 +280,7 @@ namespace Archmage.Tests
 
 		// The title screen as the game loads it. The tests begin behind its licence check: the scene goes again before
 		// its Start would run the check.
-		private static T WithTitleScreen<T>(Func<TitleScreen, T> use)
+		private static async Task<T> WithTitleScreen<T>(Func<TitleScreen, T> use)
 		{
 			SceneManager.LoadScene("TitleScreen", LoadSceneMode.Additive);
 			try
@@ -280,13 +290,14 @@ namespace Archmage.Tests
 			finally
 			{
 				SceneManager.UnloadSceneAsync("TitleScreen");
+				await Until(() => !SceneManager.GetSceneByName("TitleScreen").isLoaded);
 			}
 		}
 
 		// The title screen's Report button; the window takes a report once it has faded in.
 		private static async Task<WindowBugReport> OpenBugReportFromTheTitleScreen()
 		{
-			WithTitleScreen(title => { title.gameObject.GetChildByCustomTag<Button>("ButtonReport").onClick.Invoke(); return true; });
+			await WithTitleScreen(title => { title.gameObject.GetChildByCustomTag<Button>("ButtonReport").onClick.Invoke(); return true; });
 			var window = Object.FindObjectOfType<WindowBugReport>();
 			await Until(() => !window.gameObject.GetChildByCustomTag("SectionProcessing").activeSelf);
 			return window;
@@ -305,7 +316,7 @@ namespace Archmage.Tests
 
 		// The title screen's announcements as the window shows them: the titles, the first block's text and the size of
 		// the first header's image.
-		private static (string[] titles, string text, (int, int) image) ShowAnnouncements() => WithTitleScreen(_ =>
+		private static Task<(string[] titles, string text, (int, int) image)> ShowAnnouncements() => WithTitleScreen(_ =>
 		{
 			var window = Object.FindObjectOfType<UIAnnouncementsWindow>();
 			Sprite sprite = window.GetComponentInChildren<UIAnnouncementHeader>(true)?.gameObject.GetChildByCustomTag<Image>("HeaderImage")?.sprite;
