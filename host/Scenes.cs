@@ -17,7 +17,7 @@ namespace Archmage.Host
 		{
 			["Base"] = new[] { "Archmage.LoadingScreenManager", "Archmage.ErrorNotificationUI", "Archmage.WorldGenScreen", "Archmage.UI.WindowContainer",
 				"Archmage.UI.WindowContainerOverlay", "QFSW.QC.QuantumConsole" },
-			["TitleScreen"] = new[] { "Archmage.TitleScreen", "Archmage.WindowWorldGeneration", "Archmage.UIAnnouncementsWindow" },
+			["TitleScreen"] = new[] { "Archmage.TitleScreen", "Archmage.WindowWorldGeneration" },
 		};
 
 		private static readonly Dictionary<TMP_Text, string> shown = new();
