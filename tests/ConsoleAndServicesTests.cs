@@ -265,8 +265,10 @@ namespace Archmage.Tests
 				ApplicationMaster.Instance.MusicVolume = 0.5f;
 				ApplicationMaster.Instance.FXVolume = 0.5f;
 				MasterAudioObjectController.SetReverbSize(500);
+				// The title screen's music (behind the licence check the title screen stops before it).
 				MasterAudioObjectController.PlayMusic("Title Track");
-				string title = MasterAudio.OnlyPlaylistController.PlaylistName;
+				var title = (MasterAudio.OnlyPlaylistController.PlaylistName, MasterAudio.OnlyPlaylistController.PlaylistState);
+				// Back in the location: its ambience, and the music of where the player stands (a town's is its own).
 				Messenger.Broadcast(Events.StopLocationAudio);
 				Messenger<Location>.Broadcast(Events.PlayLocationAudio, game.player.currentLocation);
 				Messenger.Broadcast(Events.UpdateMusic);
@@ -274,8 +276,8 @@ namespace Archmage.Tests
 				return (title, MasterAudio.OnlyPlaylistController.PlaylistState, GameHarness.Errors.ToArray());
 			});
 			Assert.Empty(r.Item3);
-			Assert.Equal("Title Track", r.title);
-			Assert.Equal(PlaylistController.PlaylistStates.Playing, r.PlaylistState);
+			Assert.Equal(("Title Track", PlaylistController.PlaylistStates.Playing), r.title);
+			Assert.Equal(PlaylistController.PlaylistStates.Stopped, r.PlaylistState);
 		}
 
 		// The title screen as the game loads it. The tests begin behind its licence check: the scene goes again before
