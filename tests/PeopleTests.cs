@@ -142,33 +142,40 @@ namespace Archmage.Tests
 		}
 
 		[Fact]
-		public void ShippedEncountersAreShownAndPlayedToTheirEnd()
+		public void EncountersAreShownAndPlayedToTheirEnd()
 		{
 			GameHarness.StartNewGame();
-			string log = GameHarness.Run(async () =>
+			GameHarness.Run(async () =>
 			{
-				var sb = new System.Text.StringBuilder();
-				UnityEngine.Application.logMessageReceived += (m, st, t) => { if (t == UnityEngine.LogType.Exception) sb.AppendLine("EXC " + m + "\n" + st); };
 				Game game = Game.Instance;
 				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
-				foreach (string line in new[] { "Encounter.SpawnEncounter \"A Fallen Cart\"", "Encounter.SpawnEncounter \"A Quiet Grove\"", "Encounter.GenerateEncounter" })
+				// Each shipped encounter from the console, shown by EncounterManagerUI and played through its first choices.
+				foreach (EncounterCustom shipped in RandomEncounters.encounters.Values.ToList())
 				{
-					QuantumConsoleProcessor.InvokeCommand(line);
+					QuantumConsoleProcessor.InvokeCommand($"Encounter.SpawnEncounter \"{shipped.titleText}\"");
 					await GameHarness.Frames(2);
-					sb.AppendLine($"{line}: {ui.CurrentEncounter?.GetType().Name} title {GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "titleText")?.text} desc {GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "encounterDescription")?.text}");
-					for (int i = 0; i < 10 && ui.CurrentEncounter != null; i++)
-					{
-						sb.AppendLine("  options: " + string.Join(" | ", ui.encounterMenu.selectionList.Select(m => m.nameText?.text)));
-						if (!ui.encounterMenu.selectionList.Any()) break;
-						ui.encounterMenu.selectionList.First().Submit();
-						await GameHarness.Frames(2);
-						sb.AppendLine($"  after: {ui.CurrentEncounter?.GetType().Name} {GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "encounterDescription")?.text}");
-					}
+					Assert.Same(shipped, ui.CurrentEncounter);
+					Assert.Equal(shipped.titleText, GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "titleText").text);
+					await PlayToTheEnd(ui);
 				}
-				sb.AppendLine("errors: " + string.Join("\n", GameHarness.Errors.Where(e => !e.Contains("Sprite Not"))));
-				return sb.ToString();
+
+				// A patrol from a lair of the world.
+				QuantumConsoleProcessor.InvokeCommand("Encounter.GenerateEncounter");
+				await GameHarness.Frames(2);
+				Assert.IsType<EncounterPatrol>(ui.CurrentEncounter);
+				await PlayToTheEnd(ui);
 			});
-			Assert.Fail(log);
+		}
+
+		// Chooses the first option of each card until the encounter closes.
+		private static async Task PlayToTheEnd(EncounterManagerUI ui)
+		{
+			for (int card = 0; ui.CurrentEncounter != null; card++)
+			{
+				Assert.True(card < 10 && ui.encounterMenu.selectionList.Any(), $"{ui.CurrentEncounter} stuck at {GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "encounterDescription").text}");
+				ui.encounterMenu.selectionList.First().Submit();
+				await GameHarness.Frames(2);
+			}
 		}
 
 		[Fact]
