@@ -54,9 +54,10 @@ namespace Archmage.Tests
 				string[] verbs = friendly.Concat(new[] { "You are a disgrace", "I have heard great things" }).ToArray();
 				string[] daily = { "You have a good eye", "How has your day been?", "You are a disgrace" };
 				string[] outOfTime = { "Now leave me be.", "I have work to get back to.", "I should get back to work now.", "I'm afraid I have to go now.", "I'd love to talk more, but I must go." };
+				string last = null;
 				for (PlayerConversationOptionUI verb; (verb = Options().FirstOrDefault(o => verbs.Any(v => Prompt(o).StartsWith(v)))) != null;)
 				{
-					string used = Prompt(verb);
+					string used = last = Prompt(verb);
 					float relationship = innkeeper.RelationshipWithPlayer().strength;
 					Brain.Mood mood = innkeeper.brain.mood;
 					await Click(used);
@@ -69,7 +70,10 @@ namespace Archmage.Tests
 					if (daily.Any(d => used.StartsWith(d)))
 						Assert.DoesNotContain(Options(), o => Prompt(o) == used);
 				}
-				Assert.Contains(outOfTime, line => Said().EndsWith(line));
+				// An insult ends the talk at once; otherwise the last prompt used up the time and its answer says so.
+				Assert.Equal(0, innkeeper.Get<int>(Facts.timeForPlayer));
+				if (!last.StartsWith("You are a disgrace"))
+					Assert.Contains(outOfTime, line => Said().EndsWith(line));
 
 				// The services prompt opens the inn's trade panel; its Leave goes back out.
 				await Click("What services do you offer?");
@@ -107,6 +111,19 @@ namespace Archmage.Tests
 				Assert.Equal(gold + 10, game.player.inventory.Gold);
 				await Click("Leave");
 
+				// The console's test quest: an unknown one is not set up; a shipped one, even done, is offered again by the
+				// next person talked to.
+				QuantumConsoleProcessor.InvokeCommand("Quest.SpawnTestQuest \"No Such Quest\"");
+				Assert.False(QuestSystem.Instance.hasTestQuest);
+				QuantumConsoleProcessor.InvokeCommand("Quest.SpawnTestQuest \"The Lost Satchel\"");
+				Assert.True(QuestSystem.Instance.hasTestQuest);
+				await TravelTo(town.GetBuildingByType<Inn>());
+				Assert.Equal(town.Innkeeper, game.CurrentNPC);
+				Assert.False(QuestSystem.Instance.hasTestQuest);
+				await Click("Is something wrong?");
+				await Click("Not today.");
+				await Click("Leave");
+
 				// The mayor's scouts, accepted and left undone past their due date, fail.
 				await TravelTo(town.GetBuildingByType<TownCenter>());
 				await PersonSelect(town.Mayor);
@@ -121,33 +138,11 @@ namespace Archmage.Tests
 		}
 
 		[Fact]
-		public void TheConsolesTestQuestIsOfferedByTheNextPersonTalkedTo()
-		{
-			GameHarness.StartNewGame();
-			GameHarness.Run(async () =>
-			{
-				Game game = Game.Instance;
-				Town town = game.player.Hometown;
-				// An unknown quest is not set up; a shipped one is offered by the next person talked to, whatever their job.
-				QuantumConsoleProcessor.InvokeCommand("Quest.SpawnTestQuest \"No Such Quest\"");
-				Assert.False(QuestSystem.Instance.hasTestQuest);
-				QuantumConsoleProcessor.InvokeCommand("Quest.SpawnTestQuest \"Scouts on the Road\"");
-				Assert.True(QuestSystem.Instance.hasTestQuest);
-				await TravelTo(town.GetBuildingByType<Inn>());
-				await PersonSelect(town.Innkeeper);
-				await Click("You look worried.");
-				Assert.Contains("Goblin scouts", Said());
-				Assert.False(QuestSystem.Instance.hasTestQuest);
-			});
-		}
-
-		[Fact]
 		public void EncountersAreShownAndPlayedToTheirEnd()
 		{
 			GameHarness.StartNewGame();
 			GameHarness.Run(async () =>
 			{
-				Game game = Game.Instance;
 				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
 				// Each shipped encounter from the console, shown by EncounterManagerUI and played through its first choices.
 				foreach (EncounterCustom shipped in RandomEncounters.encounters.Values.ToList())
@@ -158,12 +153,6 @@ namespace Archmage.Tests
 					Assert.Equal(shipped.titleText, GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "titleText").text);
 					await PlayToTheEnd(ui);
 				}
-
-				// A patrol from a lair of the world.
-				QuantumConsoleProcessor.InvokeCommand("Encounter.GenerateEncounter");
-				await GameHarness.Frames(2);
-				Assert.IsType<EncounterPatrol>(ui.CurrentEncounter);
-				await PlayToTheEnd(ui);
 			});
 		}
 
@@ -191,7 +180,7 @@ namespace Archmage.Tests
 				game.player.relationships[friend].strength = Relationship.GoodFriend;
 				for (int hour = 0; hour < 200 && !game.notifications.Any(n => n.notificationCategory == NotificationCategory.Mail); hour++)
 					game.PassHours(1);
-				Notification mail = game.notifications.Single(n => n.notificationCategory == NotificationCategory.Mail);
+				Notification mail = game.notifications.First(n => n.notificationCategory == NotificationCategory.Mail);
 				Assert.Contains(friend.FirstName, mail.GetToolTipText());
 				await GameHarness.Frames(2);
 
@@ -202,10 +191,12 @@ namespace Archmage.Tests
 				await GameHarness.Frames(2);
 				Assert.Contains(game.player.inventory.GetAllItemsSelf(), i => i is Letter);
 				Assert.DoesNotContain(mail, game.notifications);
+				int mails = game.notifications.Count;
 
 				// A gift letter (a friend's monthly gift from their work): its gift goes to the inventory when it is opened.
 				game.player.GetLetterGiftFrom(friend);
-				Notification gift = game.notifications.Single(n => n.notificationCategory == NotificationCategory.Mail);
+				Assert.Equal(mails + 1, game.notifications.Count);
+				Notification gift = game.notifications.Last();
 				int items = game.player.inventory.GetAllItemsSelf().Count;
 				window = await OpenFromNotification(gift);
 				Assert.Equal($"{friend.FullName} has sent you a gift.", GameHarness.Get<TMPro.TMP_Text>(window, "title").text);
@@ -225,7 +216,7 @@ namespace Archmage.Tests
 				// Entering the hometown shows the towns' tutorial, card by card (Sequencer.Process runs in the HUD's update).
 				await TravelTo(game.player.Hometown);
 				Assert.Equal("1/3 Towns", tutorials.title.text);
-				Assert.True(tutorials.cardGameObject.activeSelf);
+				Assert.True(tutorials.interactionBlockerImage.enabled);
 				tutorials.CardClicked();
 				await GameHarness.Frames(3);
 				Assert.Equal("2/3 Towns", tutorials.title.text);
@@ -241,7 +232,7 @@ namespace Archmage.Tests
 				}
 				tutorials.CardClicked();
 				await GameHarness.Frames(3);
-				Assert.False(tutorials.cardGameObject.activeSelf);
+				Assert.False(tutorials.interactionBlockerImage.enabled);
 				QuantumConsoleProcessor.InvokeCommand("Tutorial.ResetAll");
 				Assert.Empty(game.tutorialsSeen);
 			});

@@ -20,9 +20,10 @@ namespace Archmage.Tests
 		[Fact]
 		public void TriggerThatCompletesItsQuestRunsOnceWithoutBreakingTheLoop()
 		{
+			GameHarness.StartNewGame();
 			GameHarness.Do(() =>
 			{
-				var game = NewGame();
+				var game = Game.Instance;
 				Quest quest = QuestSystem.GetCloneQuestByGUID("quest_lost_satchel");
 				new QuestEffectAcceptQuest().Execute(quest);
 				quest.MoveToPhase(quest.GetPhase(quest.startingPhase));
