@@ -26,7 +26,7 @@ namespace Archmage.Host
 			["TitleScreen"] = new[] { "Archmage.TitleScreen", "Archmage.WindowWorldGeneration" },
 			["AudioInstances"] = new[] { "DarkTonic.MasterAudio.MasterAudio", "Archmage.MasterAudioObjectController" },
 			["Main"] = new[] { "Archmage.HUDController", "Archmage.HUDController/Archmage.StudyBox",
-				"Archmage.NotificationSystem.notificationGO=UI/Notification", "Archmage.MenuManagerEncounter.prefabMenuSelection=UI/Menu/MenuSelection",
+				"Archmage.MenuManagerEncounter.prefabMenuSelection=UI/Menu/MenuSelection",
 				"Archmage.WindowArchopedia", "Archmage.WindowArchopedia/UnityEngine.CanvasGroup",
 				"Archmage.HUDController/Archmage.WindowCommissionSlider", "Archmage.HUDController/Archmage.WindowDescription",
 				"~Archmage.HUDController.CalendarParentGo/Archmage.CalendarUI", "Archmage.CalendarUI.timeBarLength=28",
