@@ -1,4 +1,4 @@
-// The core jobs the rest stand on: the dev console, save/load, the settings file, the error and bug-report path, the
+// The core jobs the rest stand on: the dev console, the settings file, the error and bug-report path, the
 // startup data's error path, and the rules of Messenger and LoadActionQueue.
 using System;
 using System.Collections.Generic;
@@ -30,52 +30,6 @@ namespace Archmage.Tests
 			});
 			Assert.Empty(errors);
 			Assert.Equal(250, gained);
-		}
-
-		[Fact]
-		public void SaveAndLoadRoundTripAGame()
-		{
-			GameHarness.EnsureStartupData();
-			GameHarness.Do(() =>
-			{
-				var game = Game.CreateTestGameInstance();
-				game.world.name = "Testmark";
-				game.world.worldSize = new Vector2Int(7, 5);
-				game.world.color = new Color(0.25f, 0.5f, 0.75f, 1f);
-				game.world.windDirection = new Vector2(0.6f, -0.8f);
-				game.player.inventory.AddGold(321, true);
-				_ = game.player.FullName; // the test world gains its player's race here, with an error the save must not see
-			});
-			var (saved, header, loaded, errors) = GameHarness.Run(async () =>
-			{
-				Game game = Game.Instance;
-				var saved = (game.Now.pureMinutes, game.player.FullName, game.player.inventory.Gold);
-				string path = ApplicationMaster.Instance.persistentSavePath;
-				var queue = new LoadActionQueue();
-				GameSaver.Save(queue, game, path, "/CoreJobsTest");
-				Assert.True(await queue.TryRunLoadActions());
-				GameSaveHeader header = GameSaveSystem.LoadHeader(path, "/CoreJobsTest");
-
-				Game.ClearOldDataAndCaches();
-				queue = new LoadActionQueue();
-				GameLoader.Load(queue, path, "/CoreJobsTest");
-				Assert.True(await queue.TryRunLoadActions());
-				Game g = Game.Instance;
-				Assert.NotSame(game, g);
-				return (saved, header, (g.Now.pureMinutes, g.player.FullName, g.player.inventory.Gold, g.world), GameHarness.Errors.ToArray());
-			});
-			Assert.Empty(errors);
-			Assert.Equal(Constants.SaveFileVersion, header.version);
-			Assert.Equal("Testmark", header.name);
-			Assert.Equal(saved.pureMinutes, header.gameWorldDateInMinutes);
-			Assert.Equal(saved.FullName, header.playerName);
-			Assert.Equal(saved.Gold, header.playerGold);
-
-			Assert.Equal(saved, (loaded.pureMinutes, loaded.FullName, loaded.Gold));
-			Assert.Equal("Testmark", loaded.world.name);
-			Assert.Equal((7, 5), (loaded.world.worldSize.x, loaded.world.worldSize.y));
-			Assert.Equal((0.25f, 0.5f, 0.75f, 1f), (loaded.world.color.r, loaded.world.color.g, loaded.world.color.b, loaded.world.color.a));
-			Assert.Equal((0.6f, -0.8f), (loaded.world.windDirection.x, loaded.world.windDirection.y));
 		}
 
 		[Fact]

@@ -41,7 +41,7 @@ namespace Archmage.Tests
 			{
 				// What an earlier job left on the loading screen (a scene change it queued) finishes first.
 				var settle = System.Diagnostics.Stopwatch.StartNew();
-				while (LoadingScreenManager.Instance?.LoadingProgress < 1 && settle.Elapsed.TotalSeconds < 30)
+				while (LoadingScreenOpen && settle.Elapsed.TotalSeconds < 30)
 				{
 					EngineHost.RunFrame();
 					Thread.Sleep(1);
@@ -152,24 +152,33 @@ namespace Archmage.Tests
 			return Object.FindObjectOfType<TitleScreen>();
 		}
 
-		/// <summary> Leaves the game in play for the title screen, as the game's menu does (ApplicationMaster.ReturnToTitleScreen). </summary>
+		/// <summary>
+		/// Leaves the game in play for the title screen, as the game's menu does (ApplicationMaster.ReturnToTitleScreen). The
+		/// side menu's callbacks into the old game, which the next game's first scene would clear, are cleared too.
+		/// </summary>
 		public static void EndGame() => Run(async () =>
 		{
 			if (Game.Instance != null) await ApplicationMaster.Instance.ReturnToTitleScreen();
+			Menu.Clear();
 		});
 
 		/// <summary>
-		/// Waits for the game's loading (StartGameFromInstance) to drop the player into the world: Game.OnInitialLoad ran and
-		/// the loading screen ended. Throws with the errors when the loading screen reported any or the game fell back.
+		/// Waits for the game's loading (StartGameFromInstance), started by a handler just before, to drop the player into the
+		/// world: its loading screen ended and Game.OnInitialLoad ran. Throws with the errors when the loading screen reported
+		/// any (the game then falls back to the title screen).
 		/// </summary>
 		public static async Task<Game> InPlay(double timeoutSeconds = 120)
 		{
-			await Until(() => Game.Instance?.hasGameStarted == true && LoadingScreenManager.Instance.LoadingProgress >= 1
-				|| LoadingScreens.Any(l => !l.Contains("with 0 errors")), timeoutSeconds);
-			if (LoadingScreens.Any(l => !l.Contains("with 0 errors")))
+			int before = LoadingScreens.Count;
+			await Until(() => LoadingScreens.Count > before && !LoadingScreenOpen, timeoutSeconds);
+			if (LoadingScreens.Skip(before).Any(l => !l.Contains("with 0 errors")))
 				throw new InvalidOperationException($"The loading screen failed: {string.Join("; ", LoadingScreens)}\n{string.Join("\n", Errors)}");
+			await Until(() => Game.Instance?.hasGameStarted == true && HUDController.Instance?.currentScene != null, timeoutSeconds);
 			return Game.Instance;
 		}
+
+		/// <summary> Whether the loading screen runs a queue (it takes more actions until it has faded out). </summary>
+		public static bool LoadingScreenOpen => LoadingScreenManager.Instance != null && Get<LoadActionQueue>(LoadingScreenManager.Instance, "currentQueue") != null;
 
 		/// <summary> The loading screen's closing lines ("Finished: Loading screen. ... with N errors.") since the job began. </summary>
 		public static readonly List<string> LoadingScreens = new();

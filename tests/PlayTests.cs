@@ -1,12 +1,39 @@
-// Play after the title screen: new game, continue, saving during play and the settings, each from the handler the UI calls.
+// Play after the title screen: new game, continue, saving during play and the settings, each from the handler the UI
+// calls (behind the licence check), with the game's own loading into scenes Main and Location.
+using System;
+using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
+using Archmage.GameSaveSystems;
+using Defiance;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Archmage.Tests
 {
-	public class PlayTests : System.IDisposable
+	public class PlayTests : IDisposable
 	{
+		// A game in play is left for the title screen after each test, as the game's menu does.
 		public void Dispose() => GameHarness.EndGame();
+
+		private static string Saves => ApplicationMaster.Instance.persistentSavePath;
+
+		// The player stands in the hometown of a game the loading screen dropped into scenes Main and Location (that loading
+		// screen ended "with 0 errors": GameHarness.InPlay).
+		private static void AssertInPlay(Game game)
+		{
+			Assert.Same(game, Game.Instance);
+			Assert.True(game.hasGameStarted);
+			Assert.True(SceneManager.GetSceneByName(ApplicationMaster.SCENE_NAME_GAMEPLAY_BASE).IsValid());
+			Assert.True(SceneManager.GetSceneByName("Location").IsValid());
+			Assert.False(SceneManager.GetSceneByName(ApplicationMaster.SCENE_NAME_START).IsValid());
+			Assert.Equal((game.player.Hometown.x, game.player.Hometown.y), (game.player.currentLocation.x, game.player.currentLocation.y));
+			Assert.IsAssignableFrom<Scene>(HUDController.Instance.currentScene);
+		}
 
 		[Theory]
 		[InlineData(false)]
@@ -14,7 +41,212 @@ namespace Archmage.Tests
 		public void NewGameFromTheTitleScreen(bool withHistory)
 		{
 			Game game = GameHarness.StartNewGame(withHistory);
-			Assert.NotNull(game.player);
+			string[] worlds = GameHarness.Do(() =>
+			{
+				AssertInPlay(game);
+				return Directory.GetDirectories(Application.persistentDataPath + "/" + Files.Worlds).Select(Path.GetFileName).ToArray();
+			});
+			Assert.Contains(worlds, w => w.StartsWith(game.world.name + "_Seed1234_Timestamp"));
+			Assert.Equal(withHistory ? new Vector2Int(50, 50) : new Vector2Int(20, 20), game.world.worldSize);
+			// History runs the generations from the simulation's start (the world-generation screen's data).
+			WorldGenData history = ApplicationMaster.Instance.WorldGenScreen.data;
+			Assert.Equal(withHistory, history.CurrentDate.pureMinutes > history.SimulationStart.pureMinutes);
+		}
+
+		// ApplicationMaster's start-up settings (ini.json) NewGameSimple: CompleteStartNewGame on a 20x20 map without history.
+		[Fact]
+		public void NewGameSimpleFromTheStartupSettings()
+		{
+			Game game = GameHarness.Run(async () =>
+			{
+				ApplicationMaster.ChangeStartupSettings(new StartupSettings { setup = "NewGameSimple" });
+				ApplicationMaster.Instance.RunStartupSettings();
+				return await GameHarness.InPlay();
+			}, 300);
+			GameHarness.Do(() => AssertInPlay(game));
+			Assert.Equal(new Vector2Int(20, 20), game.world.worldSize);
+			Assert.Equal(ApplicationMaster.AutosaveFile, game.world.name);
+			Assert.False(File.Exists(Application.persistentDataPath + "/ini.json"));
+		}
+
+		// The in-game settings window's save buttons (Game.TrySaveWithoutQuitting, TrySaveAndQuit), then the title screen's
+		// Continue (ApplicationMaster.LoadMostRecentGameFile) back into play from the last save.
+		[Fact]
+		public void SaveDuringPlayThenContinueFromTheTitleScreen()
+		{
+			Game game = GameHarness.StartNewGame();
+			var (saved, manual, auto) = GameHarness.Run(async () =>
+			{
+				string auto = game.AutoSaveFolderName;
+				string[] before = Directory.Exists(Saves) ? Directory.GetDirectories(Saves) : Array.Empty<string>();
+				WindowSettings.Create().SaveWithoutQuitting();
+				await GameHarness.Until(() => ApplicationMaster.Instance.Settings.lastGamePlayedFileName.StartsWith(game.world.name + "_Timestamp")
+					&& !ApplicationMaster.isSaving);
+				string manual = Directory.GetDirectories(Saves).Except(before).Single();
+
+				game.player.inventory.AddGold(77, true);
+				var saved = (game.player.FullName, game.player.inventory.Gold, game.Now.pureMinutes);
+				WindowSettings.instance.SaveAndQuit();
+				await GameHarness.Until(() => Game.Instance == null && !GameHarness.LoadingScreenOpen);
+				return (saved, manual, auto);
+			}, 300);
+			Assert.Equal(auto, GameHarness.Do(() => ApplicationMaster.Instance.Settings.lastGamePlayedFileName));
+			Assert.Equal(game.world.name, GameSaveSystem.LoadHeader(Saves, Path.GetFileName(manual)).name);
+
+			Game loaded = GameHarness.Run(async () =>
+			{
+				TitleScreen title = await GameHarness.OpenTitleScreen();
+				title.ContinueGame();
+				return await GameHarness.InPlay();
+			}, 300);
+			GameHarness.Do(() =>
+			{
+				AssertInPlay(loaded);
+				Assert.NotSame(game, loaded);
+				Assert.Equal(saved, (loaded.player.FullName, loaded.player.inventory.Gold, loaded.Now.pureMinutes));
+			});
+		}
+
+		// The autosave (Game.Autosave, as entering a town calls it) writes the game's own folder only when the setting is on.
+		[Fact]
+		public void AutosaveFollowsItsSetting()
+		{
+			Game game = GameHarness.StartNewGame();
+			var (whenOff, whenOn) = GameHarness.Run(async () =>
+			{
+				string folder = Saves + game.AutoSaveFolderName;
+				SettingsFile settings = ApplicationMaster.Instance.Settings;
+				bool kept = settings.autosave;
+				settings.autosave = false;
+				game.Autosave();
+				await GameHarness.Frames(5);
+				bool whenOff = Directory.Exists(folder);
+
+				settings.autosave = true;
+				game.Autosave();
+				await GameHarness.Until(() => File.Exists(folder + GameSaveSystem.InfoFile) && !ApplicationMaster.isSaving);
+				settings.autosave = kept;
+				return (whenOff, GameSaveSystem.LoadHeader(Saves, game.AutoSaveFolderName)?.playerName);
+			});
+			Assert.False(whenOff);
+			Assert.Equal(game.player.FullName, whenOn);
+		}
+
+		// With no save, Continue loads nothing: the title screen stays.
+		[Fact]
+		public void ContinueWithoutASaveStaysOnTheTitleScreen()
+		{
+			var (game, screens, title) = GameHarness.Run(async () =>
+			{
+				TitleScreen title = await GameHarness.OpenTitleScreen();
+				string kept = ApplicationMaster.Instance.Settings.lastGamePlayedFileName;
+				string aside = Saves.TrimEnd('/') + "-aside";
+				if (Directory.Exists(Saves)) Directory.Move(Saves, aside);
+				try
+				{
+					ApplicationMaster.Instance.Settings.lastGamePlayedFileName = "";
+					title.ContinueGame();
+					await GameHarness.Frames(30);
+					return (Game.Instance, GameHarness.LoadingScreens.Count, title != null);
+				}
+				finally
+				{
+					ApplicationMaster.Instance.Settings.lastGamePlayedFileName = kept;
+					if (Directory.Exists(aside)) Directory.Move(aside, Saves);
+				}
+			});
+			Assert.Null(game);
+			Assert.Equal(0, screens);
+			Assert.True(title);
+		}
+
+		// A save of version 10 (before the skeleton race) loads through SaveFileConverter_AddSkeletonRace into play; a save
+		// of a version no converter knows fails the loading screen, which goes back to the title screen and says so.
+		[Fact]
+		public void OlderSavesLoadThroughTheirConverterOrFailTheLoad()
+		{
+			Game game = GameHarness.StartNewGame();
+			string folder = GameHarness.Run(async () =>
+			{
+				string folder = Saves + game.AutoSaveFolderName;
+				game.TrySaveAndQuit();
+				await GameHarness.Until(() => Game.Instance == null && !GameHarness.LoadingScreenOpen);
+				return folder;
+			});
+			Assert.Contains(game.world.races.Keys, r => r == RaceType.Skeleton);
+			SetVersion(folder, 10, removeSkeletons: true);
+
+			Game loaded = GameHarness.Run(async () =>
+			{
+				(await GameHarness.OpenTitleScreen()).ContinueGame();
+				return await GameHarness.InPlay();
+			}, 300);
+			GameHarness.Do(() => AssertInPlay(loaded));
+			Assert.Contains(loaded.world.races.Keys, r => r == RaceType.Skeleton);
+			GameHarness.EndGame();
+
+			SetVersion(folder, 9, removeSkeletons: false);
+			var (screens, dialog, inPlay) = GameHarness.Run(async () =>
+			{
+				(await GameHarness.OpenTitleScreen()).ContinueGame();
+				await GameHarness.Until(() => GameHarness.LoadingScreens.Count >= 2 && !GameHarness.LoadingScreenOpen);
+				var dialog = Object.FindObjectsOfType<WindowConfirmDialog>().Select(d => d.GetComponentInChildren<TMPro.TMP_Text>()?.text).ToArray();
+				return (GameHarness.LoadingScreens.ToArray(), dialog, Game.Instance?.hasGameStarted == true);
+			});
+			Assert.DoesNotContain("with 0 errors", screens[0]);
+			Assert.Contains("Failed to load. Sorry!", dialog);
+			Assert.False(inPlay);
+		}
+
+		// Rewrites a save's header version; a version-10 save has no skeleton race yet.
+		private static void SetVersion(string folder, int version, bool removeSkeletons)
+		{
+			JObject header = JObject.Parse(File.ReadAllText(folder + GameSaveSystem.InfoFile));
+			header["version"] = version;
+			File.WriteAllText(folder + GameSaveSystem.InfoFile, header.ToString());
+			if (!removeSkeletons) return;
+
+			JObject rows = JObject.Parse(File.ReadAllText(folder + GameSaveSystem.MainFile));
+			JProperty skeleton = rows.Properties().Single(p => (string)p.Value["$type"] == "Archmage.RaceSkeleton+DataRow, Archmage.Core");
+			JObject world = rows.Properties().Select(p => (JObject)p.Value).Single(r => (string)r["$type"] == "Archmage.World+DataRow, Archmage.Core");
+			((JObject)world["monsterRacesIDs"]).Remove(((int)RaceType.Skeleton).ToString());
+			foreach (JObject lair in rows.Properties().Select(p => p.Value).OfType<JObject>().Where(r => (ulong?)r["raceID"] == ulong.Parse(skeleton.Name)))
+				lair.Remove("raceID");
+			skeleton.Remove();
+			File.WriteAllText(folder + GameSaveSystem.MainFile, rows.ToString());
+		}
+
+		// The title screen's settings button opens WindowSettings; its own handlers change the values and confirming leaves
+		// them in Settings.json.
+		[Fact]
+		public void SettingsFromTheTitleScreenAreWrittenToTheSettingsFile()
+		{
+			string kept = File.ReadAllText(Files.Settings);
+			try
+			{
+				var (open, closed) = GameHarness.Run(async () =>
+				{
+					TitleScreen title = await GameHarness.OpenTitleScreen();
+					title.OpenSettingsWindow();
+					WindowSettings window = WindowSettings.instance;
+					Slider Slider(string tag) => window.gameObject.GetChildByCustomTag(tag).GetComponentInChildren<Slider>();
+					Slider("SliderMasterVolume").value = 0.25f;
+					Slider("SliderTextScaling").value = 120;
+					window.autosave.isOn = !ApplicationMaster.Instance.Settings.autosave;
+					window.AutosaveClicked();
+					window.ConfirmSettings();
+					await GameHarness.Frames(1);
+					return (window.autosave.isOn, WindowSettings.instance);
+				});
+				SettingsFile written = JsonUtility.FromJson<SettingsFile>(File.ReadAllText(Files.Settings));
+				Assert.Equal((0.25f, 120, open), (written.masterVolume, written.textScalingPercentage, written.autosave));
+				Assert.Null(closed);
+			}
+			finally
+			{
+				File.WriteAllText(Files.Settings, kept);
+				GameHarness.Do(() => JsonUtility.FromJsonOverwrite(kept, ApplicationMaster.Instance.Settings));
+			}
 		}
 	}
 }

@@ -64,6 +64,7 @@ namespace UnityEngine
 				{ typeof(Rect), new[] { "x", "y", "width", "height" } },
 				{ typeof(Bounds), new[] { "center", "extents" } },
 				{ typeof(LayerMask), new[] { "value" } },
+				{ typeof(UI.Slider), new[] { "minValue", "maxValue" } },
 			};
 
 			protected override JsonContract CreateContract(Type objectType)

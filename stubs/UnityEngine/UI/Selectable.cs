@@ -130,9 +130,9 @@ namespace UnityEngine.UI
 	{
 		public class SliderEvent : UnityEvent<float> { }
 
-		[SerializeField] private float m_MinValue;
-		[SerializeField] private float m_MaxValue = 1f;
-		[SerializeField] private float m_Value;
+		private float m_MinValue;
+		private float m_MaxValue = 1f;
+		private float m_Value;
 
 		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
