@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
 using Archmage.BuffSystem;
-using Archmage.Combat;
 using QFSW.QC;
 using Defiance;
 using UnityEngine;
@@ -15,6 +14,9 @@ namespace Archmage.Tests
 		private static async Task Settle(Game game)
 		{
 			await GameHarness.Until(() => !game.traveling && LoadingScreenManager.Instance.LoadingProgress >= 1);
+			// An autosave (entering a town) begins after its queue's first delay.
+			await Task.Delay(100);
+			await GameHarness.Until(() => !ApplicationMaster.isSaving);
 			await GameHarness.Frames(2);
 		}
 

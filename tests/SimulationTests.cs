@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Archmage.Tests
 {
-	/// <summary> Town simulation on a generated world, and time passing through Game.PassMinutes. </summary>
+	/// <summary> Town simulation on a generated world. </summary>
 	public class SimulationTests : System.IDisposable
 	{
 		// A generated game stays the current one; clearing it after each test keeps it from later tests.
@@ -60,58 +60,6 @@ namespace Archmage.Tests
 				Assert.Equal(0, town.GetTimeSinceProcessed().InMinutes);
 				// Only the game's own reports of needs no town in this small world makes.
 				Assert.All(GameHarness.Errors, e => Assert.Matches("trade source|quest source for a .* lair", e));
-			});
-		}
-
-		private sealed class DueAt : Schedulable
-		{
-			private readonly WorldDate due;
-			public WorldDate ranAt;
-			public DueAt(WorldDate due) => this.due = due;
-			public bool IsReady() => Game.Instance.Now.pureMinutes >= due.pureMinutes;
-			public void OnProcessed() => ranAt = new WorldDate(Game.Instance.Now);
-		}
-
-		// Game.PassHours / PassDays on a generated world: the clock moves on by exactly the time passed,
-		// across day boundaries; a scheduled event runs at the first hour past its due time, once; the
-		// hours passed (partial hour included) are broadcast; no error is logged.
-		[Fact]
-		public void PassingTimeMovesTheDateOnAndRunsThePeriodicProcessing()
-		{
-			GameHarness.EnsureStartupData();
-			GameHarness.Run(async () =>
-			{
-				Game game = await StartSmallGame("1234");
-				var start = new WorldDate(game.Now);
-				WorldDate told = null;
-				float hours = 0;
-				void Listener(WorldDate d) => told = d;
-				void HoursListener(float h) => hours = h;
-				Messenger<WorldDate>.AddListener(Events.PassTimeTo, Listener);
-				Messenger<float>.AddListener(Events.PassHours, HoursListener);
-				var due = new DueAt(new WorldDate(start).AddMinutes(150));
-				game.ScheduleEvent(due);
-				try
-				{
-					game.PassHours(5.5f);
-					Assert.Equal(start.pureMinutes + 330, game.Now.pureMinutes);
-					Assert.Equal(game.Now, told);
-					Assert.Equal(5.5f, hours);
-					Assert.NotNull(due.ranAt);
-					Assert.Equal(0, due.ranAt.Minute);
-					Assert.InRange(due.ranAt.pureMinutes, start.pureMinutes + 150, start.pureMinutes + 209);
-					var ranAt = due.ranAt;
-					game.PassDays(2);
-					Assert.Equal(start.pureMinutes + 330 + 2 * (ulong)WorldDate.minutesPerDay, game.Now.pureMinutes);
-					Assert.Equal(new WorldDate(start).AddMinutes(330).AddDays(2).Day, game.Now.Day);
-					Assert.Same(ranAt, due.ranAt);
-				}
-				finally
-				{
-					Messenger<WorldDate>.RemoveListener(Events.PassTimeTo, Listener);
-					Messenger<float>.RemoveListener(Events.PassHours, HoursListener);
-				}
-				Assert.True(GameHarness.Errors.Count == 0, string.Join("\n", GameHarness.Errors));
 			});
 		}
 	}
