@@ -9,8 +9,11 @@ using Xunit;
 namespace Archmage.Tests
 {
 	/// <summary> In play on the map and in towns: travel, passing time, weather, town life, the calendar. </summary>
-	public class MapAndTownTests
+	public class MapAndTownTests : System.IDisposable
 	{
+		// The game in play closes (its scenes unload) as on the way back to the title screen, so it reacts to no later test.
+		public void Dispose() => GameHarness.Run(async () => await GameHarness.OpenTitleScreen());
+
 		private static async Task Settle(Game game)
 		{
 			await GameHarness.Until(() => !game.traveling && LoadingScreenManager.Instance.LoadingProgress >= 1);
