@@ -116,8 +116,6 @@ namespace Archmage.Host
 				return type == typeof(GameObject) ? template : Add(template, type, depth, work);
 			}
 			if (type == typeof(GameObject)) return Child(owner, name);
-			// A Transform reference gets a RectTransform: the UI code asks its references for one, and it is a Transform either way.
-			if (type == typeof(Transform)) type = typeof(RectTransform);
 			// One of the game's components that the tree already holds is the one referred to, as a prefab links its parts.
 			if (typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly != Engine && owner.transform.root.GetComponentInChildren(type, true) is Component part) return part;
 			if (typeof(Component).IsAssignableFrom(type)) return Add(Child(owner, name), type, depth, work);
