@@ -66,7 +66,7 @@ namespace Archmage.Host
 					Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
 					object value;
 					if (typeof(Object).IsAssignableFrom(type))
-						value = f.GetCustomAttribute<GetByTag>() is GetByTag byTag ? Tagged(owner, byTag.tag, type, depth, work) : Blank(owner, f.Name, type, depth, work);
+						value = f.GetCustomAttribute<GetByTag>() is GetByTag byTag ? Tagged(owner, byTag.tag, type, depth, work) : Above(owner, type) ?? Blank(owner, f.Name, type, depth, work);
 					else if (element != null)
 					{
 						// A collection the code leaves unset is the scene's to fill: one blank reference or record in it.
@@ -95,6 +95,11 @@ namespace Archmage.Host
 			FillFields(record, owner, depth + 1, work);
 			return record;
 		}
+
+		// One of the game's components of the kind that an object above holds is that one (a slot's manager), as the scene
+		// wires it.
+		private static Component Above(GameObject owner, Type type) =>
+			typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly != Engine ? owner.transform.parent?.GetComponentInParent(type, true) : null;
 
 		// A blank object of the type: a child GameObject, a component on one, or an asset.
 		private static Object Blank(GameObject owner, string name, Type type, int depth, Queue<(MonoBehaviour, int)> work)

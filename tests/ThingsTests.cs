@@ -80,8 +80,8 @@ namespace Archmage.Tests
 				player.inventory.Add(jerkin);
 				InventorySystemWindow.ToggleInventory();
 				await GameHarness.Frames(2);
-				// Clicking equipment opens the character sheet with its paper doll.
-				Click(ButtonOf(sword));
+				// The HUD's character button opens the character sheet with its paper doll.
+				HUDController.Instance.ToggleTabCore();
 				await GameHarness.Frames(2);
 				var slots = Object.FindObjectOfType<CharacterSheet>().GetComponentsInChildren<PaperDollSlot>();
 				var drag = new PointerEventData(EventSystem.current);
