@@ -235,12 +235,13 @@ namespace Archmage.Tests
 				var window = Object.FindObjectOfType<WindowArchopedia>();
 				string Page() => string.Join("|", window.GetComponentsInChildren<TMPro.TMP_Text>()
 					.Where(t => t.transform.parent.name == "ContentDisplay" || t.transform.parent.parent?.name == "ContentDisplay").Select(t => t.text.Trim()));
-				var buttons = window.GetComponentsInChildren<UnityEngine.UI.Button>().Where(b => b.transform.parent.name == "SideMenuButton(Clone)").ToList();
+				var buttons = window.GetComponentsInChildren<UnityEngine.UI.Button>(true).Where(b => b.transform.parent.name == "SideMenuButton(Clone)").ToList();
 				string first = Page();
-				var towns = buttons.First(b => b.GetComponentInChildren<TMPro.TMP_Text>().text == "Towns");
+				var towns = buttons.First(b => b.GetComponentInChildren<TMPro.TMP_Text>(true).text == "Towns");
 				towns.onClick.Invoke();
+				await GameHarness.Frames(1);
 				string second = Page();
-				var shown = buttons.Where(b => b.transform.parent.gameObject.activeSelf).Select(b => b.GetComponentInChildren<TMPro.TMP_Text>().text).ToList();
+				var shown = buttons.Where(b => b.transform.parent.gameObject.activeSelf).Select(b => b.GetComponentInChildren<TMPro.TMP_Text>(true).text).ToList();
 				window.Close();
 				Object.Destroy(settings.gameObject);
 				return (first, second, shown);
