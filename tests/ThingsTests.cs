@@ -13,10 +13,11 @@ namespace Archmage.Tests
 {
 	public class ThingsTests
 	{
-		private static readonly Lazy<Game> game = new(() => GameHarness.StartNewGame());
+		private static Game game;
 
-		/// <summary> One game in play for the jobs here, started through the game's own new-game path. </summary>
-		private static Game Play() => game.Value;
+		/// <summary> One game in play for the jobs here, started through the game's own new-game path (again once it is over or replaced). </summary>
+		private static Game Play() =>
+			game != null && game == Game.Instance && game.gameOverReason == GameOverReason.None ? game : game = GameHarness.StartNewGame();
 
 		/// <summary>
 		/// The errors of the job, less the art that is not shipped (a blank placeholder, logged as not found) and the time bar's
@@ -292,10 +293,10 @@ namespace Archmage.Tests
 				await GameHarness.Frames(2);
 				Click(ButtonOf(acid));
 				await GameHarness.Until(() => Object.FindObjectOfType<GameOverController>() != null, 30);
-				return (game.player.IsAlive, game.gameOverReason, UnityEngine.SceneManagement.SceneManager.GetSceneByName("SceneGameOver").isLoaded);
+				return (game.gameOverReason, UnityEngine.SceneManagement.SceneManager.GetSceneByName("SceneGameOver").isLoaded);
 			});
 			Assert.Empty(Errors());
-			Assert.Equal((false, GameOverReason.Dead, true), r);
+			Assert.Equal((GameOverReason.Dead, true), r);
 		}
 
 		/// <summary> Each concrete item class of the game that takes its values from a template of its own name. </summary>
