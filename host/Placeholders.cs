@@ -71,7 +71,7 @@ namespace Archmage.Host
 					object value;
 					if (typeof(Object).IsAssignableFrom(type))
 					{
-						value = f.GetCustomAttribute<GetByTag>() is GetByTag byTag ? Tagged(owner, byTag.tag, type, depth, work) : Blank(owner, f.Name, type, depth, work);
+						value = f.GetCustomAttribute<GetByTag>() is GetByTag byTag ? Tagged(owner, byTag.tag, type, depth, work) : Above(owner, type) ?? Blank(owner, f.Name, type, depth, work);
 						if (((value as Component)?.gameObject ?? value as GameObject) is GameObject prefab) AddFetched(target.GetType(), f, prefab, depth, work);
 					}
 					else if (element != null)
@@ -103,6 +103,11 @@ namespace Archmage.Host
 			FillFields(record, owner, depth + 1, work);
 			return record;
 		}
+
+		// One of the game's components of the kind that an object above holds is that one (a slot's manager), as the scene
+		// wires it.
+		private static Component Above(GameObject owner, Type type) =>
+			typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly != Engine ? owner.transform.parent?.GetComponentInParent(type, true) : null;
 
 		// A blank object of the type: a child GameObject, a component on one, or an asset.
 		private static Object Blank(GameObject owner, string name, Type type, int depth, Queue<(MonoBehaviour, int)> work)

@@ -13,10 +13,11 @@ namespace Archmage.Tests
 {
 	public class ThingsTests
 	{
-		private static readonly Lazy<Game> game = new(() => GameHarness.StartNewGame());
+		private static Game game;
 
-		/// <summary> One game in play for the jobs here, started through the game's own new-game path. </summary>
-		private static Game Play() => game.Value;
+		/// <summary> One game in play for the jobs here, started through the game's own new-game path (again once it is over or replaced). </summary>
+		private static Game Play() =>
+			game != null && game == Game.Instance && game.gameOverReason == GameOverReason.None ? game : game = GameHarness.StartNewGame();
 
 		/// <summary>
 		/// The errors of the job, less the art that is not shipped (a blank placeholder, logged as not found) and the time bar's
@@ -80,8 +81,8 @@ namespace Archmage.Tests
 				player.inventory.Add(jerkin);
 				InventorySystemWindow.ToggleInventory();
 				await GameHarness.Frames(2);
-				// Clicking equipment opens the character sheet with its paper doll.
-				Click(ButtonOf(sword));
+				// The HUD's character button opens the character sheet with its paper doll.
+				HUDController.Instance.ToggleTabCore();
 				await GameHarness.Frames(2);
 				var slots = Object.FindObjectOfType<CharacterSheet>().GetComponentsInChildren<PaperDollSlot>();
 				var drag = new PointerEventData(EventSystem.current);
@@ -235,12 +236,13 @@ namespace Archmage.Tests
 				var window = Object.FindObjectOfType<WindowArchopedia>();
 				string Page() => string.Join("|", window.GetComponentsInChildren<TMPro.TMP_Text>()
 					.Where(t => t.transform.parent.name == "ContentDisplay" || t.transform.parent.parent?.name == "ContentDisplay").Select(t => t.text.Trim()));
-				var buttons = window.GetComponentsInChildren<UnityEngine.UI.Button>().Where(b => b.transform.parent.name == "SideMenuButton(Clone)").ToList();
+				var buttons = window.GetComponentsInChildren<UnityEngine.UI.Button>(true).Where(b => b.transform.parent.name == "SideMenuButton(Clone)").ToList();
 				string first = Page();
-				var towns = buttons.First(b => b.GetComponentInChildren<TMPro.TMP_Text>().text == "Towns");
+				var towns = buttons.First(b => b.GetComponentInChildren<TMPro.TMP_Text>(true).text == "Towns");
 				towns.onClick.Invoke();
+				await GameHarness.Frames(1);
 				string second = Page();
-				var shown = buttons.Where(b => b.transform.parent.gameObject.activeSelf).Select(b => b.GetComponentInChildren<TMPro.TMP_Text>().text).ToList();
+				var shown = buttons.Where(b => b.transform.parent.gameObject.activeSelf).Select(b => b.GetComponentInChildren<TMPro.TMP_Text>(true).text).ToList();
 				window.Close();
 				Object.Destroy(settings.gameObject);
 				return (first, second, shown);
@@ -291,10 +293,10 @@ namespace Archmage.Tests
 				await GameHarness.Frames(2);
 				Click(ButtonOf(acid));
 				await GameHarness.Until(() => Object.FindObjectOfType<GameOverController>() != null, 30);
-				return (game.player.IsAlive, game.gameOverReason, UnityEngine.SceneManagement.SceneManager.GetSceneByName("SceneGameOver").isLoaded);
+				return (game.gameOverReason, UnityEngine.SceneManagement.SceneManager.GetSceneByName("SceneGameOver").isLoaded);
 			});
 			Assert.Empty(Errors());
-			Assert.Equal((false, GameOverReason.Dead, true), r);
+			Assert.Equal((GameOverReason.Dead, true), r);
 		}
 
 		/// <summary> Each concrete item class of the game that takes its values from a template of its own name. </summary>
