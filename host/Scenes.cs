@@ -30,7 +30,7 @@ namespace Archmage.Host
 			["Dungeon"] = new[] { "Archmage.SceneDungeon" },
 			["!MageTower"] = new[] { "Archmage.SceneChunkyMageTower" },
 			["Combat"] = new[] { "Archmage.Combat.SceneCombat", "Archmage.Combat.UI.SpellSidebar", "Archmage.WeaponButton", "Archmage.UIButtonRun", "Archmage.UIButtonPassTurn",
-				"Archmage.UIButtonMeditation" },
+				"Archmage.UIButtonMeditation", "Archmage.UI.UIFloatingTextPool" },
 			["SceneGameOver"] = new[] { "Archmage.GameOverController" },
 		};
 

@@ -9,10 +9,14 @@ namespace Archmage.Tests
 {
 	public class BattleAndBelowTests : System.IDisposable
 	{
-		public void Dispose() => GameHarness.Do(() => { SceneCombat.Dispose(); SceneCombat.battle = null; });
+		public void Dispose()
+		{
+			GameHarness.Do(() => { SceneCombat.Dispose(); SceneCombat.battle = null; });
+			GameHarness.EndGame();
+		}
 
-		// The errors of the job but those of art that is not shipped.
-		private static List<string> Faults() => GameHarness.Errors.Where(e => !e.Contains("Sprite Not Found") && !e.Contains("Couldn't find sprite")).ToList();
+		// The errors of the job but those of art that is not shipped (sprites, the floating texts' looks).
+		private static List<string> Faults() => GameHarness.Errors.Where(e => !new[] { "Sprite Not Found", "Couldn't find sprite", "No settings of template found" }.Any(e.Contains)).ToList();
 
 		private static async Task<Battle> StartShippedBattle(string family, string terrain)
 		{
@@ -98,29 +102,90 @@ namespace Archmage.Tests
 				typeof(Combat.UI.UIBattleSpot).GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(cell, null);
 		}
 
-		[Fact]
-		public void ProtoCombatScene()
+		// The player's turn is waiting: the battle is up, not over, the player holds AP and no action is running.
+		private static Task PlayersTurn() => GameHarness.Until(() => SceneCombat.battle?.Player != null && SceneCombat.instance != null
+			&& (SceneCombat.battle.IsCombatFinished() || SceneCombat.battle.Player.ap > 0 && !GameHarness.Get<bool>(SceneCombat.instance, "isRunningPlayerActions")), 60);
+
+		// A cast as the player makes it: the spell's button in the sidebar opens its castbox, then the enemy's cell is clicked.
+		private static async Task Cast(string spellGuid, BattleObject target)
 		{
-			GameHarness.EnsureStartupData();
+			var (spell, button) = Combat.UI.SpellSidebar.SpellButtons.First(b => b.Key.template.GetGuid() == spellGuid);
+			button.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
+			await GameHarness.Frames(2);
+			ClickSpot(target.GetGridSpot());
+			await GameHarness.Frames(2);
+		}
+
+		// Leaving the battle has brought the player back to the map (FinishLeaveBattle) and its transition has ended.
+		private static async Task BackOnTheMap()
+		{
+			await GameHarness.Until(() => SceneCombat.instance == null && HUDController.Instance?.currentScene != null);
+			await GameHarness.Frames(30);
+		}
+
+		// A new game's player at the start of a battle that the game started: the fists, both shipped spells known.
+		private static Game NewGameKnowingSpells()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Do(() =>
+			{
+				Spells.GetPlayerMagicProgressionManager().unlockedSpellsGuids.AddRange(new[] { "spell_spark", "spell_frost_bolt" });
+				Spells.OnPlayerSpellsUpdated();
+			});
+			return game;
+		}
+
+		// The console's battle: scene Combat, the player's turn; the fists and a spell hit an enemy, a spell beyond the AP
+		// left is refused, the last AP spent ends the turn and the enemies act by their behaviour; every enemy slain is a
+		// victory whose loot (the goblins' purses) the player takes back to the map.
+		[Fact]
+		public void ABattleFromTheConsoleIsFoughtAndWonWithLoot()
+		{
+			Game game = NewGameKnowingSpells();
 			var r = GameHarness.Run(async () =>
 			{
-				var traces = new List<string>();
-				UnityEngine.Application.logMessageReceived += (m, st, t) => { if (t == UnityEngine.LogType.Exception) traces.Add(m + "\n" + st); };
-				Game.CreateTestGameInstance();
-				UnityEngine.SceneManagement.SceneManager.LoadScene("Combat", UnityEngine.SceneManagement.LoadSceneMode.Additive);
-				await Task.Yield();
-				await SceneCombat.LaunchBattle(BattleFamily.Create("family_wolves"), BattleDifficulties.GetTemplate("easy"), BattleTerrain.Create("default"), null);
+				int gold = game.player.inventory.Gold;
+				float hp = game.player.HP;
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Combat.SpawnBattle Goblin easy terrain_dungeon1");
+				await GameHarness.Until(() => SceneCombat.battle?.terrain?.guid == "terrain_dungeon1");
+				await PlayersTurn();
 				Battle battle = SceneCombat.battle;
-				BattleObject wolf = battle.Enemies[0];
-				int wolfHp = wolf.Get<HealthComponent>().hp;
+				BattleObject goblin = battle.Enemies[0];
+				int full = goblin.Get<HealthComponent>().hp;
 				UnityEngine.Object.FindObjectOfType<WeaponButton>().OnClickedLeft();
-				for (int i = 0; i < 3; i++) await Task.Yield();
-				ClickSpot(wolf.GetGridSpot());
-				for (int i = 0; i < 3; i++) await Task.Yield();
-				return (wolfHp, wolf.Get<HealthComponent>().hp, battle.Player.ap, traces.Concat(Faults()).ToList());
-			}, 30);
-			if (r.Item4.Count > 0) Assert.Fail(string.Join("\n---\n", r.Item4));
-			Assert.True(r.Item2 < r.wolfHp);
+				await GameHarness.Frames(2);
+				ClickSpot(goblin.GetGridSpot());
+				await GameHarness.Frames(2);
+				var afterFists = (goblin.Get<HealthComponent>().hp, battle.Player.ap);
+				await Cast("spell_frost_bolt", goblin);
+				var afterRefused = (goblin.Get<HealthComponent>().hp, battle.Player.ap);
+				await Cast("spell_spark", goblin);
+				var afterSpark = (goblin.Get<HealthComponent>().hp, battle.Player.ap);
+				await PlayersTurn();
+				int playerHpAfterEnemies = battle.Player.Get<HealthComponent>().hp;
+				while (!battle.IsCombatFinished())
+				{
+					await PlayersTurn();
+					if (battle.IsCombatFinished()) break;
+					await Cast("spell_spark", battle.Enemies.First());
+				}
+				List<string> faults = Faults();
+				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<CombatResultsUI>() != null);
+				bool lootShown = battle.loot.GetAllItemReferences().OfType<Purse>().Any();
+				GameHarness.Call(UnityEngine.Object.FindObjectOfType<CombatResultsUI>(), "Close");
+				await BackOnTheMap();
+				return (full, afterFists, afterRefused, afterSpark, hp, playerHpAfterEnemies, lootShown, battle.GetBattleOverRecord().battleResult,
+					game.player.inventory.Gold - gold, UnityEngine.SceneManagement.SceneManager.GetSceneByName("Combat").IsValid(), faults);
+			}, 120);
+			Assert.Empty(r.Item11);
+			Assert.True(r.afterFists.Item1 < r.full && r.afterFists.Item2 == 2);
+			Assert.Equal(r.afterFists, r.afterRefused);
+			Assert.Equal((r.afterFists.Item1 - 4, 0), r.afterSpark);
+			Assert.True(r.playerHpAfterEnemies < r.hp);
+			Assert.True(r.lootShown);
+			Assert.Equal(BattleResult.PlayerWon, r.Item8);
+			Assert.True(r.Item9 > 0);
+			Assert.False(r.Item10);
 		}
 	}
 }
