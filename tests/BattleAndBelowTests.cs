@@ -187,5 +187,40 @@ namespace Archmage.Tests
 			Assert.True(r.Item9 > 0);
 			Assert.False(r.Item10);
 		}
+
+		// The tower a quest gives (QuestEffectSpawnTower), visited through Game.GoToMageTower: scene !MageTower and its
+		// SceneChunkyMageTower; in edit mode a slot beside the room is bought: with too little gold the purchase is
+		// refused, with enough the new room shows in the tower and the gold is spent.
+		[Fact]
+		public void TheMageTowerBuildsARoomForGoldAndRefusesOneWithout()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				Location here = game.player.currentLocation.GetTopLevelLocation();
+				new QuestEffectSpawnTower("tower").SpawnTower(here);
+				ChunkyMageTower.MageTower tower = ChunkyMageTower.MageTowers.GetMageTower(here);
+				game.GoToMageTower(tower);
+				await GameHarness.Until(() => HUDController.Instance.currentScene is SceneChunkyMageTower && LoadingScreenManager.Instance.LoadingProgress >= 1);
+				var scene = (SceneChunkyMageTower)HUDController.Instance.currentScene;
+				scene.HUD.EditMode = true;
+				ChunkyMageTower.ChunkHelperUnOwned Slot() => UnityEngine.Object.FindObjectsOfType<ChunkyMageTower.ChunkHelperUnOwned>(true).First(h => h.X == 1 && h.Y == 0);
+				int cost = tower.GetNewRoomGoldCost(1, 0);
+				game.player.inventory.RemoveGold(game.player.inventory.Gold);
+				game.player.inventory.AddGold(cost - 1);
+				GameHarness.Call(Slot(), "ButtonOnclicked");
+				await GameHarness.Frames(5);
+				var refused = (tower.GetRoom(1, 0) != null, game.player.inventory.Gold);
+				game.player.inventory.AddGold(1);
+				GameHarness.Call(Slot(), "ButtonOnclicked");
+				await GameHarness.Frames(5);
+				bool shown = UnityEngine.Object.FindObjectsOfType<ChunkyMageTower.ChunkHelperEmpty>().Any(h => h.Room == tower.GetRoom(1, 0));
+				return (cost, refused, tower.GetRoom(1, 0)?.RoomType, shown, game.player.inventory.Gold);
+			});
+			Assert.Equal((false, r.cost - 1), r.refused);
+			Assert.Equal("RoomEmpty", r.Item3);
+			Assert.True(r.shown);
+			Assert.Equal(0, r.Item5);
+		}
 	}
 }
