@@ -222,5 +222,75 @@ namespace Archmage.Tests
 			Assert.True(r.shown);
 			Assert.Equal(0, r.Item5);
 		}
+
+		// The console's Dungeon.Generate puts a new lair of the race beside the player, its dungeon generated, and enters it.
+		[Fact(Skip = "Entering goes to scene Dungeon, which lacks its Entrance/DungeonCamera (see TravellingIntoALairEntersItsDungeon); the failing entry ends the test host")]
+		public void TheConsoleGeneratesADungeonBesideThePlayer()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				var before = game.world.lairs.ToList();
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Generate Goblin");
+				await GameHarness.Frames(1);
+				Lair lair = game.world.lairs.Except(before).Single();
+				return (lair.race.type, lair.dungeon != null, lair.DistanceTo(game.player.currentLocation.GetTopLevelLocation()), Faults());
+			});
+			Assert.Empty(r.Item4);
+			Assert.Equal(RaceType.Goblin, r.Item1);
+			Assert.True(r.Item2);
+			Assert.True(r.Item3 <= 1);
+		}
+
+		// Travelling into a lair loads scene Dungeon and its SceneDungeon; then room to room, a locked door, a trap, a
+		// treasure and the way out.
+		[Fact(Skip = "Scene Dungeon lacks the Entrance/DungeonCamera object with its lights and its DungeonCameraRotationScript; the rooms need DunGen's meshes")]
+		public void TravellingIntoALairEntersItsDungeon()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				Lair lair = game.world.lairs.First();
+				game.TravelTo(lair);
+				await GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
+				return (Dungeons.CurrentDungeon, Faults());
+			});
+			Assert.Empty(r.Item2);
+			Assert.NotNull(r.CurrentDungeon);
+		}
+
+		// The world's spell: the developer tools' cast of Spark outside battle (not a console command: it has no [Command]),
+		// whose trigger trains Fire. Research at the library
+		// (basic) and the advanced research, and an experiment in the blast chamber, each pass their time behind the fade,
+		// give the school XP and show their summary.
+		[Fact]
+		public void SpellsInTheWorldResearchAndAnExperiment()
+		{
+			Game game = NewGameKnowingSpells();
+			var r = GameHarness.Run(async () =>
+			{
+				var fireExp = game.player.GetStats().GetStatExpProgress(Stat.Fire);
+				DeveloperTools.DevPlayer.Spells.CastSpellInWorldByTemplateId("spell_spark");
+				bool castTrained = game.player.GetStats().GetStatExpProgress(Stat.Fire) != fireExp;
+
+				var summaries = new List<(string, ulong, float)>();
+				foreach (System.Action job in new System.Action[] { () => MagicResearch.BasicResearch(School.Ice), () => MagicResearch.AdvancedResearch(School.Ice), MagicExperiment.Experiment })
+				{
+					ulong minutes = game.Now.pureMinutes;
+					float xp = game.player.statExp.GetExpController(Stat.Ice).GetAllTime();
+					job();
+					await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<WindowSummary>() != null);
+					WindowSummary summary = UnityEngine.Object.FindObjectOfType<WindowSummary>();
+					summaries.Add((GameHarness.Get<TMPro.TMP_Text>(summary, "titleText").text, game.Now.pureMinutes - minutes, game.player.statExp.GetExpController(Stat.Ice).GetAllTime() - xp));
+					GameHarness.Call(summary, "Close");
+					await GameHarness.Frames(2);
+				}
+				return (castTrained, summaries);
+			});
+			Assert.True(r.castTrained);
+			Assert.Equal(new[] { "Research Complete", "Research Complete", "Experiment Complete" }, r.summaries.Select(s => s.Item1));
+			Assert.All(r.summaries, s => Assert.True(s.Item2 > 0));
+			Assert.All(r.summaries.Take(2), s => Assert.True(s.Item3 > 0));
+		}
 	}
 }
