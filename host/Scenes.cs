@@ -35,12 +35,15 @@ namespace Archmage.Host
 				"Archmage.HUDController.menuManager.defaultMenuSelectionPrefab=UI/Menu/MenuSelection",
 				"Archmage.HUDController.menuManager.defaultMenuDividerPrefab=UI/Menu/MenuDivider", "Archmage.EventCardManager",
 				"Archmage.NotificationSystem", "Archmage.WindowNotificationPanel", "Archmage.SoundManager", "Archmage.TutorialManager",
-				"Archmage.HUDController.PassTimeGo/Archmage.PassTimeHelper", "Archmage.UI.UIFloatingTextPool" },
+				"Archmage.HUDController.PassTimeGo/Archmage.PassTimeHelper", "Archmage.UI.UIFloatingTextPool", "Archmage.ScreenFadeCanvasController" },
 			["Location"] = new[] { "Archmage.SceneSwitcher", "Archmage.SceneSwitcher/Archmage.SceneLocation", "Archmage.SceneSwitcher/Archmage.SceneTown" },
 			["Dungeon"] = new[] { "Archmage.SceneDungeon" },
-			["!MageTower"] = new[] { "Archmage.SceneChunkyMageTower" },
+			["!MageTower"] = new[] { "Archmage.SceneChunkyMageTower", "Archmage.SceneChunkyMageTower.EditLayerPrefab=ChunkyTower/ChunkEditLayer",
+				"Archmage.SceneChunkyMageTower.WallInner=ChunkyTower/TowerBorder", "Archmage.SceneChunkyMageTower.WallOuter=ChunkyTower/TowerBorder",
+				"Archmage.SceneChunkyMageTower.CornerInner=ChunkyTower/TowerBorder", "Archmage.SceneChunkyMageTower.CornerOuter=ChunkyTower/TowerBorder",
+				"Archmage.SceneChunkyMageTower.FloorInner=ChunkyTower/TowerBorder", "Archmage.SceneChunkyMageTower.FloorOuter=ChunkyTower/TowerBorder" },
 			["Combat"] = new[] { "Archmage.Combat.SceneCombat", "Archmage.Combat.UI.SpellSidebar", "Archmage.WeaponButton", "Archmage.UIButtonRun", "Archmage.UIButtonPassTurn",
-				"Archmage.UIButtonMeditation" },
+				"Archmage.UIButtonMeditation", "Archmage.UI.UIFloatingTextPool" },
 			["SceneGameOver"] = new[] { "Archmage.GameOverController" },
 		};
 
