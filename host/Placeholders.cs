@@ -323,8 +323,10 @@ namespace Archmage.Host
 		// the copies of the prefab that the field holds.
 		private static void AddFetched(Type owner, FieldInfo field, GameObject go, int depth, Queue<(MonoBehaviour, int)> work)
 		{
+			// Not below the depth where the game's own components are no longer filled.
 			foreach (Type fetched in ComponentLookups(owner).GetValueOrDefault(field ?? Self, new List<Type>()))
-				if (go.GetComponentInChildren(fetched, true) == null && Concrete(fetched) is Type concrete) Add(go, concrete, depth, work);
+				if (go.GetComponentInChildren(fetched, true) == null && Concrete(fetched) is Type concrete && (depth < MaxDepth || concrete.Assembly == Engine))
+					Add(go, concrete, depth, work);
 		}
 
 		private static IEnumerable<Type> AllTypes(Type t) => t.GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public).SelectMany(AllTypes).Prepend(t);

@@ -21,7 +21,7 @@ namespace Archmage.Host
 		{
 			["Base"] = new[] { "Archmage.LoadingScreenManager", "Archmage.ErrorNotificationUI", "Archmage.WorldGenScreen", "Archmage.UI.WindowContainer",
 				"Archmage.UI.WindowContainerOverlay", "QFSW.QC.QuantumConsole", "Archmage.WorldGenScreen.floatingTextPrefab=Prefabs/WorldGenScreen/FloatingText" },
-			["TitleScreen"] = new[] { "Archmage.TitleScreen", "Archmage.WindowWorldGeneration" },
+			["TitleScreen"] = new[] { "Archmage.TitleScreen", "Archmage.WindowWorldGeneration", "Archmage.UIAnnouncementsWindow" },
 			["AudioInstances"] = new[] { "DarkTonic.MasterAudio.MasterAudio", "Archmage.MasterAudioObjectController" },
 			["Main"] = new[] { "Archmage.HUDController", "Archmage.HUDController/Archmage.StudyBox",
 				"Archmage.HUDController/Archmage.WindowCommissionSlider", "Archmage.HUDController/Archmage.WindowDescription", "Archmage.EventCardManager",
