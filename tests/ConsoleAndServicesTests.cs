@@ -131,6 +131,26 @@ namespace Archmage.Tests
 		}
 
 		[Fact]
+		public void FailedLoadingOffersTheBugReport()
+		{
+			GameHarness.EnsureStartupData();
+			var r = GameHarness.Run(async () =>
+			{
+				var queue = new LoadActionQueue();
+				queue.Add((Action)(() => throw new InvalidOperationException("console and services test: a stage that fails")), "fails");
+				bool loaded = await LoadingScreenManager.Instance.StartLoadingScreen(queue);
+				WindowConfirmDialog dialog = Object.FindObjectsOfType<WindowConfirmDialog>()
+					.Single(d => d.gameObject.GetChildByCustomTag<TMP_Text>("TextTitle").text == "Failed to load. Sorry!");
+				dialog.gameObject.GetChildByCustomTag<Button>("ButtonConfirm").onClick.Invoke();
+				await Task.Delay(50);
+				var window = Object.FindObjectOfType<WindowBugReport>();
+				if (window != null) Object.Destroy(window.gameObject);
+				return (loaded, window != null);
+			});
+			Assert.Equal((false, true), r);
+		}
+
+		[Fact]
 		public void AnnouncementsComeFromTheServerWithTheirImagesOrFromTheCache()
 		{
 			GameHarness.EnsureStartupData();
