@@ -22,6 +22,7 @@ namespace Archmage.Host
 		private static readonly OpCode[] OneByte = new OpCode[256], TwoByte = new OpCode[256];
 		private static readonly Dictionary<Type, List<(string tag, Type type, bool parent)>> lookups = new();
 		private static readonly Dictionary<(Module, int), HashSet<Type>> fieldComponents = new();
+		private static readonly HashSet<(Module, int)> handedIn = new();
 
 		static Placeholders()
 		{
@@ -60,8 +61,12 @@ namespace Archmage.Host
 			{
 				foreach (FieldInfo f in t.GetFields(Declared & ~BindingFlags.Static))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly || !f.IsPublic && !f.IsDefined(typeof(SerializeField)) || f.GetValue(target) != null) continue;
+					if (f.IsNotSerialized || f.IsInitOnly || !f.IsPublic && !f.IsDefined(typeof(SerializeField)) || f.GetValue(target) != null
+						|| handedIn.Contains((f.Module, f.MetadataToken))) continue;
+					if (target is Component c && Resources.IsLeftEmpty(c, f.Name)) continue;
 					Type type = f.FieldType;
+					// A reference to another of the component's own kind names a neighbour (a button's next button): left empty.
+					if (target is MonoBehaviour && type.IsInstanceOfType(target)) continue;
 					Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
 					object value;
 					if (typeof(Object).IsAssignableFrom(type))
@@ -78,10 +83,11 @@ namespace Archmage.Host
 						value = type.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list;
 					}
 					else value = type == typeof(string) ? "" : IsRecord(type) ? Record(type, owner, depth, work) : null;
-					// A GameObject that the code asks for a component (field.GetComponent<T>()) holds one.
+					// A GameObject that the code asks for a component (field.GetComponent<T>()) holds one; one of the owner's own
+					// kind (a neighbour, as a menu row's next row) is linked by the game, not made here.
 					if (value is GameObject go)
 						foreach (Type needed in fieldComponents.GetValueOrDefault((f.Module, f.MetadataToken)) ?? new())
-							Add(go, needed, depth, work);
+							if (!needed.IsInstanceOfType(target)) Add(go, needed, depth, work);
 					if (value != null) f.SetValue(target, value);
 				}
 			}
@@ -103,7 +109,17 @@ namespace Archmage.Host
 		{
 			type = Concrete(type);
 			if (type == null || type.GetConstructor(Declared & ~BindingFlags.Static, Type.EmptyTypes) == null) return null;
+			// A reference named as a prefab is a template outside every scene, as a prefab asset is: it receives no messages.
+			if (name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase) && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+			{
+				var template = (GameObject)typeof(GameObject).GetConstructors(Declared & ~BindingFlags.Static).First(c => c.GetParameters().Length == 3).Invoke(new object[] { name, null, false });
+				return type == typeof(GameObject) ? template : Add(template, type, depth, work);
+			}
 			if (type == typeof(GameObject)) return Child(owner, name);
+			// A Transform reference gets a RectTransform: the UI code asks its references for one, and it is a Transform either way.
+			if (type == typeof(Transform)) type = typeof(RectTransform);
+			// One of the game's components that the tree already holds is the one referred to, as a prefab links its parts.
+			if (typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly != Engine && owner.transform.root.GetComponentInChildren(type, true) is Component part) return part;
 			if (typeof(Component).IsAssignableFrom(type)) return Add(Child(owner, name), type, depth, work);
 			Object asset = typeof(UnityEngine.ScriptableObject).IsAssignableFrom(type) ? UnityEngine.ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
 			asset.name = name;
@@ -137,9 +153,11 @@ namespace Archmage.Host
 			return c;
 		}
 
-		// A UI element, as the scenes' and prefabs' objects are: its transform is a RectTransform.
+		// A UI element, as the scenes' and prefabs' objects are: its transform is a RectTransform. A child that the prefab
+		// names after the reference is the one it points to.
 		private static GameObject Child(GameObject owner, string name)
 		{
+			if (owner.transform.Find(name) is Transform named) return named.gameObject;
 			var child = new GameObject(name, typeof(RectTransform));
 			child.transform.SetParent(owner.transform, false);
 			return child;
@@ -180,13 +198,19 @@ namespace Archmage.Host
 							needed.Add(getComponent.GetGenericArguments()[0]);
 						}
 
+						// A reference field set from a parameter (linkToMenuManager(mm) { menuManager = mm; }) is handed in by the
+						// code at run time: the scene leaves it empty.
+						if (previous is ParameterInfo && operand is (FieldInfo stored, true) && typeof(Object).IsAssignableFrom(stored.FieldType))
+							handedIn.Add((stored.Module, stored.MetadataToken));
 						previous = operand;
-						if (operand is FieldInfo) continue;
-						if (operand is string or ParameterInfo)
+						if (operand is FieldInfo or ValueTuple<FieldInfo, bool>) continue;
+						if (operand is string || operand is ParameterInfo { ParameterType: var parameterType } && parameterType == typeof(string))
 						{
 							strings.Add(operand);
 							continue;
 						}
+
+						if (operand is ParameterInfo) continue;
 
 						var called = operand as MethodBase;
 						List<(Type type, bool parent)> asked = called?.DeclaringType == typeof(ExtensionsCustomTag) && called.Name.StartsWith("Get")
@@ -207,7 +231,7 @@ namespace Archmage.Host
 			return found;
 		}
 
-		// The method's string constants, string parameters read, fields read and methods called, in order.
+		// The method's string constants, parameters read, fields read and set ((field, true)) and methods called, in order.
 		private static List<object> Operands(MethodBase m)
 		{
 			var operands = new List<object>();
@@ -218,9 +242,10 @@ namespace Archmage.Host
 					: op == OpCodes.Ldarg_S || op == OpCodes.Ldarg ? operand : -1;
 				if (!m.IsStatic) arg--;
 				if (op == OpCodes.Ldstr) operands.Add(m.Module.ResolveString(operand));
-				else if (arg >= 0 && arg < parameters.Length && parameters[arg].ParameterType == typeof(string)) operands.Add(parameters[arg]);
+				else if (arg >= 0 && arg < parameters.Length) operands.Add(parameters[arg]);
 				else if (op.OperandType == OperandType.InlineMethod) operands.Add((object)Resolve(m, operand) ?? op);
 				else if (op == OpCodes.Ldfld) operands.Add(ResolveField(m, operand));
+				else if (op == OpCodes.Stfld && ResolveField(m, operand) is FieldInfo stored) operands.Add((stored, true));
 			}
 
 			return operands;
