@@ -53,6 +53,11 @@ namespace Archmage
 		public override void Execute(Character character)
         {
             int difficulty = ComputeDC(character);
+            // These run before the card is set up, so before the roll, which may come at once: time, verb use and the
+            // soul effect are applied whether or not the check succeeds, and the prompts the answer offers know them.
+            character.soul.Affect(Ethic.Deception, SoulEffect.MediumIncrease);
+            character.VerbUsed(verb);
+            SpendTime(character);
 			EventCardManager.CardSkillCheck(Stat.Persuasion, difficulty, (int roll) => {
 
                 // Integer bonus from relationship strength; for example, a strength of 120 gives
@@ -82,11 +87,6 @@ namespace Archmage
 
             });
 
-            // These run right after the card is set up, not after the roll. Time, verb use and the
-            // soul effect are applied whether or not the check succeeds.
-            character.soul.Affect(Ethic.Deception, SoulEffect.MediumIncrease);
-            character.VerbUsed(verb);
-            SpendTime(character);
 		}
 	}
 }

@@ -47,12 +47,11 @@ namespace Archmage.Tests
 				// The offered verb prompts, each answered from the sheets, until the innkeeper's talk time for the day is used
 				// up: friendly ones never lower the relationship or the mood, an insult lowers both (flattery goes either way,
 				// by its check); a prompt used up today is not offered again, and the last answer says time is up.
-				// Flattery's check is rolled at once (the settings' real dice are off), so its answer and the prompts come
-				// before the verb is marked used: it is left out of the daily check.
+				// Flattery's check is rolled at once: the settings' real dice are off.
 				ApplicationMaster.Instance.Settings.rollRealDice = false;
 				string[] friendly = { "You have a good eye", "How are things?", "How has your day been?", "What brings you here?" };
 				string[] verbs = friendly.Concat(new[] { "You are a disgrace", "I have heard great things" }).ToArray();
-				string[] daily = { "You have a good eye", "How has your day been?", "You are a disgrace" };
+				string[] daily = { "You have a good eye", "How has your day been?", "You are a disgrace", "I have heard great things" };
 				string[] outOfTime = { "Now leave me be.", "I have work to get back to.", "I should get back to work now.", "I'm afraid I have to go now.", "I'd love to talk more, but I must go." };
 				string last = null;
 				for (PlayerConversationOptionUI verb; (verb = Options().FirstOrDefault(o => verbs.Any(v => Prompt(o).StartsWith(v)))) != null;)
@@ -70,9 +69,10 @@ namespace Archmage.Tests
 					if (daily.Any(d => used.StartsWith(d)))
 						Assert.DoesNotContain(Options(), o => Prompt(o) == used);
 				}
-				// An insult ends the talk at once; otherwise the last prompt used up the time and its answer says so.
+				// An insult ends the talk at once; otherwise the last prompt used up the time and its answer says so (flattery
+				// answers with its check's result only).
 				Assert.Equal(0, innkeeper.Get<int>(Facts.timeForPlayer));
-				if (!last.StartsWith("You are a disgrace"))
+				if (!last.StartsWith("You are a disgrace") && !last.StartsWith("I have heard great things"))
 					Assert.Contains(outOfTime, line => Said().EndsWith(line));
 
 				// The services prompt opens the inn's trade panel; its Leave goes back out.
