@@ -129,19 +129,17 @@ namespace Archmage.Tests
 		private static int worlds;
 
 		/// <summary>
-		/// Opens the title screen behind its licence check, leaving a game in play first as the game does
-		/// (ApplicationMaster.ReturnToTitleScreen). The title screen's Start is that check: the Steam stand-in never reports the
-		/// game owned, so it shows its dialog and clears the scene loaded on top. The title screen the tests use is loaded
-		/// while none is on top, as in a testing session, and then recorded as the scene on top, as LoadSceneOnTop records
-		/// it, so that the game's next scene load closes it.
+		/// Opens the title screen behind its licence check, closing a game in play first (EndGame). The title screen's Start
+		/// is that check: the Steam stand-in never reports the game owned, so it shows its dialog and clears the scene loaded
+		/// on top. The title screen the tests use is loaded while none is on top, as in a testing session, and then recorded
+		/// as the scene on top, as LoadSceneOnTop records it, so that the game's next scene load closes it.
 		/// </summary>
 		public static async Task<TitleScreen> OpenTitleScreen()
 		{
 			ApplicationMaster master = ApplicationMaster.Instance;
 			if (!SceneManager.GetSceneByName("AudioInstances").IsValid())
 				await SceneManager.LoadSceneAsync("AudioInstances", LoadSceneMode.Additive).ToAsync();
-			if (Game.Instance != null)
-				await master.ReturnToTitleScreen();
+			await CloseGame();
 			if (SceneManager.GetSceneByName(ApplicationMaster.SCENE_NAME_START).IsValid())
 				await SceneManager.UnloadSceneAsync(ApplicationMaster.SCENE_NAME_START).ToAsync();
 
@@ -153,14 +151,19 @@ namespace Archmage.Tests
 		}
 
 		/// <summary>
-		/// Leaves the game in play for the title screen, as the game's menu does (ApplicationMaster.ReturnToTitleScreen). The
-		/// side menu's callbacks into the old game, which the next game's first scene would clear, are cleared too.
+		/// Closes the game in play as the game's return to the title screen does (its gameplay scenes, its data), but keeps the
+		/// listeners of the scenes that stay loaded, which that return's Messenger.Clear drops. The side menu's callbacks into
+		/// the old game, which the next game's first scene would clear, are cleared too.
 		/// </summary>
-		public static void EndGame() => Run(async () =>
+		public static void EndGame() => Run(CloseGame);
+
+		private static async Task CloseGame()
 		{
-			if (Game.Instance != null) await ApplicationMaster.Instance.ReturnToTitleScreen();
+			ApplicationMaster master = ApplicationMaster.Instance;
+			await master.StartCoroutine(master.UnloadGameplayScenes()).ToAsync();
+			Game.ClearOldDataAndCaches();
 			Menu.Clear();
-		});
+		}
 
 		/// <summary>
 		/// Waits for the game's loading (StartGameFromInstance), started by a handler just before, to drop the player into the
@@ -216,6 +219,7 @@ namespace Archmage.Tests
 			{
 				PersistentDataPath = Path.Combine(Path.GetTempPath(), "archmage-tests-" + System.Environment.ProcessId);
 				Directory.CreateDirectory(PersistentDataPath);
+				Program.UseLocalServers();
 				EngineHost.Initialize(PersistentDataPath, FindResources());
 				EngineHost.SceneBuilder = Scenes.Build;
 				EngineHost.PrefabBuilder = Placeholders.Fill;
