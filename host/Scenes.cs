@@ -14,11 +14,11 @@ namespace Archmage.Host
 	internal static class Scenes
 	{
 		// Which of the game's components each scene holds, as the code finds them (boot chain: shared/gaps/boot-and-jobs.md).
-		// "Type" is an object of its own ("Type+Type" one with both); "Owner/Type" a child of the object holding Owner (found with GetComponentInChildren);
-		// "Owner.field/Type" such a child set into Owner's field (a GameObject, or a component found through it);
-		// A leading "~" leaves the object inactive (a window the game opens later).
-		// "Owner.field=value" (or "Owner.field.field=value") a value the scene sets (a number or true/false), or else the path of the prefab under
-		// src/Resources that the field refers to.
+		// "Type" is an object of its own ("Type+Type" one with both); "Owner/Type" a child of the object holding Owner
+		// (found with GetComponentInChildren); "Owner.field/Type" such a child set into Owner's field (a GameObject, or a
+		// component found through it); a leading "~" leaves the object inactive (a window the game opens later).
+		// "Owner.field=value" (or "Owner.field.field=value") is a value the scene sets (a number or true/false), or else the
+		// path of the prefab under src/Resources that the field refers to.
 		private static readonly Dictionary<string, string[]> Contents = new()
 		{
 			["Base"] = new[] { "Archmage.LoadingScreenManager", "Archmage.ErrorNotificationUI", "Archmage.WorldGenScreen", "Archmage.UI.WindowContainer",
