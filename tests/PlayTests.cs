@@ -1,6 +1,7 @@
 // Play after the title screen: new game, continue, saving during play and the settings, each from the handler the UI
 // calls (behind the licence check), with the game's own loading into scenes Main and Location.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -17,8 +18,23 @@ namespace Archmage.Tests
 {
 	public class PlayTests : IDisposable
 	{
-		// A game in play is left for the title screen after each test, as the game's menu does.
-		public void Dispose() => GameHarness.EndGame();
+		private readonly Dictionary<Events, Delegate> listeners = GameHarness.Do(() => new Dictionary<Events, Delegate>(MessengerInternal.eventTable));
+
+		// The game in play is closed after each test. The game's own return to the title screen (save and quit, a failed
+		// load) clears every listener, also those of the scenes that stay loaded: they are put back as they were.
+		public void Dispose()
+		{
+			GameHarness.EndGame();
+			GameHarness.Do(() =>
+			{
+				MessengerInternal.eventTable.Clear();
+				foreach ((Events e, Delegate d) in listeners)
+				{
+					if (Delegate.Combine(d.GetInvocationList().Where(l => l.Target is not Object o || o != null).ToArray()) is Delegate alive)
+						MessengerInternal.eventTable[e] = alive;
+				}
+			});
+		}
 
 		private static string Saves => ApplicationMaster.Instance.persistentSavePath;
 
