@@ -22,6 +22,7 @@ namespace Archmage.Host
 		private static readonly OpCode[] OneByte = new OpCode[256], TwoByte = new OpCode[256];
 		private static readonly Dictionary<Type, List<(string tag, Type type, bool parent)>> lookups = new();
 		private static readonly Dictionary<(Module, int), HashSet<Type>> fieldComponents = new();
+		private static readonly HashSet<(Module, int)> handedIn = new();
 
 		static Placeholders()
 		{
@@ -49,6 +50,7 @@ namespace Archmage.Host
 					else if (component.transform.parent?.GetComponentInParent(type, true) is Component above) TagOf(above.gameObject).tags.Add(tag);
 				}
 				FillFields(component, component.gameObject, depth, work);
+				AddFetched(component.GetType(), null, component.gameObject, depth, work);
 			}
 		}
 
@@ -59,12 +61,19 @@ namespace Archmage.Host
 			{
 				foreach (FieldInfo f in t.GetFields(Declared & ~BindingFlags.Static))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly || !f.IsPublic && !f.IsDefined(typeof(SerializeField)) || f.GetValue(target) != null) continue;
+					if (f.IsNotSerialized || f.IsInitOnly || !f.IsPublic && !f.IsDefined(typeof(SerializeField)) || f.GetValue(target) != null
+						|| handedIn.Contains((f.Module, f.MetadataToken))) continue;
+					if (target is Component c && Resources.IsLeftEmpty(c, f.Name)) continue;
 					Type type = f.FieldType;
+					// A reference to another of the component's own kind names a neighbour (a button's next button): left empty.
+					if (target is MonoBehaviour && type.IsInstanceOfType(target)) continue;
 					Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
 					object value;
 					if (typeof(Object).IsAssignableFrom(type))
+					{
 						value = f.GetCustomAttribute<GetByTag>() is GetByTag byTag ? Tagged(owner, byTag.tag, type, depth, work) : Blank(owner, f.Name, type, depth, work);
+						if (((value as Component)?.gameObject ?? value as GameObject) is GameObject prefab) AddFetched(target.GetType(), f, prefab, depth, work);
+					}
 					else if (element != null)
 					{
 						// A collection the code leaves unset is the scene's to fill: one blank reference or record in it.
@@ -74,10 +83,11 @@ namespace Archmage.Host
 						value = type.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list;
 					}
 					else value = type == typeof(string) ? "" : IsRecord(type) ? Record(type, owner, depth, work) : null;
-					// A GameObject that the code asks for a component (field.GetComponent<T>()) holds one.
+					// A GameObject that the code asks for a component (field.GetComponent<T>()) holds one; one of the owner's own
+					// kind (a neighbour, as a menu row's next row) is linked by the game, not made here.
 					if (value is GameObject go)
 						foreach (Type needed in fieldComponents.GetValueOrDefault((f.Module, f.MetadataToken)) ?? new())
-							Add(go, needed, depth, work);
+							if (!needed.IsInstanceOfType(target)) Add(go, needed, depth, work);
 					if (value != null) f.SetValue(target, value);
 				}
 			}
@@ -99,7 +109,17 @@ namespace Archmage.Host
 		{
 			type = Concrete(type);
 			if (type == null || type.GetConstructor(Declared & ~BindingFlags.Static, Type.EmptyTypes) == null) return null;
+			// A reference named as a prefab is a template outside every scene, as a prefab asset is: it receives no messages.
+			if (name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase) && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+			{
+				var template = (GameObject)typeof(GameObject).GetConstructors(Declared & ~BindingFlags.Static).First(c => c.GetParameters().Length == 3).Invoke(new object[] { name, null, false });
+				return type == typeof(GameObject) ? template : Add(template, type, depth, work);
+			}
 			if (type == typeof(GameObject)) return Child(owner, name);
+			// A Transform reference gets a RectTransform: the UI code asks its references for one, and it is a Transform either way.
+			if (type == typeof(Transform)) type = typeof(RectTransform);
+			// One of the game's components that the tree already holds is the one referred to, as a prefab links its parts.
+			if (typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly != Engine && owner.transform.root.GetComponentInChildren(type, true) is Component part) return part;
 			if (typeof(Component).IsAssignableFrom(type)) return Add(Child(owner, name), type, depth, work);
 			Object asset = typeof(UnityEngine.ScriptableObject).IsAssignableFrom(type) ? UnityEngine.ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
 			asset.name = name;
@@ -133,7 +153,8 @@ namespace Archmage.Host
 			return c;
 		}
 
-		// A UI element, as the scenes' and prefabs' objects are: its transform is a RectTransform.
+		// A UI element, as the scenes' and prefabs' objects are: its transform is a RectTransform. A child that the prefab
+		// names after the reference is the one it points to.
 		private static GameObject Child(GameObject owner, string name)
 		{
 			if (owner.transform.Find(name) is Transform named) return named.gameObject;
@@ -177,13 +198,19 @@ namespace Archmage.Host
 							needed.Add(getComponent.GetGenericArguments()[0]);
 						}
 
+						// A reference field set from a parameter (linkToMenuManager(mm) { menuManager = mm; }) is handed in by the
+						// code at run time: the scene leaves it empty.
+						if (previous is ParameterInfo && operand is (FieldInfo stored, true) && typeof(Object).IsAssignableFrom(stored.FieldType))
+							handedIn.Add((stored.Module, stored.MetadataToken));
 						previous = operand;
-						if (operand is FieldInfo) continue;
-						if (operand is string or ParameterInfo)
+						if (operand is FieldInfo or ValueTuple<FieldInfo, bool>) continue;
+						if (operand is string || operand is ParameterInfo { ParameterType: var parameterType } && parameterType == typeof(string))
 						{
 							strings.Add(operand);
 							continue;
 						}
+
+						if (operand is ParameterInfo) continue;
 
 						var called = operand as MethodBase;
 						List<(Type type, bool parent)> asked = called?.DeclaringType == typeof(ExtensionsCustomTag) && called.Name.StartsWith("Get")
@@ -204,19 +231,42 @@ namespace Archmage.Host
 			return found;
 		}
 
-		// The method's string constants, string parameters read, fields read and methods called, in order.
+		// The method's string constants, parameters read, fields read and set ((field, true)) and methods called, in order.
 		private static List<object> Operands(MethodBase m)
 		{
 			var operands = new List<object>();
-			byte[] il = m.GetMethodBody()?.GetILAsByteArray();
 			ParameterInfo[] parameters = m.GetParameters();
+			foreach ((OpCode op, int operand) in Instructions(m))
+			{
+				int arg = op == OpCodes.Ldarg_0 ? 0 : op == OpCodes.Ldarg_1 ? 1 : op == OpCodes.Ldarg_2 ? 2 : op == OpCodes.Ldarg_3 ? 3
+					: op == OpCodes.Ldarg_S || op == OpCodes.Ldarg ? operand : -1;
+				if (!m.IsStatic) arg--;
+				if (op == OpCodes.Ldstr) operands.Add(m.Module.ResolveString(operand));
+				else if (arg >= 0 && arg < parameters.Length) operands.Add(parameters[arg]);
+				else if (op.OperandType == OperandType.InlineMethod) operands.Add((object)Resolve(m, operand) ?? op);
+				else if (op == OpCodes.Ldfld) operands.Add(ResolveField(m, operand));
+				else if (op == OpCodes.Stfld && ResolveField(m, operand) is FieldInfo stored) operands.Add((stored, true));
+			}
+
+			return operands;
+		}
+
+		// The instructions of a method's body, with their operand: the token of a string, method or field, the index of a
+		// variable or argument.
+		private static IEnumerable<(OpCode op, int operand)> Instructions(MethodBase m)
+		{
+			byte[] il = m.GetMethodBody()?.GetILAsByteArray();
 			for (int i = 0; il != null && i < il.Length;)
 			{
 				OpCode op = il[i] == 0xFE ? TwoByte[il[i + 1]] : OneByte[il[i]];
 				i += op.Size;
-				int token = op.OperandType is OperandType.InlineString or OperandType.InlineMethod ? BitConverter.ToInt32(il, i) : 0;
-				int arg = op == OpCodes.Ldarg_0 ? 0 : op == OpCodes.Ldarg_1 ? 1 : op == OpCodes.Ldarg_2 ? 2 : op == OpCodes.Ldarg_3 ? 3
-					: op == OpCodes.Ldarg_S ? il[i] : op == OpCodes.Ldarg ? BitConverter.ToInt16(il, i) : -1;
+				int operand = op.OperandType switch
+				{
+					OperandType.InlineString or OperandType.InlineMethod or OperandType.InlineField => BitConverter.ToInt32(il, i),
+					OperandType.ShortInlineVar => il[i],
+					OperandType.InlineVar => BitConverter.ToInt16(il, i),
+					_ => 0,
+				};
 				i += op.OperandType switch
 				{
 					OperandType.InlineNone => 0,
@@ -226,14 +276,80 @@ namespace Archmage.Host
 					OperandType.InlineSwitch => 4 + 4 * BitConverter.ToInt32(il, i),
 					_ => 4,
 				};
-				if (!m.IsStatic) arg--;
-				if (op == OpCodes.Ldstr) operands.Add(m.Module.ResolveString(token));
-				else if (arg >= 0 && arg < parameters.Length && parameters[arg].ParameterType == typeof(string)) operands.Add(parameters[arg]);
-				else if (op.OperandType == OperandType.InlineMethod) operands.Add((object)Resolve(m, token) ?? op);
-				else if (op == OpCodes.Ldfld) operands.Add(ResolveField(m, BitConverter.ToInt32(il, i - 4)));
+				yield return (op, operand);
+			}
+		}
+
+		// The components that the type's code fetches (GetComponent, GetComponentInChildren) from the copy of a prefab
+		// field it instantiates (by field), or from its own object (by Self): the prefab or the object would hold them.
+		private static Dictionary<FieldInfo, List<Type>> ComponentLookups(Type type)
+		{
+			if (components.TryGetValue(type, out var found)) return found;
+			found = components[type] = new Dictionary<FieldInfo, List<Type>>(new FieldKey());
+			for (Type t = type; t != null && t.Assembly != Engine; t = t.BaseType)
+			foreach (MethodBase m in AllTypes(t).SelectMany(n => n.GetMethods(Declared)))
+			{
+				FieldInfo loaded = null, copied = null;
+				bool self = false;
+				Type fetchedHere = null;
+				foreach ((OpCode op, int token) in Instructions(m))
+				{
+					// What is fetched from the object itself counts when it is used at once (kept in a field or called on),
+					// not when it is only tested for being there.
+					if (fetchedHere != null && (op == OpCodes.Stfld || op.FlowControl == FlowControl.Call)) Found(Self, fetchedHere);
+					fetchedHere = null;
+					MethodInfo called = op.OperandType == OperandType.InlineMethod ? Resolve(m, token) as MethodInfo : null;
+					bool fetch = called?.DeclaringType?.Assembly == Engine && called.IsGenericMethod && called.Name is "GetComponent" or "GetComponentInChildren";
+					if (op == OpCodes.Ldfld && ResolveField(m, token) is FieldInfo field)
+					{
+						// In a lambda or coroutine, the component is a field of the generated class.
+						self = field.FieldType == t;
+						if (field.DeclaringType.IsAssignableFrom(type) && field.FieldType != typeof(Transform)
+							&& (field.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(field.FieldType))) loaded ??= field;
+						continue;
+					}
+
+					if (fetch && typeof(Component).IsAssignableFrom(called.GetGenericArguments()[0]))
+					{
+						// From itself, only the engine's own parts (a button, an image, a text): the game's are the scene's to place.
+						if (self && called.GetGenericArguments()[0].Assembly == Engine) fetchedHere = called.GetGenericArguments()[0];
+						else if (copied != null) Found(copied, called.GetGenericArguments()[0]);
+					}
+
+					if (op.FlowControl == FlowControl.Call)
+					{
+						copied = called?.DeclaringType?.Assembly == Engine && called.Name == "Instantiate" ? loaded : null;
+						loaded = null;
+					}
+					self = op == OpCodes.Ldarg_0 && !m.IsStatic && m.DeclaringType == t || self && (called?.Name == "get_gameObject" || op == OpCodes.Ldc_I4_0 || op == OpCodes.Ldc_I4_1);
+				}
 			}
 
-			return operands;
+			return found;
+
+			void Found(FieldInfo key, Type fetched)
+			{
+				if (!found.TryGetValue(key, out var list)) found[key] = list = new List<Type>();
+				list.Add(fetched);
+			}
+		}
+
+		// The key of the components a type fetches from its own object.
+		private static readonly FieldInfo Self = typeof(Placeholders).GetField(nameof(components), Declared);
+		private static readonly Dictionary<Type, Dictionary<FieldInfo, List<Type>>> components = new();
+
+		private sealed class FieldKey : IEqualityComparer<FieldInfo>
+		{
+			public bool Equals(FieldInfo a, FieldInfo b) => a?.Module == b?.Module && a?.MetadataToken == b?.MetadataToken;
+			public int GetHashCode(FieldInfo f) => f.MetadataToken;
+		}
+
+		// Adds to the object what the code of the owner type fetches from it: from its own object (field null), or from
+		// the copies of the prefab that the field holds.
+		private static void AddFetched(Type owner, FieldInfo field, GameObject go, int depth, Queue<(MonoBehaviour, int)> work)
+		{
+			foreach (Type fetched in ComponentLookups(owner).GetValueOrDefault(field ?? Self, new List<Type>()))
+				if (go.GetComponentInChildren(fetched, true) == null && Concrete(fetched) is Type concrete) Add(go, concrete, depth, work);
 		}
 
 		private static IEnumerable<Type> AllTypes(Type t) => t.GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public).SelectMany(AllTypes).Prepend(t);
