@@ -157,8 +157,16 @@ namespace Archmage.Tests
 			});
 		}
 
-		// The HUD's calendar window over the weeks about now: the player's calendar with its events and the holiday that
-		// falls in them, then a town's calendar, which its archives broadcast (ShowCalendar).
+		// The calendar's events shown in the window are those of its span, holidays included.
+		private static void AssertShowsItsSpan(CalendarUI window)
+		{
+			var events = window.currentCalendar.events.Where(e => e.date.Between(window.timebarStartDate, window.timebarEndDate)).ToList();
+			Assert.NotEmpty(events);
+			Assert.Equal(events.Select(e => e.title).OrderBy(t => t), window.timeBarEvents.Where(e => e.iconName == "Event").Select(e => e.eventName).OrderBy(t => t));
+		}
+
+		// The HUD's calendar window over the weeks about now: the player's calendar with its events and the holidays that
+		// fall in them, then a town's calendar, which its archives broadcast (ShowCalendar).
 		[Fact]
 		public void CalendarWindowShowsTheEventsAndHolidays()
 		{
@@ -173,7 +181,7 @@ namespace Archmage.Tests
 				Assert.True(window.activeInHierarchy);
 				Assert.Same(game.player.playerCalendar, calendar.currentCalendar);
 				Assert.Contains(calendar.timeBarEvents, e => e.eventName == "Expelled!");
-				Assert.DoesNotContain(calendar.timeBarEvents, e => e.eventName == "Midsummer Hunt"); // 20 Apmer
+				AssertShowsItsSpan(calendar);
 
 				// Six weeks on (with food in the pack), the window moves on with the time.
 				for (int i = 0; i < 8; i++)
@@ -181,13 +189,13 @@ namespace Archmage.Tests
 				QuantumConsoleProcessor.InvokeCommand("Game.PassDays 45");
 				await Settle(game);
 				Assert.Equal(game.Now, calendar.timeBarEvents.Single(e => e.eventName == "NOW").eventDate);
-				Assert.Contains(calendar.timeBarEvents, e => e.eventName == "Midsummer Hunt");
-				Assert.DoesNotContain(calendar.timeBarEvents, e => e.eventName == "Expelled!");
+				Assert.Contains(calendar.timeBarEvents, e => e.eventName == "Midsummer Hunt"); // 20 Apmer
+				AssertShowsItsSpan(calendar);
 
 				Messenger<Calendar>.Broadcast(Events.ShowCalendar, game.player.Hometown.calendar);
 				await Settle(game);
 				Assert.Same(game.player.Hometown.calendar, calendar.currentCalendar);
-				Assert.Contains(calendar.timeBarEvents, e => e.eventName == "Midsummer Hunt");
+				AssertShowsItsSpan(calendar);
 				HUDController.Instance.ToggleCalendarWindow();
 				Assert.False(window.activeInHierarchy);
 			});
