@@ -17,9 +17,6 @@ namespace Archmage.Tests
 		private static async Task Settle(Game game)
 		{
 			await GameHarness.Until(() => !game.traveling && LoadingScreenManager.Instance.LoadingProgress >= 1);
-			// An autosave (entering a town) begins after its queue's first delay.
-			await Task.Delay(100);
-			await GameHarness.Until(() => !ApplicationMaster.isSaving);
 			await GameHarness.Frames(2);
 		}
 
@@ -88,7 +85,10 @@ namespace Archmage.Tests
 			{
 				Town town = game.player.Hometown;
 				if (!game.Now.IsSunUp()) await Choose(game, "Wait Until Open");
+				bool saved = false;
+				GameSaveSystems.GameSaver.OnAfterSaving += () => saved = true;
 				await Choose(game, town.walled ? "Enter Town Gate" : "Enter Town");
+				await GameHarness.Until(() => saved); // entering a town autosaves
 				Assert.Same(town, game.player.currentLocation);
 				Assert.Equal(SceneSetup.InsideTown, game.sceneSetup);
 				Assert.IsType<SceneTown>(HUDController.Instance.currentScene);
@@ -157,8 +157,16 @@ namespace Archmage.Tests
 			});
 		}
 
-		// The HUD's calendar window (about four months around now, as the scene sets it): the player's calendar with its
-		// events and the holidays that fall in it, then a town's calendar, which its archives broadcast (ShowCalendar).
+		// The calendar's events shown in the window are those of its span, holidays included.
+		private static void AssertShowsItsSpan(CalendarUI window)
+		{
+			var events = window.currentCalendar.events.Where(e => e.date.Between(window.timebarStartDate, window.timebarEndDate)).ToList();
+			Assert.NotEmpty(events);
+			Assert.Equal(events.Select(e => e.title).OrderBy(t => t), window.timeBarEvents.Where(e => e.iconName == "Event").Select(e => e.eventName).OrderBy(t => t));
+		}
+
+		// The HUD's calendar window over the weeks about now: the player's calendar with its events and the holidays that
+		// fall in them, then a town's calendar, which its archives broadcast (ShowCalendar).
 		[Fact]
 		public void CalendarWindowShowsTheEventsAndHolidays()
 		{
@@ -167,27 +175,27 @@ namespace Archmage.Tests
 			{
 				GameObject window = HUDController.Instance.CalendarParentGo;
 				var calendar = window.GetComponent<CalendarUI>();
-				if (window.activeSelf) HUDController.Instance.ToggleCalendarWindow();
 				Assert.False(window.activeInHierarchy);
 				HUDController.Instance.ToggleCalendarWindow();
 				await Settle(game);
 				Assert.True(window.activeInHierarchy);
 				Assert.Same(game.player.playerCalendar, calendar.currentCalendar);
-				Assert.Contains(calendar.timeBarEvents, e => e.eventName == "NOW");
 				Assert.Contains(calendar.timeBarEvents, e => e.eventName == "Expelled!");
-				Assert.Contains(calendar.timeBarEvents, e => e.eventName == "Midsummer Hunt"); // 20 Apmer
-				Assert.DoesNotContain(calendar.timeBarEvents, e => e.eventName == "Freedom Fete"); // 1 Julal
+				AssertShowsItsSpan(calendar);
 
-				// Passing time moves the window on with it.
-				QuantumConsoleProcessor.InvokeCommand("Game.PassDays 20");
+				// Six weeks on (with food in the pack), the window moves on with the time.
+				for (int i = 0; i < 8; i++)
+					game.player.inventory.Add(new TrailRations(), true);
+				QuantumConsoleProcessor.InvokeCommand("Game.PassDays 45");
 				await Settle(game);
 				Assert.Equal(game.Now, calendar.timeBarEvents.Single(e => e.eventName == "NOW").eventDate);
+				Assert.Contains(calendar.timeBarEvents, e => e.eventName == "Midsummer Hunt"); // 20 Apmer
+				AssertShowsItsSpan(calendar);
 
 				Messenger<Calendar>.Broadcast(Events.ShowCalendar, game.player.Hometown.calendar);
 				await Settle(game);
 				Assert.Same(game.player.Hometown.calendar, calendar.currentCalendar);
-				Assert.Contains(calendar.timeBarEvents, e => e.eventName == "Midsummer Hunt");
-				Assert.DoesNotContain(calendar.timeBarEvents, e => e.eventName == "Expelled!");
+				AssertShowsItsSpan(calendar);
 				HUDController.Instance.ToggleCalendarWindow();
 				Assert.False(window.activeInHierarchy);
 			});
