@@ -111,11 +111,23 @@ namespace Archmage.Tests
 		}
 
 		/// <summary> The trade window's entry showing the name, clicked as the player clicks it. </summary>
-		private static bool Choose(string name)
+		private static async Task<bool> Choose(string name)
 		{
 			var option = Object.FindObjectsOfType<NPCMenuOption>().FirstOrDefault(o => o.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == name));
+			bool found = option != null;
 			option?.gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Main Button", true).onClick.Invoke();
-			return option != null;
+			// The window rebuilds its list; the old entries go at the end of the frame.
+			await GameHarness.Frames(1);
+			return found;
+		}
+
+		/// <summary> The conversation window's texts on screen. </summary>
+		private static string Said() => string.Join("|", WindowConversation.instance.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
+
+		private static async Task Press(string tag)
+		{
+			HUDController.Instance.GetWindowTrade().gameObject.GetChildByCustomTag<UnityEngine.UI.Button>(tag, true).onClick.Invoke();
+			await GameHarness.Frames(1);
 		}
 
 		[Fact]
@@ -131,22 +143,22 @@ namespace Archmage.Tests
 				var stock = smith.inventory.GetItemAggregatesOfType(typeof(Weapon)).Select(a => a.item.GetName()).ToList();
 				player.inventory.AddGold(1000, false);
 				int gold = player.inventory.Gold;
-				bool listed = Choose(stock[0]) && Choose(stock[1]);
+				bool listed = await Choose(stock[0]) && await Choose(stock[1]);
 				int paid = gold - player.inventory.Gold;
 				var bought = player.inventory.GetItemAggregatesOfType(typeof(Weapon)).Select(a => a.item.GetName()).ToList();
 
 				// Selling: the window's Sell button lists the player's weapons.
-				HUDController.Instance.GetWindowTrade().gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Sell Button", true).onClick.Invoke();
+				await Press("Sell Button");
 				gold = player.inventory.Gold;
-				Choose(stock[0]);
+				await Choose(stock[0]);
 				int earned = player.inventory.Gold - gold;
 
 				// Too little gold: nothing changes hands.
-				HUDController.Instance.GetWindowTrade().gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Buy Button", true).onClick.Invoke();
+				await Press("Buy Button");
 				player.inventory.SetGold(0);
 				int weapons = player.inventory.GetQuantity(typeof(Weapon));
-				Choose(stock[2]);
-				return (listed, paid, bought, earned, weapons, after: player.inventory.GetQuantity(typeof(Weapon)), stock);
+				await Choose(stock[2]);
+				return (listed, paid, bought, earned, weapons, after: player.inventory.GetQuantity(typeof(Weapon)), stock, said: Said());
 			});
 			Assert.Empty(Errors());
 			Assert.True(r.listed);
@@ -155,6 +167,7 @@ namespace Archmage.Tests
 			Assert.Contains(r.stock[1], r.bought);
 			Assert.True(r.earned > 0);
 			Assert.Equal(r.weapons, r.after);
+			Assert.Contains("You don't have enough gold.", r.said);
 		}
 
 		[Fact]
@@ -177,10 +190,10 @@ namespace Archmage.Tests
 				await trader.ShowGenericSellableMenu();
 				var mule = trader.Owner.GetCreatures().First(c => c.raceTemplateId == "StandardMountSpecies");
 				player.inventory.SetGold(0);
-				Choose(mule.name);
+				await Choose(mule.name);
 				int withoutGold = player.GetCreatures().Count();
 				player.inventory.AddGold(mule.GetGoldValue() * 2, false);
-				Choose(mule.name);
+				await Choose(mule.name);
 				await GameHarness.Frames(2);
 				var prompt = Object.FindObjectsOfType<WindowConfirmDialog>().First();
 				prompt.gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonConfirm", true).onClick.Invoke();
