@@ -271,6 +271,53 @@ namespace Archmage.Tests
 		}
 
 		[Fact]
+		public void ASkillBookAndARecipeBookReadFromTheReadingListTeachTheirSkillAndRecipe()
+		{
+			var player = Play().player;
+			var r = GameHarness.Run(async () =>
+			{
+				var skillBook = new BookSkill();
+				var recipeBook = new BookRecipe();
+				player.inventory.Add(skillBook);
+				player.inventory.Add(recipeBook);
+				float skill = player.GetRawStatValue(skillBook.skill);
+
+				// The reading panel's Add Book button opens the HUD's item picker; a book is picked and accepted.
+				var go = new UnityEngine.GameObject("CurrentlyReadingUI");
+				go.SetActive(false);
+				var panel = go.AddComponent<CurrentlyReadingUI>();
+				Archmage.Host.Placeholders.Fill(go);
+				// The row the panel's scene gives it carries its tooltip.
+				panel.readingRowPrefab.gameObject.AddComponent<HoverToolTip>();
+				go.SetActive(true);
+				foreach (var book in new Book[] { skillBook, recipeBook })
+				{
+					go.GetChildByCustomTag<UnityEngine.UI.Button>("Add Book Button", true).onClick.Invoke();
+					var picker = Object.FindObjectOfType<FilteredItemPicker>();
+					picker.GetComponentsInChildren<FilteredItemUI>().First(s => s.item?.item == book).OnPointerClick(new PointerEventData(EventSystem.current));
+					GameHarness.Call(picker, "HandleAccept");
+					await GameHarness.Frames(1);
+				}
+				var reading = Game.Instance.passiveReadingList.booksBeingRead.ToList();
+				// Reading goes on as time passes, until both are studied through; the player eats on the way.
+				for (int day = 0; day < 400 && !(skillBook.read && recipeBook.read); day++)
+				{
+					player.inventory.Add(new CommonRations());
+					Game.Instance.PassDays(1);
+				}
+				Object.Destroy(go);
+				return (reading, skillBook.read, recipeBook.read, gained: player.GetRawStatValue(skillBook.skill) - skill,
+					skillBook.effect, learned: player.knownRecipes.Any(k => k.name == recipeBook.recipe.name));
+			}, 300);
+			Assert.Empty(Errors());
+			Assert.Contains(r.reading, b => b is BookSkill);
+			Assert.Contains(r.reading, b => b is BookRecipe);
+			Assert.True(r.Item2 && r.Item3);
+			Assert.True(r.gained >= r.effect);
+			Assert.True(r.learned);
+		}
+
+		[Fact]
 		public void SkillCheckThroughTheEventCardGivesExperienceAndLevelsUp()
 		{
 			var player = Play().player;
