@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Threading.Tasks;
 using Archmage.BuffSystem;
-using Archmage.Host;
+using QFSW.QC;
 using Defiance;
 using UnityEngine;
 using Xunit;
@@ -11,52 +11,209 @@ namespace Archmage.Tests
 	/// <summary> In play on the map and in towns: travel, passing time, weather, town life, the calendar. </summary>
 	public class MapAndTownTests : System.IDisposable
 	{
-		public void Dispose() => GameHarness.Do(Game.ClearOldDataAndCaches);
+		// The game in play closes (its scenes unload) as on the way back to the title screen, so it reacts to no later test.
+		public void Dispose() => GameHarness.Run(async () => await GameHarness.OpenTitleScreen());
 
-		private static async Task<Game> StartSmallGame(string seed)
+		private static async Task Settle(Game game)
 		{
-			ApplicationMaster.Instance.WorldGenScreen.isSkipping = true;
-			var settings = new WorldGeneratorSettings { worldName = "Autosave", isGeneratingHistory = false };
-			settings.Seed = seed;
-			settings.hexMapGeneratorSettings.SetWidthHeightDirectly(new Range(20, 20), new Range(20, 20));
-			Game game = await settings.GenerateWorld(false);
-			System.Random random = utility.NewRandom("start");
-			utility.SetRandom(random);
-			Game.InitializeGlobalRNGs(random);
-			game.FinalNewGameSetup(false);
-			lock (GameHarness.Errors) GameHarness.Errors.Clear();
-			return game;
+			await GameHarness.Until(() => !game.traveling && LoadingScreenManager.Instance.LoadingProgress >= 1);
+			// An autosave (entering a town) begins after its queue's first delay.
+			await Task.Delay(100);
+			await GameHarness.Until(() => !ApplicationMaster.isSaving);
+			await GameHarness.Frames(2);
 		}
 
-		// The jobs' days off are days of the week (1..7, WorldDate.DayOfWeek): the town's menu names the day its
-		// buildings close, a worker has that day off, and on a workday's hours a worker is at the workplace.
+		private static string NoticeShown() => GameHarness.Get<TMPro.TextMeshProUGUI>(Object.FindObjectOfType<WindowNotificationPanel>(), "notificationText").text;
+
+		// The hex map's click handler: a neighbouring hex (the time its path takes passes), a water hex refused with its
+		// notice, another town reached hex by hex.
 		[Fact]
-		public void TownMenuNamesTheDayOffAndWorkersAreAtWorkByTheHour()
+		public void TravelByTheHexMap()
 		{
-			GameHarness.EnsureStartupData();
+			Game game = GameHarness.StartNewGame();
 			GameHarness.Run(async () =>
 			{
-				Game game = await StartSmallGame("1234");
+				Player p = game.player;
+				Location start = p.currentLocation.GetTopLevelLocation();
+				Location next = start.GetNeighbors().First(l => !l.IsWaterTile && l.GetTownAtLocation() == null);
+				var before = new WorldDate(game.Now);
+				ulong minutes = game.GetTravelMinutesForCharacter(start, next, p);
+				game.GUIMoveToLocation(next);
+				await Settle(game);
+				Assert.Same(next, p.currentLocation);
+				Assert.Equal(SceneSetup.HexMap, game.sceneSetup);
+				Assert.IsType<SceneHexMap>(HUDController.Instance.currentScene);
+				Assert.Equal(before.pureMinutes + minutes, game.Now.pureMinutes);
+
+				// Walk to the shore of the nearest water, then try to step into it.
+				Location water = game.world.waterTiles.OrderBy(w => w.DistanceTo(p.currentLocation)).First();
+				for (int i = 0; i < 30 && !p.currentLocation.GetNeighbors().Contains(water); i++)
+				{
+					game.GUIMoveToLocation(water);
+					await Settle(game);
+				}
+				Location shore = p.currentLocation;
+				game.GUIMoveToLocation(water);
+				await Settle(game);
+				Assert.Same(shore, p.currentLocation);
+				Assert.Equal("You cannot go to that location right now.", NoticeShown());
+
+				Town other = game.world.towns.Where(t => t != p.Hometown).OrderBy(t => t.DistanceTo(p.currentLocation)).First();
+				for (int i = 0; i < 40 && !p.currentLocation.IsSameHex(other); i++)
+				{
+					game.GUIMoveToLocation(other);
+					await Settle(game);
+				}
+				Assert.True(p.currentLocation.IsSameHex(other));
+				HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration); // a click on the hex the player is on
+				await Settle(game);
+				Assert.Contains(Menu.menuItems.OfType<MenuOption>(), o => o.title is "Enter Town" or "Enter Town Gate");
+			});
+		}
+
+		private static async Task Choose(Game game, string title)
+		{
+			MenuOption option = Menu.menuItems.OfType<MenuOption>().First(o => o.title == title);
+			option.method(option.payload);
+			await Settle(game);
+		}
+
+		// A town from the hex's menu ("Enter Town Gate"), the town's menu of buildings (their hours and closing day),
+		// a building and its people at work.
+		[Fact]
+		public void EnterATownAndABuildingFromTheirMenus()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
 				Town town = game.player.Hometown;
-				var sol = new WorldDate(game.Now);
-				while (sol.DayOfWeek != 1) sol.AddDays(1);
-				game.world.now.pureMinutes = new WorldDate(sol).SetToBeginningOfDay().AddHours(10).pureMinutes;
+				if (!game.Now.IsSunUp()) await Choose(game, "Wait Until Open");
+				await Choose(game, town.walled ? "Enter Town Gate" : "Enter Town");
+				Assert.Same(town, game.player.currentLocation);
+				Assert.Equal(SceneSetup.InsideTown, game.sceneSetup);
+				Assert.IsType<SceneTown>(HUDController.Instance.currentScene);
+				var buildings = Menu.menuItems.OfType<MenuOption>().Where(o => o.payload is Building).ToList();
+				Assert.Equal(town.Buildings.Count(b => b.canVisit && !(b is Home)), buildings.Count);
+				Assert.Contains(buildings, o => o.tooltip.Contains("Closed: Sol"));
 
-				town.ShowStartMenu();
-				var entries = Menu.menuItems.OfType<MenuOption>().Where(o => o.payload is Building).ToList();
-				Assert.NotEmpty(entries);
-				Assert.Contains(entries, o => o.tooltip.Contains("Closed: Sol"));
+				MenuOption open = buildings.First(o => o.active && ((Building)o.payload).GetWorkersActive().Any());
+				var building = (Building)open.payload;
+				await Choose(game, open.title);
+				Assert.Same(building, game.player.currentLocation);
+				Assert.Equal(SceneSetup.InsideBuilding, game.sceneSetup);
+				Assert.Contains(building.GetAllPeopleHere(), c => c.Job?.workplace == building);
+				Assert.NotNull(game.CurrentNPC);
+			});
+		}
 
-				var workers = town.Buildings.SelectMany(b => b.jobs).Where(j => j.Character != null).ToList();
+		private sealed class DueAt : Schedulable
+		{
+			private readonly WorldDate due;
+			public WorldDate ranAt;
+			public DueAt(WorldDate due) => this.due = due;
+			public bool IsReady() => Game.Instance.Now.pureMinutes >= due.pureMinutes;
+			public void OnProcessed() => ranAt = new WorldDate(Game.Instance.Now);
+		}
+
+		// The HUD's pass-time panel and the console lines: the date moves on, a scheduled event runs once at its hour,
+		// hunger brings its buff, and the weather changes: storms form and drift, the front moves the temperature.
+		[Fact]
+		public void PassTimeFromThePanelAndTheConsole()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				Player p = game.player;
+				var start = new WorldDate(game.Now);
+				var due = new DueAt(new WorldDate(start).AddMinutes(150));
+				game.ScheduleEvent(due);
+				var panel = Object.FindObjectOfType<PassTimeHelper>(true);
+				panel.PassTime(5);
+				Assert.Equal(start.pureMinutes + 300, game.Now.pureMinutes);
+				Assert.Equal(new WorldDate(start).AddMinutes(180).pureMinutes, due.ranAt.pureMinutes);
+				panel.WaitTillMorning();
+				Assert.Equal(9f, game.Now.Hour);
+				Assert.True(game.Now > start);
+
+				var before = new WorldDate(game.Now);
+				QuantumConsoleProcessor.InvokeCommand("Game.PassDays 3");
+				Assert.Equal(before.pureMinutes + 3 * (ulong)WorldDate.minutesPerDay, game.Now.pureMinutes);
+				QuantumConsoleProcessor.InvokeCommand("PassWeek");
+				Assert.Equal(before.pureMinutes + 10 * (ulong)WorldDate.minutesPerDay, game.Now.pureMinutes);
+				Assert.NotEmpty(game.world.storms);
+				Storm storm = game.world.storms[0];
+				Vector3 at = storm.worldPosition;
+
+				// A month on the road with rations in the pack: the player eats them when hungry, and lives.
+				for (int i = 0; i < 8; i++)
+					p.inventory.Add(new TrailRations(), true);
+				int rations = p.inventory.GetAllItemsSelf().Count(i => i is TrailRations);
+				QuantumConsoleProcessor.InvokeCommand("PassMonth");
+				Assert.Equal(before.pureMinutes + 40 * (ulong)WorldDate.minutesPerDay, game.Now.pureMinutes);
+				Assert.True(p.inventory.GetAllItemsSelf().Count(i => i is TrailRations) < rations);
+				Assert.True(p.Hunger > 0 && p.HP > 0);
+				Assert.True(!game.world.storms.Contains(storm) || storm.worldPosition != at);
+				await Settle(game);
+			});
+		}
+
+		// The HUD's calendar window (about four months around now, as the scene sets it): the player's calendar with its
+		// events and the holidays that fall in it, then a town's calendar, which its archives broadcast (ShowCalendar).
+		[Fact]
+		public void CalendarWindowShowsTheEventsAndHolidays()
+		{
+			Game game = GameHarness.StartNewGame(); // 1 Maring
+			GameHarness.Run(async () =>
+			{
+				GameObject window = HUDController.Instance.CalendarParentGo;
+				var calendar = window.GetComponent<CalendarUI>();
+				if (window.activeSelf) HUDController.Instance.ToggleCalendarWindow();
+				Assert.False(window.activeInHierarchy);
+				HUDController.Instance.ToggleCalendarWindow();
+				await Settle(game);
+				Assert.True(window.activeInHierarchy);
+				Assert.Same(game.player.playerCalendar, calendar.currentCalendar);
+				Assert.Contains(calendar.timeBarEvents, e => e.eventName == "NOW");
+				Assert.Contains(calendar.timeBarEvents, e => e.eventName == "Expelled!");
+				Assert.Contains(calendar.timeBarEvents, e => e.eventName == "Midsummer Hunt"); // 20 Apmer
+				Assert.DoesNotContain(calendar.timeBarEvents, e => e.eventName == "Freedom Fete"); // 1 Julal
+
+				// Passing time moves the window on with it.
+				QuantumConsoleProcessor.InvokeCommand("Game.PassDays 20");
+				await Settle(game);
+				Assert.Equal(game.Now, calendar.timeBarEvents.Single(e => e.eventName == "NOW").eventDate);
+
+				Messenger<Calendar>.Broadcast(Events.ShowCalendar, game.player.Hometown.calendar);
+				await Settle(game);
+				Assert.Same(game.player.Hometown.calendar, calendar.currentCalendar);
+				Assert.Contains(calendar.timeBarEvents, e => e.eventName == "Midsummer Hunt");
+				Assert.DoesNotContain(calendar.timeBarEvents, e => e.eventName == "Expelled!");
+				HUDController.Instance.ToggleCalendarWindow();
+				Assert.False(window.activeInHierarchy);
+			});
+		}
+
+		// The jobs' days off are days of the week (1..7, WorldDate.DayOfWeek): the shipped jobs rest on Sol (1). On a
+		// workday's working hours a worker is at the workplace, at night elsewhere.
+		[Fact]
+		public void WorkersHaveTheirDayOffAndAreAtWorkByTheHour()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				var workers = game.player.Hometown.Buildings.SelectMany(b => b.jobs).Where(j => j.Character != null).ToList();
 				Assert.NotEmpty(workers);
-				Assert.All(workers, j => Assert.False(j.IsWorkday(game.Now)));
-				Assert.All(workers, j => Assert.True(j.IsWorkday(new WorldDate(game.Now).AddDays(1))));
+				var mar = new WorldDate(game.Now).SetToBeginningOfDay();
+				do mar.AddDays(1); while (mar.DayOfWeek != 2);
+				Assert.All(workers, j => Assert.False(j.IsWorkday(new WorldDate(mar).AddDays(-1))));
+				Assert.All(workers, j => Assert.True(j.IsWorkday(mar)));
 
-				game.world.now.AddDays(1);
-				var open = workers.First(j => j.workplace.IsOpen());
+				game.PassMinutes(new WorldDate(mar).AddHours(10).pureMinutes - game.Now.pureMinutes);
+				Job open = workers.First(j => j.workplace.IsOpen());
 				Assert.Same(open.workplace, open.Character.currentLocation);
-				game.world.now.AddHours(16);
+				game.PassHours(14);
 				Assert.NotSame(open.workplace, open.Character.currentLocation);
+				await Settle(game);
 			});
 		}
 
@@ -64,10 +221,9 @@ namespace Archmage.Tests
 		[Fact]
 		public void StormsFormAndDriftAndFrontsChange()
 		{
-			GameHarness.EnsureStartupData();
+			Game game = GameHarness.StartNewGame();
 			GameHarness.Run(async () =>
 			{
-				Game game = await StartSmallGame("1234");
 				World w = game.world;
 				Assert.Empty(w.storms);
 				for (int i = 0; i < 5 && w.storms.Count == 0; i++)
@@ -90,10 +246,9 @@ namespace Archmage.Tests
 		[Fact]
 		public void HungerBringsTheHungryAndStarvingBuffs()
 		{
-			GameHarness.EnsureStartupData();
+			Game game = GameHarness.StartNewGame();
 			GameHarness.Run(async () =>
 			{
-				Game game = await StartSmallGame("1234");
 				Player p = game.player;
 				ApplicationMaster.Instance.Settings.doAutoEat = false;
 				p.Hunger = Constants.HungryThreshold + 5;
@@ -116,29 +271,6 @@ namespace Archmage.Tests
 				game.PassHours(2);
 				Assert.False(p.IsBuffActive(BuffType.Hungry));
 				Assert.False(p.IsBuffActive(BuffType.Starving));
-			});
-		}
-
-		// The calendar window shows the player's calendar: its events and holidays in range, and today.
-		[Fact]
-		public void CalendarWindowShowsTheEventsAndHolidays()
-		{
-			GameHarness.EnsureStartupData();
-			GameHarness.Run(async () =>
-			{
-				Game game = await StartSmallGame("1234");
-				var go = new GameObject("Calendar");
-				var ui = go.AddComponent<CalendarUI>();
-				Placeholders.Fill(go);
-				ui.timeBarLength = 60;
-				try
-				{
-					ui.SetCalendar(game.player.playerCalendar);
-					Assert.Contains(ui.timeBarEvents, e => e.eventName == "NOW");
-					Assert.Contains(ui.timeBarEvents, e => e.eventName == "Expelled!");
-				}
-				finally { Object.DestroyImmediate(go); }
-				Assert.True(GameHarness.Errors.Count == 0, string.Join("\n", GameHarness.Errors));
 			});
 		}
 	}
