@@ -173,7 +173,9 @@ namespace Archmage.Tests
 		[Fact]
 		public void AMountBoughtAtTheAnimalTraderIsMountedThroughThePrompt()
 		{
-			var game = Play();
+			// A game of its own: the mule has no saddlebags (no inventory-slot buff ships), which the player's inventory
+			// then trips over, so the other jobs keep a game without it.
+			var game = GameHarness.StartNewGame();
 			var r = GameHarness.Run(async () =>
 			{
 				var player = game.player;
