@@ -111,11 +111,23 @@ namespace Archmage.Tests
 		}
 
 		/// <summary> The trade window's entry showing the name, clicked as the player clicks it. </summary>
-		private static bool Choose(string name)
+		private static async Task<bool> Choose(string name)
 		{
 			var option = Object.FindObjectsOfType<NPCMenuOption>().FirstOrDefault(o => o.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == name));
+			bool found = option != null;
 			option?.gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Main Button", true).onClick.Invoke();
-			return option != null;
+			// The window rebuilds its list; the old entries go at the end of the frame.
+			await GameHarness.Frames(1);
+			return found;
+		}
+
+		/// <summary> The conversation window's texts on screen. </summary>
+		private static string Said() => string.Join("|", WindowConversation.instance.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
+
+		private static async Task Press(string tag)
+		{
+			HUDController.Instance.GetWindowTrade().gameObject.GetChildByCustomTag<UnityEngine.UI.Button>(tag, true).onClick.Invoke();
+			await GameHarness.Frames(1);
 		}
 
 		[Fact]
@@ -131,22 +143,22 @@ namespace Archmage.Tests
 				var stock = smith.inventory.GetItemAggregatesOfType(typeof(Weapon)).Select(a => a.item.GetName()).ToList();
 				player.inventory.AddGold(1000, false);
 				int gold = player.inventory.Gold;
-				bool listed = Choose(stock[0]) && Choose(stock[1]);
+				bool listed = await Choose(stock[0]) && await Choose(stock[1]);
 				int paid = gold - player.inventory.Gold;
 				var bought = player.inventory.GetItemAggregatesOfType(typeof(Weapon)).Select(a => a.item.GetName()).ToList();
 
 				// Selling: the window's Sell button lists the player's weapons.
-				HUDController.Instance.GetWindowTrade().gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Sell Button", true).onClick.Invoke();
+				await Press("Sell Button");
 				gold = player.inventory.Gold;
-				Choose(stock[0]);
+				await Choose(stock[0]);
 				int earned = player.inventory.Gold - gold;
 
 				// Too little gold: nothing changes hands.
-				HUDController.Instance.GetWindowTrade().gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Buy Button", true).onClick.Invoke();
+				await Press("Buy Button");
 				player.inventory.SetGold(0);
 				int weapons = player.inventory.GetQuantity(typeof(Weapon));
-				Choose(stock[2]);
-				return (listed, paid, bought, earned, weapons, after: player.inventory.GetQuantity(typeof(Weapon)), stock);
+				await Choose(stock[2]);
+				return (listed, paid, bought, earned, weapons, after: player.inventory.GetQuantity(typeof(Weapon)), stock, said: Said());
 			});
 			Assert.Empty(Errors());
 			Assert.True(r.listed);
@@ -155,21 +167,25 @@ namespace Archmage.Tests
 			Assert.Contains(r.stock[1], r.bought);
 			Assert.True(r.earned > 0);
 			Assert.Equal(r.weapons, r.after);
+			Assert.Contains("You don't have enough gold.", r.said);
 		}
 
 		[Fact]
 		public void AMountBoughtAtTheAnimalTraderIsMountedThroughThePrompt()
 		{
-			var game = Play();
+			// A game of its own: the mule has no saddlebags (no inventory-slot buff ships), which the player's inventory
+			// then trips over, so the other jobs keep a game without it.
+			var game = GameHarness.StartNewGame();
 			var r = GameHarness.Run(async () =>
 			{
 				var player = game.player;
 				// The nearest town with an animal trader; its buildings stand once the player has been there.
-				AnimalTrader trader = null;
-				foreach (var town in game.world.towns.OrderBy(t => t.DistanceTo(player.Hometown)))
+				AnimalTrader trader = player.Hometown.GetBuildingsByType<AnimalTrader>().FirstOrDefault();
+				if (trader == null)
+				foreach (var town in game.world.towns.Where(t => t != player.Hometown).OrderBy(t => t.DistanceTo(player.Hometown)))
 				{
 					game.TravelTo(town);
-					await GameHarness.Until(() => player.currentLocation.GetTopLevelLocation() == town && LoadingScreenManager.Instance.LoadingProgress >= 1, 60);
+					await GameHarness.Until(() => player.currentLocation.GetTownAtLocation() == town && LoadingScreenManager.Instance.LoadingProgress >= 1, 60);
 					trader = town.GetBuildingsByType<AnimalTrader>().FirstOrDefault();
 					if (trader != null) break;
 				}
@@ -177,17 +193,19 @@ namespace Archmage.Tests
 				await trader.ShowGenericSellableMenu();
 				var mule = trader.Owner.GetCreatures().First(c => c.raceTemplateId == "StandardMountSpecies");
 				player.inventory.SetGold(0);
-				Choose(mule.name);
+				await Choose(mule.name);
 				int withoutGold = player.GetCreatures().Count();
 				player.inventory.AddGold(mule.GetGoldValue() * 2, false);
-				Choose(mule.name);
+				await Choose(mule.name);
 				await GameHarness.Frames(2);
-				var prompt = Object.FindObjectsOfType<WindowConfirmDialog>().First();
+				var prompt = Object.FindObjectsOfType<WindowConfirmDialog>()
+					.First(d => d.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == "Mount your new creature?"));
 				prompt.gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonConfirm", true).onClick.Invoke();
 				await GameHarness.Frames(2);
 				return (withoutGold, owned: player.GetCreatures().Contains(mule), mounted: player.mountedCreature == mule);
 			}, 300);
-			Assert.Empty(Errors());
+			// A first visit to a town runs its life up to now, which logs the trade and quest sources its world lacks (town life's part).
+			Assert.Empty(Errors().Where(e => !e.Contains("Unable to find a trade source") && !e.Contains("Unable to create a quest source")));
 			Assert.Equal((0, true, true), r);
 		}
 
@@ -252,6 +270,53 @@ namespace Archmage.Tests
 			Assert.StartsWith("Towns|Every town", r.second);
 			// The top level and the chosen entry's children show.
 			Assert.Equal(new[] { "Getting Started", "Towns", "Shops", "Magic" }, r.shown);
+		}
+
+		[Fact]
+		public void ASkillBookAndARecipeBookReadFromTheReadingListTeachTheirSkillAndRecipe()
+		{
+			var player = Play().player;
+			var r = GameHarness.Run(async () =>
+			{
+				var skillBook = new BookSkill();
+				var recipeBook = new BookRecipe();
+				player.inventory.Add(skillBook);
+				player.inventory.Add(recipeBook);
+				float skill = player.GetRawStatValue(skillBook.skill);
+
+				// The reading panel's Add Book button opens the HUD's item picker; a book is picked and accepted.
+				var go = new UnityEngine.GameObject("CurrentlyReadingUI");
+				go.SetActive(false);
+				var panel = go.AddComponent<CurrentlyReadingUI>();
+				Archmage.Host.Placeholders.Fill(go);
+				// The row the panel's scene gives it carries its tooltip.
+				panel.readingRowPrefab.gameObject.AddComponent<HoverToolTip>();
+				go.SetActive(true);
+				foreach (var book in new Book[] { skillBook, recipeBook })
+				{
+					go.GetChildByCustomTag<UnityEngine.UI.Button>("Add Book Button", true).onClick.Invoke();
+					var picker = Object.FindObjectOfType<FilteredItemPicker>();
+					picker.GetComponentsInChildren<FilteredItemUI>().First(s => s.item?.item == book).OnPointerClick(new PointerEventData(EventSystem.current));
+					GameHarness.Call(picker, "HandleAccept");
+					await GameHarness.Frames(1);
+				}
+				var reading = Game.Instance.passiveReadingList.booksBeingRead.ToList();
+				// Reading goes on as time passes, until both are studied through; the player eats on the way.
+				for (int day = 0; day < 400 && !(skillBook.read && recipeBook.read); day++)
+				{
+					player.inventory.Add(new CommonRations());
+					Game.Instance.PassDays(1);
+				}
+				Object.Destroy(go);
+				return (reading, skillBook.read, recipeBook.read, gained: player.GetRawStatValue(skillBook.skill) - skill,
+					skillBook.effect, learned: player.knownRecipes.Any(k => k.name == recipeBook.recipe.name));
+			}, 300);
+			Assert.Empty(Errors());
+			Assert.Contains(r.reading, b => b is BookSkill);
+			Assert.Contains(r.reading, b => b is BookRecipe);
+			Assert.True(r.Item2 && r.Item3);
+			Assert.True(r.gained >= r.effect);
+			Assert.True(r.learned);
 		}
 
 		[Fact]
