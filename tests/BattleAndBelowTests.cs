@@ -69,11 +69,10 @@ namespace Archmage.Tests
 		[Fact]
 		public void SchoolXPLevelsUpThroughThePopupsAndTheirChoices()
 		{
-			GameHarness.EnsureStartupData();
+			Game game = GameHarness.StartNewGame();
 			var r = GameHarness.Run(async () =>
 			{
-				Game.CreateTestGameInstance();
-				Player player = Game.Instance.player;
+				Player player = game.player;
 				PlayerMagicProgressionManager progression = Spells.GetPlayerMagicProgressionManager();
 				progression.unlockedSpellsGuids.Clear();
 				progression.schoolUpgradeStatuses.Clear();
@@ -291,6 +290,29 @@ namespace Archmage.Tests
 			Assert.Equal(new[] { "Research Complete", "Research Complete", "Experiment Complete" }, r.summaries.Select(s => s.Item1));
 			Assert.All(r.summaries, s => Assert.True(s.Item2 > 0));
 			Assert.All(r.summaries.Take(2), s => Assert.True(s.Item3 > 0));
+		}
+
+		// A battle the game starts with a plan (Game.SpawnBattle), the wolves on the open field: with the player's last
+		// health the turn is passed, the wolves bite, and the defeat ends the game (GameOver: scene SceneGameOver).
+		[Fact]
+		public void ADefeatEndsTheGame()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				var plan = new BattlePlan { family = BattleFamily.Create("family_wolves"), difficulty = BattleDifficulties.GetTemplate("easy"), terrain = BattleTerrain.Create("default") };
+				_ = game.SpawnBattle(plan);
+				await GameHarness.Until(() => SceneCombat.battle?.terrain?.guid == "default" && SceneCombat.battle.Enemies.Count > 0);
+				await PlayersTurn();
+				Battle battle = SceneCombat.battle;
+				battle.Player.Get<HealthComponent>().hp = 1;
+				UnityEngine.Object.FindObjectOfType<UIButtonPassTurn>().OnClickedLeft();
+				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<GameOverController>() != null, 60);
+				return (battle.GetBattleOverRecord().battleResult, game.gameOverReason, battle.Enemies.Select(e => e.template.GetGuid()).Distinct().ToList());
+			});
+			Assert.Equal(BattleResult.PlayerDied, r.Item1);
+			Assert.Equal(GameOverReason.Dead, r.Item2);
+			Assert.Equal(new List<string> { "unit_grey_wolf" }, r.Item3);
 		}
 	}
 }

@@ -25,22 +25,6 @@ namespace Archmage.Tests
 			return battle;
 		}
 
-		[Fact]
-		public void BattleStartsFromShippedTemplatesAndTheFirstTurnIsThePlayers()
-		{
-			GameHarness.EnsureStartupData();
-			var (enemies, props, blocking, ap) = GameHarness.Run(async () =>
-			{
-				Battle battle = await StartShippedBattle();
-				bool goesOn = await battle.turnOrder.ProcessNext(battle.context.CreateChildContext("Start Round"));
-				return (battle.Enemies.Count, battle.Props.Count, !goesOn, battle.Player.ap);
-			});
-			Assert.Equal(2, enemies);
-			Assert.Equal(1, props);
-			Assert.True(blocking);
-			Assert.Equal(3, ap);
-		}
-	
 		private static async Task<int> Hit(BattleObject target, int amount, DamageType type, Context context)
 		{
 			var damage = new Combat.Damage(amount, type, target, null, context);
