@@ -306,9 +306,12 @@ namespace Archmage.Tests
 				await PlayersTurn();
 				Battle battle = SceneCombat.battle;
 				battle.Player.Get<HealthComponent>().hp = 1;
+				List<string> enemies = battle.Enemies.Select(e => e.template.GetGuid()).Distinct().ToList();
 				UnityEngine.Object.FindObjectOfType<UIButtonPassTurn>().OnClickedLeft();
+				await GameHarness.Until(() => battle.IsCombatFinished());
+				BattleResult result = battle.GetBattleOverRecord().battleResult;
 				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<GameOverController>() != null, 60);
-				return (battle.GetBattleOverRecord().battleResult, game.gameOverReason, battle.Enemies.Select(e => e.template.GetGuid()).Distinct().ToList());
+				return (result, game.gameOverReason, enemies);
 			});
 			Assert.Equal(BattleResult.PlayerDied, r.Item1);
 			Assert.Equal(GameOverReason.Dead, r.Item2);
