@@ -136,11 +136,12 @@ namespace Archmage.Tests
 			GameHarness.EnsureStartupData();
 			var r = GameHarness.Run(async () =>
 			{
+				var earlier = Object.FindObjectsOfType<WindowConfirmDialog>().ToHashSet();
 				var queue = new LoadActionQueue();
 				queue.Add((Action)(() => throw new InvalidOperationException("console and services test: a stage that fails")), "fails");
 				bool loaded = await LoadingScreenManager.Instance.StartLoadingScreen(queue);
 				WindowConfirmDialog dialog = Object.FindObjectsOfType<WindowConfirmDialog>()
-					.Single(d => d.gameObject.GetChildByCustomTag<TMP_Text>("TextTitle").text == "Failed to load. Sorry!");
+					.Single(d => !earlier.Contains(d) && d.gameObject.GetChildByCustomTag<TMP_Text>("TextTitle").text == "Failed to load. Sorry!");
 				dialog.gameObject.GetChildByCustomTag<Button>("ButtonConfirm").onClick.Invoke();
 				await Task.Delay(50);
 				var window = Object.FindObjectOfType<WindowBugReport>();
