@@ -11,8 +11,9 @@ namespace Archmage.Tests
 	/// <summary> In play on the map and in towns: travel, passing time, weather, town life, the calendar. </summary>
 	public class MapAndTownTests : System.IDisposable
 	{
-		// The game in play closes (its scenes unload) as on the way back to the title screen, so it reacts to no later test.
-		public void Dispose() => GameHarness.Run(async () => await GameHarness.OpenTitleScreen());
+		// The game in play closes (its scenes unload, as on the way back to the title screen), so it reacts to no later test.
+		public void Dispose() => GameHarness.Run(async () =>
+			await ApplicationMaster.Instance.StartCoroutine(ApplicationMaster.Instance.UnloadGameplayScenes()).ToAsync());
 
 		private static async Task Settle(Game game)
 		{
