@@ -69,11 +69,10 @@ namespace Archmage.Tests
 		[Fact]
 		public void SchoolXPLevelsUpThroughThePopupsAndTheirChoices()
 		{
-			GameHarness.EnsureStartupData();
+			Game game = GameHarness.StartNewGame();
 			var r = GameHarness.Run(async () =>
 			{
-				Game.CreateTestGameInstance();
-				Player player = Game.Instance.player;
+				Player player = game.player;
 				PlayerMagicProgressionManager progression = Spells.GetPlayerMagicProgressionManager();
 				progression.unlockedSpellsGuids.Clear();
 				progression.schoolUpgradeStatuses.Clear();
@@ -291,6 +290,54 @@ namespace Archmage.Tests
 			Assert.Equal(new[] { "Research Complete", "Research Complete", "Experiment Complete" }, r.summaries.Select(s => s.Item1));
 			Assert.All(r.summaries, s => Assert.True(s.Item2 > 0));
 			Assert.All(r.summaries.Take(2), s => Assert.True(s.Item3 > 0));
+		}
+
+		// A battle the game starts with a plan (Game.SpawnBattle), the wolves on the open field: with the player's last
+		// health the turn is passed, the wolves bite, and the defeat ends the game (GameOver: scene SceneGameOver).
+		[Fact]
+		public void ADefeatEndsTheGame()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				var plan = new BattlePlan { family = BattleFamily.Create("family_wolves"), difficulty = BattleDifficulties.GetTemplate("easy"), terrain = BattleTerrain.Create("default") };
+				_ = game.SpawnBattle(plan);
+				await GameHarness.Until(() => SceneCombat.battle?.terrain?.guid == "default" && SceneCombat.battle.Enemies.Count > 0);
+				await PlayersTurn();
+				Battle battle = SceneCombat.battle;
+				battle.Player.Get<HealthComponent>().hp = 1;
+				List<string> enemies = battle.Enemies.Select(e => e.template.GetGuid()).Distinct().ToList();
+				UnityEngine.Object.FindObjectOfType<UIButtonPassTurn>().OnClickedLeft();
+				await GameHarness.Until(() => battle.IsCombatFinished());
+				BattleResult result = battle.GetBattleOverRecord().battleResult;
+				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<GameOverController>() != null, 60);
+				return (result, game.gameOverReason, enemies);
+			});
+			Assert.Equal(BattleResult.PlayerDied, r.Item1);
+			Assert.Equal(GameOverReason.Dead, r.Item2);
+			Assert.Equal(new List<string> { "unit_grey_wolf" }, r.Item3);
+		}
+
+		// A rival attacked (Game.AttackRival, here with the goblins in the cave hall): the battle starts in scene Combat with
+		// the rival in its context, and the player's turn waits.
+		[Fact]
+		public void AttackingARivalStartsItsBattle()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				Character rival = game.world.towns.SelectMany(t => t.AdultNPCs).First();
+				_ = game.AttackRival("family_goblins", "easy", "terrain_dungeon1", rival);
+				await GameHarness.Until(() => SceneCombat.battle?.terrain?.guid == "terrain_dungeon1" && SceneCombat.battle.Enemies.Count > 0);
+				await PlayersTurn();
+				Battle battle = SceneCombat.battle;
+				return (await battle.context.Get<ValueFunctionTargetPrimaryRival, Character>() == rival, battle.Enemies.Select(e => e.template.GetGuid()).Distinct().ToList(),
+					battle.Player.ap, Faults());
+			});
+			Assert.Empty(r.Item4);
+			Assert.True(r.Item1);
+			Assert.Equal(new List<string> { "unit_goblin_scout" }, r.Item2);
+			Assert.Equal(3, r.Item3);
 		}
 	}
 }

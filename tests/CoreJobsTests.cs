@@ -1,6 +1,6 @@
 // The core jobs the rest stand on: the settings file, the errors kept for the bug report, the startup data's error
 // path, and the rules of Messenger and LoadActionQueue (the console and the bug report itself: ConsoleAndServicesTests;
-// saving and loading: PlayTests).
+// saving and loading in play: PlayTests).
 using System;
 using System.Collections.Generic;
 using System.IO;
