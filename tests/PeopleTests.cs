@@ -213,6 +213,8 @@ namespace Archmage.Tests
 			{
 				Game game = Game.Instance;
 				TutorialManager tutorials = UnityEngine.Object.FindObjectOfType<TutorialManager>();
+				// Tutorials on, as the settings window's toggle leaves them by default.
+				ApplicationMaster.Instance.Settings.showTutorials = true;
 				// Entering the hometown shows the towns' tutorial, card by card (Sequencer.Process runs in the HUD's update).
 				await TravelTo(game.player.Hometown);
 				Assert.Equal("1/3 Towns", tutorials.title.text);
