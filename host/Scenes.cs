@@ -16,7 +16,8 @@ namespace Archmage.Host
 		// Which of the game's components each scene holds, as the code finds them (boot chain: shared/gaps/boot-and-jobs.md).
 		// "Type" is an object of its own ("Type+Type" one with both); "Owner/Type" a child of the object holding Owner (found with GetComponentInChildren);
 		// "Owner.field/Type" such a child set into Owner's field (a GameObject, or a component found through it);
-		// A leading "~" leaves the object inactive (a window the game opens later).
+		// A leading "~" leaves the object inactive (a window the game opens later); "@path" is an object of the scene made
+		// from the prefab under src/Resources (its name and parts as the prefab has them).
 		// "Owner.field=value" (or "Owner.field.field=value") a value the scene sets (a number or true/false), or else the path of the prefab under
 		// src/Resources that the field refers to.
 		private static readonly Dictionary<string, string[]> Contents = new()
@@ -36,7 +37,8 @@ namespace Archmage.Host
 				"Archmage.NotificationSystem", "Archmage.WindowNotificationPanel", "Archmage.SoundManager", "Archmage.TutorialManager",
 				"Archmage.ScreenFadeCanvasController" },
 			["Location"] = new[] { "Archmage.SceneSwitcher", "Archmage.SceneSwitcher/Archmage.SceneLocation", "Archmage.SceneSwitcher/Archmage.SceneTown" },
-			["Dungeon"] = new[] { "Archmage.SceneDungeon" },
+			["Dungeon"] = new[] { "@Dungeon/Entrance", "Archmage.SceneDungeon.minimap.DungeonMapElement=Dungeon/DungeonMapElement",
+				"Archmage.SceneDungeon.dungeonMap.DungeonMapElement=Dungeon/DungeonMapElement" },
 			["!MageTower"] = new[] { "Archmage.SceneChunkyMageTower", "Archmage.SceneChunkyMageTower.EditLayerPrefab=ChunkyTower/ChunkEditLayer",
 				"Archmage.SceneChunkyMageTower.WallInner=ChunkyTower/TowerBorder", "Archmage.SceneChunkyMageTower.WallOuter=ChunkyTower/TowerBorder",
 				"Archmage.SceneChunkyMageTower.CornerInner=ChunkyTower/TowerBorder", "Archmage.SceneChunkyMageTower.CornerOuter=ChunkyTower/TowerBorder",
@@ -52,7 +54,15 @@ namespace Archmage.Host
 		{
 			string[] entries = Contents.GetValueOrDefault(scene.name, Array.Empty<string>());
 			var objects = new List<GameObject>();
-			foreach (string entry in entries.Where(e => !e.Contains('=')))
+			foreach (string entry in entries.Where(e => e.StartsWith('@')))
+			{
+				var go = Object.Instantiate(Resources.Load<GameObject>(entry[1..]));
+				go.name = go.name.Replace("(Clone)", "");
+				go.SetActive(false);
+				objects.Add(go);
+			}
+
+			foreach (string entry in entries.Where(e => !e.Contains('=') && !e.StartsWith('@')))
 			{
 				string[] parts = entry.TrimStart('~').Split('/');
 				Type[] types = parts[^1].Split('+').Select(Find).ToArray();

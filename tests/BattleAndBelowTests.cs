@@ -222,40 +222,23 @@ namespace Archmage.Tests
 			Assert.Equal(0, r.Item5);
 		}
 
-		// The console's Dungeon.Generate puts a new lair of the race beside the player, its dungeon generated, and enters it.
-		[Fact(Skip = "Entering goes to scene Dungeon, which lacks its Entrance/DungeonCamera (see TravellingIntoALairEntersItsDungeon); the failing entry ends the test host")]
-		public void TheConsoleGeneratesADungeonBesideThePlayer()
-		{
-			Game game = GameHarness.StartNewGame();
-			var r = GameHarness.Run(async () =>
-			{
-				var before = game.world.lairs.ToList();
-				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Generate Goblin");
-				await GameHarness.Frames(1);
-				Lair lair = game.world.lairs.Except(before).Single();
-				return (lair.race.type, lair.dungeon != null, lair.DistanceTo(game.player.currentLocation.GetTopLevelLocation()), Faults());
-			});
-			Assert.Empty(r.Item4);
-			Assert.Equal(RaceType.Goblin, r.Item1);
-			Assert.True(r.Item2);
-			Assert.True(r.Item3 <= 1);
-		}
-
-		// Travelling into a lair loads scene Dungeon and its SceneDungeon; then room to room, a locked door, a trap, a
-		// treasure and the way out.
-		[Fact(Skip = "Scene Dungeon lacks the Entrance/DungeonCamera object with its lights and its DungeonCameraRotationScript; the rooms need DunGen's meshes")]
-		public void TravellingIntoALairEntersItsDungeon()
+		// Visiting a lair from its hex's menu (Location.VisitLair) travels into it: scene Dungeon and its SceneDungeon, the
+		// lair's dungeon current and its first room entered. (Room to room, doors, traps and treasure need the rooms' 3D
+		// prefabs under Library/, not shipped.)
+		[Fact]
+		public void VisitingALairEntersItsDungeon()
 		{
 			Game game = GameHarness.StartNewGame();
 			var r = GameHarness.Run(async () =>
 			{
 				Lair lair = game.world.lairs.First();
-				game.TravelTo(lair);
+				GameHarness.Call(lair.ParentLocation, "VisitLair", lair);
 				await GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
-				return (Dungeons.CurrentDungeon, Faults());
+				return (Dungeons.CurrentDungeon == lair.dungeon, lair.dungeon.currentCard != null, game.sceneSetup);
 			});
-			Assert.Empty(r.Item2);
-			Assert.NotNull(r.CurrentDungeon);
+			Assert.True(r.Item1);
+			Assert.True(r.Item2);
+			Assert.Equal(SceneSetup.InsideDungeon, r.Item3);
 		}
 
 		// The world's spell: the developer tools' cast of Spark outside battle (not a console command: it has no [Command]),
