@@ -71,7 +71,7 @@ namespace Archmage.Host
 					object value;
 					if (typeof(Object).IsAssignableFrom(type))
 					{
-						value = f.GetCustomAttribute<GetByTag>() is GetByTag byTag ? Tagged(owner, byTag.tag, type, depth, work) : Blank(owner, f.Name, type, depth, work);
+						value = f.GetCustomAttribute<GetByTag>() is GetByTag byTag ? Tagged(owner, byTag.tag, type, depth, work) : Above(owner, type) ?? Blank(owner, f.Name, type, depth, work);
 						if (((value as Component)?.gameObject ?? value as GameObject) is GameObject prefab) AddFetched(target.GetType(), f, prefab, depth, work);
 					}
 					else if (element != null)
@@ -104,6 +104,11 @@ namespace Archmage.Host
 			return record;
 		}
 
+		// One of the game's components of the kind that an object above holds is that one (a slot's manager), as the scene
+		// wires it.
+		private static Component Above(GameObject owner, Type type) =>
+			typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly != Engine ? owner.transform.parent?.GetComponentInParent(type, true) : null;
+
 		// A blank object of the type: a child GameObject, a component on one, or an asset.
 		private static Object Blank(GameObject owner, string name, Type type, int depth, Queue<(MonoBehaviour, int)> work)
 		{
@@ -116,8 +121,6 @@ namespace Archmage.Host
 				return type == typeof(GameObject) ? template : Add(template, type, depth, work);
 			}
 			if (type == typeof(GameObject)) return Child(owner, name);
-			// A Transform reference gets a RectTransform: the UI code asks its references for one, and it is a Transform either way.
-			if (type == typeof(Transform)) type = typeof(RectTransform);
 			// One of the game's components that the tree already holds is the one referred to, as a prefab links its parts.
 			if (typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly != Engine && owner.transform.root.GetComponentInChildren(type, true) is Component part) return part;
 			if (typeof(Component).IsAssignableFrom(type)) return Add(Child(owner, name), type, depth, work);
@@ -348,8 +351,10 @@ namespace Archmage.Host
 		// the copies of the prefab that the field holds.
 		private static void AddFetched(Type owner, FieldInfo field, GameObject go, int depth, Queue<(MonoBehaviour, int)> work)
 		{
+			// Not below the depth where the game's own components are no longer filled.
 			foreach (Type fetched in ComponentLookups(owner).GetValueOrDefault(field ?? Self, new List<Type>()))
-				if (go.GetComponentInChildren(fetched, true) == null && Concrete(fetched) is Type concrete) Add(go, concrete, depth, work);
+				if (go.GetComponentInChildren(fetched, true) == null && Concrete(fetched) is Type concrete && (depth < MaxDepth || concrete.Assembly == Engine))
+					Add(go, concrete, depth, work);
 		}
 
 		private static IEnumerable<Type> AllTypes(Type t) => t.GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public).SelectMany(AllTypes).Prepend(t);

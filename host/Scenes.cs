@@ -14,28 +14,29 @@ namespace Archmage.Host
 	internal static class Scenes
 	{
 		// Which of the game's components each scene holds, as the code finds them (boot chain: shared/gaps/boot-and-jobs.md).
-		// "Type" is an object of its own ("Type+Type" one with both); "Owner/Type" a child of the object holding Owner (found with GetComponentInChildren);
-		// "Owner.field/Type" such a child set into Owner's field (a GameObject, or a component found through it);
-		// A leading "~" leaves the object inactive (a window the game opens later); "@path" is an object of the scene made
-		// from the prefab under src/Resources (its name and parts as the prefab has them).
-		// "Owner.field=value" (or "Owner.field.field=value") a value the scene sets (a number or true/false), or else the path of the prefab under
-		// src/Resources that the field refers to.
+		// "Type" is an object of its own ("Type+Type" one with both); "Owner/Type" a child of the object holding Owner
+		// (found with GetComponentInChildren); "Owner.field/Type" such a child set into Owner's field (a GameObject, or a
+		// component found through it); a leading "~" leaves the object inactive (a window the game opens later); "@path" is
+		// an object of the scene made from the prefab under src/Resources (its name and parts as the prefab has them).
+		// "Owner.field=value" (or "Owner.field.field=value") is a value the scene sets (a number or true/false), or else the
+		// path of the prefab under src/Resources that the field refers to.
 		private static readonly Dictionary<string, string[]> Contents = new()
 		{
 			["Base"] = new[] { "Archmage.LoadingScreenManager", "Archmage.ErrorNotificationUI", "Archmage.WorldGenScreen", "Archmage.UI.WindowContainer",
 				"Archmage.UI.WindowContainerOverlay", "QFSW.QC.QuantumConsole", "Archmage.WorldGenScreen.floatingTextPrefab=Prefabs/WorldGenScreen/FloatingText" },
-			["TitleScreen"] = new[] { "Archmage.TitleScreen", "Archmage.WindowWorldGeneration" },
+			["TitleScreen"] = new[] { "Archmage.TitleScreen", "Archmage.WindowWorldGeneration", "Archmage.UIAnnouncementsWindow" },
 			["AudioInstances"] = new[] { "DarkTonic.MasterAudio.MasterAudio", "Archmage.MasterAudioObjectController" },
 			["Main"] = new[] { "Archmage.HUDController", "Archmage.HUDController/Archmage.StudyBox",
+				"Archmage.MenuManagerEncounter.prefabMenuSelection=UI/Menu/MenuSelection",
 				"Archmage.WindowArchopedia", "Archmage.WindowArchopedia/UnityEngine.CanvasGroup",
 				"Archmage.HUDController/Archmage.WindowCommissionSlider", "Archmage.HUDController/Archmage.WindowDescription",
-				"~Archmage.HUDController.CalendarParentGo/Archmage.CalendarUI", "Archmage.CalendarUI.timeBarLength=28",
+				"~Archmage.HUDController.CalendarParentGo/Archmage.CalendarUI", "Archmage.CalendarUI.timeBarLength=120",
 				"Archmage.HUDController.hexMapUI/Archmage.HexMapUI+Archmage.HoverToolTip", "Archmage.HexMapUI/UnityEngine.Camera", "Archmage.HexMapUI/Archmage.CameraMovement",
 				"Archmage.HexMapUI/Archmage.HexMapIconManager",
 				"Archmage.HUDController.menuManager.defaultMenuSelectionPrefab=UI/Menu/MenuSelection",
 				"Archmage.HUDController.menuManager.defaultMenuDividerPrefab=UI/Menu/MenuDivider", "Archmage.EventCardManager",
 				"Archmage.NotificationSystem", "Archmage.WindowNotificationPanel", "Archmage.SoundManager", "Archmage.TutorialManager",
-				"Archmage.ScreenFadeCanvasController" },
+				"Archmage.HUDController.PassTimeGo/Archmage.PassTimeHelper", "Archmage.UI.UIFloatingTextPool", "Archmage.ScreenFadeCanvasController" },
 			["Location"] = new[] { "Archmage.SceneSwitcher", "Archmage.SceneSwitcher/Archmage.SceneLocation", "Archmage.SceneSwitcher/Archmage.SceneTown" },
 			["Dungeon"] = new[] { "@Dungeon/Entrance", "Archmage.SceneDungeon.minimap.DungeonMapElement=Dungeon/DungeonMapElement",
 				"Archmage.SceneDungeon.dungeonMap.DungeonMapElement=Dungeon/DungeonMapElement" },
