@@ -9,6 +9,9 @@ namespace Archmage.Tests
 {
 	public class CombatTests : System.IDisposable
 	{
+		// These tests make their game by hand: a game that another test left in play (its scenes and listeners) goes first.
+		public CombatTests() => GameHarness.EndGame();
+
 		// The battle a test starts stays the scene's current one; disposing it after the test keeps it from later tests.
 		public void Dispose() => GameHarness.Do(() => { SceneCombat.Dispose(); SceneCombat.battle = null; });
 

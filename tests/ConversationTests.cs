@@ -9,6 +9,9 @@ namespace Archmage.Tests
 {
 	public class ConversationTests
 	{
+		// These tests make their game by hand: a game that another test left in play (its scenes and listeners) goes first.
+		public ConversationTests() => GameHarness.EndGame();
+
 		[Fact]
 		public void TextGenFillsShippedTokensArticlesAndRevertsUnknownOnes()
 		{

@@ -160,7 +160,12 @@ namespace Archmage.Tests
 		private static async Task CloseGame()
 		{
 			ApplicationMaster master = ApplicationMaster.Instance;
+			// The scene in view lets go of its listeners, as it does when the HUD changes scenes (the return's Messenger.Clear
+			// would drop them).
+			HUDController.Instance?.currentScene?.Close();
 			await master.StartCoroutine(master.UnloadGameplayScenes()).ToAsync();
+			Sequencer.Clear();
+			Archmage.Combat.SceneCombat.Dispose();
 			Game.ClearOldDataAndCaches();
 			Menu.Clear();
 		}

@@ -9,6 +9,9 @@ namespace Archmage.Tests
 {
 	public class ItemsTests
 	{
+		// These tests make their game by hand: a game that another test left in play (its scenes and listeners) goes first.
+		public ItemsTests() => GameHarness.EndGame();
+
 		/// <summary> The game's quick test game, with its start date set (books date themselves from it). </summary>
 		private static Game NewGame()
 		{

@@ -213,8 +213,10 @@ namespace Archmage.Tests
 			{
 				Game game = Game.Instance;
 				TutorialManager tutorials = UnityEngine.Object.FindObjectOfType<TutorialManager>();
-				// Tutorials on, as the settings window's toggle leaves them by default.
-				ApplicationMaster.Instance.Settings.showTutorials = true;
+				// Tutorials on, as the settings window's toggle leaves them by default; the autosave off, since no tutorial
+				// shows while a save is loading (Game.CheckTutorial).
+				SettingsFile settings = ApplicationMaster.Instance.Settings;
+				(settings.showTutorials, bool autosave, settings.autosave) = (true, settings.autosave, false);
 				// Entering the hometown shows the towns' tutorial, card by card (Sequencer.Process runs in the HUD's update).
 				await TravelTo(game.player.Hometown);
 				Assert.Equal("1/3 Towns", tutorials.title.text);
@@ -237,6 +239,7 @@ namespace Archmage.Tests
 				Assert.False(tutorials.interactionBlockerImage.enabled);
 				QuantumConsoleProcessor.InvokeCommand("Tutorial.ResetAll");
 				Assert.Empty(game.tutorialsSeen);
+				settings.autosave = autosave;
 			});
 		}
 

@@ -12,6 +12,9 @@ namespace Archmage.Tests
 {
 	public class PlayerTests
 	{
+		// These tests make their game by hand: a game that another test left in play (its scenes and listeners) goes first.
+		public PlayerTests() => GameHarness.EndGame();
+
 		[Fact]
 		public void CreatureFromTheHorseTemplateHasNamePriceAgeAndIsAlive()
 		{

@@ -8,6 +8,9 @@ namespace Archmage.Tests
 	/// <summary> Town simulation on a generated world. </summary>
 	public class SimulationTests : System.IDisposable
 	{
+		// These tests make their game by hand: a game that another test left in play (its scenes and listeners) goes first.
+		public SimulationTests() => GameHarness.EndGame();
+
 		// A generated game stays the current one; clearing it after each test keeps it from later tests.
 		public void Dispose() => GameHarness.Do(Game.ClearOldDataAndCaches);
 

@@ -110,6 +110,17 @@ namespace Archmage.Tests
 			await GameHarness.Frames(2);
 		}
 
+		/// <summary> The People menu's choice of the shop's owner, then the conversation's services prompt, which opens the shop's trade window. </summary>
+		private static async Task OpenServices(Building shop)
+		{
+			typeof(PeopleList).GetMethod("PersonSelect", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+				.Invoke(null, new object[] { shop.Owner });
+			await GameHarness.Frames(2);
+			WindowConversation.instance.playerOptionsList.GetComponentsInChildren<PlayerConversationOptionUI>(true)
+				.First(o => o.promptText.Contains("What services")).button.onClick.Invoke();
+			await GameHarness.Frames(2);
+		}
+
 		/// <summary> The trade window's entry showing the name, clicked as the player clicks it. </summary>
 		private static async Task<bool> Choose(string name)
 		{
@@ -139,7 +150,7 @@ namespace Archmage.Tests
 				var player = game.player;
 				var smith = player.Hometown.GetBuildingsByType<Weaponsmith>().First();
 				await Enter(smith);
-				await smith.ShowGenericSellableMenu();
+				await OpenServices(smith);
 				var stock = smith.inventory.GetItemAggregatesOfType(typeof(Weapon)).Select(a => a.item.GetName()).ToList();
 				player.inventory.AddGold(1000, false);
 				int gold = player.inventory.Gold;
@@ -190,7 +201,7 @@ namespace Archmage.Tests
 					if (trader != null) break;
 				}
 				await Enter(trader);
-				await trader.ShowGenericSellableMenu();
+				await OpenServices(trader);
 				var mule = trader.Owner.GetCreatures().First(c => c.raceTemplateId == "StandardMountSpecies");
 				player.inventory.SetGold(0);
 				await Choose(mule.name);

@@ -10,6 +10,9 @@ namespace Archmage.Tests
 {
 	public class TownTests
 	{
+		// These tests make their game by hand: a game that another test left in play (its scenes and listeners) goes first.
+		public TownTests() => GameHarness.EndGame();
+
 		[Fact]
 		public void WorldDateCalendarArithmetic()
 		{

@@ -9,6 +9,9 @@ namespace Archmage.Tests
 	/// <summary> New game (the NewGameSimple path), world generation and hex-map pathing. </summary>
 	public class WorldTests : System.IDisposable
 	{
+		// These tests make their game by hand: a game that another test left in play (its scenes and listeners) goes first.
+		public WorldTests() => GameHarness.EndGame();
+
 		// A generated game stays the current one; clearing it after each test keeps it from later tests.
 		public void Dispose() => GameHarness.Do(Game.ClearOldDataAndCaches);
 
