@@ -157,6 +157,7 @@ namespace Archmage
         public bool isFlowSource;
         public FlowType type;
         public int fluidLevel;
+        private bool isPassingFluid;
 
         //this represents a flow of fluid that will use the linked list structure to find the lowest elevations and flow fluid into them.  A flow will create new children if it exceeds the arbitrary maximum height and will continue until it flows downhill.  If a fluid flows into an already full tile, it will search its children for an appropriate child to consume the excess amount.  
         public FluidFlow(System.Random random, Location currentLocation, FlowType type, bool isSource = false, string flowID = "")
@@ -252,14 +253,18 @@ namespace Archmage
             // Only the excess above maximumFluidLevel moves on, one unit per call. With a maximum
             // of 5, a level of 6 is cut back to 5 and the child gains 1, then the child checks
             // itself, which can cascade down the whole chain.
-            if (fluidLevel > maximumFluidLevel) //if this node has passed the level, where the child needs handling
+            // A chain of merged flows can lead back to this flow; while the excess is still on its
+            // way down from here, what comes back stays here until the next update.
+            if (fluidLevel > maximumFluidLevel && !isPassingFluid) //if this node has passed the level, where the child needs handling
             {
                 // A lava source starts with 20 units, so it can overflow 20 times before it is
                 // capped.
                 if (isFlowSource && type == FlowType.Lava) totalFluidAvailableAsSource--; //if this is a source, limit how much lava comes from this, then adjust level accordingly
                 fluidLevel = maximumFluidLevel;
                 childFlowLocation.flow.fluidLevel++;
+                isPassingFluid = true;
                 childFlowLocation.flow.CheckRiverForUpdates(); //then permit the child to update.
+                isPassingFluid = false;
             }
         }
 

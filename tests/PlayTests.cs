@@ -73,6 +73,7 @@ namespace Archmage.Tests
 		[Fact]
 		public void NewGameSimpleFromTheStartupSettings()
 		{
+			GameHarness.EnsureStartupData();
 			Game game = GameHarness.Run(async () =>
 			{
 				ApplicationMaster.ChangeStartupSettings(new StartupSettings { setup = "NewGameSimple" });
@@ -83,6 +84,23 @@ namespace Archmage.Tests
 			Assert.Equal(new Vector2Int(20, 20), game.world.worldSize);
 			Assert.Equal(ApplicationMaster.AutosaveFile, game.world.name);
 			Assert.False(File.Exists(Application.persistentDataPath + "/ini.json"));
+		}
+
+		// ApplicationMaster's start-up settings NewGameFull: CompleteStartNewGame with the default settings (100x100, history).
+		[Fact]
+		public void NewGameFullFromTheStartupSettings()
+		{
+			GameHarness.EnsureStartupData();
+			Game game = GameHarness.Run(async () =>
+			{
+				ApplicationMaster.ChangeStartupSettings(new StartupSettings { setup = "NewGameFull" });
+				ApplicationMaster.Instance.RunStartupSettings();
+				return await GameHarness.InPlay(300);
+			}, 400);
+			GameHarness.Do(() => AssertInPlay(game));
+			Assert.Equal(new Vector2Int(100, 100), game.world.worldSize);
+			WorldGenData history = ApplicationMaster.Instance.WorldGenScreen.data;
+			Assert.True(history.CurrentDate.pureMinutes > history.SimulationStart.pureMinutes);
 		}
 
 		// The in-game settings window's save buttons (Game.TrySaveWithoutQuitting, TrySaveAndQuit), then the title screen's
