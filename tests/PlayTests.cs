@@ -103,6 +103,31 @@ namespace Archmage.Tests
 			Assert.True(history.CurrentDate.pureMinutes > history.SimulationStart.pureMinutes);
 		}
 
+		// Flows that meet pass their excess on down each other's chains; one that leads back to a flow still passing its excess
+		// on leaves what comes back there (two sources in one hollow, as in NewGameFull's flat mountain ranges).
+		[Fact]
+		public void FlowsThatLeadBackIntoEachOtherKeepTheirExcess()
+		{
+			Game game = GameHarness.StartNewGame();
+			var flows = GameHarness.Do(() =>
+			{
+				Dictionary<Vector2Int, Location> map = game.world.locationDictionary;
+				bool Dry(Location l) => l.baseEnvironment != BaseEnvironments.BodyOfWater
+					&& HexMapUtility.GetNeighborsPositions(l.Position).All(p => !map.TryGetValue(p, out Location n) || n.baseEnvironment != BaseEnvironments.BodyOfWater);
+				var (a, b) = map.Values.Where(Dry).SelectMany(l => HexMapUtility.GetNeighborsPositions(l.Position)
+					.Where(p => map.TryGetValue(p, out Location n) && Dry(n)).Select(p => (l, map[p]))).First();
+				a.ModifyHeight(-100 - a.GetLocationHeight());
+				b.ModifyHeight(-100 - b.GetLocationHeight());
+				var random = new System.Random(1);
+				a.flow = new FluidFlow(random, a, FlowType.Water, true);
+				b.flow = new FluidFlow(random, b, FlowType.Water, true);
+
+				a.flow.AdjustFluidLevelAndPropagateFlow();
+				return (a.flow.childFlowLocation == b, b.flow.childFlowLocation == a, a.flow.fluidLevel, b.flow.fluidLevel);
+			});
+			Assert.Equal((true, true, 6, 5), flows);
+		}
+
 		// The in-game settings window's save buttons (Game.TrySaveWithoutQuitting, TrySaveAndQuit), then the title screen's
 		// Continue (ApplicationMaster.LoadMostRecentGameFile) back into play from the last save.
 		[Fact]
