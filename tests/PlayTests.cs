@@ -69,38 +69,26 @@ namespace Archmage.Tests
 			Assert.Equal(withHistory, history.CurrentDate.pureMinutes > history.SimulationStart.pureMinutes);
 		}
 
-		// ApplicationMaster's start-up settings (ini.json) NewGameSimple: CompleteStartNewGame on a 20x20 map without history.
-		[Fact]
-		public void NewGameSimpleFromTheStartupSettings()
+		// ApplicationMaster's start-up settings (ini.json): CompleteStartNewGame as NewGameSimple calls it (a 20x20 map without
+		// history) and as NewGameFull does (the default settings: 100x100 with history).
+		[Theory]
+		[InlineData("NewGameSimple", 20, false)]
+		[InlineData("NewGameFull", 100, true)]
+		public void NewGameFromTheStartupSettings(string setup, int size, bool withHistory)
 		{
 			GameHarness.EnsureStartupData();
 			Game game = GameHarness.Run(async () =>
 			{
-				ApplicationMaster.ChangeStartupSettings(new StartupSettings { setup = "NewGameSimple" });
-				ApplicationMaster.Instance.RunStartupSettings();
-				return await GameHarness.InPlay();
-			}, 300);
-			GameHarness.Do(() => AssertInPlay(game));
-			Assert.Equal(new Vector2Int(20, 20), game.world.worldSize);
-			Assert.Equal(ApplicationMaster.AutosaveFile, game.world.name);
-			Assert.False(File.Exists(Application.persistentDataPath + "/ini.json"));
-		}
-
-		// ApplicationMaster's start-up settings NewGameFull: CompleteStartNewGame with the default settings (100x100, history).
-		[Fact]
-		public void NewGameFullFromTheStartupSettings()
-		{
-			GameHarness.EnsureStartupData();
-			Game game = GameHarness.Run(async () =>
-			{
-				ApplicationMaster.ChangeStartupSettings(new StartupSettings { setup = "NewGameFull" });
+				ApplicationMaster.ChangeStartupSettings(new StartupSettings { setup = setup });
 				ApplicationMaster.Instance.RunStartupSettings();
 				return await GameHarness.InPlay(300);
 			}, 400);
 			GameHarness.Do(() => AssertInPlay(game));
-			Assert.Equal(new Vector2Int(100, 100), game.world.worldSize);
+			Assert.Equal(new Vector2Int(size, size), game.world.worldSize);
+			Assert.Equal(ApplicationMaster.AutosaveFile, game.world.name);
+			Assert.False(File.Exists(Application.persistentDataPath + "/ini.json"));
 			WorldGenData history = ApplicationMaster.Instance.WorldGenScreen.data;
-			Assert.True(history.CurrentDate.pureMinutes > history.SimulationStart.pureMinutes);
+			Assert.Equal(withHistory, history.CurrentDate.pureMinutes > history.SimulationStart.pureMinutes);
 		}
 
 		// Flows that meet pass their excess on down each other's chains; one that leads back to a flow still passing its excess
