@@ -215,8 +215,10 @@ namespace Archmage.Tests
 				await GameHarness.Frames(2);
 				return (withoutGold, owned: player.GetCreatures().Contains(mule), mounted: player.mountedCreature == mule);
 			}, 300);
-			// A first visit to a town runs its life up to now, which logs the trade and quest sources its world lacks (town life's part).
-			Assert.Empty(Errors().Where(e => !e.Contains("Unable to find a trade source") && !e.Contains("Unable to create a quest source")));
+			// A first visit to a town runs its life up to now, which logs the trade and quest sources its world lacks (town life's part);
+			// a sale after the trader's hours (the hour depends on the world's roads) has no worker to answer, which the game logs.
+			Assert.Empty(Errors().Where(e => !e.Contains("Unable to find a trade source") && !e.Contains("Unable to create a quest source")
+				&& !e.Contains("Couldn't generate an NPC response for Buy")));
 			Assert.Equal((0, true, true), r);
 		}
 
