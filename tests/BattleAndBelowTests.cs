@@ -229,10 +229,10 @@ namespace Archmage.Tests
 		}
 
 		// Visiting a lair from its hex's menu (Location.VisitLair) travels into it: scene Dungeon and its SceneDungeon, the
-		// lair's dungeon current and its first room entered. (Room to room, doors, traps and treasure need the rooms' 3D
-		// prefabs under Library/, not shipped.)
-		[Fact(Skip = "Passes alone, but the SceneDungeon it leaves still answers item use after the game ends (ReturnToTitleScreen): a later battle's purse (Item.Use -> SceneDungeon.OnUseItem -> Dungeon.CheckLight) then fails")]
-		public void VisitingALairEntersItsDungeon()
+		// lair's dungeon current and its first room entered; the console's Dungeon.Leave takes the player out again, back to
+		// the lair's hex, the dungeon's scene closed.
+		[Fact]
+		public void VisitingALairEntersItsDungeonAndLeavesIt()
 		{
 			Game game = GameHarness.StartNewGame();
 			var r = GameHarness.Run(async () =>
@@ -240,11 +240,17 @@ namespace Archmage.Tests
 				Lair lair = game.world.lairs.First();
 				GameHarness.Call(lair.ParentLocation, "VisitLair", lair);
 				await GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
-				return (Dungeons.CurrentDungeon == lair.dungeon, lair.dungeon.currentCard != null, game.sceneSetup);
+				var inside = (Dungeons.CurrentDungeon == lair.dungeon, lair.dungeon.currentCard != null, game.sceneSetup);
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Leave");
+				await GameHarness.Until(() => !UnityEngine.SceneManagement.SceneManager.GetSceneByName("Dungeon").isLoaded && HUDController.Instance.currentScene != null, 30);
+				return (inside, Dungeons.CurrentDungeon, game.player.currentLocation == lair.GetTopLevelLocation(), game.sceneSetup,
+					UnityEngine.Object.FindObjectOfType<SceneDungeon>() == null);
 			});
-			Assert.True(r.Item1);
-			Assert.True(r.Item2);
-			Assert.Equal(SceneSetup.InsideDungeon, r.Item3);
+			Assert.Equal((true, true, SceneSetup.InsideDungeon), r.inside);
+			Assert.Null(r.CurrentDungeon);
+			Assert.True(r.Item3);
+			Assert.NotEqual(SceneSetup.InsideDungeon, r.sceneSetup);
+			Assert.True(r.Item5);
 		}
 
 		// The world's spell: the developer tools' cast of Spark outside battle (not a console command: it has no [Command]),
