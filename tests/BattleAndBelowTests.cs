@@ -195,7 +195,8 @@ namespace Archmage.Tests
 
 		// The tower a quest gives (QuestEffectSpawnTower), visited through Game.GoToMageTower: scene !MageTower and its
 		// SceneChunkyMageTower; in edit mode a slot beside the room is bought: with too little gold the purchase is
-		// refused, with enough the new room shows in the tower and the gold is spent.
+		// refused, with enough the new room shows in the tower, the gold is spent and the tower stores a room's share more
+		// (Data/Misc/TowerRooms).
 		[Fact]
 		public void TheMageTowerBuildsARoomForGoldAndRefusesOneWithout()
 		{
@@ -211,6 +212,7 @@ namespace Archmage.Tests
 				scene.HUD.EditMode = true;
 				ChunkyMageTower.ChunkHelperUnOwned Slot() => UnityEngine.Object.FindObjectsOfType<ChunkyMageTower.ChunkHelperUnOwned>(true).First(h => h.X == 1 && h.Y == 0);
 				int cost = tower.GetNewRoomGoldCost(1, 0);
+				int slots = tower.GetInventory().NumberOfSlots;
 				game.player.inventory.RemoveGold(game.player.inventory.Gold);
 				game.player.inventory.AddGold(cost - 1);
 				GameHarness.Call(Slot(), "ButtonOnclicked");
@@ -220,12 +222,14 @@ namespace Archmage.Tests
 				GameHarness.Call(Slot(), "ButtonOnclicked");
 				await GameHarness.Frames(5);
 				bool shown = UnityEngine.Object.FindObjectsOfType<ChunkyMageTower.ChunkHelperEmpty>().Any(h => h.Room == tower.GetRoom(1, 0));
-				return (cost, refused, tower.GetRoom(1, 0)?.RoomType, shown, game.player.inventory.Gold);
+				return (cost, refused, tower.GetRoom(1, 0)?.RoomType, shown, game.player.inventory.Gold, tower.GetInventory().NumberOfSlots - slots, Faults());
 			});
+			Assert.Equal(new[] { "Attempted to spend more gold than there was available" }, r.Item7);
 			Assert.Equal((false, r.cost - 1), r.refused);
 			Assert.Equal("RoomEmpty", r.Item3);
 			Assert.True(r.shown);
 			Assert.Equal(0, r.Item5);
+			Assert.Equal(5, r.Item6);
 		}
 
 		// Visiting a lair from its hex's menu (Location.VisitLair) travels into it: scene Dungeon and its SceneDungeon, the
