@@ -257,6 +257,30 @@ namespace Archmage.Tests
 			Assert.True(r.Item5);
 		}
 
+		// The console's Dungeon.Generate, on the game's seeded random (the console's System.SetRandomSeed, from which the
+		// developer tools draw theirs as at their start): a new lair of the race within five hexes of the player, generated,
+		// travelled into and its first room entered.
+		[Fact]
+		public void TheConsoleGeneratesADungeonAndEntersIt()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				Location start = game.player.currentLocation.GetTopLevelLocation();
+				var before = game.world.lairs.ToList();
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("System.SetRandomSeed lair");
+				DeveloperTools.random = Defiance.utility.NewRandom();
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Generate Goblin");
+				await GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
+				Lair lair = game.world.lairs.Except(before).Single();
+				return (lair.race.type, lair.DistanceTo(start), Dungeons.CurrentDungeon == lair.dungeon, lair.dungeon.currentCard?.roomType);
+			});
+			Assert.Equal(RaceType.Goblin, r.type);
+			Assert.InRange(r.Item2, 1, 5);
+			Assert.True(r.Item3);
+			Assert.Equal(RoomTypeDungeon.Entrance, r.Item4);
+		}
+
 		// The world's spell: the developer tools' cast of Spark outside battle (not a console command: it has no [Command]),
 		// whose trigger trains Fire. Research at the library
 		// (basic) and the advanced research, and an experiment in the blast chamber, each pass their time behind the fade,
