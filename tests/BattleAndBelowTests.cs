@@ -281,6 +281,83 @@ namespace Archmage.Tests
 			Assert.Equal(RoomTypeDungeon.Entrance, r.Item4);
 		}
 
+		// A goblin lair from the console walked as the player walks it: a torch used (Item.Use) lights its dark rooms; the
+		// keyboard's move (MoveWithDoorsOnClick) goes through the entrance's door into the next room; a trap sprung there
+		// (the console's Dungeon.SpringTrap) shows its encounter, whose dodge fails on the skill-check card and hurts; the
+		// way back, and the entrance's stairway clicked leads up and out of the dungeon, back to the map.
+		[Fact]
+		public void ADungeonIsWalkedRoomToRoomThroughATrapAndLeft()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				// A lair whose room beyond the entrance holds no patrol (an ambush there starts a battle: the battle tests).
+				Dungeon dungeon = null;
+				WallFacing way = default;
+				foreach (string seed in new[] { "a", "b", "d", "e", "f" })
+				{
+					QFSW.QC.QuantumConsoleProcessor.InvokeCommand("System.SetRandomSeed " + seed);
+					DeveloperTools.random = Defiance.utility.NewRandom();
+					QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Generate Goblin");
+					await GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
+					dungeon = Dungeons.CurrentDungeon;
+					way = dungeon.currentCard.GetAllowedDirections().First();
+					if (dungeon.currentCard.connectedRooms[way].patrol == null)
+						break;
+					QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Leave");
+					await GameHarness.Until(() => !UnityEngine.SceneManagement.SceneManager.GetSceneByName("Dungeon").isLoaded && HUDController.Instance.currentScene != null, 30);
+				}
+				var scene = (SceneDungeon)HUDController.Instance.currentScene;
+				Card entrance = dungeon.currentCard, next = entrance.connectedRooms[way];
+				var torch = new Torch();
+				game.player.inventory.Add(torch);
+				torch.Use();
+				scene.MoveWithDoorsOnClick(way);
+				await GameHarness.Until(() => dungeon.currentCard == next);
+				bool lit = next.GetTorchesAreLit();
+
+				float hp = game.player.HP;
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.SpringTrap");
+				await GameHarness.Frames(2);
+				bool trapShown = ui.CurrentEncounter is EncounterTrap;
+				await GameHarness.Until(() => ui.encounterMenu.selectionList.Any(), 10);
+				bool Offers(string option) => ui.encounterMenu.selectionList.Any(o => o.nameText.text.EndsWith(option));
+				DeveloperTools.diceRollForced = 1;
+				try
+				{
+					ui.encounterMenu.selectionList.Single(o => o.nameText.text.Contains("Dodge")).Submit();
+					// The skill check's card, then its result's card, each clicked away.
+					await GameHarness.Until(() =>
+					{
+						if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"))
+							EventCardManager.Instance.CardClicked();
+						return Offers("Leave");
+					}, 20);
+				}
+				finally { DeveloperTools.diceRollForced = 0; }
+				ui.encounterMenu.selectionList.Single(o => o.nameText.text.EndsWith("Leave")).Submit();
+				await GameHarness.Until(() => ui.CurrentEncounter == null);
+
+				await GameHarness.Frames(90);
+				scene.MoveWithDoorsOnClick(Card.OppositeFacing(way));
+				await GameHarness.Until(() => dungeon.currentCard == entrance);
+				await GameHarness.Frames(90);
+				GameHarness.Call(scene, "LeaveDungeon");
+				await GameHarness.Until(() => !UnityEngine.SceneManagement.SceneManager.GetSceneByName("Dungeon").isLoaded && HUDController.Instance.currentScene != null, 30);
+				// Besides art: the banners' materials, the post-processing profile, the lair's ambience (not shipped); and what the
+				// game logs and skips: patrols the generator finds no room for, tracks to lairs whose dungeon is not made yet.
+				return (lit, trapShown, game.player.HP < hp, Dungeons.CurrentDungeon, game.player.currentLocation == dungeon.lair.GetTopLevelLocation(),
+					Faults().Where(e => !new[] { "material for banner", "No HBAO found", "location audio", "No room to place patrols", "Tracks not searchable" }.Any(e.Contains)).ToList());
+			});
+			Assert.Empty(r.Item6);
+			Assert.True(r.lit);
+			Assert.True(r.trapShown);
+			Assert.True(r.Item3);
+			Assert.Null(r.CurrentDungeon);
+			Assert.True(r.Item5);
+		}
+
 		// The world's spell: the developer tools' cast of Spark outside battle (not a console command: it has no [Command]),
 		// whose trigger trains Fire. Research at the library
 		// (basic) and the advanced research, and an experiment in the blast chamber, each pass their time behind the fade,
