@@ -232,6 +232,21 @@ namespace Archmage.Tests
 			Assert.Equal(5, r.Item6);
 		}
 
+		// The dungeon's scene is up and its loading done; it is unloaded again.
+		private static Task InTheDungeon() => GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
+
+		private static Task OutOfTheDungeon() => GameHarness.Until(() => !UnityEngine.SceneManagement.SceneManager.GetSceneByName("Dungeon").isLoaded && HUDController.Instance.currentScene != null, 30);
+
+		// The console's Dungeon.Generate for a goblin lair, on the game's random seeded from the console (System.SetRandomSeed),
+		// from which the developer tools draw theirs as at their start; the player is taken into it.
+		private static async Task GenerateGoblinLair(string seed)
+		{
+			QFSW.QC.QuantumConsoleProcessor.InvokeCommand("System.SetRandomSeed " + seed);
+			DeveloperTools.random = Defiance.utility.NewRandom();
+			QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Generate Goblin");
+			await InTheDungeon();
+		}
+
 		// Visiting a lair from its hex's menu (Location.VisitLair) travels into it: scene Dungeon and its SceneDungeon, the
 		// lair's dungeon current and its first room entered; the console's Dungeon.Leave takes the player out again, back to
 		// the lair's hex, the dungeon's scene closed.
@@ -243,10 +258,10 @@ namespace Archmage.Tests
 			{
 				Lair lair = game.world.lairs.First();
 				GameHarness.Call(lair.ParentLocation, "VisitLair", lair);
-				await GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
+				await InTheDungeon();
 				var inside = (Dungeons.CurrentDungeon == lair.dungeon, lair.dungeon.currentCard != null, game.sceneSetup);
 				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Leave");
-				await GameHarness.Until(() => !UnityEngine.SceneManagement.SceneManager.GetSceneByName("Dungeon").isLoaded && HUDController.Instance.currentScene != null, 30);
+				await OutOfTheDungeon();
 				return (inside, Dungeons.CurrentDungeon, game.player.currentLocation == lair.GetTopLevelLocation(), game.sceneSetup,
 					UnityEngine.Object.FindObjectOfType<SceneDungeon>() == null);
 			});
@@ -257,9 +272,8 @@ namespace Archmage.Tests
 			Assert.True(r.Item5);
 		}
 
-		// The console's Dungeon.Generate, on the game's seeded random (the console's System.SetRandomSeed, from which the
-		// developer tools draw theirs as at their start): a new lair of the race within five hexes of the player, generated,
-		// travelled into and its first room entered.
+		// The console's Dungeon.Generate on a seeded random: a new lair of the race within five hexes of the player,
+		// generated, travelled into and its first room entered.
 		[Fact]
 		public void TheConsoleGeneratesADungeonAndEntersIt()
 		{
@@ -268,10 +282,7 @@ namespace Archmage.Tests
 			{
 				Location start = game.player.currentLocation.GetTopLevelLocation();
 				var before = game.world.lairs.ToList();
-				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("System.SetRandomSeed lair");
-				DeveloperTools.random = Defiance.utility.NewRandom();
-				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Generate Goblin");
-				await GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
+				await GenerateGoblinLair("lair");
 				Lair lair = game.world.lairs.Except(before).Single();
 				return (lair.race.type, lair.DistanceTo(start), Dungeons.CurrentDungeon == lair.dungeon, lair.dungeon.currentCard?.roomType);
 			});
@@ -284,7 +295,7 @@ namespace Archmage.Tests
 		// A goblin lair from the console walked as the player walks it: a torch used (Item.Use) lights its dark rooms; the
 		// keyboard's move (MoveWithDoorsOnClick) goes through the entrance's door into the next room; a trap sprung there
 		// (the console's Dungeon.SpringTrap) shows its encounter, whose dodge fails on the skill-check card and hurts; the
-		// way back, and the entrance's stairway clicked leads up and out of the dungeon, back to the map.
+		// way back to the entrance, and the scene's leave handler (LeaveDungeon) takes the player out, back to the map.
 		[Fact]
 		public void ADungeonIsWalkedRoomToRoomThroughATrapAndLeft()
 		{
@@ -296,16 +307,13 @@ namespace Archmage.Tests
 				WallFacing way = default;
 				foreach (string seed in new[] { "a", "b", "d", "e", "f" })
 				{
-					QFSW.QC.QuantumConsoleProcessor.InvokeCommand("System.SetRandomSeed " + seed);
-					DeveloperTools.random = Defiance.utility.NewRandom();
-					QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Generate Goblin");
-					await GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
+					await GenerateGoblinLair(seed);
 					dungeon = Dungeons.CurrentDungeon;
 					way = dungeon.currentCard.GetAllowedDirections().First();
 					if (dungeon.currentCard.connectedRooms[way].patrol == null)
 						break;
 					QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Leave");
-					await GameHarness.Until(() => !UnityEngine.SceneManagement.SceneManager.GetSceneByName("Dungeon").isLoaded && HUDController.Instance.currentScene != null, 30);
+					await OutOfTheDungeon();
 				}
 				var scene = (SceneDungeon)HUDController.Instance.currentScene;
 				Card entrance = dungeon.currentCard, next = entrance.connectedRooms[way];
@@ -344,7 +352,7 @@ namespace Archmage.Tests
 				await GameHarness.Until(() => dungeon.currentCard == entrance);
 				await GameHarness.Frames(90);
 				GameHarness.Call(scene, "LeaveDungeon");
-				await GameHarness.Until(() => !UnityEngine.SceneManagement.SceneManager.GetSceneByName("Dungeon").isLoaded && HUDController.Instance.currentScene != null, 30);
+				await OutOfTheDungeon();
 				// Besides art: the banners' materials, the post-processing profile, the lair's ambience (not shipped); and what the
 				// game logs and skips: patrols the generator finds no room for, tracks to lairs whose dungeon is not made yet.
 				return (lit, trapShown, game.player.HP < hp, Dungeons.CurrentDungeon, game.player.currentLocation == dungeon.lair.GetTopLevelLocation(),
