@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Newtonsoft.Json;
 using TMPro;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -13,13 +14,19 @@ namespace Archmage.Host
 {
 	internal static class Scenes
 	{
+		// The floating numbers' templates, one per guid the code asks for (the HUD's and the battle's), alike in their looks.
+		private const string FloatingTextLooks = "\"horizontalSpeedRanges\":[{\"min\":-60,\"max\":60}],\"verticalSpeedRanges\":[{\"min\":150,\"max\":250}],"
+			+ "\"horizontalSpeedStep\":10,\"verticalSpeedStep\":10,\"xSpeedDecay\":30,\"gravity\":-800,\"lifetime\":1.5,\"fadeOutTime\":0.5,"
+			+ "\"yOffsetGround\":-40,\"bounciness\":0.4,\"friction\":0.8,\"maxBounces\":2,\"pulseScaleIncrease\":0.3,\"pulseDuration\":0.2";
+		private const string FloatingTextTemplates = "[{\"guid\":\"floatingtext-player\"," + FloatingTextLooks + "},{\"guid\":\"floatingtext-enemy\"," + FloatingTextLooks + "}]";
+
 		// Which of the game's components each scene holds, as the code finds them (boot chain: shared/gaps/boot-and-jobs.md).
 		// "Type" is an object of its own ("Type+Type" one with both); "Owner/Type" a child of the object holding Owner
 		// (found with GetComponentInChildren); "Owner.field/Type" such a child set into Owner's field (a GameObject, or a
 		// component found through it); a leading "~" leaves the object inactive (a window the game opens later); "@path" is
 		// an object of the scene made from the prefab under src/Resources (its name and parts as the prefab has them).
-		// "Owner.field=value" (or "Owner.field.field=value") is a value the scene sets (a number or true/false), or else the
-		// path of the prefab under src/Resources that the field refers to.
+		// "Owner.field=value" (or "Owner.field.field=value") is a value the scene sets (a number or true/false, or JSON of the
+		// field's type when it begins with '[' or '{'), or else the path of the prefab under src/Resources that the field refers to.
 		private static readonly Dictionary<string, string[]> Contents = new()
 		{
 			["Base"] = new[] { "Archmage.LoadingScreenManager", "Archmage.ErrorNotificationUI", "Archmage.WorldGenScreen", "Archmage.UI.WindowContainer",
@@ -36,7 +43,8 @@ namespace Archmage.Host
 				"Archmage.HUDController.menuManager.defaultMenuSelectionPrefab=UI/Menu/MenuSelection",
 				"Archmage.HUDController.menuManager.defaultMenuDividerPrefab=UI/Menu/MenuDivider", "Archmage.EventCardManager",
 				"Archmage.NotificationSystem", "Archmage.WindowNotificationPanel", "Archmage.SoundManager", "Archmage.TutorialManager",
-				"Archmage.HUDController.PassTimeGo/Archmage.PassTimeHelper", "Archmage.UI.UIFloatingTextPool", "Archmage.ScreenFadeCanvasController" },
+				"Archmage.HUDController.PassTimeGo/Archmage.PassTimeHelper", "Archmage.UI.UIFloatingTextPool", "Archmage.ScreenFadeCanvasController",
+				"Archmage.UI.UIFloatingTextPool.templates=" + FloatingTextTemplates, "Archmage.UI.UIFloatingTextPool.pool.prefab=UI/FloatingText" },
 			["Location"] = new[] { "Archmage.SceneSwitcher", "Archmage.SceneSwitcher/Archmage.SceneLocation", "Archmage.SceneSwitcher/Archmage.SceneTown" },
 			["Dungeon"] = new[] { "@Dungeon/Entrance", "Archmage.SceneDungeon.minimap.DungeonMapElement=Dungeon/DungeonMapElement",
 				"Archmage.SceneDungeon.dungeonMap.DungeonMapElement=Dungeon/DungeonMapElement" },
@@ -45,7 +53,8 @@ namespace Archmage.Host
 				"Archmage.SceneChunkyMageTower.CornerInner=ChunkyTower/TowerBorder", "Archmage.SceneChunkyMageTower.CornerOuter=ChunkyTower/TowerBorder",
 				"Archmage.SceneChunkyMageTower.FloorInner=ChunkyTower/TowerBorder", "Archmage.SceneChunkyMageTower.FloorOuter=ChunkyTower/TowerBorder" },
 			["Combat"] = new[] { "Archmage.Combat.SceneCombat", "Archmage.Combat.UI.SpellSidebar", "Archmage.WeaponButton", "Archmage.UIButtonRun", "Archmage.UIButtonPassTurn",
-				"Archmage.UIButtonMeditation", "Archmage.UI.UIFloatingTextPool" },
+				"Archmage.UIButtonMeditation", "Archmage.UI.UIFloatingTextPool", "Archmage.UI.UIFloatingTextPool.templates=" + FloatingTextTemplates,
+				"Archmage.UI.UIFloatingTextPool.pool.prefab=UI/FloatingText" },
 			["SceneGameOver"] = new[] { "Archmage.GameOverController" },
 		};
 
@@ -82,7 +91,7 @@ namespace Archmage.Host
 
 			foreach (GameObject go in objects) Placeholders.Fill(go);
 			foreach (string[] setting in entries.Where(e => e.Contains('=')).Select(e => e.Split('=')))
-				SetField(objects, setting[0], double.TryParse(setting[1], out _) || bool.TryParse(setting[1], out _) ? setting[1] : Resources.Load<GameObject>(setting[1]));
+				SetField(objects, setting[0], double.TryParse(setting[1], out _) || bool.TryParse(setting[1], out _) || setting[1][0] is '[' or '{' ? setting[1] : Resources.Load<GameObject>(setting[1]));
 
 			Console.WriteLine($"Host: scene {scene.name} loaded{(entries.Length > 0 ? ": " + string.Join(", ", objects.Select(o => o.name)) : "")}");
 			foreach (GameObject go in objects) go.SetActive(true);
@@ -111,9 +120,9 @@ namespace Archmage.Host
 				f = holder.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			}
 
-			f.SetValue(holder, value is string text ? Convert.ChangeType(text, f.FieldType, System.Globalization.CultureInfo.InvariantCulture)
+			f.SetValue(holder, value is string text ? text[0] is '[' or '{' ? JsonConvert.DeserializeObject(text, f.FieldType) : Convert.ChangeType(text, f.FieldType, System.Globalization.CultureInfo.InvariantCulture)
 				: f.FieldType == typeof(GameObject) ? value : ((GameObject)value).GetComponent(f.FieldType));
-			return (Component)holder;
+			return holder as Component;
 		}
 
 		private static Component Holder(List<GameObject> objects, Type type) => objects.Select(o => o.GetComponentInChildren(type, true)).First(c => c != null);

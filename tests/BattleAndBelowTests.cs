@@ -21,8 +21,8 @@ namespace Archmage.Tests
 			});
 		}
 
-		// The errors of the job but those of art that is not shipped (sprites, the floating texts' looks).
-		private static List<string> Faults() => GameHarness.Errors.Where(e => !new[] { "Sprite Not Found", "Couldn't find sprite", "No settings of template found" }.Any(e.Contains)).ToList();
+		// The errors of the job but those of art that is not shipped (sprites).
+		private static List<string> Faults() => GameHarness.Errors.Where(e => !new[] { "Sprite Not Found", "Couldn't find sprite" }.Any(e.Contains)).ToList();
 
 		private static async Task<Battle> StartShippedBattle(string family, string terrain)
 		{
@@ -166,6 +166,8 @@ namespace Archmage.Tests
 				var afterRefused = (goblin.Get<HealthComponent>().hp, battle.Player.ap);
 				await Cast("spell_spark", goblin);
 				var afterSpark = (goblin.Get<HealthComponent>().hp, battle.Player.ap);
+				// The enemies' first hit on the player floats its number over the HUD's health bar.
+				await GameHarness.Until(() => UnityEngine.Object.FindObjectsOfType<UI.UIFloatingText>().Any(t => int.TryParse(t.GetComponentInChildren<TMPro.TMP_Text>().text.TrimEnd('!'), out int hurt) && hurt > 0));
 				await PlayersTurn();
 				int playerHpAfterEnemies = battle.Player.Get<HealthComponent>().hp;
 				while (!battle.IsCombatFinished())
