@@ -43,13 +43,14 @@ namespace Archmage
 
 
         /// <summary>
-        /// A shallow copy, so location and every other reference are shared with the original. Only
-        /// date is replaced, and past and pastProcessed are carried over as they are.
+        /// A shallow copy, so location and every other reference are shared with the original. The
+        /// date is replaced, and the copy is not yet past, so it passes and renews in its turn.
         /// </summary>
         public CalendarEventAnnual NextYearVersion()
         {
             var newAnnual = (CalendarEventAnnual) MemberwiseClone();
             newAnnual.date = newAnnual.date.GetNextAnnualOccurrence();
+            newAnnual.past = newAnnual.pastProcessed = false;
             return newAnnual;
         }
 

@@ -1469,6 +1469,7 @@ Location terrainLocation = toCreate;
 
             player.HandleHunger();
             player.ProcessBloodAlcohol();
+            player.playerCalendar.Process();
             
             // The birthday fires when today equals either the last or the next birthday date.
             if (player.LastBirthday == world.now || player.NextBirthday == world.now)

@@ -212,9 +212,10 @@ namespace Archmage.Tests
 			{
 				var workers = game.player.Hometown.Buildings.SelectMany(b => b.jobs).Where(j => j.Character != null).ToList();
 				Assert.NotEmpty(workers);
-				var mar = new WorldDate(game.Now).SetToBeginningOfDay();
-				do mar.AddDays(1); while (mar.DayOfWeek != 2);
-				Assert.All(workers, j => Assert.False(j.IsWorkday(new WorldDate(mar).AddDays(-1))));
+				var sol = new WorldDate(game.Now).SetToBeginningOfDay();
+				do sol.AddDays(1); while (sol.DayOfWeek != 1);
+				var mar = new WorldDate(sol).AddDays(1);
+				Assert.All(workers, j => Assert.False(j.IsWorkday(sol)));
 				Assert.All(workers, j => Assert.True(j.IsWorkday(mar)));
 
 				game.PassMinutes(new WorldDate(mar).AddHours(10).pureMinutes - game.Now.pureMinutes);
@@ -223,6 +224,41 @@ namespace Archmage.Tests
 				game.PassHours(14);
 				Assert.NotSame(open.workplace, open.Character.currentLocation);
 				await Settle(game);
+			});
+		}
+
+		// Two years pass in town (the console's PassYear, food in the pack). On the player's next visit the town simulates its
+		// folk: each is two years older, has had a birthday (which refreshes their stats, once however late), has died if
+		// past their time; the town has grown. The player's calendar renews its holidays each year.
+		[Fact]
+		public void TwoYearsOfTownLifeAndHolidays()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				Town town = game.player.Hometown;
+				for (int i = 0; i < 200; i++)
+					game.player.inventory.Add(new TrailRations(), true);
+				var ages = town.npcs.ToDictionary(c => c, c => c.GetAge());
+				Assert.All(town.npcs, c => Assert.True(c.GetStats().lastLandmarkUpdate < c.NextBirthday));
+				int population = town.currentPopulation;
+				QuantumConsoleProcessor.InvokeCommand("PassYear");
+				QuantumConsoleProcessor.InvokeCommand("PassYear");
+				if (!game.Now.IsSunUp()) await Choose(game, "Wait Until Open");
+				await Choose(game, town.walled ? "Enter Town Gate" : "Enter Town");
+				Assert.True(town.currentPopulation > population);
+				Assert.All(ages, f =>
+				{
+					Character c = f.Key;
+					Assert.Equal(f.Value + 2, c.GetAge());
+					Assert.Equal(c.expirationDate >= game.Now, c.IsAlive);
+					if (c.IsAlive) Assert.Equal(game.Now, c.GetStats().lastLandmarkUpdate);
+				});
+
+				var calendar = HUDController.Instance.CalendarParentGo.GetComponent<CalendarUI>();
+				HUDController.Instance.ToggleCalendarWindow();
+				await Settle(game);
+				Assert.Contains(calendar.timeBarEvents, e => e.eventName == "Midsummer Hunt" && e.eventDate.Year == game.Now.Year); // 20 Apmer
 			});
 		}
 
