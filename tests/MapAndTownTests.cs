@@ -11,9 +11,13 @@ namespace Archmage.Tests
 	/// <summary> In play on the map and in towns: travel, passing time, weather, town life, the calendar. </summary>
 	public class MapAndTownTests : System.IDisposable
 	{
-		// The game in play closes (its scenes unload, as on the way back to the title screen), so it reacts to no later test.
+		// The game in play closes (its scenes unload, as on the way back to the title screen), so it reacts to no later test;
+		// the player eats when hungry again, as the settings leave it by default.
 		public void Dispose() => GameHarness.Run(async () =>
-			await ApplicationMaster.Instance.StartCoroutine(ApplicationMaster.Instance.UnloadGameplayScenes()).ToAsync());
+		{
+			ApplicationMaster.Instance.Settings.doAutoEat = true;
+			await ApplicationMaster.Instance.StartCoroutine(ApplicationMaster.Instance.UnloadGameplayScenes()).ToAsync();
+		});
 
 		private static async Task Settle(Game game)
 		{
@@ -246,6 +250,7 @@ namespace Archmage.Tests
 				QuantumConsoleProcessor.InvokeCommand("PassYear");
 				if (!game.Now.IsSunUp()) await Choose(game, "Wait Until Open");
 				await Choose(game, town.walled ? "Enter Town Gate" : "Enter Town");
+				Assert.Same(town, game.player.currentLocation);
 				Assert.True(town.currentPopulation > population);
 				Assert.All(ages, f =>
 				{
