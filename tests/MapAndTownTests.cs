@@ -216,10 +216,9 @@ namespace Archmage.Tests
 			{
 				var workers = game.player.Hometown.Buildings.SelectMany(b => b.jobs).Where(j => j.Character != null).ToList();
 				Assert.NotEmpty(workers);
-				var sol = new WorldDate(game.Now).SetToBeginningOfDay();
-				do sol.AddDays(1); while (sol.DayOfWeek != 1);
-				var mar = new WorldDate(sol).AddDays(1);
-				Assert.All(workers, j => Assert.False(j.IsWorkday(sol)));
+				var mar = new WorldDate(game.Now).SetToBeginningOfDay();
+				do mar.AddDays(1); while (mar.DayOfWeek != 2);
+				Assert.All(workers, j => Assert.False(j.IsWorkday(new WorldDate(mar).AddDays(-1))));
 				Assert.All(workers, j => Assert.True(j.IsWorkday(mar)));
 
 				game.PassMinutes(new WorldDate(mar).AddHours(10).pureMinutes - game.Now.pureMinutes);
