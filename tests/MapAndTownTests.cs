@@ -69,6 +69,7 @@ namespace Archmage.Tests
 				Assert.True(p.currentLocation.IsSameHex(other));
 				HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration); // a click on the hex the player is on
 				await Settle(game);
+				if (!game.Now.IsSunUp()) await Choose(game, "Wait Until Open");
 				Assert.Contains(Menu.menuItems.OfType<MenuOption>(), o => o.title is "Enter Town" or "Enter Town Gate");
 			});
 		}
@@ -120,8 +121,8 @@ namespace Archmage.Tests
 			public void OnProcessed() => ranAt = new WorldDate(Game.Instance.Now);
 		}
 
-		// The HUD's pass-time panel and the console lines: the date moves on, a scheduled event runs once at its hour,
-		// hunger brings its buff, and the weather changes: storms form and drift, the front moves the temperature.
+		// The HUD's pass-time panel and the console lines: the date moves on, a scheduled event runs once at its hour, the
+		// player eats when hungry (the weather over these days: StormsFormAndDriftAndFrontsChange).
 		[Fact]
 		public void PassTimeFromThePanelAndTheConsole()
 		{
@@ -145,9 +146,6 @@ namespace Archmage.Tests
 				Assert.Equal(before.pureMinutes + 3 * (ulong)WorldDate.minutesPerDay, game.Now.pureMinutes);
 				QuantumConsoleProcessor.InvokeCommand("PassWeek");
 				Assert.Equal(before.pureMinutes + 10 * (ulong)WorldDate.minutesPerDay, game.Now.pureMinutes);
-				Assert.NotEmpty(game.world.storms);
-				Storm storm = game.world.storms[0];
-				Vector3 at = storm.worldPosition;
 
 				// A month on the road with rations in the pack: the player eats them when hungry, and lives.
 				for (int i = 0; i < 8; i++)
@@ -157,7 +155,6 @@ namespace Archmage.Tests
 				Assert.Equal(before.pureMinutes + 40 * (ulong)WorldDate.minutesPerDay, game.Now.pureMinutes);
 				Assert.True(p.inventory.GetAllItemsSelf().Count(i => i is TrailRations) < rations);
 				Assert.True(p.Hunger > 0 && p.HP > 0);
-				Assert.True(!game.world.storms.Contains(storm) || storm.worldPosition != at);
 				await Settle(game);
 			});
 		}
