@@ -19,7 +19,8 @@ namespace Archmage.Host
 		// component found through it); a leading "~" leaves the object inactive (a window the game opens later); "@path" is
 		// an object of the scene made from the prefab under src/Resources (its name and parts as the prefab has them).
 		// "Owner.field=value" (or "Owner.field.field=value") is a value the scene sets (a number or true/false), or else the
-		// path of the prefab under src/Resources that the field refers to.
+		// path of the prefab under src/Resources that the field refers to; "Owner.field=[]" a collection the scene fills though
+		// the code starts it empty (one blank record, as the placeholders fill an unset one).
 		private static readonly Dictionary<string, string[]> Contents = new()
 		{
 			["Base"] = new[] { "Archmage.LoadingScreenManager", "Archmage.ErrorNotificationUI", "Archmage.WorldGenScreen", "Archmage.UI.WindowContainer",
@@ -32,7 +33,8 @@ namespace Archmage.Host
 				"Archmage.HUDController/Archmage.WindowCommissionSlider", "Archmage.HUDController/Archmage.WindowDescription",
 				"~Archmage.HUDController.CalendarParentGo/Archmage.CalendarUI", "Archmage.CalendarUI.timeBarLength=120",
 				"Archmage.HUDController.hexMapUI/Archmage.HexMapUI+Archmage.HoverToolTip", "Archmage.HexMapUI/UnityEngine.Camera", "Archmage.HexMapUI/Archmage.CameraMovement",
-				"Archmage.HexMapUI/Archmage.HexMapIconManager",
+				"Archmage.HexMapUI/Archmage.HexMapIconManager", "Archmage.HexMapUI.featureTiles=[]", "Archmage.HexMapUI.roadSegments=[]",
+				"Archmage.HexMapIconManager.iconPrefab=Prefabs/HexMap/MapIcon",
 				"Archmage.HUDController.menuManager.defaultMenuSelectionPrefab=UI/Menu/MenuSelection",
 				"Archmage.HUDController.menuManager.defaultMenuDividerPrefab=UI/Menu/MenuDivider", "Archmage.EventCardManager",
 				"Archmage.NotificationSystem", "Archmage.WindowNotificationPanel", "Archmage.SoundManager", "Archmage.TutorialManager",
@@ -80,8 +82,9 @@ namespace Archmage.Host
 				else PlaceUnder(go, parts[0], objects, !entry.StartsWith('~'));
 			}
 
+			foreach (string setting in entries.Where(e => e.EndsWith("=[]"))) SetField(objects, setting[..^3], null);
 			foreach (GameObject go in objects) Placeholders.Fill(go);
-			foreach (string[] setting in entries.Where(e => e.Contains('=')).Select(e => e.Split('=')))
+			foreach (string[] setting in entries.Where(e => e.Contains('=') && !e.EndsWith("=[]")).Select(e => e.Split('=')))
 				SetField(objects, setting[0], double.TryParse(setting[1], out _) || bool.TryParse(setting[1], out _) ? setting[1] : Resources.Load<GameObject>(setting[1]));
 
 			Console.WriteLine($"Host: scene {scene.name} loaded{(entries.Length > 0 ? ": " + string.Join(", ", objects.Select(o => o.name)) : "")}");
@@ -111,7 +114,7 @@ namespace Archmage.Host
 				f = holder.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			}
 
-			f.SetValue(holder, value is string text ? Convert.ChangeType(text, f.FieldType, System.Globalization.CultureInfo.InvariantCulture)
+			f.SetValue(holder, value == null ? null : value is string text ? Convert.ChangeType(text, f.FieldType, System.Globalization.CultureInfo.InvariantCulture)
 				: f.FieldType == typeof(GameObject) ? value : ((GameObject)value).GetComponent(f.FieldType));
 			return (Component)holder;
 		}

@@ -156,13 +156,76 @@ namespace Archmage.Tests
 			});
 		}
 
-		// Chooses the first option of each card until the encounter closes.
-		private static async Task PlayToTheEnd(EncounterManagerUI ui)
+		// A travel by the hex map's click (Game.GUIMoveToLocation) from open hex to open hex, the random seeded from the
+		// console as each move sets out (its roll comes once the map's icons have moved): one of the shipped travel encounters
+		// shows, is marked used for the game, and plays to its end.
+		[Fact]
+		public void AnEncounterWhileTravellingIsShownAndPlayedToItsEnd()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+				bool Open(Location l) => !l.IsWaterTile && l.GetTownAtLocation() == null && l.baseEnvironment == BaseEnvironments.Grasslands;
+				Location b = game.player.currentLocation.GetTopLevelLocation().GetNeighbors().First(l => Open(l) && l.GetNeighbors().Any(Open));
+				Location c = b.GetNeighbors().First(Open);
+				for (int k = 0; k < 40 && ui.CurrentEncounter == null; k++)
+				{
+					game.GUIMoveToLocation(k % 2 == 0 ? b : c);
+					QuantumConsoleProcessor.InvokeCommand("System.SetRandomSeed s" + k);
+					await GameHarness.Until(() => !game.traveling && !game.areMapInstancesMoving);
+					await GameHarness.Frames(2);
+				}
+				EncounterCustom met = Assert.IsType<EncounterCustom>(ui.CurrentEncounter);
+				Assert.Contains(RandomEncounters.encounters.Single(e => e.Value == met).Key, game.usedEncounters);
+				Assert.Equal(met.titleText, GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "titleText").text);
+				await PlayToTheEnd(ui);
+			});
+		}
+
+		// The console's patrol (Encounter.GenerateEncounter) of a random lair's race approaches with that race's battle plan
+		// (its family and a terrain) and its choices; run from, with the dice forced from the console, it is left behind.
+		// It comes until every race with lairs in the world has come.
+		[Fact]
+		public void TheConsolesPatrolOfEachRaceApproachesAndIsRunFrom()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+				HashSet<string> races = game.world.lairs.Select(l => l.race.namePlural).ToHashSet();
+				QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue 20");
+				try
+				{
+					for (int i = 0; i < 60 && races.Any(); i++)
+					{
+						QuantumConsoleProcessor.InvokeCommand("Encounter.GenerateEncounter");
+						await GameHarness.Frames(2);
+						EncounterPatrol patrol = Assert.IsType<EncounterPatrol>(ui.CurrentEncounter);
+						string race = patrol.titleText[..patrol.titleText.IndexOf(" Approach")].ToLower();
+						races.Remove(race);
+						BattlePlan plan = GameHarness.Get<BattlePlan>(patrol, "battlePlan");
+						Assert.Equal("family_" + race, plan.family.guid);
+						Assert.NotNull(plan.terrain);
+						Assert.Equal(new[] { "Fight", "Run", "Stealth" }, EncounterMenu.menuItems.Select(o => o.title).ToArray());
+						await PlayToTheEnd(ui, "Run", "Leave");
+					}
+					Assert.Empty(races);
+				}
+				finally { QuantumConsoleProcessor.InvokeCommand("Game.DisableForcedDiceValue"); }
+			});
+		}
+
+		// Chooses the named option of each card (else the first one), and clicks each event card away, until the encounter
+		// closes.
+		private static async Task PlayToTheEnd(EncounterManagerUI ui, params string[] choices)
 		{
 			for (int card = 0; ui.CurrentEncounter != null; card++)
 			{
-				Assert.True(card < 10 && ui.encounterMenu.selectionList.Any(), $"{ui.CurrentEncounter} stuck at {GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "encounterDescription").text}");
-				ui.encounterMenu.selectionList.First().Submit();
+				await GameHarness.Until(() => EventCardManager.IsCardActive ? !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating") : ui.encounterMenu.selectionList.Any(), 5);
+				Assert.True(card < 10, $"{ui.CurrentEncounter} stuck at {GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "encounterDescription").text}");
+				if (EventCardManager.IsCardActive) EventCardManager.Instance.CardClicked();
+				else (ui.encounterMenu.selectionList.FirstOrDefault(o => choices.Any(c => o.nameText.text.EndsWith(". " + c))) ?? ui.encounterMenu.selectionList.First()).Submit();
 				await GameHarness.Frames(2);
 			}
 		}
