@@ -216,6 +216,56 @@ namespace Archmage.Tests
 			});
 		}
 
+		// Fishing where the world has fish: walked to the nearest land hex with a fishery (any encounter on the way run from),
+		// its hex menu's Explore makes the fish known, and its Fish menu, with a fishing pole from the console's inventory
+		// line, casts for one of them: the catch is kept. The dice are forced from the console.
+		[Fact(Skip = "The world has no fish: no step of world generation calls Feature.ApplyFishResourceToLocation (nor ApplyResourcesToLocation or BaseEnvironmentType.ApplyEnvironmentResources), so no location holds a Fishery and no hex menu offers Fish")]
+		public void FishingWhereTheWorldHasFish()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				Player p = game.player;
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+				Location shore = game.world.locations.Where(l => l.ParentLocation == null && !l.IsWaterTile && !l.isTown && l.resources.OfType<Fishery>().Any())
+					.OrderBy(l => l.DistanceTo(p.currentLocation)).First();
+				QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue 20");
+				QuantumConsoleProcessor.InvokeCommand("Player.Inventory.AddItemByTypeName FishingPole");
+				try
+				{
+					for (int i = 0; i < 40 && !p.currentLocation.IsSameHex(shore); i++)
+					{
+						game.GUIMoveToLocation(shore);
+						await GameHarness.Until(() => !game.traveling && !game.areMapInstancesMoving);
+						await GameHarness.Frames(2);
+						await PlayToTheEnd(ui, "Run", "Leave");
+					}
+					HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration); // a click on the hex the player is on
+					await GameHarness.Until(() => !game.traveling && LoadingScreenManager.Instance.LoadingProgress >= 1);
+					await Choose("Explore");
+					await Choose("Fish");
+					await Choose(shore.resources.OfType<Fishery>().First(f => f.creates.knownSkillRequired <= shore.ExploredAmount).creates.GetName());
+					await PlayToTheEnd(ui);
+					Assert.Contains(p.inventory.GetAllItemsSelf(), i => i is Fish);
+				}
+				finally { QuantumConsoleProcessor.InvokeCommand("Game.DisableForcedDiceValue"); }
+			});
+		}
+
+		// Chooses the option of the side menu (or its sub-menu) and clicks away the event cards that follow.
+		private static async Task Choose(string title)
+		{
+			MenuOption option = Menu.menuItems.OfType<MenuOption>().FirstOrDefault(o => o.title == title);
+			Assert.True(option != null, $"No '{title}' among: {string.Join(" | ", Menu.menuItems.OfType<MenuOption>().Select(o => o.title))}");
+			option.method(option.payload);
+			for (int frame = 0; frame < 20; frame++)
+			{
+				await GameHarness.Frames(1);
+				if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"))
+					EventCardManager.Instance.CardClicked();
+			}
+		}
+
 		// Chooses the named option of each card (else the first one), and clicks each event card away, until the encounter
 		// closes.
 		private static async Task PlayToTheEnd(EncounterManagerUI ui, params string[] choices)
