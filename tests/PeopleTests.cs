@@ -252,6 +252,33 @@ namespace Archmage.Tests
 			});
 		}
 
+		// A trap where the world has them, in a lair's dungeon entered from its hex's menu (Location.VisitLair): the console's
+		// trap (Dungeon.SpringTrap) goes off, the player dodges it (the dice forced from the console) and leaves it behind.
+		[Fact]
+		public void ATrapInALairsDungeonIsDodged()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+				Lair lair = game.world.lairs.First();
+				GameHarness.Call(lair.ParentLocation, "VisitLair", lair);
+				await GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
+				QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue 20");
+				try
+				{
+					QuantumConsoleProcessor.InvokeCommand("Dungeon.SpringTrap Undetected Mechanical DartTrap");
+					await GameHarness.Frames(2);
+					Assert.IsType<EncounterTrap>(ui.CurrentEncounter);
+					Assert.EndsWith(" Trapped!", GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "titleText").text);
+					float hp = game.player.HP;
+					await PlayToTheEnd(ui, "Dodge", "Leave");
+					Assert.Equal(hp, game.player.HP);
+				}
+				finally { QuantumConsoleProcessor.InvokeCommand("Game.DisableForcedDiceValue"); }
+			});
+		}
+
 		// Chooses the option of the side menu (or its sub-menu) and clicks away the event cards that follow.
 		private static async Task Choose(string title)
 		{
@@ -272,8 +299,9 @@ namespace Archmage.Tests
 		{
 			for (int card = 0; ui.CurrentEncounter != null; card++)
 			{
-				await GameHarness.Until(() => EventCardManager.IsCardActive ? !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating") : ui.encounterMenu.selectionList.Any(), 5);
-				Assert.True(card < 10, $"{ui.CurrentEncounter} stuck at {GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "encounterDescription").text}");
+				bool Ready() => EventCardManager.IsCardActive ? !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating") : ui.encounterMenu.selectionList.Any();
+				for (int frame = 0; frame < 300 && !Ready(); frame++) await GameHarness.Frames(1);
+				Assert.True(card < 10 && Ready(), $"{ui.CurrentEncounter} stuck at {GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "encounterDescription").text} ({string.Join(" | ", EncounterMenu.menuItems.Select(o => o.title))})");
 				if (EventCardManager.IsCardActive) EventCardManager.Instance.CardClicked();
 				else (ui.encounterMenu.selectionList.FirstOrDefault(o => choices.Any(c => o.nameText.text.EndsWith(". " + c))) ?? ui.encounterMenu.selectionList.First()).Submit();
 				await GameHarness.Frames(2);
