@@ -160,6 +160,8 @@ namespace Archmage.Tests
 		private static async Task CloseGame()
 		{
 			ApplicationMaster master = ApplicationMaster.Instance;
+			// A save still being written (an autosave) finishes first, as the return waits for its own save.
+			await Until(() => !ApplicationMaster.isSaving, 60);
 			// The scene in view lets go of its listeners, as it does when the HUD changes scenes (the return's Messenger.Clear
 			// would drop them).
 			HUDController.Instance?.currentScene?.Close();
