@@ -83,7 +83,7 @@ namespace Archmage
         {
             var npc = Game.Instance.world.towns.ChooseOne().npcs.ChooseOne();
 
-            Game.Instance.player.StartFollowing(npc);
+            npc.StartFollowing(Game.Instance.player);
             Debug.Log($"Added {npc.NameEx} to your party.");
         }
 

@@ -91,7 +91,7 @@ namespace Archmage {
 				return false;
 			}
 
-			if (Game.Instance.player.StartFollowing(self)) {
+			if (self.StartFollowing(Game.Instance.player)) {
 				if (pay) {
 					Game.Instance.SpendPockets(hireCost, new SpendDetails {
 						reason = SpendReason.HireHero, item = new SpendItemHireHero {hero = self}

@@ -184,8 +184,7 @@ namespace Archmage.Tests
 		[Fact]
 		public void AMountBoughtAtTheAnimalTraderIsMountedThroughThePrompt()
 		{
-			// A game of its own: the mule has no saddlebags (no inventory-slot buff ships), which the player's inventory
-			// then trips over, so the other jobs keep a game without it.
+			// A game of its own: the trip to another town and the mule stay out of the other jobs' game.
 			var game = GameHarness.StartNewGame();
 			var r = GameHarness.Run(async () =>
 			{
@@ -200,12 +199,16 @@ namespace Archmage.Tests
 					trader = town.GetBuildingsByType<AnimalTrader>().FirstOrDefault();
 					if (trader != null) break;
 				}
+				// The trip may end after the trader's working hours: the player waits for them.
+				for (int hours = 0; hours < 24 && !trader.jobs.Any(j => j.StartTime <= game.Now.Hour && game.Now.Hour < j.EndTime); hours++)
+					game.PassHours(1);
 				await Enter(trader);
 				await OpenServices(trader);
 				var mule = trader.Owner.GetCreatures().First(c => c.raceTemplateId == "StandardMountSpecies");
 				player.inventory.SetGold(0);
 				await Choose(mule.name);
 				int withoutGold = player.GetCreatures().Count();
+				int slots = player.inventory.GetEmptySlots().Count;
 				player.inventory.AddGold(mule.GetGoldValue() * 2, false);
 				await Choose(mule.name);
 				await GameHarness.Frames(2);
@@ -213,11 +216,40 @@ namespace Archmage.Tests
 					.First(d => d.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == "Mount your new creature?"));
 				prompt.gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonConfirm", true).onClick.Invoke();
 				await GameHarness.Frames(2);
-				return (withoutGold, owned: player.GetCreatures().Contains(mule), mounted: player.mountedCreature == mule);
+				// The mule's packs add to the player's room, and an item then goes into the inventory.
+				int packs = player.inventory.GetEmptySlots().Count - slots;
+				int torches = player.inventory.GetQuantity(typeof(Torch));
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Player.Inventory.AddItemByTypeName Torch");
+				return (withoutGold, owned: player.GetCreatures().Contains(mule), mounted: player.mountedCreature == mule,
+					packs: packs > 0 && packs == mule.inventory?.inventorySlots.Count, added: player.inventory.GetQuantity(typeof(Torch)) - torches);
 			}, 300);
 			// A first visit to a town runs its life up to now, which logs the trade and quest sources its world lacks (town life's part).
 			Assert.Empty(Errors().Where(e => !e.Contains("Unable to find a trade source") && !e.Contains("Unable to create a quest source")));
-			Assert.Equal((0, true, true), r);
+			Assert.Equal((0, true, true, true, 1), r);
+		}
+
+		[Fact]
+		public void ACompanionSummonedFromTheConsoleJoinsArmed()
+		{
+			// A game of its own: the companion stays out of the other jobs' game.
+			var game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				var player = game.player;
+				// The command picks a town at random, then someone in it; in a young world a town may have no one in it yet,
+				// and the command fails (logged): the line is typed again.
+				int tries = 0;
+				while (player.followers.Count == 0 && tries++ < 20)
+				{
+					QFSW.QC.QuantumConsoleProcessor.InvokeCommand("SummonCompanion");
+					await GameHarness.Frames(1);
+				}
+				var companion = player.followers.Single();
+				return (tries, leader: companion.following == player, armed: companion.EquipmentManager.GetWeapon() != null && companion.EquipmentManager.GetArmor() != null);
+			});
+			Assert.Equal(r.tries - 1, Errors().Count(e => e.StartsWith("NullReferenceException")));
+			Assert.Equal(r.tries - 1, Errors().Length);
+			Assert.True(r.leader && r.armed);
 		}
 
 		[Fact]
