@@ -21,8 +21,8 @@ namespace Archmage.Tests
 			});
 		}
 
-		// The errors of the job but those of art that is not shipped (sprites, the floating texts' looks).
-		private static List<string> Faults() => GameHarness.Errors.Where(e => !new[] { "Sprite Not Found", "Couldn't find sprite", "No settings of template found" }.Any(e.Contains)).ToList();
+		// The errors of the job but those of art that is not shipped (sprites).
+		private static List<string> Faults() => GameHarness.Errors.Where(e => !new[] { "Sprite Not Found", "Couldn't find sprite" }.Any(e.Contains)).ToList();
 
 		private static async Task<Battle> StartShippedBattle(string family, string terrain)
 		{
@@ -166,6 +166,8 @@ namespace Archmage.Tests
 				var afterRefused = (goblin.Get<HealthComponent>().hp, battle.Player.ap);
 				await Cast("spell_spark", goblin);
 				var afterSpark = (goblin.Get<HealthComponent>().hp, battle.Player.ap);
+				// The enemies' first hit on the player floats its number over the HUD's health bar.
+				await GameHarness.Until(() => UnityEngine.Object.FindObjectsOfType<UI.UIFloatingText>().Any(t => int.TryParse(t.GetComponentInChildren<TMPro.TMP_Text>().text.TrimEnd('!'), out int hurt) && hurt > 0));
 				await PlayersTurn();
 				int playerHpAfterEnemies = battle.Player.Get<HealthComponent>().hp;
 				while (!battle.IsCombatFinished())
@@ -195,7 +197,8 @@ namespace Archmage.Tests
 
 		// The tower a quest gives (QuestEffectSpawnTower), visited through Game.GoToMageTower: scene !MageTower and its
 		// SceneChunkyMageTower; in edit mode a slot beside the room is bought: with too little gold the purchase is
-		// refused, with enough the new room shows in the tower and the gold is spent.
+		// refused, with enough the new room shows in the tower, the gold is spent and the tower stores a room's share more
+		// (Data/Misc/TowerRooms).
 		[Fact]
 		public void TheMageTowerBuildsARoomForGoldAndRefusesOneWithout()
 		{
@@ -211,6 +214,7 @@ namespace Archmage.Tests
 				scene.HUD.EditMode = true;
 				ChunkyMageTower.ChunkHelperUnOwned Slot() => UnityEngine.Object.FindObjectsOfType<ChunkyMageTower.ChunkHelperUnOwned>(true).First(h => h.X == 1 && h.Y == 0);
 				int cost = tower.GetNewRoomGoldCost(1, 0);
+				int slots = tower.GetInventory().NumberOfSlots;
 				game.player.inventory.RemoveGold(game.player.inventory.Gold);
 				game.player.inventory.AddGold(cost - 1);
 				GameHarness.Call(Slot(), "ButtonOnclicked");
@@ -220,31 +224,148 @@ namespace Archmage.Tests
 				GameHarness.Call(Slot(), "ButtonOnclicked");
 				await GameHarness.Frames(5);
 				bool shown = UnityEngine.Object.FindObjectsOfType<ChunkyMageTower.ChunkHelperEmpty>().Any(h => h.Room == tower.GetRoom(1, 0));
-				return (cost, refused, tower.GetRoom(1, 0)?.RoomType, shown, game.player.inventory.Gold);
+				return (cost, refused, tower.GetRoom(1, 0)?.RoomType, shown, game.player.inventory.Gold, tower.GetInventory().NumberOfSlots - slots, Faults());
 			});
+			Assert.Equal(new[] { "Attempted to spend more gold than there was available" }, r.Item7);
 			Assert.Equal((false, r.cost - 1), r.refused);
 			Assert.Equal("RoomEmpty", r.Item3);
 			Assert.True(r.shown);
 			Assert.Equal(0, r.Item5);
+			Assert.Equal(5, r.Item6);
+		}
+
+		// The dungeon's scene is up and its loading done; it is unloaded again.
+		private static Task InTheDungeon() => GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
+
+		private static Task OutOfTheDungeon() => GameHarness.Until(() => !UnityEngine.SceneManagement.SceneManager.GetSceneByName("Dungeon").isLoaded && HUDController.Instance.currentScene != null, 30);
+
+		// The console's Dungeon.Generate for a goblin lair, on the game's random seeded from the console (System.SetRandomSeed),
+		// from which the developer tools draw theirs as at their start; the player is taken into it.
+		private static async Task GenerateGoblinLair(string seed)
+		{
+			QFSW.QC.QuantumConsoleProcessor.InvokeCommand("System.SetRandomSeed " + seed);
+			DeveloperTools.random = Defiance.utility.NewRandom();
+			QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Generate Goblin");
+			await InTheDungeon();
 		}
 
 		// Visiting a lair from its hex's menu (Location.VisitLair) travels into it: scene Dungeon and its SceneDungeon, the
-		// lair's dungeon current and its first room entered. (Room to room, doors, traps and treasure need the rooms' 3D
-		// prefabs under Library/, not shipped.)
-		[Fact(Skip = "Passes alone, but the SceneDungeon it leaves still answers item use after the game ends (ReturnToTitleScreen): a later battle's purse (Item.Use -> SceneDungeon.OnUseItem -> Dungeon.CheckLight) then fails")]
-		public void VisitingALairEntersItsDungeon()
+		// lair's dungeon current and its first room entered; the console's Dungeon.Leave takes the player out again, back to
+		// the lair's hex, the dungeon's scene closed.
+		[Fact]
+		public void VisitingALairEntersItsDungeonAndLeavesIt()
 		{
 			Game game = GameHarness.StartNewGame();
 			var r = GameHarness.Run(async () =>
 			{
 				Lair lair = game.world.lairs.First();
 				GameHarness.Call(lair.ParentLocation, "VisitLair", lair);
-				await GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
-				return (Dungeons.CurrentDungeon == lair.dungeon, lair.dungeon.currentCard != null, game.sceneSetup);
+				await InTheDungeon();
+				var inside = (Dungeons.CurrentDungeon == lair.dungeon, lair.dungeon.currentCard != null, game.sceneSetup);
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Leave");
+				await OutOfTheDungeon();
+				return (inside, Dungeons.CurrentDungeon, game.player.currentLocation == lair.GetTopLevelLocation(), game.sceneSetup,
+					UnityEngine.Object.FindObjectOfType<SceneDungeon>() == null);
 			});
-			Assert.True(r.Item1);
-			Assert.True(r.Item2);
-			Assert.Equal(SceneSetup.InsideDungeon, r.Item3);
+			Assert.Equal((true, true, SceneSetup.InsideDungeon), r.inside);
+			Assert.Null(r.CurrentDungeon);
+			Assert.True(r.Item3);
+			Assert.NotEqual(SceneSetup.InsideDungeon, r.sceneSetup);
+			Assert.True(r.Item5);
+		}
+
+		// The console's Dungeon.Generate on a seeded random: a new lair of the race within five hexes of the player,
+		// generated, travelled into and its first room entered.
+		[Fact]
+		public void TheConsoleGeneratesADungeonAndEntersIt()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				Location start = game.player.currentLocation.GetTopLevelLocation();
+				var before = game.world.lairs.ToList();
+				await GenerateGoblinLair("lair");
+				Lair lair = game.world.lairs.Except(before).Single();
+				return (lair.race.type, lair.DistanceTo(start), Dungeons.CurrentDungeon == lair.dungeon, lair.dungeon.currentCard?.roomType);
+			});
+			Assert.Equal(RaceType.Goblin, r.type);
+			Assert.InRange(r.Item2, 1, 5);
+			Assert.True(r.Item3);
+			Assert.Equal(RoomTypeDungeon.Entrance, r.Item4);
+		}
+
+		// A goblin lair from the console walked as the player walks it: a torch used (Item.Use) lights its dark rooms; the
+		// keyboard's move (MoveWithDoorsOnClick) goes through the entrance's door into the next room; a trap sprung there
+		// (the console's Dungeon.SpringTrap) shows its encounter, whose dodge fails on the skill-check card and hurts; the
+		// way back to the entrance, and the scene's leave handler (LeaveDungeon) takes the player out, back to the map.
+		[Fact]
+		public void ADungeonIsWalkedRoomToRoomThroughATrapAndLeft()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				// A lair whose room beyond the entrance holds no patrol (an ambush there starts a battle: the battle tests).
+				Dungeon dungeon = null;
+				WallFacing way = default;
+				foreach (string seed in new[] { "a", "b", "d", "e", "f" })
+				{
+					await GenerateGoblinLair(seed);
+					dungeon = Dungeons.CurrentDungeon;
+					way = dungeon.currentCard.GetAllowedDirections().First();
+					if (dungeon.currentCard.connectedRooms[way].patrol == null)
+						break;
+					QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Leave");
+					await OutOfTheDungeon();
+				}
+				var scene = (SceneDungeon)HUDController.Instance.currentScene;
+				Card entrance = dungeon.currentCard, next = entrance.connectedRooms[way];
+				var torch = new Torch();
+				game.player.inventory.Add(torch);
+				torch.Use();
+				scene.MoveWithDoorsOnClick(way);
+				await GameHarness.Until(() => dungeon.currentCard == next);
+				bool lit = next.GetTorchesAreLit();
+
+				float hp = game.player.HP;
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.SpringTrap");
+				await GameHarness.Frames(2);
+				bool trapShown = ui.CurrentEncounter is EncounterTrap;
+				await GameHarness.Until(() => ui.encounterMenu.selectionList.Any(), 10);
+				bool Offers(string option) => ui.encounterMenu.selectionList.Any(o => o.nameText.text.EndsWith(option));
+				DeveloperTools.diceRollForced = 1;
+				try
+				{
+					ui.encounterMenu.selectionList.Single(o => o.nameText.text.Contains("Dodge")).Submit();
+					// The skill check's card, then its result's card, each clicked away.
+					await GameHarness.Until(() =>
+					{
+						if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"))
+							EventCardManager.Instance.CardClicked();
+						return Offers("Leave");
+					}, 20);
+				}
+				finally { DeveloperTools.diceRollForced = 0; }
+				ui.encounterMenu.selectionList.Single(o => o.nameText.text.EndsWith("Leave")).Submit();
+				await GameHarness.Until(() => ui.CurrentEncounter == null);
+
+				await GameHarness.Frames(90);
+				scene.MoveWithDoorsOnClick(Card.OppositeFacing(way));
+				await GameHarness.Until(() => dungeon.currentCard == entrance);
+				await GameHarness.Frames(90);
+				GameHarness.Call(scene, "LeaveDungeon");
+				await OutOfTheDungeon();
+				// Besides art: the banners' materials, the post-processing profile, the lair's ambience (not shipped); and what the
+				// game logs and skips: patrols the generator finds no room for, tracks to lairs whose dungeon is not made yet.
+				return (lit, trapShown, game.player.HP < hp, Dungeons.CurrentDungeon, game.player.currentLocation == dungeon.lair.GetTopLevelLocation(),
+					Faults().Where(e => !new[] { "material for banner", "No HBAO found", "location audio", "No room to place patrols", "Tracks not searchable" }.Any(e.Contains)).ToList());
+			});
+			Assert.Empty(r.Item6);
+			Assert.True(r.lit);
+			Assert.True(r.trapShown);
+			Assert.True(r.Item3);
+			Assert.Null(r.CurrentDungeon);
+			Assert.True(r.Item5);
 		}
 
 		// The world's spell: the developer tools' cast of Spark outside battle (not a console command: it has no [Command]),

@@ -11,9 +11,13 @@ namespace Archmage.Tests
 	/// <summary> In play on the map and in towns: travel, passing time, weather, town life, the calendar. </summary>
 	public class MapAndTownTests : System.IDisposable
 	{
-		// The game in play closes (its scenes unload, as on the way back to the title screen), so it reacts to no later test.
+		// The game in play closes (its scenes unload, as on the way back to the title screen), so it reacts to no later test;
+		// the player eats when hungry again, as the settings leave it by default.
 		public void Dispose() => GameHarness.Run(async () =>
-			await ApplicationMaster.Instance.StartCoroutine(ApplicationMaster.Instance.UnloadGameplayScenes()).ToAsync());
+		{
+			ApplicationMaster.Instance.Settings.doAutoEat = true;
+			await ApplicationMaster.Instance.StartCoroutine(ApplicationMaster.Instance.UnloadGameplayScenes()).ToAsync();
+		});
 
 		private static async Task Settle(Game game)
 		{
@@ -65,6 +69,7 @@ namespace Archmage.Tests
 				Assert.True(p.currentLocation.IsSameHex(other));
 				HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration); // a click on the hex the player is on
 				await Settle(game);
+				if (!game.Now.IsSunUp()) await Choose(game, "Wait Until Open");
 				Assert.Contains(Menu.menuItems.OfType<MenuOption>(), o => o.title is "Enter Town" or "Enter Town Gate");
 			});
 		}
@@ -116,8 +121,8 @@ namespace Archmage.Tests
 			public void OnProcessed() => ranAt = new WorldDate(Game.Instance.Now);
 		}
 
-		// The HUD's pass-time panel and the console lines: the date moves on, a scheduled event runs once at its hour,
-		// hunger brings its buff, and the weather changes: storms form and drift, the front moves the temperature.
+		// The HUD's pass-time panel and the console lines: the date moves on, a scheduled event runs once at its hour, the
+		// player eats when hungry (the weather over these days: StormsFormAndDriftAndFrontsChange).
 		[Fact]
 		public void PassTimeFromThePanelAndTheConsole()
 		{
@@ -141,9 +146,6 @@ namespace Archmage.Tests
 				Assert.Equal(before.pureMinutes + 3 * (ulong)WorldDate.minutesPerDay, game.Now.pureMinutes);
 				QuantumConsoleProcessor.InvokeCommand("PassWeek");
 				Assert.Equal(before.pureMinutes + 10 * (ulong)WorldDate.minutesPerDay, game.Now.pureMinutes);
-				Assert.NotEmpty(game.world.storms);
-				Storm storm = game.world.storms[0];
-				Vector3 at = storm.worldPosition;
 
 				// A month on the road with rations in the pack: the player eats them when hungry, and lives.
 				for (int i = 0; i < 8; i++)
@@ -153,7 +155,6 @@ namespace Archmage.Tests
 				Assert.Equal(before.pureMinutes + 40 * (ulong)WorldDate.minutesPerDay, game.Now.pureMinutes);
 				Assert.True(p.inventory.GetAllItemsSelf().Count(i => i is TrailRations) < rations);
 				Assert.True(p.Hunger > 0 && p.HP > 0);
-				Assert.True(!game.world.storms.Contains(storm) || storm.worldPosition != at);
 				await Settle(game);
 			});
 		}
@@ -223,6 +224,42 @@ namespace Archmage.Tests
 				game.PassHours(14);
 				Assert.NotSame(open.workplace, open.Character.currentLocation);
 				await Settle(game);
+			});
+		}
+
+		// Two years pass in town (the console's PassYear, food in the pack). On the player's next visit the town simulates its
+		// folk: each is two years older, has had a birthday (which refreshes their stats, once however late), has died if
+		// past their time; the town has grown. The player's calendar renews its holidays each year.
+		[Fact]
+		public void TwoYearsOfTownLifeAndHolidays()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				Town town = game.player.Hometown;
+				for (int i = 0; i < 200; i++)
+					game.player.inventory.Add(new TrailRations(), true);
+				var ages = town.npcs.ToDictionary(c => c, c => c.GetAge());
+				Assert.All(town.npcs, c => Assert.True(c.GetStats().lastLandmarkUpdate < c.NextBirthday));
+				int population = town.currentPopulation;
+				QuantumConsoleProcessor.InvokeCommand("PassYear");
+				QuantumConsoleProcessor.InvokeCommand("PassYear");
+				if (!game.Now.IsSunUp()) await Choose(game, "Wait Until Open");
+				await Choose(game, town.walled ? "Enter Town Gate" : "Enter Town");
+				Assert.Same(town, game.player.currentLocation);
+				Assert.True(town.currentPopulation > population);
+				Assert.All(ages, f =>
+				{
+					Character c = f.Key;
+					Assert.Equal(f.Value + 2, c.GetAge());
+					Assert.Equal(c.expirationDate >= game.Now, c.IsAlive);
+					if (c.IsAlive) Assert.Equal(game.Now, c.GetStats().lastLandmarkUpdate);
+				});
+
+				var calendar = HUDController.Instance.CalendarParentGo.GetComponent<CalendarUI>();
+				HUDController.Instance.ToggleCalendarWindow();
+				await Settle(game);
+				Assert.Contains(calendar.timeBarEvents, e => e.eventName == "Midsummer Hunt" && e.eventDate.Year == game.Now.Year); // 20 Apmer
 			});
 		}
 

@@ -156,13 +156,154 @@ namespace Archmage.Tests
 			});
 		}
 
-		// Chooses the first option of each card until the encounter closes.
-		private static async Task PlayToTheEnd(EncounterManagerUI ui)
+		// A travel by the hex map's click (Game.GUIMoveToLocation) from open hex to open hex, the random seeded from the
+		// console as each move sets out (its roll comes once the map's icons have moved): one of the shipped travel encounters
+		// shows, is marked used for the game, and plays to its end.
+		[Fact]
+		public void AnEncounterWhileTravellingIsShownAndPlayedToItsEnd()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+				bool Open(Location l) => !l.IsWaterTile && l.GetTownAtLocation() == null && l.baseEnvironment == BaseEnvironments.Grasslands;
+				Location b = game.player.currentLocation.GetTopLevelLocation().GetNeighbors().First(l => Open(l) && l.GetNeighbors().Any(Open));
+				Location c = b.GetNeighbors().First(Open);
+				for (int k = 0; k < 40 && ui.CurrentEncounter == null; k++)
+				{
+					game.GUIMoveToLocation(k % 2 == 0 ? b : c);
+					QuantumConsoleProcessor.InvokeCommand("System.SetRandomSeed s" + k);
+					await GameHarness.Until(() => !game.traveling && !game.areMapInstancesMoving);
+					await GameHarness.Frames(2);
+				}
+				EncounterCustom met = Assert.IsType<EncounterCustom>(ui.CurrentEncounter);
+				Assert.Contains(RandomEncounters.encounters.Single(e => e.Value == met).Key, game.usedEncounters);
+				Assert.Equal(met.titleText, GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "titleText").text);
+				await PlayToTheEnd(ui);
+			});
+		}
+
+		// The console's patrol (Encounter.GenerateEncounter) of a random lair's race approaches with that race's battle plan
+		// (its family and a terrain) and its choices; run from, with the dice forced from the console, it is left behind.
+		// It comes until every race with lairs in the world has come.
+		[Fact]
+		public void TheConsolesPatrolOfEachRaceApproachesAndIsRunFrom()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+				HashSet<string> races = game.world.lairs.Select(l => l.race.namePlural).ToHashSet();
+				QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue 20");
+				try
+				{
+					for (int i = 0; i < 60 && races.Any(); i++)
+					{
+						QuantumConsoleProcessor.InvokeCommand("Encounter.GenerateEncounter");
+						await GameHarness.Frames(2);
+						EncounterPatrol patrol = Assert.IsType<EncounterPatrol>(ui.CurrentEncounter);
+						string race = patrol.titleText[..patrol.titleText.IndexOf(" Approach")].ToLower();
+						races.Remove(race);
+						BattlePlan plan = GameHarness.Get<BattlePlan>(patrol, "battlePlan");
+						Assert.Equal("family_" + race, plan.family.guid);
+						Assert.NotNull(plan.terrain);
+						Assert.Equal(new[] { "Fight", "Run", "Stealth" }, EncounterMenu.menuItems.Select(o => o.title).ToArray());
+						await PlayToTheEnd(ui, "Run", "Leave");
+					}
+					Assert.Empty(races);
+				}
+				finally { QuantumConsoleProcessor.InvokeCommand("Game.DisableForcedDiceValue"); }
+			});
+		}
+
+		// Fishing where the world has fish: walked to the nearest land hex with a fishery (any encounter on the way run from),
+		// its hex menu's Explore makes the fish known, and its Fish menu, with a fishing pole from the console's inventory
+		// line, casts for one of them: the catch is kept. The dice are forced from the console.
+		[Fact(Skip = "The world has no fish: no step of world generation calls Feature.ApplyFishResourceToLocation (nor ApplyResourcesToLocation or BaseEnvironmentType.ApplyEnvironmentResources), so no location holds a Fishery and no hex menu offers Fish")]
+		public void FishingWhereTheWorldHasFish()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				Player p = game.player;
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+				Location shore = game.world.locations.Where(l => l.ParentLocation == null && !l.IsWaterTile && !l.isTown && l.resources.OfType<Fishery>().Any())
+					.OrderBy(l => l.DistanceTo(p.currentLocation)).First();
+				QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue 20");
+				QuantumConsoleProcessor.InvokeCommand("Player.Inventory.AddItemByTypeName FishingPole");
+				try
+				{
+					for (int i = 0; i < 40 && !p.currentLocation.IsSameHex(shore); i++)
+					{
+						game.GUIMoveToLocation(shore);
+						await GameHarness.Until(() => !game.traveling && !game.areMapInstancesMoving);
+						await GameHarness.Frames(2);
+						await PlayToTheEnd(ui, "Run", "Leave");
+					}
+					HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration); // a click on the hex the player is on
+					await GameHarness.Until(() => !game.traveling && LoadingScreenManager.Instance.LoadingProgress >= 1);
+					await Choose("Explore");
+					await Choose("Fish");
+					await Choose(shore.resources.OfType<Fishery>().First(f => f.creates.knownSkillRequired <= shore.ExploredAmount).creates.GetName());
+					await PlayToTheEnd(ui);
+					Assert.Contains(p.inventory.GetAllItemsSelf(), i => i is Fish);
+				}
+				finally { QuantumConsoleProcessor.InvokeCommand("Game.DisableForcedDiceValue"); }
+			});
+		}
+
+		// A trap where the world has them, in a lair's dungeon entered from its hex's menu (Location.VisitLair): the console's
+		// trap (Dungeon.SpringTrap) goes off, the player dodges it (the dice forced from the console) and leaves it behind.
+		[Fact]
+		public void ATrapInALairsDungeonIsDodged()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+				Lair lair = game.world.lairs.First();
+				GameHarness.Call(lair.ParentLocation, "VisitLair", lair);
+				await GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
+				QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue 20");
+				try
+				{
+					QuantumConsoleProcessor.InvokeCommand("Dungeon.SpringTrap Undetected Mechanical DartTrap");
+					await GameHarness.Frames(2);
+					Assert.IsType<EncounterTrap>(ui.CurrentEncounter);
+					Assert.EndsWith(" Trapped!", GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "titleText").text);
+					float hp = game.player.HP;
+					await PlayToTheEnd(ui, "Dodge", "Leave");
+					Assert.Equal(hp, game.player.HP);
+				}
+				finally { QuantumConsoleProcessor.InvokeCommand("Game.DisableForcedDiceValue"); }
+			});
+		}
+
+		// Chooses the option of the side menu (or its sub-menu) and clicks away the event cards that follow.
+		private static async Task Choose(string title)
+		{
+			MenuOption option = Menu.menuItems.OfType<MenuOption>().FirstOrDefault(o => o.title == title);
+			Assert.True(option != null, $"No '{title}' among: {string.Join(" | ", Menu.menuItems.OfType<MenuOption>().Select(o => o.title))}");
+			option.method(option.payload);
+			for (int frame = 0; frame < 20; frame++)
+			{
+				await GameHarness.Frames(1);
+				if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"))
+					EventCardManager.Instance.CardClicked();
+			}
+		}
+
+		// Chooses the named option of each card (else the first one), and clicks each event card away, until the encounter
+		// closes.
+		private static async Task PlayToTheEnd(EncounterManagerUI ui, params string[] choices)
 		{
 			for (int card = 0; ui.CurrentEncounter != null; card++)
 			{
-				Assert.True(card < 10 && ui.encounterMenu.selectionList.Any(), $"{ui.CurrentEncounter} stuck at {GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "encounterDescription").text}");
-				ui.encounterMenu.selectionList.First().Submit();
+				bool Ready() => EventCardManager.IsCardActive ? !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating") : ui.encounterMenu.selectionList.Any();
+				for (int frame = 0; frame < 300 && !Ready(); frame++) await GameHarness.Frames(1);
+				Assert.True(card < 10 && Ready(), $"{ui.CurrentEncounter} stuck at {GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "encounterDescription").text} ({string.Join(" | ", EncounterMenu.menuItems.Select(o => o.title))})");
+				if (EventCardManager.IsCardActive) EventCardManager.Instance.CardClicked();
+				else (ui.encounterMenu.selectionList.FirstOrDefault(o => choices.Any(c => o.nameText.text.EndsWith(". " + c))) ?? ui.encounterMenu.selectionList.First()).Submit();
 				await GameHarness.Frames(2);
 			}
 		}

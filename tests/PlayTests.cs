@@ -69,20 +69,51 @@ namespace Archmage.Tests
 			Assert.Equal(withHistory, history.CurrentDate.pureMinutes > history.SimulationStart.pureMinutes);
 		}
 
-		// ApplicationMaster's start-up settings (ini.json) NewGameSimple: CompleteStartNewGame on a 20x20 map without history.
-		[Fact]
-		public void NewGameSimpleFromTheStartupSettings()
+		// ApplicationMaster's start-up settings (ini.json): CompleteStartNewGame as NewGameSimple calls it (a 20x20 map without
+		// history) and as NewGameFull does (the default settings: 100x100 with history).
+		[Theory]
+		[InlineData("NewGameSimple", 20, false)]
+		[InlineData("NewGameFull", 100, true)]
+		public void NewGameFromTheStartupSettings(string setup, int size, bool withHistory)
 		{
+			GameHarness.EnsureStartupData();
 			Game game = GameHarness.Run(async () =>
 			{
-				ApplicationMaster.ChangeStartupSettings(new StartupSettings { setup = "NewGameSimple" });
+				ApplicationMaster.ChangeStartupSettings(new StartupSettings { setup = setup });
 				ApplicationMaster.Instance.RunStartupSettings();
-				return await GameHarness.InPlay();
-			}, 300);
+				return await GameHarness.InPlay(300);
+			}, 400);
 			GameHarness.Do(() => AssertInPlay(game));
-			Assert.Equal(new Vector2Int(20, 20), game.world.worldSize);
+			Assert.Equal(new Vector2Int(size, size), game.world.worldSize);
 			Assert.Equal(ApplicationMaster.AutosaveFile, game.world.name);
 			Assert.False(File.Exists(Application.persistentDataPath + "/ini.json"));
+			WorldGenData history = ApplicationMaster.Instance.WorldGenScreen.data;
+			Assert.Equal(withHistory, history.CurrentDate.pureMinutes > history.SimulationStart.pureMinutes);
+		}
+
+		// Flows that meet pass their excess on down each other's chains; one that leads back to a flow still passing its excess
+		// on leaves what comes back there (two sources in one hollow, as in NewGameFull's flat mountain ranges).
+		[Fact]
+		public void FlowsThatLeadBackIntoEachOtherKeepTheirExcess()
+		{
+			Game game = GameHarness.StartNewGame();
+			var flows = GameHarness.Do(() =>
+			{
+				Dictionary<Vector2Int, Location> map = game.world.locationDictionary;
+				bool Dry(Location l) => l.baseEnvironment != BaseEnvironments.BodyOfWater
+					&& HexMapUtility.GetNeighborsPositions(l.Position).All(p => !map.TryGetValue(p, out Location n) || n.baseEnvironment != BaseEnvironments.BodyOfWater);
+				var (a, b) = map.Values.Where(Dry).SelectMany(l => HexMapUtility.GetNeighborsPositions(l.Position)
+					.Where(p => map.TryGetValue(p, out Location n) && Dry(n)).Select(p => (l, map[p]))).First();
+				a.ModifyHeight(-100 - a.GetLocationHeight());
+				b.ModifyHeight(-100 - b.GetLocationHeight());
+				var random = new System.Random(1);
+				a.flow = new FluidFlow(random, a, FlowType.Water, true);
+				b.flow = new FluidFlow(random, b, FlowType.Water, true);
+
+				a.flow.AdjustFluidLevelAndPropagateFlow();
+				return (a.flow.childFlowLocation == b, b.flow.childFlowLocation == a, a.flow.fluidLevel, b.flow.fluidLevel);
+			});
+			Assert.Equal((true, true, 6, 5), flows);
 		}
 
 		// The in-game settings window's save buttons (Game.TrySaveWithoutQuitting, TrySaveAndQuit), then the title screen's
