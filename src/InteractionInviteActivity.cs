@@ -55,7 +55,7 @@ namespace Archmage
             if (utility.Random(1) == 1 && FactExtensions.Get<int>(Game.Instance.CurrentNPC, Facts.timeForPlayer) > 0)
             {
                 // Accepting needs both the roll and some remaining time for the player.
-                Game.Instance.player.StartFollowing(Game.Instance.CurrentNPC);
+                Game.Instance.CurrentNPC.StartFollowing(Game.Instance.player);
 
                 string conversationText = utility.Choose(new string[]
                 {
