@@ -160,8 +160,10 @@ namespace Archmage.Tests
 		private static async Task CloseGame()
 		{
 			ApplicationMaster master = ApplicationMaster.Instance;
-			// A save still being written (an autosave) finishes first, as the return waits for its own save.
-			await Until(() => !ApplicationMaster.isSaving, 60);
+			// A save still being written (the town gate's autosave, whose "Saving." tracker is open from its start) finishes
+			// first, as the return waits for its own save.
+			var trackers = (System.Collections.IList)typeof(DLogger).GetField("trackers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			await Until(() => { lock (trackers) return !trackers.Cast<object>().Any(t => Get<string>(t, "label") == "Saving."); }, 60);
 			// The scene in view lets go of its listeners, as it does when the HUD changes scenes (the return's Messenger.Clear
 			// would drop them).
 			HUDController.Instance?.currentScene?.Close();
