@@ -199,9 +199,10 @@ namespace Archmage.Tests
 					trader = town.GetBuildingsByType<AnimalTrader>().FirstOrDefault();
 					if (trader != null) break;
 				}
-				// The trip may end after the trader's working hours: the player waits for them.
+				// The trip may end after the trader's working hours: the player waits for them on the pass-time panel.
+				var panel = Object.FindObjectOfType<PassTimeHelper>(true);
 				for (int hours = 0; hours < 24 && !trader.jobs.Any(j => j.StartTime <= game.Now.Hour && game.Now.Hour < j.EndTime); hours++)
-					game.PassHours(1);
+					panel.PassTime(1);
 				await Enter(trader);
 				await OpenServices(trader);
 				var mule = trader.Owner.GetCreatures().First(c => c.raceTemplateId == "StandardMountSpecies");
