@@ -510,6 +510,12 @@ public class Location : ISimulatable, IFactable, ISaveable, ITextGenContext, Sch
 
         resources = new List<Resource>();
 
+        // Water and bog features stock the hex's fisheries whenever its resources are rolled.
+        foreach (var feature in features.Where(Environment.validTerrainFeatures.ContainsKey))
+        {
+            Environment.validTerrainFeatures[feature]?.ApplyFishResourceToLocation(this);
+        }
+
         var quelledResources = GetValidResources();
 
         // One percentage roll decides whether the hex gets any resources at all. resourcesChance
@@ -3485,6 +3491,8 @@ public class Location : ISimulatable, IFactable, ISaveable, ITextGenContext, Sch
         {
             Menu.MenuAdd("Fish", EncounterFishing.Description(), FishMenu, EncounterFishing.MeetsRequirement());
         }
+
+        Menu.MenuAdd("Hunt", EncounterHunting.Description(), Hunt, EncounterHunting.MeetsRequirement());
 
         if (boat != null)
         {

@@ -216,10 +216,12 @@ namespace Archmage.Tests
 			});
 		}
 
-		// Fishing where the world has fish: walked to the nearest land hex with a fishery (any encounter on the way run from),
-		// its hex menu's Explore makes the fish known, and its Fish menu, with a fishing pole from the console's inventory
-		// line, casts for one of them: the catch is kept. The dice are forced from the console.
-		[Fact(Skip = "The world has no fish: no step of world generation calls Feature.ApplyFishResourceToLocation (nor ApplyResourcesToLocation or BaseEnvironmentType.ApplyEnvironmentResources), so no location holds a Fishery and no hex menu offers Fish")]
+		// Fishing where the world has fish: walked over the hex map to the nearest bog (land whose base feature stocks
+		// fisheries when the hex, seen from the map, rolls its resources; any encounter on the way run from), its hex menu's
+		// Explore makes the fish known, and its Fish menu, with a fishing pole and a fisher's skills from the console's
+		// inventory and stat lines (bog fish are beyond a beginner's Fishing, which offers them, and Survival, which lands
+		// them), casts for one of them: the catch is kept. The dice are forced from the console.
+		[Fact]
 		public void FishingWhereTheWorldHasFish()
 		{
 			Game game = GameHarness.StartNewGame();
@@ -227,10 +229,12 @@ namespace Archmage.Tests
 			{
 				Player p = game.player;
 				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
-				Location shore = game.world.locations.Where(l => l.ParentLocation == null && !l.IsWaterTile && !l.isTown && l.resources.OfType<Fishery>().Any())
+				Location shore = game.world.locations.Where(l => l.ParentLocation == null && l.baseEnvironment == BaseEnvironments.Bog && !l.isTown && l.GetRuinsAtLocation() == null)
 					.OrderBy(l => l.DistanceTo(p.currentLocation)).First();
 				QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue 20");
 				QuantumConsoleProcessor.InvokeCommand("Player.Inventory.AddItemByTypeName FishingPole");
+				QuantumConsoleProcessor.InvokeCommand("Player.Stat.Set Fishing 100");
+				QuantumConsoleProcessor.InvokeCommand("Player.Stat.Set Survival 100");
 				try
 				{
 					for (int i = 0; i < 40 && !p.currentLocation.IsSameHex(shore); i++)
@@ -279,11 +283,11 @@ namespace Archmage.Tests
 			});
 		}
 
-		// Chooses the option of the side menu (or its sub-menu) and clicks away the event cards that follow.
+		// Chooses the (active) option of the side menu (or its sub-menu) and clicks away the event cards that follow.
 		private static async Task Choose(string title)
 		{
 			MenuOption option = Menu.menuItems.OfType<MenuOption>().FirstOrDefault(o => o.title == title);
-			Assert.True(option != null, $"No '{title}' among: {string.Join(" | ", Menu.menuItems.OfType<MenuOption>().Select(o => o.title))}");
+			Assert.True(option != null && option.active, $"No active '{title}' among: {string.Join(" | ", Menu.menuItems.OfType<MenuOption>().Select(o => o.title + (o.active ? "" : " (inactive)")))}");
 			option.method(option.payload);
 			for (int frame = 0; frame < 20; frame++)
 			{
