@@ -3492,8 +3492,6 @@ public class Location : ISimulatable, IFactable, ISaveable, ITextGenContext, Sch
             Menu.MenuAdd("Fish", EncounterFishing.Description(), FishMenu, EncounterFishing.MeetsRequirement());
         }
 
-        Menu.MenuAdd("Hunt", EncounterHunting.Description(), Hunt, EncounterHunting.MeetsRequirement());
-
         if (boat != null)
         {
             if (boat.canPickUp)
