@@ -237,15 +237,7 @@ namespace Archmage.Tests
 				QuantumConsoleProcessor.InvokeCommand("Player.Stat.Set Survival 100");
 				try
 				{
-					for (int i = 0; i < 40 && !p.currentLocation.IsSameHex(shore); i++)
-					{
-						game.GUIMoveToLocation(shore);
-						await GameHarness.Until(() => !game.traveling && !game.areMapInstancesMoving);
-						await GameHarness.Frames(2);
-						await PlayToTheEnd(ui, "Run", "Leave");
-					}
-					HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration); // a click on the hex the player is on
-					await GameHarness.Until(() => !game.traveling && LoadingScreenManager.Instance.LoadingProgress >= 1);
+					await WalkToAndOpenTheHexMenu(game, ui, shore);
 					await Choose("Explore");
 					await Choose("Fish");
 					await Choose(shore.resources.OfType<Fishery>().First(f => f.creates.knownSkillRequired <= shore.ExploredAmount).creates.GetName());
@@ -272,12 +264,7 @@ namespace Archmage.Tests
 				QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue 20");
 				try
 				{
-					game.GUIMoveToLocation(wild);
-					await GameHarness.Until(() => !game.traveling && !game.areMapInstancesMoving);
-					await GameHarness.Frames(2);
-					await PlayToTheEnd(ui, "Run", "Leave");
-					HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration); // a click on the hex the player is on
-					await GameHarness.Until(() => !game.traveling && LoadingScreenManager.Instance.LoadingProgress >= 1);
+					await WalkToAndOpenTheHexMenu(game, ui, wild);
 					Assert.False(Menu.menuItems.OfType<MenuOption>().Single(o => o.title == "Hunt").active);
 
 					Weapon bow = Weapon.CreateBasicWeapon(WeaponType.Bow);
@@ -317,6 +304,20 @@ namespace Archmage.Tests
 				}
 				finally { QuantumConsoleProcessor.InvokeCommand("Game.DisableForcedDiceValue"); }
 			});
+		}
+
+		// Walks over the hex map hex by hex (any encounter on the way run from), then opens the menu of the hex reached.
+		private static async Task WalkToAndOpenTheHexMenu(Game game, EncounterManagerUI ui, Location hex)
+		{
+			for (int i = 0; i < 40 && !game.player.currentLocation.IsSameHex(hex); i++)
+			{
+				game.GUIMoveToLocation(hex);
+				await GameHarness.Until(() => !game.traveling && !game.areMapInstancesMoving);
+				await GameHarness.Frames(2);
+				await PlayToTheEnd(ui, "Run", "Leave");
+			}
+			HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration); // a click on the hex the player is on
+			await GameHarness.Until(() => !game.traveling && LoadingScreenManager.Instance.LoadingProgress >= 1);
 		}
 
 		// Chooses the (active) option of the side menu (or its sub-menu) and clicks away the event cards that follow.
