@@ -53,6 +53,7 @@ namespace Archmage.Tests
 				{
 					game.GUIMoveToLocation(water);
 					await Settle(game);
+					await PeopleTests.PlayToTheEnd(HUDController.Instance.encounterManagerUI, "Run", "Leave"); // any encounter on the way run from
 				}
 				Location shore = p.currentLocation;
 				game.GUIMoveToLocation(water);
@@ -65,6 +66,7 @@ namespace Archmage.Tests
 				{
 					game.GUIMoveToLocation(other);
 					await Settle(game);
+					await PeopleTests.PlayToTheEnd(HUDController.Instance.encounterManagerUI, "Run", "Leave");
 				}
 				Assert.True(p.currentLocation.IsSameHex(other));
 				HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration); // a click on the hex the player is on

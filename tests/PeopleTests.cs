@@ -336,7 +336,7 @@ namespace Archmage.Tests
 
 		// Chooses the named option of each card (else the first one), and clicks each event card away, until the encounter
 		// closes.
-		private static async Task PlayToTheEnd(EncounterManagerUI ui, params string[] choices)
+		internal static async Task PlayToTheEnd(EncounterManagerUI ui, params string[] choices)
 		{
 			for (int card = 0; ui.CurrentEncounter != null; card++)
 			{
