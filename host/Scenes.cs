@@ -24,7 +24,8 @@ namespace Archmage.Host
 		// "Type" is an object of its own ("Type+Type" one with both); "Owner/Type" a child of the object holding Owner
 		// (found with GetComponentInChildren); "Owner.field/Type" such a child set into Owner's field (a GameObject, or a
 		// component found through it); a leading "~" leaves the object inactive (a window the game opens later); "@path" is
-		// an object of the scene made from the prefab under src/Resources (its name and parts as the prefab has them).
+		// an object of the scene made from the prefab under src/Resources (its name and parts as the prefab has them); a
+		// trailing "#Tag" tags the object (Camera.main finds the camera tagged MainCamera).
 		// "Owner.field=value" (or "Owner.field.field=value") is a value the scene sets (a number or true/false, or JSON of the
 		// field's type when it begins with '[' or '{'), or else the path of the prefab under src/Resources that the field refers to.
 		private static readonly Dictionary<string, string[]> Contents = new()
@@ -56,7 +57,7 @@ namespace Archmage.Host
 				"Archmage.SceneChunkyMageTower.FloorInner=ChunkyTower/TowerBorder", "Archmage.SceneChunkyMageTower.FloorOuter=ChunkyTower/TowerBorder" },
 			["Combat"] = new[] { "Archmage.Combat.SceneCombat", "Archmage.Combat.UI.SpellSidebar", "Archmage.WeaponButton", "Archmage.UIButtonRun", "Archmage.UIButtonPassTurn",
 				"Archmage.UIButtonMeditation", "Archmage.UI.UIFloatingTextPool", "Archmage.UI.UIFloatingTextPool.templates=" + FloatingTextTemplates,
-				"Archmage.UI.UIFloatingTextPool.pool.prefab=UI/FloatingText" },
+				"Archmage.UI.UIFloatingTextPool.pool.prefab=UI/FloatingText", "UnityEngine.Camera#MainCamera" },
 			["SceneGameOver"] = new[] { "Archmage.GameOverController" },
 		};
 
@@ -76,7 +77,7 @@ namespace Archmage.Host
 
 			foreach (string entry in entries.Where(e => !e.Contains('=') && !e.StartsWith('@')))
 			{
-				string[] parts = entry.TrimStart('~').Split('/');
+				string[] parts = entry.TrimStart('~').Split('#')[0].Split('/');
 				Type[] types = parts[^1].Split('+').Select(Find).ToArray();
 				if (types.Contains(null))
 				{
@@ -86,6 +87,7 @@ namespace Archmage.Host
 
 				var go = new GameObject(types[0].Name);
 				go.SetActive(false);
+				if (entry.Contains('#')) go.tag = entry.Split('#')[1];
 				foreach (Type type in types) go.AddComponent(type);
 				if (parts.Length == 1) objects.Add(go);
 				else PlaceUnder(go, parts[0], objects, !entry.StartsWith('~'));

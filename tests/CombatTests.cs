@@ -12,8 +12,47 @@ namespace Archmage.Tests
 		// These tests make their game by hand: a game that another test left in play (its scenes and listeners) goes first.
 		public CombatTests() => GameHarness.EndGame();
 
-		// The battle a test starts stays the scene's current one; disposing it after the test keeps it from later tests.
-		public void Dispose() => GameHarness.Do(() => { SceneCombat.Dispose(); SceneCombat.battle = null; });
+		// The battle a test starts stays the scene's current one; disposing it after the test keeps it from later tests, as
+		// do closing the game and unloading scene Combat, which a battle left unfinished keeps loaded.
+		public void Dispose()
+		{
+			GameHarness.Do(() => { SceneCombat.Dispose(); SceneCombat.battle = null; });
+			GameHarness.EndGame();
+			GameHarness.Run(async () =>
+			{
+				if (UnityEngine.SceneManagement.SceneManager.GetSceneByName("Combat").isLoaded)
+					await UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync("Combat").ToAsync();
+			});
+		}
+
+		// The console's battle in a new game: the player's turn; the fists on an enemy, as the weapon's button and the
+		// enemy's cell are clicked, float the damage dealt over that enemy (the action's display, the weapon's
+		// DisplayPlayerAction, plays the damage on the enemy).
+		[Fact]
+		public void APlayersHitFloatsItsDamageOverTheEnemy()
+		{
+			GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Combat.SpawnBattle Wolf easy default");
+				await GameHarness.Until(() => SceneCombat.battle?.Player?.ap > 0 && SceneCombat.instance != null);
+				BattleObject wolf = SceneCombat.battle.Enemies[0];
+				int full = wolf.Get<HealthComponent>().hp;
+				UnityEngine.Object.FindObjectOfType<WeaponButton>().OnClickedLeft();
+				await GameHarness.Frames(2);
+				Combat.UI.UIBattleSpot cell = UnityEngine.Object.FindObjectsOfType<Combat.UI.UIBattleSpot>().First(c => c.GetBattleSpot() == wolf.GetGridSpot());
+				GameHarness.Call(cell, "OnMouseOver");
+				GameHarness.Call(cell, "OnMouseUpAsButton");
+				await GameHarness.Until(() => wolf.Get<HealthComponent>().hp < full);
+				string dealt = (full - wolf.Get<HealthComponent>().hp).ToString();
+				await GameHarness.Until(() => UnityEngine.Object.FindObjectsOfType<UI.UIFloatingText>().Any(t => t.settings?.guid == "floatingtext-enemy"), 10);
+				List<string> shown = UnityEngine.Object.FindObjectsOfType<UI.UIFloatingText>().Where(t => t.settings.guid == "floatingtext-enemy")
+					.Select(t => t.GetComponentInChildren<TMPro.TMP_Text>().text.TrimEnd('!')).ToList();
+				return (dealt, shown, GameHarness.Errors.Where(e => !e.Contains("Sprite Not Found") && !e.Contains("Couldn't find sprite")).ToList());
+			});
+			Assert.Empty(r.Item3);
+			Assert.Equal(new List<string> { r.dealt }, r.shown);
+		}
 
 		private static async Task<Battle> StartShippedBattle(string family = "family_wolves", string difficulty = "easy", string terrain = "default")
 		{
