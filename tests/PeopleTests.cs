@@ -248,37 +248,6 @@ namespace Archmage.Tests
 			});
 		}
 
-		// Hunting in the wild: the hex menu of an open hex beside the hometown offers Hunt, inactive without a bow; with a
-		// bow in the pack, equipped as its inventory button does (Use), Hunt runs the hunt, shown by
-		// EncounterManagerUI and played to its end (its skill-check card clicked away, the dice forced from the console).
-		[Fact(Skip = "Hunting can't be played: EncounterHunting is written as choices (its START choice in ExecuteEncounterChoice, a 'Continue...' choice), which nothing runs or shows any more (EncounterRunner.Begin calls Setup and StartMenu; no code calls ExecuteEncounterChoice or reads Encounter.choices), so a Hunt option in the hex menu would open an encounter with no text, no check and no way out; the option is left unregistered")]
-		public void HuntingWithABowInTheWild()
-		{
-			Game game = GameHarness.StartNewGame();
-			GameHarness.Run(async () =>
-			{
-				Player p = game.player;
-				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
-				Location wild = p.currentLocation.GetTopLevelLocation().GetNeighbors()
-					.First(l => !l.IsWaterTile && l.GetTownAtLocation() == null && l.GetRuinsAtLocation() == null);
-				QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue 20");
-				try
-				{
-					await WalkToAndOpenTheHexMenu(game, ui, wild);
-					Assert.False(Menu.menuItems.OfType<MenuOption>().Single(o => o.title == "Hunt").active);
-
-					Weapon bow = Weapon.CreateBasicWeapon(WeaponType.Bow);
-					p.inventory.Add(bow);
-					bow.Use();
-					await GameHarness.Frames(2);
-					await Choose("Hunt");
-					Assert.Equal("Hunting", GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "titleText").text);
-					await PlayToTheEnd(ui);
-				}
-				finally { QuantumConsoleProcessor.InvokeCommand("Game.DisableForcedDiceValue"); }
-			});
-		}
-
 		// A trap where the world has them, in a lair's dungeon entered from its hex's menu (Location.VisitLair): the console's
 		// trap (Dungeon.SpringTrap) goes off, the player dodges it (the dice forced from the console) and leaves it behind.
 		[Fact]
