@@ -32,7 +32,7 @@ namespace Archmage.Host
 			["Base"] = new[] { "Archmage.LoadingScreenManager", "Archmage.ErrorNotificationUI", "Archmage.WorldGenScreen", "Archmage.UI.WindowContainer",
 				"Archmage.UI.WindowContainerOverlay", "QFSW.QC.QuantumConsole", "Archmage.WorldGenScreen.floatingTextPrefab=Prefabs/WorldGenScreen/FloatingText" },
 			["TitleScreen"] = new[] { "Archmage.TitleScreen", "Archmage.WindowWorldGeneration", "Archmage.UIAnnouncementsWindow" },
-			["AudioInstances"] = new[] { "DarkTonic.MasterAudio.MasterAudio", "Archmage.MasterAudioObjectController" },
+			["AudioInstances"] = new[] { "DarkTonic.MasterAudio.MasterAudio", "Archmage.MasterAudioObjectController", "@MasterAudio/SFX_Action_OpenDoor" },
 			["Main"] = new[] { "Archmage.HUDController", "Archmage.HUDController/Archmage.StudyBox",
 				"Archmage.MenuManagerEncounter.prefabMenuSelection=UI/Menu/MenuSelection",
 				"Archmage.WindowArchopedia", "Archmage.WindowArchopedia/UnityEngine.CanvasGroup",

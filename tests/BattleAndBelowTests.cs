@@ -241,11 +241,15 @@ namespace Archmage.Tests
 
 		// The console's Dungeon.Generate for a goblin lair, on the game's random seeded from the console (System.SetRandomSeed),
 		// from which the developer tools draw theirs as at their start; the player is taken into it.
+		// The command makes no lair when the hex it draws holds a lair not yet known (World.AddAdventureLocation): it is typed
+		// again, as a developer would.
 		private static async Task GenerateGoblinLair(string seed)
 		{
 			QFSW.QC.QuantumConsoleProcessor.InvokeCommand("System.SetRandomSeed " + seed);
 			DeveloperTools.random = Defiance.utility.NewRandom();
-			QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Generate Goblin");
+			int lairs = Game.Instance.world.lairs.Count;
+			for (int tries = 0; tries < 10 && Game.Instance.world.lairs.Count == lairs; tries++)
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Generate Goblin");
 			await InTheDungeon();
 		}
 
@@ -366,6 +370,148 @@ namespace Archmage.Tests
 			Assert.True(r.Item3);
 			Assert.Null(r.CurrentDungeon);
 			Assert.True(r.Item5);
+		}
+
+		// The way between two rooms of the first level (the facings of the doors to go through) through open doors that hold
+		// no trap, past the fewest patrols; null if there is none.
+		private static List<WallFacing> WayBetween(Card from, Card to)
+		{
+			var ways = new Dictionary<Card, (int patrols, List<WallFacing> way)> { [from] = (0, new()) };
+			var open = new List<Card> { from };
+			while (open.Count > 0)
+			{
+				Card card = open.OrderBy(c => ways[c].patrols).First();
+				open.Remove(card);
+				foreach ((WallFacing facing, Card next) in card.connectedRooms)
+				{
+					DoorSharedData door = card.dungeonRoomModel.roomFeatures.OfType<Door>().FirstOrDefault(d => d.facing == facing)?.doorSharedData;
+					int patrols = ways[card].patrols + (next?.patrol != null ? 1 : 0);
+					if (next == null || next.dungeonLevel != 0 || door?.GetDoorState() != DoorStates.Open || ways.TryGetValue(next, out var known) && known.patrols <= patrols)
+						continue;
+					ways[next] = (patrols, ways[card].way.Append(facing).ToList());
+					open.Add(next);
+				}
+			}
+			return ways.TryGetValue(to, out var found) ? found.way : null;
+		}
+
+		// The event card up (a skill's insight, an ambush) clicked away, as the player does before going on.
+		private static bool CardClickedAway()
+		{
+			if (!EventCardManager.IsCardActive)
+				return false;
+			if (!GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"))
+				EventCardManager.Instance.CardClicked();
+			return true;
+		}
+
+		// The player's moves (MoveWithDoorsOnClick) along a way, the cards on the way clicked away; a room with a patrol springs
+		// its ambush, whose card starts the battle, fought with Spark (the turn passed when too few AP are left) until won; its
+		// results closed, the player is back in the room.
+		private static async Task Walk(Dungeon dungeon, IEnumerable<WallFacing> way)
+		{
+			foreach (WallFacing facing in way)
+			{
+				Card next = dungeon.currentCard.connectedRooms[facing];
+				await GameHarness.Until(() =>
+				{
+					if (!CardClickedAway())
+						((SceneDungeon)HUDController.Instance.currentScene).MoveWithDoorsOnClick(facing);
+					return dungeon.currentCard == next;
+				}, 20);
+				if (next.patrol == null)
+					continue;
+				await GameHarness.Until(() => !CardClickedAway() && SceneCombat.battle?.Enemies.Count > 0 && !SceneCombat.battle.IsCombatFinished(), 30);
+				Battle battle = SceneCombat.battle;
+				while (!battle.IsCombatFinished())
+				{
+					await PlayersTurn();
+					if (battle.IsCombatFinished()) break;
+					if (battle.Player.ap >= 2) await Cast("spell_spark", battle.Enemies.First());
+					else UnityEngine.Object.FindObjectOfType<UIButtonPassTurn>().OnClickedLeft();
+					await GameHarness.Frames(2);
+				}
+				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<CombatResultsUI>() != null);
+				GameHarness.Call(UnityEngine.Object.FindObjectOfType<CombatResultsUI>(), "Close");
+				await BackOnTheMap();
+				await InTheDungeon();
+			}
+		}
+
+		// A goblin lair (the world's, else the console's) whose first level has a locked door, walked as the player walks it:
+		// the keyboard's moves (MoveWithDoorsOnClick) to the room that holds its key, past the patrols that guard it (their
+		// ambushes fought and won); the key room, entered, hides the key in one of its searchables, whose click
+		// (RoomFeatureDungeon.OnClick, as the mouse's ray gives it) shows the find on an event card, and its Take puts the key
+		// in the inventory; the move at the locked door opens its encounter, whose "Unlock with ... Key" opens it, and the next
+		// move goes through.
+		[Fact]
+		public void ALockedDoorOpensWithTheKeyLootedFromItsRoom()
+		{
+			Game game = NewGameKnowingSpells();
+			var tried = new List<string>();
+			try {
+			var r = GameHarness.Run(async () =>
+			{
+				var entries = game.world.lairs.Where(l => l.race.type == RaceType.Goblin).OrderBy(l => l.DistanceTo(game.player.currentLocation))
+					.Select(l => (System.Func<Task>)(() => { GameHarness.Call(l.ParentLocation, "VisitLair", l); return InTheDungeon(); }))
+					.Concat(new[] { "a", "b", "c", "d", "e" }.Select(seed => (System.Func<Task>)(() => GenerateGoblinLair(seed)))).ToList();
+				foreach (System.Func<Task> enter in entries)
+				{
+					await enter();
+					Dungeon dungeon = Dungeons.CurrentDungeon;
+					var torch = new Torch();
+					game.player.inventory.Add(torch);
+					torch.Use();
+					var plan = dungeon.dungeonLevels[0].cards.SelectMany(c => c.dungeonRoomModel.roomFeatures.OfType<Door>().Where(d => d.doorSharedData.GetDoorState() == DoorStates.Locked)
+						.Select(d => (room: c, door: d, toKey: WayBetween(dungeon.currentCard, d.doorSharedData.keyRoom), back: WayBetween(d.doorSharedData.keyRoom, c))))
+						.FirstOrDefault(l => l.toKey != null && l.back != null);
+					tried.Add($"{dungeon.lair.race.type} {dungeon.lair.Population}: plan {plan.room != null} {plan.toKey?.Count} {plan.back?.Count}");
+					tried.Add("   rooms: " + string.Join(" ", dungeon.dungeonLevels[0].cards.Select(c => $"[{c.x},{c.y} {(c.patrol != null ? "P" : "")}{(c == dungeon.currentCard ? "E" : "")}{(c.HasKey() ? "K" : "")} " + string.Join(",", c.connectedRooms.Select(kv => kv.Key.ToString()[0] + ":" + c.dungeonRoomModel.roomFeatures.OfType<Door>().FirstOrDefault(d => d.facing == kv.Key)?.doorSharedData.GetDoorState().ToString()[0] + (c.dungeonRoomModel.roomFeatures.OfType<Door>().FirstOrDefault(d => d.facing == kv.Key)?.doorSharedData.isTrapped == true ? "T" : ""))) + "]")));
+					if (plan.room != null)
+					{
+						await Walk(dungeon, plan.toKey);
+						RoomFeatureDungeon spot = dungeon.currentCard.dungeonRoomModel.searchables.FirstOrDefault(s => s.items.Any(i => i.item is DungeonKey));
+						tried.Add($"  at {dungeon.currentCard.x},{dungeon.currentCard.y} spot {spot?.name} trapped {spot?.Trapped} ground {dungeon.currentCard.inventory?.GetAllItemReferences().Count()} searchables {dungeon.currentCard.dungeonRoomModel.searchables.Count} with items {dungeon.currentCard.dungeonRoomModel.searchables.Count(x => x.HasItem)}");
+						if (spot != null && !spot.Trapped)
+						{
+							var key = (DungeonKey)spot.items.First(i => i.item is DungeonKey).item;
+							spot.OnClick((SceneDungeon)HUDController.Instance.currentScene);
+							await GameHarness.Until(() =>
+							{
+								if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"))
+									UnityEngine.Object.FindObjectsOfType<EventCardButton>().FirstOrDefault(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "Take")
+										?.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+								return !EventCardManager.IsCardActive && game.player.inventory.HasItemWithId(key.id);
+							}, 20);
+							bool looted = game.player.inventory.HasItemWithId(key.id);
+
+							await Walk(dungeon, plan.back);
+							EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+							await GameHarness.Until(() =>
+							{
+								if (!CardClickedAway() && ui.CurrentEncounter == null)
+									((SceneDungeon)HUDController.Instance.currentScene).MoveWithDoorsOnClick(plan.door.facing);
+								return ui.CurrentEncounter is EncounterDoor && ui.encounterMenu.selectionList.Any();
+							}, 10);
+							ui.encounterMenu.selectionList.Single(o => o.nameText.text.Contains("Unlock with " + key.color)).Submit();
+							bool opened = plan.door.doorSharedData.GetDoorState() == DoorStates.Open;
+							await GameHarness.Until(() => ui.encounterMenu.selectionList.Any(o => o.nameText.text.EndsWith("Close")));
+							ui.encounterMenu.selectionList.Single(o => o.nameText.text.EndsWith("Close")).Submit();
+							await GameHarness.Until(() => ui.CurrentEncounter == null);
+							Card beyond = plan.room.connectedRooms[plan.door.facing];
+							await Walk(dungeon, new[] { plan.door.facing });
+							return (tried, looted, opened, dungeon.currentCard == beyond, Faults());
+						}
+					}
+					QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Leave");
+					await OutOfTheDungeon();
+				}
+				return (tried, false, false, false, Faults());
+			}, 180);
+			Assert.True(r.Item2);
+			Assert.True(r.Item3);
+			Assert.True(r.Item4);
+			} finally { System.IO.File.WriteAllLines("/tmp/h22tried.txt", tried.Concat(GameHarness.Errors)); }
 		}
 
 		// The world's spell: the developer tools' cast of Spark outside battle (not a console command: it has no [Command]),

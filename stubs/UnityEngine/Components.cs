@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine: the built-in components the game touches (camera, renderers, light, physics,
-// particles, audio, animation). Value holders and no-ops: nothing is rendered, simulated or played.
+// particles, audio, animation). Value holders and no-ops: nothing is rendered, simulated or played; rays are cast against
+// the colliders' boxes.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -62,22 +64,49 @@ namespace UnityEngine
 		public Transform transform => collider?.transform;
 	}
 
-	// No physics world: nothing is ever hit.
+	// Rays against the axis-aligned bounds of the colliders of the loaded scenes (no simulation): the nearest one hit.
 	public static class Physics
 	{
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
-		{
-			hitInfo = default;
-			return false;
-		}
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity) =>
+			Raycast(ray.origin, ray.direction, out hitInfo, maxDistance);
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
 		{
 			hitInfo = default;
-			return false;
+			float nearest = maxDistance;
+			foreach ((Collider collider, float distance) in Hits(origin, direction, maxDistance))
+				if (distance <= nearest) { nearest = distance; hitInfo = new RaycastHit { collider = collider }; }
+			return hitInfo.collider != null;
 		}
 
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity) => Array.Empty<RaycastHit>();
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity) =>
+			Hits(origin, direction, maxDistance).Select(h => new RaycastHit { collider = h.collider }).ToArray();
+
+		// The slab test of each live, enabled collider's box with volume; the distance along the ray where it enters.
+		private static List<(Collider collider, float distance)> Hits(Vector3 origin, Vector3 direction, float maxDistance)
+		{
+			Vector3 d = direction.normalized;
+			var hits = new List<(Collider, float)>();
+			foreach (Collider collider in Collider.Live())
+			{
+				Bounds b = collider.bounds;
+				if (b.size == Vector3.zero) continue;
+				float near = 0f, far = maxDistance;
+				for (int i = 0; i < 3 && near <= far; i++)
+				{
+					if (MathF.Abs(d[i]) < 1e-6f)
+					{
+						if (origin[i] < b.min[i] || origin[i] > b.max[i]) far = -1f;
+						continue;
+					}
+					float t1 = (b.min[i] - origin[i]) / d[i], t2 = (b.max[i] - origin[i]) / d[i];
+					near = MathF.Max(near, MathF.Min(t1, t2));
+					far = MathF.Min(far, MathF.Max(t1, t2));
+				}
+				if (near <= far) hits.Add((collider, near));
+			}
+			return hits;
+		}
 	}
 
 	public class Collision
@@ -130,11 +159,42 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
+		private static readonly List<Collider> colliders = new();
+
+		public Collider()
+		{
+			lock (colliders) colliders.Add(this);
+		}
+
 		public bool enabled { get; set; } = true;
-		public Bounds bounds => new Bounds(transform.position, Vector3.zero);
+		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+
+		// The enabled colliders on active objects of the loaded scenes (not those of prefab templates).
+		internal static List<Collider> Live()
+		{
+			lock (colliders)
+			{
+				colliders.RemoveAll(c => c.isDestroyed);
+				return colliders.FindAll(c => c.enabled && c.go != null && c.go.IsLive && c.go.activeInHierarchy);
+			}
+		}
 	}
 
-	public sealed class BoxCollider : Collider { }
+	// A box of the given size (the engine's default: a unit cube) about its centre; its bounds are not turned with the object.
+	public sealed class BoxCollider : Collider
+	{
+		public Vector3 center;
+		public Vector3 size = Vector3.one;
+
+		public override Bounds bounds
+		{
+			get
+			{
+				Vector3 scale = transform.lossyScale;
+				return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, new Vector3(MathF.Abs(scale.x), MathF.Abs(scale.y), MathF.Abs(scale.z))));
+			}
+		}
+	}
 
 	public class Collider2D : Behaviour { }
 
