@@ -234,6 +234,12 @@ namespace Archmage.Tests
 			Assert.Equal(5, r.Item6);
 		}
 
+		// Besides art: the banners' materials, the post-processing profile, the lair's ambience (not shipped); and what the
+		// game logs and skips: patrols the generator finds no room for, tracks to lairs whose dungeon is not made yet, a battle's
+		// clean-up of its slain (the battle tests').
+		private static readonly string[] DungeonFaults = { "material for banner", "No HBAO found", "location audio", "No room to place patrols",
+			"Tracks not searchable", "Tried to remove BattleObject without a current spot", "Tried to remove a UI element" };
+
 		// The dungeon's scene is up and its loading done; it is unloaded again.
 		private static Task InTheDungeon() => GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
 
@@ -326,8 +332,7 @@ namespace Archmage.Tests
 				var torch = new Torch();
 				game.player.inventory.Add(torch);
 				torch.Use();
-				scene.MoveWithDoorsOnClick(way);
-				await GameHarness.Until(() => dungeon.currentCard == next);
+				await Walk(dungeon, new[] { way });
 				bool lit = next.GetTorchesAreLit();
 
 				float hp = game.player.HP;
@@ -354,15 +359,12 @@ namespace Archmage.Tests
 				await GameHarness.Until(() => ui.CurrentEncounter == null);
 
 				await GameHarness.Frames(90);
-				scene.MoveWithDoorsOnClick(Card.OppositeFacing(way));
-				await GameHarness.Until(() => dungeon.currentCard == entrance);
+				await Walk(dungeon, new[] { Card.OppositeFacing(way) });
 				await GameHarness.Frames(90);
 				GameHarness.Call(scene, "LeaveDungeon");
 				await OutOfTheDungeon();
-				// Besides art: the banners' materials, the post-processing profile, the lair's ambience (not shipped); and what the
-				// game logs and skips: patrols the generator finds no room for, tracks to lairs whose dungeon is not made yet.
 				return (lit, trapShown, game.player.HP < hp, Dungeons.CurrentDungeon, game.player.currentLocation == dungeon.lair.GetTopLevelLocation(),
-					Faults().Where(e => !new[] { "material for banner", "No HBAO found", "location audio", "No room to place patrols", "Tracks not searchable" }.Any(e.Contains)).ToList());
+					Faults().Where(e => !DungeonFaults.Any(e.Contains)).ToList());
 			});
 			Assert.Empty(r.Item6);
 			Assert.True(r.lit);
@@ -373,7 +375,7 @@ namespace Archmage.Tests
 		}
 
 		// The way between two rooms of the first level (the facings of the doors to go through) through open doors that hold
-		// no trap, past the fewest patrols; null if there is none.
+		// into rooms not under water, past the fewest patrols; null if there is none.
 		private static List<WallFacing> WayBetween(Card from, Card to)
 		{
 			var ways = new Dictionary<Card, (int patrols, List<WallFacing> way)> { [from] = (0, new()) };
@@ -386,7 +388,7 @@ namespace Archmage.Tests
 				{
 					DoorSharedData door = card.dungeonRoomModel.roomFeatures.OfType<Door>().FirstOrDefault(d => d.facing == facing)?.doorSharedData;
 					int patrols = ways[card].patrols + (next?.patrol != null ? 1 : 0);
-					if (next == null || next.dungeonLevel != 0 || door?.GetDoorState() != DoorStates.Open || ways.TryGetValue(next, out var known) && known.patrols <= patrols)
+					if (next == null || next.dungeonLevel != 0 || next.roomIsfullyFlooded || door?.GetDoorState() != DoorStates.Open || ways.TryGetValue(next, out var known) && known.patrols <= patrols)
 						continue;
 					ways[next] = (patrols, ways[card].way.Append(facing).ToList());
 					open.Add(next);
@@ -439,22 +441,19 @@ namespace Archmage.Tests
 		}
 
 		// A goblin lair (the world's, else the console's) whose first level has a locked door, walked as the player walks it:
-		// the keyboard's moves (MoveWithDoorsOnClick) to the room that holds its key, past the patrols that guard it (their
-		// ambushes fought and won); the key room, entered, hides the key in one of its searchables, whose click
-		// (RoomFeatureDungeon.OnClick, as the mouse's ray gives it) shows the find on an event card, and its Take puts the key
-		// in the inventory; the move at the locked door opens its encounter, whose "Unlock with ... Key" opens it, and the next
-		// move goes through.
+		// the keyboard's moves to the room that holds its key, the key room, entered, hides the key in one of its searchables,
+		// whose click (RoomFeatureDungeon.OnClick, as the mouse's ray gives it) shows the find on an event card, and its Take
+		// puts the key in the inventory; the move at the locked door opens its encounter, whose "Unlock with ... Key" opens it,
+		// and the next move goes through. (A lair whose key lies in a trapped searchable is left for the next.)
 		[Fact]
 		public void ALockedDoorOpensWithTheKeyLootedFromItsRoom()
 		{
 			Game game = NewGameKnowingSpells();
-			var tried = new List<string>();
-			try {
 			var r = GameHarness.Run(async () =>
 			{
 				var entries = game.world.lairs.Where(l => l.race.type == RaceType.Goblin).OrderBy(l => l.DistanceTo(game.player.currentLocation))
 					.Select(l => (System.Func<Task>)(() => { GameHarness.Call(l.ParentLocation, "VisitLair", l); return InTheDungeon(); }))
-					.Concat(new[] { "a", "b", "c", "d", "e" }.Select(seed => (System.Func<Task>)(() => GenerateGoblinLair(seed)))).ToList();
+					.Concat(new[] { "a", "b", "c", "d", "e" }.Select(seed => (System.Func<Task>)(() => GenerateGoblinLair(seed))));
 				foreach (System.Func<Task> enter in entries)
 				{
 					await enter();
@@ -465,14 +464,11 @@ namespace Archmage.Tests
 					var plan = dungeon.dungeonLevels[0].cards.SelectMany(c => c.dungeonRoomModel.roomFeatures.OfType<Door>().Where(d => d.doorSharedData.GetDoorState() == DoorStates.Locked)
 						.Select(d => (room: c, door: d, toKey: WayBetween(dungeon.currentCard, d.doorSharedData.keyRoom), back: WayBetween(d.doorSharedData.keyRoom, c))))
 						.FirstOrDefault(l => l.toKey != null && l.back != null);
-					tried.Add($"{dungeon.lair.race.type} {dungeon.lair.Population}: plan {plan.room != null} {plan.toKey?.Count} {plan.back?.Count}");
-					tried.Add("   rooms: " + string.Join(" ", dungeon.dungeonLevels[0].cards.Select(c => $"[{c.x},{c.y} {(c.patrol != null ? "P" : "")}{(c == dungeon.currentCard ? "E" : "")}{(c.HasKey() ? "K" : "")} " + string.Join(",", c.connectedRooms.Select(kv => kv.Key.ToString()[0] + ":" + c.dungeonRoomModel.roomFeatures.OfType<Door>().FirstOrDefault(d => d.facing == kv.Key)?.doorSharedData.GetDoorState().ToString()[0] + (c.dungeonRoomModel.roomFeatures.OfType<Door>().FirstOrDefault(d => d.facing == kv.Key)?.doorSharedData.isTrapped == true ? "T" : ""))) + "]")));
 					if (plan.room != null)
 					{
 						await Walk(dungeon, plan.toKey);
 						RoomFeatureDungeon spot = dungeon.currentCard.dungeonRoomModel.searchables.FirstOrDefault(s => s.items.Any(i => i.item is DungeonKey));
-						tried.Add($"  at {dungeon.currentCard.x},{dungeon.currentCard.y} spot {spot?.name} trapped {spot?.Trapped} ground {dungeon.currentCard.inventory?.GetAllItemReferences().Count()} searchables {dungeon.currentCard.dungeonRoomModel.searchables.Count} with items {dungeon.currentCard.dungeonRoomModel.searchables.Count(x => x.HasItem)}");
-						if (spot != null && !spot.Trapped)
+						if (spot?.Trapped == false)
 						{
 							var key = (DungeonKey)spot.items.First(i => i.item is DungeonKey).item;
 							spot.OnClick((SceneDungeon)HUDController.Instance.currentScene);
@@ -481,7 +477,7 @@ namespace Archmage.Tests
 								if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"))
 									UnityEngine.Object.FindObjectsOfType<EventCardButton>().FirstOrDefault(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "Take")
 										?.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
-								return !EventCardManager.IsCardActive && game.player.inventory.HasItemWithId(key.id);
+								return !EventCardManager.IsCardActive;
 							}, 20);
 							bool looted = game.player.inventory.HasItemWithId(key.id);
 
@@ -495,23 +491,22 @@ namespace Archmage.Tests
 							}, 10);
 							ui.encounterMenu.selectionList.Single(o => o.nameText.text.Contains("Unlock with " + key.color)).Submit();
 							bool opened = plan.door.doorSharedData.GetDoorState() == DoorStates.Open;
-							await GameHarness.Until(() => ui.encounterMenu.selectionList.Any(o => o.nameText.text.EndsWith("Close")));
 							ui.encounterMenu.selectionList.Single(o => o.nameText.text.EndsWith("Close")).Submit();
 							await GameHarness.Until(() => ui.CurrentEncounter == null);
 							Card beyond = plan.room.connectedRooms[plan.door.facing];
 							await Walk(dungeon, new[] { plan.door.facing });
-							return (tried, looted, opened, dungeon.currentCard == beyond, Faults());
+							return (looted, opened, dungeon.currentCard == beyond, Faults().Where(e => !DungeonFaults.Any(e.Contains)).ToList());
 						}
 					}
 					QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Leave");
 					await OutOfTheDungeon();
 				}
-				return (tried, false, false, false, Faults());
+				return (false, false, false, Faults());
 			}, 180);
+			Assert.Empty(r.Item4);
+			Assert.True(r.Item1);
 			Assert.True(r.Item2);
 			Assert.True(r.Item3);
-			Assert.True(r.Item4);
-			} finally { System.IO.File.WriteAllLines("/tmp/h22tried.txt", tried.Concat(GameHarness.Errors)); }
 		}
 
 		// The world's spell: the developer tools' cast of Spark outside battle (not a console command: it has no [Command]),
