@@ -374,7 +374,7 @@ namespace Archmage.Tests
 			Assert.True(r.Item5);
 		}
 
-		// The way between two rooms of the first level (the facings of the doors to go through) through open doors that hold
+		// The way between two rooms of the first level (the facings of the doors to go through), through open doors
 		// into rooms not under water, past the fewest patrols; null if there is none.
 		private static List<WallFacing> WayBetween(Card from, Card to)
 		{
