@@ -234,6 +234,12 @@ namespace Archmage.Tests
 			Assert.Equal(5, r.Item6);
 		}
 
+		// Besides art: the banners' materials, the post-processing profile, the lair's ambience (not shipped); and what the
+		// game logs and skips: patrols the generator finds no room for, tracks to lairs whose dungeon is not made yet, a battle's
+		// clean-up of its slain (the battle tests').
+		private static readonly string[] DungeonFaults = { "material for banner", "No HBAO found", "location audio", "No room to place patrols",
+			"Tracks not searchable", "Tried to remove BattleObject without a current spot", "Tried to remove a UI element" };
+
 		// The dungeon's scene is up and its loading done; it is unloaded again.
 		private static Task InTheDungeon() => GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
 
@@ -241,11 +247,15 @@ namespace Archmage.Tests
 
 		// The console's Dungeon.Generate for a goblin lair, on the game's random seeded from the console (System.SetRandomSeed),
 		// from which the developer tools draw theirs as at their start; the player is taken into it.
+		// The command makes no lair when the hex it draws holds a lair not yet known (World.AddAdventureLocation): it is typed
+		// again, as a developer would.
 		private static async Task GenerateGoblinLair(string seed)
 		{
 			QFSW.QC.QuantumConsoleProcessor.InvokeCommand("System.SetRandomSeed " + seed);
 			DeveloperTools.random = Defiance.utility.NewRandom();
-			QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Generate Goblin");
+			int lairs = Game.Instance.world.lairs.Count;
+			for (int tries = 0; tries < 10 && Game.Instance.world.lairs.Count == lairs; tries++)
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Generate Goblin");
 			await InTheDungeon();
 		}
 
@@ -322,8 +332,7 @@ namespace Archmage.Tests
 				var torch = new Torch();
 				game.player.inventory.Add(torch);
 				torch.Use();
-				scene.MoveWithDoorsOnClick(way);
-				await GameHarness.Until(() => dungeon.currentCard == next);
+				await Walk(dungeon, new[] { way });
 				bool lit = next.GetTorchesAreLit();
 
 				float hp = game.player.HP;
@@ -350,15 +359,12 @@ namespace Archmage.Tests
 				await GameHarness.Until(() => ui.CurrentEncounter == null);
 
 				await GameHarness.Frames(90);
-				scene.MoveWithDoorsOnClick(Card.OppositeFacing(way));
-				await GameHarness.Until(() => dungeon.currentCard == entrance);
+				await Walk(dungeon, new[] { Card.OppositeFacing(way) });
 				await GameHarness.Frames(90);
 				GameHarness.Call(scene, "LeaveDungeon");
 				await OutOfTheDungeon();
-				// Besides art: the banners' materials, the post-processing profile, the lair's ambience (not shipped); and what the
-				// game logs and skips: patrols the generator finds no room for, tracks to lairs whose dungeon is not made yet.
 				return (lit, trapShown, game.player.HP < hp, Dungeons.CurrentDungeon, game.player.currentLocation == dungeon.lair.GetTopLevelLocation(),
-					Faults().Where(e => !new[] { "material for banner", "No HBAO found", "location audio", "No room to place patrols", "Tracks not searchable" }.Any(e.Contains)).ToList());
+					Faults().Where(e => !DungeonFaults.Any(e.Contains)).ToList());
 			});
 			Assert.Empty(r.Item6);
 			Assert.True(r.lit);
@@ -366,6 +372,141 @@ namespace Archmage.Tests
 			Assert.True(r.Item3);
 			Assert.Null(r.CurrentDungeon);
 			Assert.True(r.Item5);
+		}
+
+		// The way between two rooms of the first level (the facings of the doors to go through), through open doors
+		// into rooms not under water, past the fewest patrols; null if there is none.
+		private static List<WallFacing> WayBetween(Card from, Card to)
+		{
+			var ways = new Dictionary<Card, (int patrols, List<WallFacing> way)> { [from] = (0, new()) };
+			var open = new List<Card> { from };
+			while (open.Count > 0)
+			{
+				Card card = open.OrderBy(c => ways[c].patrols).First();
+				open.Remove(card);
+				foreach ((WallFacing facing, Card next) in card.connectedRooms)
+				{
+					DoorSharedData door = card.dungeonRoomModel.roomFeatures.OfType<Door>().FirstOrDefault(d => d.facing == facing)?.doorSharedData;
+					int patrols = ways[card].patrols + (next?.patrol != null ? 1 : 0);
+					if (next == null || next.dungeonLevel != 0 || next.roomIsfullyFlooded || door?.GetDoorState() != DoorStates.Open || ways.TryGetValue(next, out var known) && known.patrols <= patrols)
+						continue;
+					ways[next] = (patrols, ways[card].way.Append(facing).ToList());
+					open.Add(next);
+				}
+			}
+			return ways.TryGetValue(to, out var found) ? found.way : null;
+		}
+
+		// The event card up (a skill's insight, an ambush) clicked away, as the player does before going on.
+		private static bool CardClickedAway()
+		{
+			if (!EventCardManager.IsCardActive)
+				return false;
+			if (!GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"))
+				EventCardManager.Instance.CardClicked();
+			return true;
+		}
+
+		// The player's moves (MoveWithDoorsOnClick) along a way, the cards on the way clicked away; a room with a patrol springs
+		// its ambush, whose card starts the battle, fought with Spark (the turn passed when too few AP are left) until won; its
+		// results closed, the player is back in the room.
+		private static async Task Walk(Dungeon dungeon, IEnumerable<WallFacing> way)
+		{
+			foreach (WallFacing facing in way)
+			{
+				Card next = dungeon.currentCard.connectedRooms[facing];
+				await GameHarness.Until(() =>
+				{
+					if (!CardClickedAway())
+						((SceneDungeon)HUDController.Instance.currentScene).MoveWithDoorsOnClick(facing);
+					return dungeon.currentCard == next;
+				}, 20);
+				if (next.patrol == null)
+					continue;
+				await GameHarness.Until(() => !CardClickedAway() && SceneCombat.battle?.Enemies.Count > 0 && !SceneCombat.battle.IsCombatFinished(), 30);
+				Battle battle = SceneCombat.battle;
+				while (!battle.IsCombatFinished())
+				{
+					await PlayersTurn();
+					if (battle.IsCombatFinished()) break;
+					if (battle.Player.ap >= 2) await Cast("spell_spark", battle.Enemies.First());
+					else UnityEngine.Object.FindObjectOfType<UIButtonPassTurn>().OnClickedLeft();
+					await GameHarness.Frames(2);
+				}
+				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<CombatResultsUI>() != null);
+				GameHarness.Call(UnityEngine.Object.FindObjectOfType<CombatResultsUI>(), "Close");
+				await BackOnTheMap();
+				await InTheDungeon();
+			}
+		}
+
+		// A goblin lair (the world's, else the console's) whose first level has a locked door, walked as the player walks it:
+		// the keyboard's moves to the room that holds its key, the key room, entered, hides the key in one of its searchables,
+		// whose click (RoomFeatureDungeon.OnClick, as the mouse's ray gives it) shows the find on an event card, and its Take
+		// puts the key in the inventory; the move at the locked door opens its encounter, whose "Unlock with ... Key" opens it,
+		// and the next move goes through. (A lair whose key lies in a trapped searchable is left for the next.)
+		[Fact]
+		public void ALockedDoorOpensWithTheKeyLootedFromItsRoom()
+		{
+			Game game = NewGameKnowingSpells();
+			var r = GameHarness.Run(async () =>
+			{
+				var entries = game.world.lairs.Where(l => l.race.type == RaceType.Goblin).OrderBy(l => l.DistanceTo(game.player.currentLocation))
+					.Select(l => (System.Func<Task>)(() => { GameHarness.Call(l.ParentLocation, "VisitLair", l); return InTheDungeon(); }))
+					.Concat(new[] { "a", "b", "c", "d", "e" }.Select(seed => (System.Func<Task>)(() => GenerateGoblinLair(seed))));
+				foreach (System.Func<Task> enter in entries)
+				{
+					await enter();
+					Dungeon dungeon = Dungeons.CurrentDungeon;
+					var torch = new Torch();
+					game.player.inventory.Add(torch);
+					torch.Use();
+					var plan = dungeon.dungeonLevels[0].cards.SelectMany(c => c.dungeonRoomModel.roomFeatures.OfType<Door>().Where(d => d.doorSharedData.GetDoorState() == DoorStates.Locked)
+						.Select(d => (room: c, door: d, toKey: WayBetween(dungeon.currentCard, d.doorSharedData.keyRoom), back: WayBetween(d.doorSharedData.keyRoom, c))))
+						.FirstOrDefault(l => l.toKey != null && l.back != null);
+					if (plan.room != null)
+					{
+						await Walk(dungeon, plan.toKey);
+						RoomFeatureDungeon spot = dungeon.currentCard.dungeonRoomModel.searchables.FirstOrDefault(s => s.items.Any(i => i.item is DungeonKey));
+						if (spot?.Trapped == false)
+						{
+							var key = (DungeonKey)spot.items.First(i => i.item is DungeonKey).item;
+							spot.OnClick((SceneDungeon)HUDController.Instance.currentScene);
+							await GameHarness.Until(() =>
+							{
+								if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"))
+									UnityEngine.Object.FindObjectsOfType<EventCardButton>().FirstOrDefault(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "Take")
+										?.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+								return !EventCardManager.IsCardActive;
+							}, 20);
+							bool looted = game.player.inventory.HasItemWithId(key.id);
+
+							await Walk(dungeon, plan.back);
+							EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+							await GameHarness.Until(() =>
+							{
+								if (!CardClickedAway() && ui.CurrentEncounter == null)
+									((SceneDungeon)HUDController.Instance.currentScene).MoveWithDoorsOnClick(plan.door.facing);
+								return ui.CurrentEncounter is EncounterDoor && ui.encounterMenu.selectionList.Any();
+							}, 10);
+							ui.encounterMenu.selectionList.Single(o => o.nameText.text.Contains("Unlock with " + key.color)).Submit();
+							bool opened = plan.door.doorSharedData.GetDoorState() == DoorStates.Open;
+							ui.encounterMenu.selectionList.Single(o => o.nameText.text.EndsWith("Close")).Submit();
+							await GameHarness.Until(() => ui.CurrentEncounter == null);
+							Card beyond = plan.room.connectedRooms[plan.door.facing];
+							await Walk(dungeon, new[] { plan.door.facing });
+							return (looted, opened, dungeon.currentCard == beyond, Faults().Where(e => !DungeonFaults.Any(e.Contains)).ToList());
+						}
+					}
+					QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Leave");
+					await OutOfTheDungeon();
+				}
+				return (false, false, false, Faults());
+			}, 180);
+			Assert.Empty(r.Item4);
+			Assert.True(r.Item1);
+			Assert.True(r.Item2);
+			Assert.True(r.Item3);
 		}
 
 		// The world's spell: the developer tools' cast of Spark outside battle (not a console command: it has no [Command]),
