@@ -157,15 +157,20 @@ namespace Archmage.Tests
 				Battle battle = SceneCombat.battle;
 				BattleObject goblin = battle.Enemies[0];
 				int full = goblin.Get<HealthComponent>().hp;
+				// Each action's outcome as it finishes, before the last AP's end of turn lets the enemies act.
+				var finished = new List<(int, int)>();
+				SceneCombat.instance.FinishedProcessingAction += () => finished.Add((goblin.Get<HealthComponent>().hp, battle.Player.ap));
 				UnityEngine.Object.FindObjectOfType<WeaponButton>().OnClickedLeft();
 				await GameHarness.Frames(2);
 				ClickSpot(goblin.GetGridSpot());
-				await GameHarness.Frames(2);
-				var afterFists = (goblin.Get<HealthComponent>().hp, battle.Player.ap);
+				await GameHarness.Until(() => finished.Count == 1);
+				var afterFists = finished[0];
 				await Cast("spell_frost_bolt", goblin);
 				var afterRefused = (goblin.Get<HealthComponent>().hp, battle.Player.ap);
+				int actions = finished.Count;
 				await Cast("spell_spark", goblin);
-				var afterSpark = (goblin.Get<HealthComponent>().hp, battle.Player.ap);
+				await GameHarness.Until(() => finished.Count > actions);
+				var afterSpark = finished[^1];
 				// The enemies' first hit on the player floats its number over the HUD's health bar.
 				await GameHarness.Until(() => UnityEngine.Object.FindObjectsOfType<UI.UIFloatingText>().Any(t => int.TryParse(t.GetComponentInChildren<TMPro.TMP_Text>().text.TrimEnd('!'), out int hurt) && hurt > 0));
 				await PlayersTurn();
