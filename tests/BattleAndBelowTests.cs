@@ -9,7 +9,9 @@ namespace Archmage.Tests
 {
 	public class BattleAndBelowTests : System.IDisposable
 	{
-		public void Dispose()
+		public void Dispose() => EndBattleAndGame();
+
+		internal static void EndBattleAndGame()
 		{
 			GameHarness.Do(() => { SceneCombat.Dispose(); SceneCombat.battle = null; });
 			GameHarness.EndGame();

@@ -14,16 +14,7 @@ namespace Archmage.Tests
 
 		// The battle a test starts stays the scene's current one; disposing it after the test keeps it from later tests, as
 		// do closing the game and unloading scene Combat, which a battle left unfinished keeps loaded.
-		public void Dispose()
-		{
-			GameHarness.Do(() => { SceneCombat.Dispose(); SceneCombat.battle = null; });
-			GameHarness.EndGame();
-			GameHarness.Run(async () =>
-			{
-				if (UnityEngine.SceneManagement.SceneManager.GetSceneByName("Combat").isLoaded)
-					await UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync("Combat").ToAsync();
-			});
-		}
+		public void Dispose() => BattleAndBelowTests.EndBattleAndGame();
 
 		// The console's battle in a new game: the player's turn; the fists on an enemy, as the weapon's button and the
 		// enemy's cell are clicked, float the damage dealt over that enemy (the action's display, the weapon's

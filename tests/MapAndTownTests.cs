@@ -21,7 +21,7 @@ namespace Archmage.Tests
 
 		private static async Task Settle(Game game)
 		{
-			await GameHarness.Until(() => !game.traveling && LoadingScreenManager.Instance.LoadingProgress >= 1);
+			await GameHarness.Until(() => !game.traveling && !game.areMapInstancesMoving && LoadingScreenManager.Instance.LoadingProgress >= 1);
 			await GameHarness.Frames(2);
 		}
 
@@ -47,28 +47,34 @@ namespace Archmage.Tests
 				Assert.IsType<SceneHexMap>(HUDController.Instance.currentScene);
 				Assert.Equal(before.pureMinutes + minutes, game.Now.pureMinutes);
 
-				// Walk to the shore of the nearest water, then try to step into it.
-				Location water = game.world.waterTiles.OrderBy(w => w.DistanceTo(p.currentLocation)).First();
-				for (int i = 0; i < 30 && !p.currentLocation.GetNeighbors().Contains(water); i++)
+				// Any encounter on the walks is run from, the dice forced from the console.
+				QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue 20");
+				try
 				{
+					// Walk to the shore of the nearest water, then try to step into it.
+					Location water = game.world.waterTiles.OrderBy(w => w.DistanceTo(p.currentLocation)).First();
+					for (int i = 0; i < 30 && !p.currentLocation.GetNeighbors().Contains(water); i++)
+					{
+						game.GUIMoveToLocation(water);
+						await Settle(game);
+						await PeopleTests.PlayToTheEnd(HUDController.Instance.encounterManagerUI, "Run", "Leave");
+					}
+					Location shore = p.currentLocation;
 					game.GUIMoveToLocation(water);
 					await Settle(game);
-					await PeopleTests.PlayToTheEnd(HUDController.Instance.encounterManagerUI, "Run", "Leave"); // any encounter on the way run from
-				}
-				Location shore = p.currentLocation;
-				game.GUIMoveToLocation(water);
-				await Settle(game);
-				Assert.Same(shore, p.currentLocation);
-				Assert.Equal("You cannot go to that location right now.", NoticeShown());
+					Assert.Same(shore, p.currentLocation);
+					Assert.Equal("You cannot go to that location right now.", NoticeShown());
 
-				Town other = game.world.towns.Where(t => t != p.Hometown).OrderBy(t => t.DistanceTo(p.currentLocation)).First();
-				for (int i = 0; i < 40 && !p.currentLocation.IsSameHex(other); i++)
-				{
-					game.GUIMoveToLocation(other);
-					await Settle(game);
-					await PeopleTests.PlayToTheEnd(HUDController.Instance.encounterManagerUI, "Run", "Leave");
+					Town other = game.world.towns.Where(t => t != p.Hometown).OrderBy(t => t.DistanceTo(p.currentLocation)).First();
+					for (int i = 0; i < 40 && !p.currentLocation.IsSameHex(other); i++)
+					{
+						game.GUIMoveToLocation(other);
+						await Settle(game);
+						await PeopleTests.PlayToTheEnd(HUDController.Instance.encounterManagerUI, "Run", "Leave");
+					}
+					Assert.True(p.currentLocation.IsSameHex(other));
 				}
-				Assert.True(p.currentLocation.IsSameHex(other));
+				finally { QuantumConsoleProcessor.InvokeCommand("Game.DisableForcedDiceValue"); }
 				HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration); // a click on the hex the player is on
 				await Settle(game);
 				if (!game.Now.IsSunUp()) await Choose(game, "Wait Until Open");
