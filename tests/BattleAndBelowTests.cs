@@ -194,7 +194,8 @@ namespace Archmage.Tests
 			Assert.Empty(r.Item11);
 			Assert.True(r.afterFists.Item1 < r.full && r.afterFists.Item2 == 2);
 			Assert.Equal(r.afterFists, r.afterRefused);
-			Assert.Equal((r.afterFists.Item1 - 4, 0), r.afterSpark);
+			Assert.Equal(0, r.afterSpark.Item2);
+			Assert.Contains(r.afterFists.Item1 - r.afterSpark.Item1, new[] { 4, System.Math.Min(8, r.afterFists.Item1) }); // Spark's 4, twice that on a critical hit (5%)
 			Assert.True(r.playerHpAfterEnemies < r.hp);
 			Assert.True(r.lootShown);
 			Assert.Equal(BattleResult.PlayerWon, r.Item8);
