@@ -102,7 +102,7 @@ namespace Archmage.Tests
 		}
 
 		// The engine's pointer messages on a grid cell: the cursor over it, then a click.
-		private static void ClickSpot(GridSpot spot)
+		internal static void ClickSpot(GridSpot spot)
 		{
 			Combat.UI.UIBattleSpot cell = UnityEngine.Object.FindObjectsOfType<Combat.UI.UIBattleSpot>().First(c => c.GetBattleSpot() == spot);
 			foreach (string message in new[] { "OnMouseOver", "OnMouseUpAsButton" })

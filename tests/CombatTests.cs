@@ -31,9 +31,7 @@ namespace Archmage.Tests
 				int full = wolf.Get<HealthComponent>().hp;
 				UnityEngine.Object.FindObjectOfType<WeaponButton>().OnClickedLeft();
 				await GameHarness.Frames(2);
-				Combat.UI.UIBattleSpot cell = UnityEngine.Object.FindObjectsOfType<Combat.UI.UIBattleSpot>().First(c => c.GetBattleSpot() == wolf.GetGridSpot());
-				GameHarness.Call(cell, "OnMouseOver");
-				GameHarness.Call(cell, "OnMouseUpAsButton");
+				BattleAndBelowTests.ClickSpot(wolf.GetGridSpot());
 				await GameHarness.Until(() => wolf.Get<HealthComponent>().hp < full);
 				string dealt = (full - wolf.Get<HealthComponent>().hp).ToString();
 				await GameHarness.Until(() => UnityEngine.Object.FindObjectsOfType<UI.UIFloatingText>().Any(t => t.settings?.guid == "floatingtext-enemy"), 10);

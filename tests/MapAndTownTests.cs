@@ -66,17 +66,10 @@ namespace Archmage.Tests
 					Assert.Equal("You cannot go to that location right now.", NoticeShown());
 
 					Town other = game.world.towns.Where(t => t != p.Hometown).OrderBy(t => t.DistanceTo(p.currentLocation)).First();
-					for (int i = 0; i < 40 && !p.currentLocation.IsSameHex(other); i++)
-					{
-						game.GUIMoveToLocation(other);
-						await Settle(game);
-						await PeopleTests.PlayToTheEnd(HUDController.Instance.encounterManagerUI, "Run", "Leave");
-					}
+					await PeopleTests.WalkToAndOpenTheHexMenu(game, HUDController.Instance.encounterManagerUI, other);
 					Assert.True(p.currentLocation.IsSameHex(other));
 				}
 				finally { QuantumConsoleProcessor.InvokeCommand("Game.DisableForcedDiceValue"); }
-				HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration); // a click on the hex the player is on
-				await Settle(game);
 				if (!game.Now.IsSunUp()) await Choose(game, "Wait Until Open");
 				Assert.Contains(Menu.menuItems.OfType<MenuOption>(), o => o.title is "Enter Town" or "Enter Town Gate");
 			});

@@ -276,7 +276,7 @@ namespace Archmage.Tests
 		}
 
 		// Walks over the hex map hex by hex (any encounter on the way run from), then opens the menu of the hex reached.
-		private static async Task WalkToAndOpenTheHexMenu(Game game, EncounterManagerUI ui, Location hex)
+		internal static async Task WalkToAndOpenTheHexMenu(Game game, EncounterManagerUI ui, Location hex)
 		{
 			for (int i = 0; i < 40 && !game.player.currentLocation.IsSameHex(hex); i++)
 			{
