@@ -69,15 +69,16 @@ namespace Archmage.Host
 					if (target is MonoBehaviour && type.IsInstanceOfType(target)) continue;
 					Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
 					object value;
+					bool template = Instantiated(f);
 					if (typeof(Object).IsAssignableFrom(type))
 					{
-						value = f.GetCustomAttribute<GetByTag>() is GetByTag byTag ? Tagged(owner, byTag.tag, type, depth, work) : Above(owner, type) ?? Blank(owner, f.Name, type, depth, work);
+						value = f.GetCustomAttribute<GetByTag>() is GetByTag byTag ? Tagged(owner, byTag.tag, type, depth, work) : Above(owner, type) ?? Blank(owner, f.Name, type, depth, work, template);
 						if (((value as Component)?.gameObject ?? value as GameObject) is GameObject prefab) AddFetched(target.GetType(), f, prefab, depth, work);
 					}
 					else if (element != null)
 					{
 						// A collection the code leaves unset is the scene's to fill: one blank reference or record in it.
-						object one = typeof(Object).IsAssignableFrom(element) ? Blank(owner, f.Name, element, depth, work) : IsRecord(element) ? Record(element, owner, depth, work) : null;
+						object one = typeof(Object).IsAssignableFrom(element) ? Blank(owner, f.Name, element, depth, work, template) : IsRecord(element) ? Record(element, owner, depth, work) : null;
 						var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
 						if (one != null) list.Add(one);
 						value = type.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list;
@@ -110,15 +111,16 @@ namespace Archmage.Host
 			typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly != Engine ? owner.transform.parent?.GetComponentInParent(type, true) : null;
 
 		// A blank object of the type: a child GameObject, a component on one, or an asset.
-		private static Object Blank(GameObject owner, string name, Type type, int depth, Queue<(MonoBehaviour, int)> work)
+		private static Object Blank(GameObject owner, string name, Type type, int depth, Queue<(MonoBehaviour, int)> work, bool template = false)
 		{
 			type = Concrete(type);
 			if (type == null || type.GetConstructor(Declared & ~BindingFlags.Static, Type.EmptyTypes) == null) return null;
-			// A reference named as a prefab is a template outside every scene, as a prefab asset is: it receives no messages.
-			if (name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase) && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+			// A reference that the code instantiates, or that is named as a prefab, is a template outside every scene, as a
+			// prefab asset is: it receives no messages.
+			if ((template || name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase)) && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
 			{
-				var template = (GameObject)typeof(GameObject).GetConstructors(Declared & ~BindingFlags.Static).First(c => c.GetParameters().Length == 3).Invoke(new object[] { name, null, false });
-				return type == typeof(GameObject) ? template : Add(template, type, depth, work);
+				var copy = (GameObject)typeof(GameObject).GetConstructors(Declared & ~BindingFlags.Static).First(c => c.GetParameters().Length == 3).Invoke(new object[] { name, null, false });
+				return type == typeof(GameObject) ? copy : Add(copy, type, depth, work);
 			}
 			if (type == typeof(GameObject)) return Child(owner, name);
 			// One of the game's components that the tree already holds is the one referred to, as a prefab links its parts.
@@ -335,6 +337,88 @@ namespace Archmage.Host
 				if (!found.TryGetValue(key, out var list)) found[key] = list = new List<Type>();
 				list.Add(fetched);
 			}
+		}
+
+		// Whether the code of the field's assembly instantiates what the field holds (Instantiate(field, ...), an element of
+		// it, or through a method that instantiates its parameter): the field refers to a template.
+		private static bool Instantiated(FieldInfo field)
+		{
+			if (!instantiated.TryGetValue(field.Module, out var fields))
+			{
+				instantiated[field.Module] = fields = new HashSet<int>();
+				var methods = field.Module.GetTypes().SelectMany(t => t.GetMethods(Declared).Cast<MethodBase>().Concat(t.GetConstructors(Declared))).ToList();
+				var instantiating = new HashSet<(MethodBase, int)>(new MethodArgumentKey());
+				for (int known = -1; known != instantiating.Count;)
+				{
+					known = instantiating.Count;
+					foreach (MethodBase m in methods) ScanInstantiations(m, fields, instantiating);
+				}
+			}
+
+			return fields.Contains(field.MetadataToken);
+		}
+
+		// Follows, on a model of the evaluation stack, where each value comes from (a field, a parameter) to the calls of
+		// Instantiate and of the methods that instantiate a parameter.
+		private static void ScanInstantiations(MethodBase m, HashSet<int> fields, HashSet<(MethodBase, int)> instantiating)
+		{
+			var stack = new List<object>();
+			int offset = m.IsStatic ? 0 : 1;
+			foreach ((OpCode op, int operand) in Instructions(m))
+			{
+				int arg = op == OpCodes.Ldarg_0 ? 0 : op == OpCodes.Ldarg_1 ? 1 : op == OpCodes.Ldarg_2 ? 2 : op == OpCodes.Ldarg_3 ? 3
+					: op == OpCodes.Ldarg_S || op == OpCodes.Ldarg ? operand : -1;
+				object origin = null;
+				int pops, pushes = op.StackBehaviourPush is StackBehaviour.Push0 ? 0 : op.StackBehaviourPush is StackBehaviour.Push1_push1 ? 2 : 1;
+				MethodBase called = op.OperandType == OperandType.InlineMethod ? Resolve(m, operand) : null;
+				if (called != null && op != OpCodes.Ldftn && op != OpCodes.Ldvirtftn && op != OpCodes.Ldtoken)
+				{
+					bool instance = !called.IsStatic && op != OpCodes.Newobj;
+					pops = called.GetParameters().Length + (instance ? 1 : 0);
+					pushes = op == OpCodes.Newobj || called is MethodInfo { ReturnType: var returns } && returns != typeof(void) ? 1 : 0;
+					object[] args = Enumerable.Range(0, pops).Select(i => stack.Count - pops + i >= 0 ? stack[stack.Count - pops + i] : null).ToArray();
+					for (int i = instance ? 1 : 0; i < args.Length; i++)
+					{
+						bool instantiates = i == 0 && called.Name == "Instantiate" && called.DeclaringType?.Assembly == Engine
+							|| instantiating.Contains((called, i - (instance ? 1 : 0)));
+						if (!instantiates) continue;
+						if (args[i] is FieldInfo source && source.Module == m.Module) fields.Add(source.MetadataToken);
+						else if (args[i] is int parameter) instantiating.Add((m, parameter));
+					}
+
+					// What a part of a template gives (its object, its transform, an element) is the template's.
+					if (instance && called.Name is "get_gameObject" or "get_transform" or "get_Item" or "GetChild") origin = args[0];
+				}
+				else
+				{
+					pops = op.StackBehaviourPop switch
+					{
+						StackBehaviour.Pop0 => 0,
+						StackBehaviour.Varpop => op == OpCodes.Ret && m is MethodInfo { ReturnType: var returns } && returns != typeof(void) ? 1 : 0,
+						var b => b.ToString().Split('_').Length,
+					};
+					if (op.StackBehaviourPush == StackBehaviour.Varpush) pushes = 0;
+					if (op == OpCodes.Ldfld || op == OpCodes.Ldsfld) origin = ResolveField(m, operand);
+					else if (arg - offset >= 0 && arg - offset < m.GetParameters().Length) origin = arg - offset;
+					else if (op == OpCodes.Dup || op == OpCodes.Castclass || op == OpCodes.Isinst || op.Name.StartsWith("ldelem")) origin = stack.Count > 0 ? stack[^(op.Name.StartsWith("ldelem") ? 2 : 1)] : null;
+				}
+
+				if (op.FlowControl is FlowControl.Branch or FlowControl.Cond_Branch or FlowControl.Throw or FlowControl.Return) stack.Clear();
+				else
+				{
+					stack.RemoveRange(Math.Max(0, stack.Count - pops), Math.Min(pops, stack.Count));
+					for (int i = 0; i < pushes; i++) stack.Add(origin);
+				}
+			}
+		}
+
+		private static readonly Dictionary<Module, HashSet<int>> instantiated = new();
+
+		private sealed class MethodArgumentKey : IEqualityComparer<(MethodBase method, int argument)>
+		{
+			public bool Equals((MethodBase method, int argument) a, (MethodBase method, int argument) b) =>
+				a.argument == b.argument && a.method.Module == b.method.Module && a.method.MetadataToken == b.method.MetadataToken;
+			public int GetHashCode((MethodBase method, int argument) key) => key.method.MetadataToken ^ key.argument;
 		}
 
 		// The key of the components a type fetches from its own object.

@@ -25,7 +25,8 @@ namespace Archmage.Host
 		// (found with GetComponentInChildren); "Owner.field/Type" such a child set into Owner's field (a GameObject, or a
 		// component found through it); a leading "~" leaves the object inactive (a window the game opens later); "@path" is
 		// an object of the scene made from the prefab under src/Resources (its name and parts as the prefab has them); a
-		// trailing "#Tag" tags the object (Camera.main finds the camera tagged MainCamera).
+		// trailing "#Tag" tags the object (Camera.main finds the camera tagged MainCamera), a trailing "$Tag" gives it that
+		// custom tag (the game's CustomTag: one of several children that the code finds by the tag).
 		// "Owner.field=value" (or "Owner.field.field=value") is a value the scene sets (a number or true/false, or JSON of the
 		// field's type when it begins with '[' or '{'), or else the path of the prefab under src/Resources that the field refers to.
 		private static readonly Dictionary<string, string[]> Contents = new()
@@ -47,6 +48,7 @@ namespace Archmage.Host
 				"Archmage.HUDController.menuManager.defaultMenuDividerPrefab=UI/Menu/MenuDivider", "Archmage.EventCardManager",
 				"Archmage.NotificationSystem", "Archmage.WindowNotificationPanel", "Archmage.SoundManager", "Archmage.TutorialManager",
 				"Archmage.HUDController.PassTimeGo/Archmage.PassTimeHelper", "Archmage.UI.UIFloatingTextPool", "Archmage.ScreenFadeCanvasController",
+				"Archmage.HUDController/Archmage.ScreenFadeCanvasController", "Archmage.ScreenFadeCanvasController.primaryController=false",
 				"Archmage.UI.UIFloatingTextPool.templates=" + FloatingTextTemplates, "Archmage.UI.UIFloatingTextPool.pool.prefab=UI/FloatingText" },
 			["Location"] = new[] { "Archmage.SceneSwitcher", "Archmage.SceneSwitcher/Archmage.SceneLocation", "Archmage.SceneSwitcher/Archmage.SceneTown" },
 			["Dungeon"] = new[] { "@Dungeon/Entrance", "Archmage.SceneDungeon.minimap.DungeonMapElement=Dungeon/DungeonMapElement",
@@ -57,8 +59,10 @@ namespace Archmage.Host
 				"Archmage.SceneChunkyMageTower.FloorInner=ChunkyTower/TowerBorder", "Archmage.SceneChunkyMageTower.FloorOuter=ChunkyTower/TowerBorder" },
 			["Combat"] = new[] { "Archmage.Combat.SceneCombat", "Archmage.Combat.UI.SpellSidebar", "Archmage.WeaponButton", "Archmage.UIButtonRun", "Archmage.UIButtonPassTurn",
 				"Archmage.UIButtonMeditation", "Archmage.UI.UIFloatingTextPool", "Archmage.UI.UIFloatingTextPool.templates=" + FloatingTextTemplates,
-				"Archmage.UI.UIFloatingTextPool.pool.prefab=UI/FloatingText", "UnityEngine.Camera#MainCamera" },
-			["SceneGameOver"] = new[] { "Archmage.GameOverController" },
+				"Archmage.UI.UIFloatingTextPool.pool.prefab=UI/FloatingText", "UnityEngine.Camera#MainCamera", "Archmage.WindowNotificationPanel" },
+			["SceneGameOver"] = new[] { "Archmage.GameOverController", "Archmage.GameOverController/TMPro.TextMeshProUGUI$TextBlock",
+				"Archmage.GameOverController/TMPro.TextMeshProUGUI$TextBlock", "Archmage.GameOverController/TMPro.TextMeshProUGUI$TextBlock",
+				"Archmage.GameOverController/TMPro.TextMeshProUGUI$TextBlock" },
 		};
 
 		private static readonly Dictionary<TMP_Text, string> shown = new();
@@ -77,7 +81,7 @@ namespace Archmage.Host
 
 			foreach (string entry in entries.Where(e => !e.Contains('=') && !e.StartsWith('@')))
 			{
-				string[] parts = entry.TrimStart('~').Split('#')[0].Split('/');
+				string[] parts = entry.TrimStart('~').Split('#', '$')[0].Split('/');
 				Type[] types = parts[^1].Split('+').Select(Find).ToArray();
 				if (types.Contains(null))
 				{
@@ -88,6 +92,7 @@ namespace Archmage.Host
 				var go = new GameObject(types[0].Name);
 				go.SetActive(false);
 				if (entry.Contains('#')) go.tag = entry.Split('#')[1];
+				if (entry.Contains('$')) go.AddComponent<Defiance.CustomTag>().tags.Add(entry.Split('$')[1]);
 				foreach (Type type in types) go.AddComponent(type);
 				if (parts.Length == 1) objects.Add(go);
 				else PlaceUnder(go, parts[0], objects, !entry.StartsWith('~'));

@@ -3,6 +3,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using Archmage.Combat;
 using Archmage.DataStructure;
+using Defiance;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Archmage.Tests
@@ -552,7 +555,8 @@ namespace Archmage.Tests
 		}
 
 		// A battle the game starts with a plan (Game.SpawnBattle), the wolves on the open field: with the player's last
-		// health the turn is passed, the wolves bite, and the defeat ends the game (GameOver: scene SceneGameOver).
+		// health the turn is passed, the wolves bite, and the defeat ends the game (GameOver: scene SceneGameOver); its Continue
+		// goes on to the funeral, and the funeral's to the title screen.
 		[Fact]
 		public void ADefeatEndsTheGame()
 		{
@@ -570,11 +574,19 @@ namespace Archmage.Tests
 				await GameHarness.Until(() => battle.IsCombatFinished());
 				BattleResult result = battle.GetBattleOverRecord().battleResult;
 				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<GameOverController>() != null, 60);
-				return (result, game.gameOverReason, enemies);
+				GameObject screen = UnityEngine.Object.FindObjectOfType<GameOverController>().gameObject;
+				screen.GetChildByCustomTag<Button>("ContinueButtonDead").onClick.Invoke();
+				var funeral = screen.GetChildByCustomTag<Button>("ContinueButtonFuneral");
+				await GameHarness.Until(() => funeral.gameObject.activeInHierarchy);
+				string opening = screen.GetChildrenByCustomTag<TMPro.TMP_Text>("TextBlock")[0].text;
+				funeral.onClick.Invoke();
+				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<TitleScreen>() != null, 60);
+				return (result, game.gameOverReason, enemies, opening);
 			});
 			Assert.Equal(BattleResult.PlayerDied, r.Item1);
 			Assert.Equal(GameOverReason.Dead, r.Item2);
 			Assert.Equal(new List<string> { "unit_grey_wolf" }, r.Item3);
+			Assert.NotEmpty(r.Item4);
 		}
 
 		// A rival attacked (Game.AttackRival, here with the goblins in the cave hall): the battle starts in scene Combat with

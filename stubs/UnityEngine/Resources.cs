@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: Resources, over the folder EngineHost.ResourcesPath.
 // Files are stored with their extension (Data/Foo.json, .txt, .xml, .bytes, .xlsx, ...); the path asked for has none,
 // and is matched without regard to case, as in the engine. A TextAsset gives the file's text and bytes; any other asset
-// type gives a blank placeholder of the type asked for, named after the file; null where no such file exists.
+// type gives a blank placeholder of the type asked for, named after the file; null where no such file exists, save for
+// art (sprites, textures, animator controllers, audio and video clips): art is not shipped, so Load gives a blank one.
 // LoadAll over a folder gives one asset per file, subfolders included. Assets are cached until UnloadAsset.
 //
 // Prefabs (Load<GameObject>, or a Component type, or Load(path) of a prefab) are read from "<path>.prefab.json",
@@ -55,6 +56,7 @@ namespace UnityEngine
 				List<string> files = Files(path, false);
 				bool wantsPrefab = typeof(GameObject) == systemTypeInstance || typeof(Component).IsAssignableFrom(systemTypeInstance);
 				string file = files.FirstOrDefault(f => IsPrefab(f) == wantsPrefab) ?? files.FirstOrDefault();
+				if (file == null && IsArt(systemTypeInstance)) file = "art:" + path;
 				return file == null ? null : LoadFile(file, systemTypeInstance);
 			}
 		}
@@ -91,6 +93,9 @@ namespace UnityEngine
 				foreach (var key in cache.Where(p => ReferenceEquals(p.Value, assetToUnload)).Select(p => p.Key).ToList()) cache.Remove(key);
 			}
 		}
+
+		private static bool IsArt(Type type) => typeof(Sprite) == type || typeof(Texture).IsAssignableFrom(type) || typeof(RuntimeAnimatorController).IsAssignableFrom(type)
+			|| typeof(AudioClip) == type || typeof(Video.VideoClip) == type;
 
 		private static bool IsPrefab(string file) => file.EndsWith(PrefabSuffix, StringComparison.OrdinalIgnoreCase);
 
