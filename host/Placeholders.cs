@@ -84,9 +84,9 @@ namespace Archmage.Host
 						value = type.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list;
 					}
 					else value = type == typeof(string) ? "" : IsRecord(type) ? Record(type, owner, depth, work) : null;
-					// A GameObject that the code asks for a component (field.GetComponent<T>()) holds one; one of the owner's own
+					// A GameObject (or a component's object) that the code asks for a component (field.GetComponent<T>()) holds one; one of the owner's own
 					// kind (a neighbour, as a menu row's next row) is linked by the game, not made here.
-					if (value is GameObject go)
+					if (((value as Component)?.gameObject ?? value as GameObject) is GameObject go)
 						foreach (Type needed in fieldComponents.GetValueOrDefault((f.Module, f.MetadataToken)) ?? new())
 							if (!needed.IsInstanceOfType(target)) Add(go, needed, depth, work);
 					if (value != null) f.SetValue(target, value);
@@ -172,7 +172,7 @@ namespace Archmage.Host
 		// and those of its base classes), with the component type asked for (GameObject for the plain look-ups) and
 		// whether an ancestor is looked for (GetParentByCustomTag) rather than a child. A method of that code which hands
 		// a string parameter on to a look-up is a look-up too: the constants passed to it are tags. On the way, the
-		// components that the code asks of its GameObject fields (field.GetComponent<T>()) are noted (fieldComponents).
+		// components that the code asks of its GameObject and component fields (field.GetComponent<T>()) are noted (fieldComponents).
 		private static List<(string tag, Type type, bool parent)> TagLookups(Type type)
 		{
 			if (lookups.TryGetValue(type, out var found)) return found;
@@ -195,8 +195,8 @@ namespace Archmage.Host
 					object previous = null;
 					foreach (object operand in operands)
 					{
-						if (previous is FieldInfo { FieldType: var fieldType } field && fieldType == typeof(GameObject) && operand is MethodInfo
-							{ Name: "GetComponent", IsGenericMethod: true } getComponent && getComponent.DeclaringType == typeof(GameObject))
+						if (previous is FieldInfo { FieldType: var fieldType } field && (fieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(fieldType))
+							&& operand is MethodInfo { Name: "GetComponent", IsGenericMethod: true } getComponent && (getComponent.DeclaringType == typeof(GameObject) || getComponent.DeclaringType == typeof(Component)))
 						{
 							if (!fieldComponents.TryGetValue((field.Module, field.MetadataToken), out var needed))
 								fieldComponents[(field.Module, field.MetadataToken)] = needed = new HashSet<Type>();

@@ -220,8 +220,6 @@ namespace Archmage.Tests
 				try
 				{
 					ui.Clear();
-					// The badges start hidden, as the scene has them (the host's placeholders are made shown).
-					foreach (ErrorNotificationPanel panel in ui.GetComponentsInChildren<ErrorNotificationPanel>(true)) panel.Deactivate();
 					DLogger.Error(7418, "console and services test: the error badge", ErrorSeverity.Bad, ProcessTag.General);
 					await Task.Delay(100);
 					var logged = ui.loggedErrors.Select(e => (e.severity, e.message)).ToArray();

@@ -105,23 +105,28 @@ namespace Archmage.Tests
 		[Fact]
 		public void AnnouncementsFileIsParsedIntoBlocksAndFilteredByDate()
 		{
-			var r = GameHarness.Do(() =>
+			GameHarness.EnsureStartupData();
+			var r = GameHarness.Run(async () =>
 			{
-				var go = new UnityEngine.GameObject("Announcements");
-				go.SetActive(false);
-				var window = go.AddComponent<UIAnnouncementsWindow>();
+				// The title screen's window, whose parse the announcements file and its cache go through.
+				await GameHarness.OpenTitleScreen();
+				var window = UnityEngine.Object.FindObjectOfType<UIAnnouncementsWindow>();
 				if (Directory.Exists(window.CachePath)) Directory.Delete(window.CachePath, true);
 				window.ParseAnnouncementData();
 				var missing = window.announcementDataSet.Select(a => a.title).ToList();
+				// Shown, each block has its tab (the tab's template is no tab of the window).
+				window.SetUpDisplay();
+				await GameHarness.Frames(1);
+				int tabs = window.GetComponentsInChildren<UIAnnouncementTab>(true).Length;
 				Directory.CreateDirectory(window.CachePath);
 				File.WriteAllText(window.CachePathAnnouncementData, string.Join("\n",
 					"// a comment", "First News", "1/1/2000 00:00 - 12/31/2099 23:59", "https://example.org/a", "first.png",
 					"Line one", "Line two", "", "Expired", "1/1/2000 00:00 - 1/2/2000 00:00", "Gone", "", "  ", "Untimed", "Always shown"));
 				window.ParseAnnouncementData();
 				Directory.Delete(window.CachePath, true);
-				UnityEngine.Object.Destroy(go);
-				return (missing, window.announcementDataSet);
+				return (missing, window.announcementDataSet, tabs);
 			});
+			Assert.Equal(1, r.tabs);
 			Assert.Equal(new[] { "Failed to Load Announcements" }, r.missing);
 			Assert.Equal(new[] { "First News", "Untimed" }, r.announcementDataSet.Select(a => a.title));
 			var first = r.announcementDataSet[0];

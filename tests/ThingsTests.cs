@@ -329,13 +329,7 @@ namespace Archmage.Tests
 				float skill = player.GetRawStatValue(skillBook.skill);
 
 				// The reading panel's Add Book button opens the HUD's item picker; a book is picked and accepted.
-				var go = new UnityEngine.GameObject("CurrentlyReadingUI");
-				go.SetActive(false);
-				var panel = go.AddComponent<CurrentlyReadingUI>();
-				Archmage.Host.Placeholders.Fill(go);
-				// The row the panel's scene gives it carries its tooltip.
-				panel.readingRowPrefab.gameObject.AddComponent<HoverToolTip>();
-				go.SetActive(true);
+				var go = Object.FindObjectOfType<CurrentlyReadingUI>().gameObject;
 				foreach (var book in new Book[] { skillBook, recipeBook })
 				{
 					go.GetChildByCustomTag<UnityEngine.UI.Button>("Add Book Button", true).onClick.Invoke();
@@ -345,20 +339,21 @@ namespace Archmage.Tests
 					await GameHarness.Frames(1);
 				}
 				var reading = Game.Instance.passiveReadingList.booksBeingRead.ToList();
+				int rows = go.GetComponentsInChildren<PassiveReadingRow>().Length;
 				// Reading goes on as time passes, until both are studied through; the player eats on the way.
 				for (int day = 0; day < 400 && !(skillBook.read && recipeBook.read); day++)
 				{
 					player.inventory.Add(new CommonRations());
 					Game.Instance.PassDays(1);
 				}
-				Object.Destroy(go);
-				return (reading, skillBook.read, recipeBook.read, gained: player.GetRawStatValue(skillBook.skill) - skill,
+				return (reading, rows, skillBook.read, recipeBook.read, gained: player.GetRawStatValue(skillBook.skill) - skill,
 					skillBook.effect, learned: player.knownRecipes.Any(k => k.name == recipeBook.recipe.name));
 			}, 300);
 			Assert.Empty(Errors());
 			Assert.Contains(r.reading, b => b is BookSkill);
 			Assert.Contains(r.reading, b => b is BookRecipe);
-			Assert.True(r.Item2 && r.Item3);
+			Assert.Equal(2, r.rows);
+			Assert.True(r.Item3 && r.Item4);
 			Assert.True(r.gained >= r.effect);
 			Assert.True(r.learned);
 		}

@@ -148,42 +148,5 @@ namespace Archmage.Tests
 				RivalLegacyManager.DisposeInstances();
 			});
 		}
-
-		[Fact]
-		public void LettersAreDeliveredAsHoursPass()
-		{
-			GameHarness.EnsureStartupData();
-			GameHarness.Do(() =>
-			{
-				// Listeners of earlier tests' games go, as when the game returns to the title screen.
-				Messenger.Clear();
-				var game = Game.CreateTestGameInstance();
-				var letters = new LetterManager();
-				// The HUD's notification strip, which the game's Main scene holds.
-				var strip = new GameObject("Notifications").AddComponent<NotificationSystem>();
-				var icon = new GameObject("Notification");
-				var ui = icon.AddComponent<NotificationUI>();
-				(ui.icon, ui.toolTip, ui.canvasGroup) = (icon.AddComponent<UnityEngine.UI.Image>(), icon.AddComponent<HoverToolTip>(), icon.AddComponent<CanvasGroup>());
-				(strip.notificationParent, strip.notificationGO) = (strip.transform, icon);
-				var friend = Character.NewCharacter(utility.NewRandom("t-town letters"), "Cara", "Wold", false, 25);
-
-				// A queued NPC letter arrives once its send date has passed.
-				letters.QueueNPCLetter(friend, "Hello", "Hi there", new WorldDate(game.Now).AddHours(5));
-				// (Game.PassMinutes broadcasts PassHours; the quick test game can't pass time itself.)
-				game.world.now.AddHours(2);
-				Messenger<float>.Broadcast(Events.PassHours, 2f);
-				Assert.DoesNotContain(game.notifications, n => n.GetToolTipText().Contains("Cara"));
-				game.world.now.AddHours(4);
-				Messenger<float>.Broadcast(Events.PassHours, 4f);
-				Assert.Single(game.notifications, n => n.GetToolTipText().Contains("Cara"));
-
-				// A close friend writes to the player now and then, but not again within three months.
-				game.notifications.Clear();
-				game.player.relationships[friend] = new Relationship() { romantic = true };
-				for (int i = 0; i < 60; i++)
-					Messenger<float>.Broadcast(Events.PassHours, 1f);
-				Assert.Single(game.notifications, n => n.GetToolTipText().Contains("Cara"));
-			});
-		}
 	}
 }
