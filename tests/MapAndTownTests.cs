@@ -113,6 +113,64 @@ namespace Archmage.Tests
 			});
 		}
 
+		// The player's map icon (its art not shipped: a blank sprite and animator) moves with a hex move to the new hex.
+		[Fact]
+		public void ThePlayersMapIconMovesWithAHexMove()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				Location first = game.player.currentLocation.GetTopLevelLocation().GetNeighbors().First(l => !l.IsWaterTile && l.GetTownAtLocation() == null);
+				game.GUIMoveToLocation(first);
+				await Settle(game);
+				Location next = first.GetNeighbors().First(l => !l.IsWaterTile && l.GetTownAtLocation() == null);
+				UnityEngine.Transform icon = Object.FindObjectsOfType<SpriteRenderer>().First(i => i.name == game.player.GetMapIcon() + "_icon").transform;
+				Vector3 before = icon.position;
+				game.GUIMoveToLocation(next);
+				await Settle(game);
+				return (before, icon.position, HUDController.Instance.hexMapUI.Get3dPositionOfLocationHexLayer(next, HexMapLayer.DynamicMapIcons));
+			});
+			Assert.NotEqual(r.before, r.Item2);
+			Assert.Equal(r.Item3.x, r.Item2.x, 3);
+		}
+
+		// The screens of the town that answer the game's broadcasts: entering the town, the HUD shows the town's stats
+		// (ShowTownStats) with the town's rows, the bird's-eye view draws the town (LoadBirdsEyeView from SceneSwitcher),
+		// rain on the town shows on the HUD (UpdateWeather), and a right-clicked hex's menu marks the hex on the map.
+		[Fact]
+		public void TheTownsScreensAnswerTheirBroadcasts()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				Town town = game.player.Hometown;
+				if (!game.Now.IsSunUp()) await Choose(game, "Wait Until Open");
+				await Choose(game, town.walled ? "Enter Town Gate" : "Enter Town");
+				var stats = Object.FindObjectOfType<UITownStats>();
+				var rows = stats.statsTransform.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text).ToList();
+				var birdsEye = Object.FindObjectOfType<BirdsEyeView>();
+
+				town.GetTopLevelLocation().isRaining = true;
+				HUDController.Instance.UpdateAllUIToMatchGameState();
+				bool rain = HUDController.Instance.gameObject.GetChildByCustomTag("Rain Location").activeSelf;
+
+				Location hex = town.GetTopLevelLocation();
+				Messenger<Location>.Broadcast(Events.OnRightClickHex, hex);
+				var menu = Object.FindObjectOfType<HexRightClickMenu>().gameObject;
+				var buttons = menu.GetChildByCustomTag("MenuButtonLayout").GetComponentsInChildren<UnityEngine.UI.Button>();
+				buttons.First(b => b.GetComponentInChildren<TMPro.TMP_Text>().text == "Mark Location").onClick.Invoke();
+				return (stats.ParentContainerTransform.activeSelf, stats.title.text, rows, birdsEye.TownParentGo.activeSelf, rain,
+					menu.GetChildByCustomTag("Menu").activeSelf, hex.playerNote);
+			});
+			Assert.True(r.Item1);
+			Assert.Equal(game.player.Hometown.name, r.Item2);
+			Assert.Contains("Population", r.rows);
+			Assert.True(r.Item4);
+			Assert.True(r.rain);
+			Assert.False(r.Item6);
+			Assert.StartsWith("Marked location: ", r.playerNote);
+		}
+
 		private sealed class DueAt : Schedulable
 		{
 			private readonly WorldDate due;
