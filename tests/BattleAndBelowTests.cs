@@ -554,6 +554,24 @@ namespace Archmage.Tests
 			Assert.All(r.summaries.Take(2), s => Assert.True(s.Item3 > 0));
 		}
 
+		// A refusal in battle reaches the battle's own notice panel: the run button with less than 2 AP left.
+		[Fact]
+		public void RunningAwayWithoutTheAPShowsTheBattlesNotice()
+		{
+			Game game = GameHarness.StartNewGame();
+			string notice = GameHarness.Run(async () =>
+			{
+				var plan = new BattlePlan { family = BattleFamily.Create("family_wolves"), difficulty = BattleDifficulties.GetTemplate("easy"), terrain = BattleTerrain.Create("default") };
+				_ = game.SpawnBattle(plan);
+				await GameHarness.Until(() => SceneCombat.battle?.terrain?.guid == "default" && SceneCombat.battle.Enemies.Count > 0);
+				await PlayersTurn();
+				SceneCombat.battle.Player.ap = 1;
+				UnityEngine.Object.FindObjectOfType<UIButtonRun>().OnClickedLeft();
+				return GameHarness.Get<TMPro.TextMeshProUGUI>(UnityEngine.Object.FindObjectOfType<WindowNotificationPanel>(), "notificationText").text;
+			});
+			Assert.Equal("2 AP required to run away.", notice);
+		}
+
 		// A battle the game starts with a plan (Game.SpawnBattle), the wolves on the open field: with the player's last
 		// health the turn is passed, the wolves bite, and the defeat ends the game (GameOver: scene SceneGameOver); its Continue
 		// goes on to the funeral, and the funeral's to the title screen.

@@ -151,6 +151,26 @@ namespace Archmage.Tests
 			Assert.Equal((false, true), r);
 		}
 
+		// The console's fade darkens the screen (the HUD's fade canvases) and its fade-in brings both canvases back.
+		[Fact]
+		public void TheConsolesFadeAndFadeInRunOnBothFadeCanvases()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				GameHarness.Errors.Clear();
+				bool dark = false;
+				game.screenFadeManager.fadedOutCallback += () => dark = true;
+				QuantumConsoleProcessor.InvokeCommand("Fade 0.1 0.1");
+				await GameHarness.Until(() => dark, 10);
+				QuantumConsoleProcessor.InvokeCommand("FadeIn");
+				await GameHarness.Until(() => !game.screenFadeManager.FadeInProgress, 10);
+				return (dark, GameHarness.Errors.ToArray());
+			});
+			Assert.True(r.dark);
+			Assert.Empty(r.Item2);
+		}
+
 		[Fact]
 		public void AnnouncementsComeFromTheServerWithTheirImagesOrFromTheCache()
 		{

@@ -316,6 +316,26 @@ namespace Archmage.Tests
 			Assert.Equal(new[] { "Getting Started", "Towns", "Shops", "Magic" }, r.shown);
 		}
 
+		// The HUD's overlays answer the play: gold gained floats up (FloatyText) and is written in the event log
+		// (UpdateEventLog); damage taken flashes the damage overlay on the main camera (PlayerTookDamage).
+		[Fact]
+		public void GoldGainedAndDamageTakenShowOnTheHud()
+		{
+			var player = Play().player;
+			var r = GameHarness.Run(async () =>
+			{
+				player.inventory.AddGold(7);
+				await GameHarness.Frames(3);
+				var floaty = Object.FindObjectsOfType<FloatyText>().Select(f => f.GetComponent<TMPro.TMP_Text>().text).ToList();
+				string log = Object.FindObjectOfType<EventLogBox>().gameObject.GetChildByCustomTag<TMPro.TMP_Text>("Text").text;
+				player.TakeDamage(new Damage(1f, new List<DamageType>()), "test");
+				return (floaty, log, flash: UnityEngine.Camera.main.GetComponentInChildren<Archmage.VFX.CameraVFXOverlay>() != null);
+			});
+			Assert.Contains(r.floaty, t => t.Contains("7"));
+			Assert.Contains("Gained", r.log);
+			Assert.True(r.flash);
+		}
+
 		[Fact]
 		public void ASkillBookAndARecipeBookReadFromTheReadingListTeachTheirSkillAndRecipe()
 		{
