@@ -450,6 +450,8 @@ namespace Archmage
 
 		public event Action OnCloseSession;
 
+		public void CloseSession() => OnCloseSession?.Invoke();
+
 		private void Update()
 		{
 			InputHandler();

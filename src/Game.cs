@@ -310,9 +310,9 @@ namespace Archmage
                 return;
             }
 
+            // The earlier instance ends here, so its listeners stop before the new one's start.
+            Instance?.StopListeners();
             Instance = game;
-            // Listeners are added without removing any earlier instance's listeners. StopListeners
-            // must be called separately.
             Instance.StartListeners();
             game.ownerContext = new Archmage.DataStructure.Context(null, "Game");
             // This blocks on the async set, so the context is ready when this method returns.
@@ -437,7 +437,8 @@ namespace Archmage
         public static void ClearOldDataAndCaches()
         {
             // Dropping the instance lets SetGameInstance accept a new game, including a new
-            // instance that equals the old one.
+            // instance that equals the old one. The dropped instance's listeners stop with it.
+            Game.Instance?.StopListeners();
             Game.Instance = null;
             Facts.ResetFactsData();
             Building.random = null;

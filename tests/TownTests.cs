@@ -83,6 +83,42 @@ namespace Archmage.Tests
 			});
 		}
 
+		// In a new game (the world's generation sets a game of its own before the one loaded), a lair whose dungeon the player
+		// has explored and cleared is destroyed as he leaves it (the console's Dungeon.Leave): its legacy activity counts once,
+		// and no error comes from the tracks that led to it. A close friend writes as the hours pass, once in the three months
+		// that letters keep apart.
+		[Fact]
+		public void ANewGameCountsAClearedLairOnceAndAFriendWritesOnce()
+		{
+			Game game = GameHarness.StartNewGame();
+			var (gained, errors, letters) = GameHarness.Run(async () =>
+			{
+				Lair lair = game.world.lairs.First();
+				GameHarness.Call(lair.ParentLocation, "VisitLair", lair);
+				await GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
+				foreach (Card card in lair.dungeon.dungeonLevels.SelectMany(l => l.cards))
+				{
+					card.Explore();
+					card.patrol = null;
+				}
+				int before = LegacyManager.GetPlayerLegacyPayload().baseLegacyScore;
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Leave");
+				await GameHarness.Until(() => !UnityEngine.SceneManagement.SceneManager.GetSceneByName("Dungeon").isLoaded && HUDController.Instance.currentScene != null && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
+				await GameHarness.Frames(2);
+				int gained = LegacyManager.GetPlayerLegacyPayload().baseLegacyScore - before;
+				string[] errors = GameHarness.Errors.ToArray();
+
+				game.player.relationships[game.player.Hometown.npcs.First()] = new Relationship() { romantic = true };
+				game.notifications.Clear();
+				for (int i = 0; i < 60; i++)
+					game.PassHours(1);
+				return (gained, errors, game.notifications.Count(n => n.GetToolTipText().Contains("letter from")));
+			}, 300);
+			Assert.Equal(50, gained);
+			Assert.DoesNotContain(errors, e => e.Contains("Tracks not searchable"));
+			Assert.Equal(1, letters);
+		}
+
 		[Fact]
 		public void LegacyScoresSumTheShippedActivityTemplates()
 		{

@@ -118,6 +118,9 @@ namespace Archmage.GameSaveSystems
         /// </summary>
         public static void DisposeAll()
         {
+            // The last game's parts that listen for the life of its session (its letters,
+            // knowledge, reading list, dungeons) stop with it.
+            ApplicationMaster.Instance.CloseSession();
             Lairs.Dispose();
             Dungeons.Dispose();
             StatsManagers.DisposeInstances();
