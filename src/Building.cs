@@ -766,7 +766,7 @@ namespace Archmage
 
             // With no jobs, the building's own hours are used and both ends are inclusive, so with
             // 9 to 17 the hour 17.0 still counts as open. With jobs, any one job's shift being
-            // active is enough.
+            // active on one of its workdays is enough.
             if (jobs.Count == 0)
             {
                 if (now >= this.openTime && now <= this.closeTime)
@@ -778,7 +778,7 @@ namespace Archmage
             {
                 foreach (Job job in jobs)
                 {
-                    if (now.Between(job.StartTime, job.EndTime))
+                    if (job.IsWorkday(Game.Instance.Now) && now.Between(job.StartTime, job.EndTime))
                     {
                         return true;
                     }

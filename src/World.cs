@@ -1215,7 +1215,7 @@ namespace Archmage
         {
             var currentWorldDate = Game.Instance.Now;
 
-            MoveStorms(time.InDays);
+            MoveStorms(time.InPartialHours / WorldDate.hoursPerDay);
             CreateStormIfAvailable(currentWorldDate);
             RemoveExpiredStorms();
 

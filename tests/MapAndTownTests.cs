@@ -204,26 +204,32 @@ namespace Archmage.Tests
 			});
 		}
 
-		// The jobs' days off are days of the week (1..7, WorldDate.DayOfWeek): the shipped jobs rest on Sol (1). On a
-		// workday's working hours a worker is at the workplace, at night elsewhere.
+		// The jobs' days off are days of the week (1..7, WorldDate.DayOfWeek): the shipped jobs rest on Sol (1), and on it
+		// their workplaces are closed and each worker is where his day's timeline puts him. On a workday's working hours a
+		// worker is at the workplace, at night elsewhere. The inn's keeper keeps it open at all hours.
 		[Fact]
 		public void WorkersHaveTheirDayOffAndAreAtWorkByTheHour()
 		{
 			Game game = GameHarness.StartNewGame();
 			GameHarness.Run(async () =>
 			{
-				var workers = game.player.Hometown.Buildings.SelectMany(b => b.jobs).Where(j => j.Character != null).ToList();
+				var workers = game.player.Hometown.Buildings.Where(b => !(b is Inn)).SelectMany(b => b.jobs).Where(j => j.Character != null).ToList();
 				Assert.NotEmpty(workers);
-				var mar = new WorldDate(game.Now).SetToBeginningOfDay();
-				do mar.AddDays(1); while (mar.DayOfWeek != 2);
-				Assert.All(workers, j => Assert.False(j.IsWorkday(new WorldDate(mar).AddDays(-1))));
+				var sol = new WorldDate(game.Now).SetToBeginningOfDay();
+				do sol.AddDays(1); while (sol.DayOfWeek != 1);
+				var mar = new WorldDate(sol).AddDays(1);
+				Assert.All(workers, j => Assert.False(j.IsWorkday(sol)));
 				Assert.All(workers, j => Assert.True(j.IsWorkday(mar)));
 
-				game.PassMinutes(new WorldDate(mar).AddHours(10).pureMinutes - game.Now.pureMinutes);
+				game.PassMinutes(new WorldDate(sol).AddHours(10).pureMinutes - game.Now.pureMinutes);
+				Assert.All(workers, j => Assert.True(j.workplace.IsClosed()));
+				Assert.All(workers, j => Assert.Equal(Archmage.TimelineSystem.Timelines.GetNodeAt(j.Character, game.Now).Location, (int)((Building)j.Character.currentLocation).buildingType));
+				game.PassHours(24);
 				Job open = workers.First(j => j.workplace.IsOpen());
 				Assert.Same(open.workplace, open.Character.currentLocation);
 				game.PassHours(14);
 				Assert.NotSame(open.workplace, open.Character.currentLocation);
+				Assert.True(game.player.Hometown.Buildings.OfType<Inn>().Single().IsOpen());
 				await Settle(game);
 			});
 		}
@@ -264,7 +270,8 @@ namespace Archmage.Tests
 			});
 		}
 
-		// Weather over some days: the first storm forms, storms drift with the wind, the front changes.
+		// Weather over some days: the first storm forms, storms drift with the wind (also over an hour's walk to the next
+		// hex), the front changes.
 		[Fact]
 		public void StormsFormAndDriftAndFrontsChange()
 		{
@@ -278,7 +285,10 @@ namespace Archmage.Tests
 				Assert.NotEmpty(w.storms);
 				Storm storm = w.storms[0];
 				Vector3 before = storm.worldPosition;
-				game.PassDays(1);
+				Location start = game.player.currentLocation.GetTopLevelLocation();
+				game.GUIMoveToLocation(start.GetNeighbors().First(l => !l.IsWaterTile && l.GetTownAtLocation() == null));
+				await Settle(game);
+				Assert.NotSame(start, game.player.currentLocation);
 				Assert.True(!w.storms.Contains(storm) || storm.worldPosition != before);
 
 				// Over a month the front comes and goes: the temperature here changes.
