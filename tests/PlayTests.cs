@@ -154,6 +154,28 @@ namespace Archmage.Tests
 			});
 		}
 
+		// The settings window's Save pressed again while the first save still runs (its warm-up steps): the second is refused
+		// with its notice, and the first writes its folder whole, with no error.
+		[Fact]
+		public void ASecondSaveWhileOneRunsIsRefused()
+		{
+			Game game = GameHarness.StartNewGame();
+			var (notice, manual, errors) = GameHarness.Run(async () =>
+			{
+				string[] before = Directory.Exists(Saves) ? Directory.GetDirectories(Saves) : Array.Empty<string>();
+				WindowSettings.Create().SaveWithoutQuitting();
+				WindowSettings.instance.SaveWithoutQuitting();
+				string notice = GameHarness.Get<TMPro.TextMeshProUGUI>(Object.FindObjectOfType<WindowNotificationPanel>(), "notificationText").text;
+				await GameHarness.Until(() => ApplicationMaster.Instance.Settings.lastGamePlayedFileName.StartsWith(game.world.name + "_Timestamp")
+					&& !ApplicationMaster.isSaving);
+				await GameHarness.Frames(5);
+				return (notice, Directory.GetDirectories(Saves).Except(before).ToArray(), GameHarness.Errors.ToArray());
+			}, 300);
+			Assert.Equal("Cannot save when we are already saving.", notice);
+			Assert.True(File.Exists(Assert.Single(manual) + GameSaveSystem.InfoFile));
+			Assert.Empty(errors);
+		}
+
 		// The autosave (Game.Autosave, as entering a town calls it) writes the game's own folder only when the setting is on.
 		[Fact]
 		public void AutosaveFollowsItsSetting()

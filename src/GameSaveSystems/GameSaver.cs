@@ -51,11 +51,14 @@ namespace Archmage.GameSaveSystems
             // completion source and writes nothing of its own.
             if (isSaveSystemRunning)
             {
-                // WaitForSaving awaits saveTaskCompletionSource, which is null until the first
-                // SerializeLegacy call has run.
                 queue.Add(WaitForSaving, "Saving");
                 return gl;
             }
+
+            // Set as soon as the save is queued, so a second save during the warm-up steps sees it.
+            isSaveSystemRunning = true;
+            // A fresh source per save; requests queued while this save runs await this instance.
+            saveTaskCompletionSource = new TaskCompletionSource<bool>();
 
             queue.Add(()=> gl.FakeDelay(20), "Before Saving");
             queue.Add(()=> gl.BeforeSave(), "Before Saving");
@@ -130,12 +133,6 @@ namespace Archmage.GameSaveSystems
             watch.Start();
 
 
-
-            // Set here rather than in Save, so the running check in Save only sees saves that have
-            // reached serialization.
-            isSaveSystemRunning = true;
-            // A fresh source per save; requests queued while this save runs await this instance.
-            saveTaskCompletionSource = new TaskCompletionSource<bool>();
 
 
             // ---- Serialization Part 1 : Game Save and Data Rows ----
