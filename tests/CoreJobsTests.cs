@@ -105,6 +105,36 @@ namespace Archmage.Tests
 			Assert.Contains("core jobs test: an engine error", data);
 		}
 
+		// The same error logged twice is one entry on the developer-mode error badge (ApplicationMaster.OnDLoggerErrorLogged
+		// to ErrorNotificationUI): its count stays "01".
+		[Fact]
+		public void ARepeatedErrorIsOneEntryOnTheErrorBadge()
+		{
+			GameHarness.EnsureStartupData();
+			var (logged, count) = GameHarness.Run(async () =>
+			{
+				bool devMode = Constants.DevMode;
+				Constants.DevMode = true;
+				var ui = UnityEngine.Object.FindObjectOfType<ErrorNotificationUI>();
+				try
+				{
+					ui.Clear();
+					for (int i = 0; i < 2; i++)
+						DLogger.Error(7419, "core jobs test: a repeated error", ErrorSeverity.Bad, ProcessTag.General);
+					await Task.Delay(100);
+					GameObject badge = ui.gameObject.GetChildByCustomTag("Bad Notification");
+					return (ui.loggedErrors.Count, badge.GetChildByCustomTag<TMPro.TMP_Text>("Count Text").text);
+				}
+				finally
+				{
+					ui.Clear();
+					Constants.DevMode = devMode;
+				}
+			});
+			Assert.Equal(1, logged);
+			Assert.Equal("01", count);
+		}
+
 		[Fact]
 		public void BrokenDataFileIsReportedByTheStartupQueue()
 		{

@@ -27,7 +27,6 @@ namespace Defiance
         private static readonly List<Tracker> trackers = new List<Tracker>();
         private static string logFolder;
         private static StreamWriter logWriter;
-        private static int lastLogId;
 
         /// <summary>
         /// Opens this run's log file, keeping the newest earlier ones. Must run on the Unity thread (it reads
@@ -177,7 +176,8 @@ namespace Defiance
             return new LogData
             {
                 code = code,
-                logId = Interlocked.Increment(ref lastLogId),
+                // A line's id is that of its text, so a repeated error carries the same id.
+                logId = (message ?? "").GetHashCode() & int.MaxValue,
                 severityLevel = severity,
                 threadId = Environment.CurrentManagedThreadId,
                 time = DateTime.Now,
