@@ -219,7 +219,10 @@ namespace Archmage
             if (b == null) return;
 
             b.Expire();
-            RemoveBuff(b);
+            // Expiring can already remove it: a stat read during Expire (a refund of wellbeing)
+            // runs this manager's expiry, which takes out the now expired buff.
+            if (buffs.Contains(b))
+                RemoveBuff(b);
         }
 
         public void RemoveAllBuffs(bool isGenuine = true) {

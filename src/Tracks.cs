@@ -146,9 +146,9 @@ namespace Archmage
 
         public bool IsSearchable()
         {
-            // Checked separately from LeadsToDestroyedLair so that a null dungeon gets logged, not
-            // just rejected.
-            if (lair.dungeon == null)
+            // Checked separately from LeadsToDestroyedLair so that a standing lair's null dungeon
+            // gets logged, not just rejected; a destroyed lair's dungeon is cleared on purpose.
+            if (lair.dungeon == null && !lair.destroyed)
             {
                 DLogger.Error(848, "Tracks not searchable because dungeon is null", ErrorSeverity.High);
                 return false;
