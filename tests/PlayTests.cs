@@ -169,6 +169,7 @@ namespace Archmage.Tests
 				await GameHarness.Until(() => ApplicationMaster.Instance.Settings.lastGamePlayedFileName.StartsWith(game.world.name + "_Timestamp")
 					&& !ApplicationMaster.isSaving);
 				await GameHarness.Frames(5);
+				WindowSettings.instance.CancelSettings();
 				return (notice, Directory.GetDirectories(Saves).Except(before).ToArray(), GameHarness.Errors.ToArray());
 			}, 300);
 			Assert.Equal("Cannot save when we are already saving.", notice);
