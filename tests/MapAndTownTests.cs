@@ -330,5 +330,26 @@ namespace Archmage.Tests
 				Assert.False(p.IsBuffActive(BuffType.Starving));
 			});
 		}
+
+		// A hangover takes wellbeing for a day; the wine in the player's pack, drunk (Item.Use), ends it and gives the
+		// wellbeing back, with no error.
+		[Fact]
+		public void DrinkingEndsAHangover()
+		{
+			Game game = GameHarness.StartNewGame();
+			var (wellbeing, errors) = GameHarness.Do(() =>
+			{
+				Player p = game.player;
+				p.Wellbeing = 50;
+				p.AddBuff(new Hangover(p, "Ale"));
+				Drink wine = p.inventory.GetAllItemsSelf().OfType<Drink>().First(d => d.alcohol > 0);
+				float before = p.Wellbeing;
+				wine.Use();
+				Assert.False(p.IsBuffActive(BuffType.Hangover));
+				return (p.Wellbeing - before, GameHarness.Errors.ToArray());
+			});
+			Assert.True(wellbeing >= 10);
+			Assert.Empty(errors);
+		}
 	}
 }
