@@ -68,6 +68,8 @@ namespace Archmage
             Location l = Game.Instance.player.currentLocation;
             foreach (Character c in l.GetAllPeopleHere())
             {
+                if (c == Game.Instance.player)
+                    continue;
                 string toolTip = c.FullName;
 
                 // The list can include people located somewhere else; their location, or
@@ -98,7 +100,7 @@ namespace Archmage
 
         public static void AddPeopleMenuOption()
         {
-            Menu.MenuAdd($"People ({Game.Instance.player.currentLocation.GetAllPeopleHere().Count})", "Talk with other people here.", "PEOPLE", PeopleMenu);
+            Menu.MenuAdd($"People ({Game.Instance.player.currentLocation.GetAllPeopleHere().FindAll(c => c != Game.Instance.player).Count})", "Talk with other people here.", "PEOPLE", PeopleMenu);
         }
     }
 }

@@ -46,7 +46,9 @@ namespace Archmage
 
             Menu.MenuAdd(Tag.Highlight("Leave"), "Exit " + name, "CANCEL", MenuOptionLeaveBuilding, true);
             Menu.RegisterMenuLeaveCallback(MenuOptionLeaveBuilding);
-            Messenger.Broadcast(Events.HideNPCDialog);
+            // A conversation with someone in the street stays open.
+            if (Game.Instance.CurrentNPC == null)
+                Messenger.Broadcast(Events.HideNPCDialog);
         }
         #region Tenants
 

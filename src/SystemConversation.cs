@@ -608,12 +608,13 @@ namespace Archmage
 
 			if (Game.Instance.player.currentLocation is Building building)
 			{
-				// Answer the door - There will always someone 'answer the door'
-				// to defer conversation to
+				// Answer the door - someone here may 'answer the door'
+				// to defer conversation to (no one in an empty home or street)
 				if (answerDoor && forcedPrimary != null)
 				{
 					focus = building.SomeoneToAnswerTheDoor();
-					charactersPresent.AddIfDistinct(focus);
+					if (focus != null)
+						charactersPresent.AddIfDistinct(focus);
 				}
 
 				// Include all workers and characters at this location

@@ -1122,10 +1122,10 @@ namespace Archmage
             foreach (var b in Buildings)
                 if (type == b.buildingType)
                 {
-                    if (b is Home home)
+                    if (b is Home home && !(home is Street))
                     {
                         // For homes, returns only the home where this character lives; other
-                        // building types match on type alone.
+                        // building types (the street, open to all) match on type alone.
                         if (!home.residents.ContainsNone(c)) return b;
                     }
                     else

@@ -92,4 +92,30 @@ namespace Archmage.Tests
 			Assert.Contains(errors, e => e.Contains("Couldn't find any relevant lines"));
 		}
 	}
+
+	// The player in battle: the battle unit built from the character (BattleObject.CreatePlayer) has the character's
+	// health, its maximum the character's too, so the console's refill gives no more than the world's maximum.
+	public class PlayerInBattleTests : System.IDisposable
+	{
+		public void Dispose() => BattleAndBelowTests.EndBattleAndGame();
+
+		[Fact]
+		public void ThePlayersBattleHealthIsTheCharacters()
+		{
+			Game game = GameHarness.StartNewGame();
+			var (hp, max, refilled) = GameHarness.Run(async () =>
+			{
+				var plan = new BattlePlan { family = BattleFamily.Create("family_wolves"), difficulty = BattleDifficulties.GetTemplate("easy"), terrain = BattleTerrain.Create("default") };
+				_ = game.SpawnBattle(plan);
+				await GameHarness.Until(() => Archmage.Combat.SceneCombat.battle?.Player != null && Archmage.Combat.SceneCombat.battle.Enemies.Count > 0);
+				var health = Archmage.Combat.SceneCombat.battle.Player.Get<Archmage.Combat.HealthComponent>();
+				int before = health.hp;
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Player.RefillHP");
+				return (before, health.GetMaxHP(), health.hp);
+			});
+			Assert.Equal((int)game.player.MaxHP, max);
+			Assert.Equal((int)game.player.MaxHP, refilled);
+			Assert.True(hp <= max);
+		}
+	}
 }

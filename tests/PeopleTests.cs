@@ -42,6 +42,7 @@ namespace Archmage.Tests
 					await GameHarness.Until(() => game.player.currentLocation == town && !game.traveling);
 					Assert.Null(WindowConversation.instance);
 					Assert.Null(game.CurrentNPC);
+					Assert.DoesNotContain(GameHarness.Errors, e => e.Contains("Exception"));
 				}
 
 				// The offered verb prompts, each answered from the sheets, until the innkeeper's talk time for the day is used
@@ -134,6 +135,68 @@ namespace Archmage.Tests
 				game.PassHours(49);
 				await GameHarness.Frames(2);
 				Assert.Contains("quest_goblin_scouts", QuestSystem.Instance.failedQuests);
+			});
+		}
+
+		// The street's People menu lists the townsfolk who stand there by their timeline (a beggar begs in the street in
+		// working hours), not the player; chosen, one of them talks.
+		[Fact]
+		public void TheStreetsPeopleMenuListsTheTownsfolkThere()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				Town town = game.player.Hometown;
+				Street street = town.GetBuildingByType<Street>();
+				// A beggar of the town (one made, if the town has none) whom no visit has put elsewhere.
+				bool Unplaced(Character c) => GameHarness.Get<Location>(c, "currentLocationOverride") == null;
+				Character beggar = town.npcs.FirstOrDefault(c => c.Job is JobBeggar && Unplaced(c));
+				if (beggar == null)
+				{
+					beggar = town.AdultNPCs.First(Unplaced);
+					beggar.FactJob = JobType.Beggar;
+				}
+				for (int hour = 0; hour < 24 && beggar.currentLocation != street; hour++)
+					game.PassHours(1);
+				await TravelTo(street);
+				await Choose($"People ({street.GetAllPeopleHere().Count - 1})");
+				Assert.DoesNotContain(Menu.menuItems.OfType<MenuOption>(), o => o.command == "PEOPLESELECT" && o.payload == game.player);
+				await Choose(beggar.FullName);
+				await GameHarness.Frames(2);
+				Assert.Equal(beggar, game.CurrentNPC);
+				Assert.False(string.IsNullOrWhiteSpace(Said()));
+				Assert.DoesNotContain(GameHarness.Errors, e => e.Contains("Exception"));
+			});
+		}
+
+		// A quest giver asked for more time (the extension prompt, its Persuasion check passed on the card) answers and
+		// moves the due date by the quest's extension; the abandon prompt beside it has its answers too.
+		[Fact]
+		public void AQuestGiverGrantsMoreTime()
+		{
+			GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				Town town = Game.Instance.player.Hometown;
+				await TravelTo(town.GetBuildingByType<Inn>());
+				await PersonSelect(town.Innkeeper);
+				await Click("Is something wrong?");
+				await Click("I'll find it.");
+				Quest satchel = QuestSystem.Instance.activeQuests.Single(q => q.guid == "quest_lost_satchel");
+				ulong due = satchel.dueDate.pureMinutes;
+				QuantumConsoleProcessor.InvokeCommand("Player.D20.ForceNext 20");
+				await Click("I need a little more time.");
+				// The check's card (after the skill's improvement card, if any) is clicked away.
+				bool Animating() => GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating");
+				await GameHarness.Until(() => EventCardManager.IsCardActive, 10);
+				while (EventCardManager.IsCardActive || Animating())
+				{
+					if (!Animating()) EventCardManager.Instance.CardClicked();
+					await GameHarness.Frames(1);
+				}
+				Assert.Equal("All right, take a little longer. Just see it done.", Said());
+				Assert.Equal(due + (ulong)satchel.questDurationExtension.GetTime(TimeType.Minutes), satchel.dueDate.pureMinutes);
+				Assert.DoesNotContain(GameHarness.Errors, e => e.Contains("Couldn't find any relevant lines"));
 			});
 		}
 
