@@ -7,6 +7,7 @@
 // Prefabs (Load<GameObject>, or a Component type, or Load(path) of a prefab) are read from "<path>.prefab.json",
 // a plain format of this stand-in:
 //   { "name": "Root", "components": ["Full.Type.Name", ...], "children": [ { same shape }, ... ] }
+// A GameObject given with "active": false is inactive in the prefab (as a panel hidden until shown).
 // A component may be given with serialized field values instead: { "type": "Full.Type.Name", "field": value, ... },
 // filled as JsonUtility.FromJsonOverwrite does; a reference field given as null is left empty (None in the engine).
 // Component types are looked up by full name across the loaded assemblies ("UnityEngine.RectTransform" makes the
@@ -213,6 +214,7 @@ namespace UnityEngine
 				BuildPrefab(child).transform.SetParent(go.transform, false);
 			}
 
+			if (node["active"]?.Type == JTokenType.Boolean && !(bool)node["active"]) go.SetActive(false);
 			return go;
 		}
 
