@@ -134,6 +134,48 @@ namespace Archmage.Tests
 			Assert.Equal(r.Item3.x, r.Item2.x, 3);
 		}
 
+		// A destroyed town (the console's Town.Destroy) leaves ruins: explored, their menu's search shows its summary
+		// (ShowTownLootSummary from Location), and with the cost in hand "Build Town" opens the founding window
+		// (ShowNewTownWindow from TownRuins), whose Submit starts the building under the name given.
+		[Fact]
+		public void TheRuinsOfADestroyedTownAreSearchedAndFoundedAnew()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				QuantumConsoleProcessor.InvokeCommand("Town.Destroy");
+				await Settle(game);
+				// The hex map's click on the player's own hex explores it.
+				HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration);
+				await Settle(game);
+				TownRuins ruins = game.player.currentLocation.GetRuinsAtLocation();
+				await Choose(game, "Search Ruins");
+				var loot = Object.FindObjectOfType<TownLootSummaryUI>().gameObject;
+				string searched = loot.GetChildByCustomTag<TMPro.TMP_Text>("Search Time Text").text;
+				bool shown = loot.GetChildByCustomTag("Town Loot Summary Panel").activeSelf;
+
+				game.player.inventory.AddGold(Constants.townRebuildCostGold);
+				game.player.inventory.Add(new Wood(), Constants.townRebuildCostWood, true);
+				game.player.inventory.Add(new Stone(), Constants.townRebuildCostStone, true);
+				HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration);
+				await Settle(game);
+				await Choose(game, "Build Town");
+				var founding = Object.FindObjectOfType<NewTownUI>().gameObject;
+				bool opened = founding.GetChildByCustomTag("New Town UI").activeSelf;
+				founding.GetChildByCustomTag<TMPro.TMP_InputField>("Name Input").text = "Newhold";
+				var affiliation = founding.GetChildByCustomTag<TMPro.TMP_Dropdown>("Affiliation Dropdown");
+				// The scene lists the affiliations in its dropdown (set in the scene, not by code): one is given.
+				affiliation.options.Add(new TMPro.TMP_Dropdown.OptionData("Independent"));
+				founding.GetChildByCustomTag<UnityEngine.UI.Button>("Submit Button").onClick.Invoke();
+				return (searched, shown, opened, GameHarness.Get<string>(ruins, "newTownName"), ruins.CanBuild());
+			});
+			Assert.StartsWith("You searched the ruins for ", r.searched);
+			Assert.True(r.shown);
+			Assert.True(r.opened);
+			Assert.Equal("Newhold", r.Item4);
+			Assert.False(r.Item5);
+		}
+
 		// The screens of the town that answer the game's broadcasts: entering the town, the HUD shows the town's stats
 		// (ShowTownStats) with the town's rows, the bird's-eye view draws the town (LoadBirdsEyeView from SceneSwitcher),
 		// rain on the town shows on the HUD (UpdateWeather), and a right-clicked hex's menu marks the hex on the map.
