@@ -132,22 +132,22 @@ namespace Archmage.Tests
 				Action first = () => heard.Add("first");
 				Action second = () => heard.Add("second");
 				Action<int> withArg = n => heard.Add("int " + n);
-				Messenger.AddListener(Events.AddBuyRow, first);
-				Messenger.AddListener(Events.AddBuyRow, second);
+				Messenger.AddListener(Events.HideNewsWindow, first);
+				Messenger.AddListener(Events.HideNewsWindow, second);
 				bool threw = false;
-				try { Messenger<int>.AddListener(Events.AddBuyRow, withArg); }
+				try { Messenger<int>.AddListener(Events.HideNewsWindow, withArg); }
 				catch (ArgumentException) { threw = true; }
 
-				Messenger.Broadcast(Events.AddBuyRow);
+				Messenger.Broadcast(Events.HideNewsWindow);
 				bool errorsBefore = GameHarness.Errors.Count > 0;
 				// Broadcast with another argument type than the listeners were added with: reported, none called.
-				Messenger<int>.Broadcast(Events.AddBuyRow, 3);
+				Messenger<int>.Broadcast(Events.HideNewsWindow, 3);
 				bool errors = !errorsBefore && GameHarness.Errors.Count > 0;
 
-				Messenger.RemoveListener(Events.AddBuyRow, first);
-				Messenger.RemoveListener(Events.AddBuyRow, second);
-				Messenger.Broadcast(Events.AddBuyRow);
-				return (heard.ToArray(), threw, errors, Messenger.GetCurrentMessageEvents().Contains(Events.AddBuyRow));
+				Messenger.RemoveListener(Events.HideNewsWindow, first);
+				Messenger.RemoveListener(Events.HideNewsWindow, second);
+				Messenger.Broadcast(Events.HideNewsWindow);
+				return (heard.ToArray(), threw, errors, Messenger.GetCurrentMessageEvents().Contains(Events.HideNewsWindow));
 			});
 			Assert.Equal(new[] { "first", "second" }, heard);
 			Assert.True(addOtherSignatureThrew);
