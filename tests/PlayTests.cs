@@ -51,6 +51,20 @@ namespace Archmage.Tests
 			Assert.IsAssignableFrom<Scene>(HUDController.Instance.currentScene);
 		}
 
+		// Scene Main's notification strip shows the game's notifications only: the template that it copies for each one
+		// (NotificationSystem.notificationGO) is no notification of the scene.
+		[Fact]
+		public void TheNotificationStripShowsOnlyTheGamesNotifications()
+		{
+			Game game = GameHarness.StartNewGame();
+			var shown = GameHarness.Run(async () =>
+			{
+				await GameHarness.Frames(2);
+				return Object.FindObjectsOfType<NotificationUI>().Select(n => GameHarness.Get<Notification>(n, "notification")).ToList();
+			});
+			Assert.All(shown, n => Assert.Contains(n, game.notifications));
+		}
+
 		[Theory]
 		[InlineData(false)]
 		[InlineData(true)]
