@@ -47,6 +47,7 @@ namespace Archmage.Host
 				"Archmage.HUDController.menuManager.defaultMenuDividerPrefab=UI/Menu/MenuDivider", "Archmage.EventCardManager",
 				"Archmage.NotificationSystem", "Archmage.WindowNotificationPanel", "Archmage.SoundManager", "Archmage.TutorialManager",
 				"Archmage.HUDController.PassTimeGo/Archmage.PassTimeHelper", "Archmage.UI.UIFloatingTextPool", "Archmage.ScreenFadeCanvasController",
+				"Archmage.HUDController/Archmage.ScreenFadeCanvasController", "Archmage.ScreenFadeCanvasController.primaryController=false",
 				"Archmage.UI.UIFloatingTextPool.templates=" + FloatingTextTemplates, "Archmage.UI.UIFloatingTextPool.pool.prefab=UI/FloatingText" },
 			["Location"] = new[] { "Archmage.SceneSwitcher", "Archmage.SceneSwitcher/Archmage.SceneLocation", "Archmage.SceneSwitcher/Archmage.SceneTown" },
 			["Dungeon"] = new[] { "@Dungeon/Entrance", "Archmage.SceneDungeon.minimap.DungeonMapElement=Dungeon/DungeonMapElement",
