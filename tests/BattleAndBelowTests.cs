@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Archmage.Combat;
 using Archmage.DataStructure;
+using Defiance;
 using Xunit;
 
 namespace Archmage.Tests
@@ -204,22 +205,18 @@ namespace Archmage.Tests
 		}
 
 		// The tower a quest gives (QuestEffectSpawnTower), visited through Game.GoToMageTower: scene !MageTower and its
-		// SceneChunkyMageTower; in edit mode a slot beside the room is bought: with too little gold the purchase is
-		// refused, with enough the new room shows in the tower, the gold is spent and the tower stores a room's share more
-		// (Data/Misc/TowerRooms).
+		// SceneChunkyMageTower; in edit mode (the menu's Build) a slot beside the room is bought: with too little gold the
+		// purchase is refused, with enough the new room shows in the tower, the gold is spent and the tower stores a room's
+		// share more (Data/Misc/TowerRooms). Its gear opens the room popup, where the library is chosen; entered in play
+		// mode, the library's popup researches Arcane magic: the time passes and the summary shows the exp gained.
 		[Fact]
 		public void TheMageTowerBuildsARoomForGoldAndRefusesOneWithout()
 		{
 			Game game = GameHarness.StartNewGame();
 			var r = GameHarness.Run(async () =>
 			{
-				Location here = game.player.currentLocation.GetTopLevelLocation();
-				new QuestEffectSpawnTower("tower").SpawnTower(here);
-				ChunkyMageTower.MageTower tower = ChunkyMageTower.MageTowers.GetMageTower(here);
-				game.GoToMageTower(tower);
-				await GameHarness.Until(() => HUDController.Instance.currentScene is SceneChunkyMageTower && LoadingScreenManager.Instance.LoadingProgress >= 1);
-				var scene = (SceneChunkyMageTower)HUDController.Instance.currentScene;
-				scene.HUD.EditMode = true;
+				(ChunkyMageTower.MageTower tower, SceneChunkyMageTower scene) = await GoToTower(game);
+				scene.HUD.MenuBuild();
 				ChunkyMageTower.ChunkHelperUnOwned Slot() => UnityEngine.Object.FindObjectsOfType<ChunkyMageTower.ChunkHelperUnOwned>(true).First(h => h.X == 1 && h.Y == 0);
 				int cost = tower.GetNewRoomGoldCost(1, 0);
 				int slots = tower.GetInventory().NumberOfSlots;
@@ -232,14 +229,102 @@ namespace Archmage.Tests
 				GameHarness.Call(Slot(), "ButtonOnclicked");
 				await GameHarness.Frames(5);
 				bool shown = UnityEngine.Object.FindObjectsOfType<ChunkyMageTower.ChunkHelperEmpty>().Any(h => h.Room == tower.GetRoom(1, 0));
-				return (cost, refused, tower.GetRoom(1, 0)?.RoomType, shown, game.player.inventory.Gold, tower.GetInventory().NumberOfSlots - slots, Faults());
+				var built = (cost, refused, tower.GetRoom(1, 0)?.RoomType, shown, game.player.inventory.Gold, tower.GetInventory().NumberOfSlots - slots);
+
+				game.player.GetStats().SetBool("BlueprintLibrary", true);
+				await ChooseRoomType("Library");
+				string type = tower.GetRoom(1, 0)?.RoomType;
+				scene.HUD.MenuStopBuild();
+				ExpController arcane = game.player.statExp.GetExpController(Stat.Arcane);
+				var before = (arcane.GetLevel(), arcane.Get());
+				await ChooseRoomAction("Arcane Magic Research");
+				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<WindowSummary>() != null, 30);
+				return (built, type, (arcane.GetLevel(), arcane.Get()) != before, Faults());
 			});
-			Assert.Equal(new[] { "Attempted to spend more gold than there was available" }, r.Item7);
-			Assert.Equal((false, r.cost - 1), r.refused);
-			Assert.Equal("RoomEmpty", r.Item3);
-			Assert.True(r.shown);
-			Assert.Equal(0, r.Item5);
-			Assert.Equal(5, r.Item6);
+			Assert.Equal(new[] { "Attempted to spend more gold than there was available" }, r.Item4);
+			Assert.Equal((false, r.built.cost - 1), r.built.refused);
+			Assert.Equal("RoomEmpty", r.built.Item3);
+			Assert.True(r.built.shown);
+			Assert.Equal(0, r.built.Item5);
+			Assert.Equal(5, r.built.Item6);
+			Assert.Equal("RoomLibrary", r.type);
+			Assert.True(r.Item3);
+		}
+
+		// A study chosen through the gear's popup and entered: its Study action opens the item picker, the book carried is
+		// picked and studied in the study panel; after the time passes the book's summary shows its progress, and its
+		// Continue fades the screen back in.
+		[Fact]
+		public void TheTowersStudyStudiesABookAndEndsOnItsSummary()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				(ChunkyMageTower.MageTower tower, SceneChunkyMageTower scene) = await GoToTower(game);
+				var book = new BookSkill();
+				game.player.inventory.Add(book);
+				game.player.GetStats().SetBool("BlueprintStudyRoom", true);
+				scene.HUD.MenuBuild();
+				game.player.inventory.AddGold(tower.GetNewRoomGoldCost(1, 0));
+				GameHarness.Call(UnityEngine.Object.FindObjectsOfType<ChunkyMageTower.ChunkHelperUnOwned>(true).First(h => h.X == 1 && h.Y == 0), "ButtonOnclicked");
+				await GameHarness.Frames(5);
+				await ChooseRoomType("Study");
+				scene.HUD.MenuStopBuild();
+				await ChooseRoomAction("Study");
+				var picker = UnityEngine.Object.FindObjectOfType<FilteredItemPicker>();
+				picker.GetComponentsInChildren<FilteredItemUI>().First(s => s.item?.item == book).OnPointerClick(null);
+				GameHarness.Call(picker, "HandleAccept");
+				await GameHarness.Frames(1);
+				UnityEngine.Object.FindObjectOfType<IntensiveStudyUI>().gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Study Button", true).onClick.Invoke();
+				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<BookSummaryUI>() != null, 30);
+				var summary = UnityEngine.Object.FindObjectOfType<BookSummaryUI>();
+				string shown = summary.gameObject.GetChildByCustomTag<TMPro.TMP_Text>("Completion Text").text;
+				summary.gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Continue Button").onClick.Invoke();
+				await GameHarness.Until(() => !game.screenFadeManager.FadeInProgress, 30);
+				return (tower.GetRoom(1, 0)?.RoomType, book.studyProgress, book.read, shown == book.GetName() + " Complete!", Faults());
+			});
+			Assert.Empty(r.Item5);
+			Assert.Equal("RoomStudy", r.Item1);
+			Assert.True(r.studyProgress > 0);
+			Assert.True(r.read);
+			Assert.True(r.Item4);
+		}
+
+		private static async Task<(ChunkyMageTower.MageTower, SceneChunkyMageTower)> GoToTower(Game game)
+		{
+			Location here = game.player.currentLocation.GetTopLevelLocation();
+			new QuestEffectSpawnTower("tower").SpawnTower(here);
+			ChunkyMageTower.MageTower tower = ChunkyMageTower.MageTowers.GetMageTower(here);
+			game.GoToMageTower(tower);
+			await GameHarness.Until(() => HUDController.Instance.currentScene is SceneChunkyMageTower && LoadingScreenManager.Instance.LoadingProgress >= 1);
+			return (tower, (SceneChunkyMageTower)HUDController.Instance.currentScene);
+		}
+
+		// Clicks the icon of the tower's room at (1, 0): its gear in edit mode, the room in play mode.
+		private static async Task ClickRoom()
+		{
+			await GameHarness.Frames(1);
+			UnityEngine.Object.FindObjectsOfType<ChunkyMageTower.ChunkHelper>().First(h => h.X == 1 && h.Y == 0 && h is not ChunkyMageTower.ChunkHelperUnOwned)
+				.ButtonContainer.GetComponentInChildren<ChunkyMageTower.SelectRoomIcon.MageTowerIconBase>().MainButton.onClick.Invoke();
+			await GameHarness.Frames(2);
+		}
+
+		// The gear's popup: the room type with this title is chosen.
+		private static async Task ChooseRoomType(string title)
+		{
+			await ClickRoom();
+			UnityEngine.Object.FindObjectOfType<ChunkyMageTower.ChooseRoomPopup.GenericOptionListPopup>().GetComponentsInChildren<ChunkyMageTower.ChooseRoomPopup.RoomItemRenderer>()
+				.First(i => i.Title.text == title).MainButton.onClick.Invoke();
+			await GameHarness.Frames(5);
+		}
+
+		// The room's popup: the action with this title is chosen.
+		private static async Task ChooseRoomAction(string title)
+		{
+			await ClickRoom();
+			UnityEngine.Object.FindObjectOfType<ChunkyMageTower.ChooseRoomPopup.ChooseRoomActionPopup>().GetComponentsInChildren<ChunkyMageTower.ChooseRoomPopup.ChooseRoomActionItemRenderer>()
+				.First(i => i.Title.text == title).MainButton.onClick.Invoke();
+			await GameHarness.Frames(2);
 		}
 
 		// Besides art: the banners' materials, the post-processing profile, the lair's ambience (not shipped); and what the

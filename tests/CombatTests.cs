@@ -43,6 +43,27 @@ namespace Archmage.Tests
 			Assert.Equal(new List<string> { r.dealt }, r.shown);
 		}
 
+		// Focus (the battle's Wait button) ends the player's turn with its unused AP turned into Ara (two an AP): the enemies
+		// act, and the player's next turn begins with that Ara and the round's gain.
+		[Fact]
+		public void FocusEndsTheTurnTurningUnusedAPIntoAra()
+		{
+			GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Combat.SpawnBattle Wolf easy default");
+				await GameHarness.Until(() => SceneCombat.battle?.turnsTaken == 1 && SceneCombat.instance != null);
+				Battle battle = SceneCombat.battle;
+				var before = (battle.Player.ap, battle.Player.ara, battle.turnsTaken);
+				UnityEngine.Object.FindObjectOfType<UIButtonMeditation>().OnClickedLeft();
+				await GameHarness.Until(() => battle.turnsTaken > before.turnsTaken);
+				return (before, battle.Player.ara, GameHarness.Errors.Where(e => !e.Contains("Sprite Not Found") && !e.Contains("Couldn't find sprite")).ToList());
+			});
+			Assert.Empty(r.Item3);
+			Assert.Equal((3, 0), (r.before.ap, r.before.ara));
+			Assert.Equal(3 * 2 + 1, r.ara);
+		}
+
 		private static async Task<Battle> StartShippedBattle(string family = "family_wolves", string difficulty = "easy", string terrain = "default")
 		{
 			Game.CreateTestGameInstance();

@@ -86,6 +86,7 @@ namespace Archmage.Combat {
             uiGridController.OnBattleSpotConfirmed += GridCellClicked;
             StartedProcessingAction += SpellCastingBorderManager.HideSpellBorder;
             FinishedProcessingAction += SpellCastingBorderManager.ShowSpellBorder;
+            Messenger.AddListener(Events.WaitAction, Wait);
             Messenger.Broadcast(Events.StopLocationAudio);
             Messenger.Broadcast(Events.PlayCombatOverlays);
         }
@@ -115,6 +116,7 @@ namespace Archmage.Combat {
             uiGridController.OnBattleSpotConfirmed -= GridCellClicked;
             StartedProcessingAction -= SpellCastingBorderManager.HideSpellBorder;
             FinishedProcessingAction -= SpellCastingBorderManager.ShowSpellBorder;
+            Messenger.RemoveListener(Events.WaitAction, Wait);
             Messenger.Broadcast(Events.StopCombatOverlays);
         }
 
@@ -492,6 +494,16 @@ namespace Archmage.Combat {
             Archmage.UI.WindowCastboxBase<Spell>.CloseAny();
             Context turnContext = battle.context.CreateChildContext("Turn Ended");
             await instance.ProcessTurn(turnContext);
+        }
+
+        /// <summary>
+        /// Focus: the player's unused AP is converted to Ara, then the turn ends.
+        /// </summary>
+        private async void Wait() {
+            BattleObject player = battle.Player;
+            await player.AdjustAra((int)(player.ap * Constants.araGainedPerAPWhileWaiting), battle.context);
+            await player.AdjustAP(-player.ap, battle.context);
+            EndTurn();
         }
 
         public async void FinishAndLeaveCombat() {
