@@ -290,6 +290,50 @@ namespace Archmage.Tests
 			Assert.True(r.Item4);
 		}
 
+		// The experimentation window (the console's ExperimentationPanel.Show): its Experiment button fades the screen out,
+		// the stamina is spent and four weeks pass, and the summary shows the result; its Continue fades the screen back in.
+		[Fact]
+		public void AnExperimentThroughItsWindowEndsOnItsSummary()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				var (stamina, hours) = (game.player.Stamina, game.Now.PureHours);
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("ExperimentationPanel.Show");
+				await GameHarness.Frames(1);
+				UnityEngine.Object.FindObjectOfType<ExperimentationUI>().gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Experiment Button").onClick.Invoke();
+				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<ExperimentationSummaryUI>() != null, 30);
+				var summary = UnityEngine.Object.FindObjectOfType<ExperimentationSummaryUI>().gameObject;
+				string shown = summary.GetChildByCustomTag<TMPro.TMP_Text>("Completion Text").text;
+				summary.GetChildByCustomTag<UnityEngine.UI.Button>("Continue Button").onClick.Invoke();
+				await GameHarness.Until(() => !game.screenFadeManager.FadeInProgress, 30);
+				return (stamina - game.player.Stamina, game.Now.PureHours - hours, shown, Faults());
+			});
+			Assert.Empty(r.Item4);
+			Assert.Equal(Constants.experimentationStaminaCost, r.Item1);
+			Assert.Equal(WorldDate.hoursPerWeek * 4, r.Item2);
+			Assert.Contains("Experimentation", r.shown);
+		}
+
+		// A spell's castbox in battle (its button in the sidebar): the pointer over the box shows the spell's info box.
+		[Fact]
+		public void ASpellsCastboxShowsItsInfoOnHover()
+		{
+			NewGameKnowingSpells();
+			var r = GameHarness.Run(async () =>
+			{
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Combat.SpawnBattle Wolf easy default");
+				await PlayersTurn();
+				Combat.UI.SpellSidebar.SpellButtons.First(b => b.Key.template.GetGuid() == "spell_spark").Value.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
+				await GameHarness.Frames(2);
+				UnityEngine.Object.FindObjectOfType<UI.WindowCastboxSpell>().OnPointerEnter(null);
+				await GameHarness.Frames(2);
+				return (UnityEngine.Object.FindObjectOfType<UI.WindowCastboxSpell>().GetComponentInChildren<UI.CastboxBlockInfo>() != null, Faults());
+			});
+			Assert.Empty(r.Item2);
+			Assert.True(r.Item1);
+		}
+
 		private static async Task<(ChunkyMageTower.MageTower, SceneChunkyMageTower)> GoToTower(Game game)
 		{
 			Location here = game.player.currentLocation.GetTopLevelLocation();
