@@ -64,6 +64,37 @@ namespace Archmage.Tests
 			Assert.Equal(3 * 2 + 1, r.ara);
 		}
 
+		// An enemy given a buff (the console's Combat.AddBuffToEnemy, its renderer playing the buff's display) shows the buff's
+		// status icon in its info; hovering the icon shows the buff's tooltip, hovering the enemy its own.
+		[Fact]
+		public void AnEnemysBuffShowsItsIconAndTheirTooltips()
+		{
+			GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Combat.SpawnBattle Wolf easy default");
+				await GameHarness.Until(() => SceneCombat.battle?.turnsTaken == 1 && SceneCombat.instance != null);
+				BattleObject wolf = SceneCombat.battle.Enemies[0];
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Combat.AddBuffToEnemy 1 buff_guarded");
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("0");
+				var info = UnityEngine.Object.FindObjectsOfType<Combat.UI.GridBattleObjectInfo>().First(i => GameHarness.Get<BattleObject>(i, "battleObject") == wolf);
+				await GameHarness.Until(() => info.GetComponentsInChildren<UI.LabelElement>().Any(), 10);
+				UI.LabelElement icon = info.GetComponentsInChildren<UI.LabelElement>().Single();
+				icon.OnPointerEnter(null);
+				await GameHarness.Frames(2);
+				List<string> Tooltip() => UnityEngine.Object.FindObjectsOfType<UI.TooltipBase>().SelectMany(t => t.GetComponentsInChildren<TMPro.TMP_Text>()).Select(t => t.text).ToList();
+				var iconTip = Tooltip();
+				icon.OnPointerExit(null);
+				GameHarness.Get<UI.BaseUIElement>(info, "hoverTarget").OnPointerEnter(null);
+				await GameHarness.Frames(2);
+				return (GameHarness.Get<TMPro.TMP_Text>(icon, "label").text, iconTip, Tooltip(), GameHarness.Errors.Where(e => !e.Contains("Sprite Not Found") && !e.Contains("Couldn't find sprite")).ToList());
+			});
+			Assert.Empty(r.Item4);
+			Assert.Equal("Guarded", r.Item1);
+			Assert.Equal(new List<string> { "Takes less damage until the next turn." }, r.iconTip);
+			Assert.Equal(new List<string> { "A lean wolf that bites." }, r.Item3);
+		}
+
 		private static async Task<Battle> StartShippedBattle(string family = "family_wolves", string difficulty = "easy", string terrain = "default")
 		{
 			Game.CreateTestGameInstance();
