@@ -210,7 +210,7 @@ namespace Archmage.Tests
 		// share more (Data/Misc/TowerRooms). Its gear opens the room popup, where the library is chosen; entered in play
 		// mode, the library's popup researches Arcane magic: the time passes and the summary shows the exp gained.
 		[Fact]
-		public void TheMageTowerBuildsARoomForGoldAndRefusesOneWithout()
+		public void TheMageTowerBuildsARoomForGoldThenItsGearMakesItALibraryThatResearches()
 		{
 			Game game = GameHarness.StartNewGame();
 			var r = GameHarness.Run(async () =>
