@@ -46,7 +46,9 @@ namespace Archmage.Host
 				"Archmage.HUDController.menuManager.defaultMenuSelectionPrefab=UI/Menu/MenuSelection",
 				"Archmage.HUDController.menuManager.defaultMenuDividerPrefab=UI/Menu/MenuDivider", "Archmage.EventCardManager",
 				"Archmage.NotificationSystem", "Archmage.WindowNotificationPanel", "Archmage.SoundManager", "Archmage.TutorialManager",
-				"Archmage.HUDController.PassTimeGo/Archmage.PassTimeHelper", "Archmage.UI.UIFloatingTextPool", "Archmage.ScreenFadeCanvasController",
+				"Archmage.HUDController.PassTimeGo/Archmage.PassTimeHelper", "Archmage.HUDController/Archmage.EncounterManagerUI",
+				"Archmage.EncounterManagerUI/TMPro.TMP_InputField#TextInput", "TMPro.TMP_InputField/UnityEngine.UI.Button#Randomize",
+				"Archmage.EncounterManagerUI/TMPro.TMP_InputField+UnityEngine.UI.LayoutElement#TextInput", "UnityEngine.UI.LayoutElement/UnityEngine.UI.Button#Randomize", "Archmage.UI.UIFloatingTextPool", "Archmage.ScreenFadeCanvasController",
 				"Archmage.UI.UIFloatingTextPool.templates=" + FloatingTextTemplates, "Archmage.UI.UIFloatingTextPool.pool.prefab=UI/FloatingText" },
 			["Location"] = new[] { "Archmage.SceneSwitcher", "Archmage.SceneSwitcher/Archmage.SceneLocation", "Archmage.SceneSwitcher/Archmage.SceneTown" },
 			["Dungeon"] = new[] { "@Dungeon/Entrance", "Archmage.SceneDungeon.minimap.DungeonMapElement=Dungeon/DungeonMapElement",
@@ -87,7 +89,7 @@ namespace Archmage.Host
 
 				var go = new GameObject(types[0].Name);
 				go.SetActive(false);
-				if (entry.Contains('#')) go.tag = entry.Split('#')[1];
+				if (entry.Contains('#')) go.AddComponent<Defiance.CustomTag>().tags.Add(go.tag = entry.Split('#')[1]);
 				foreach (Type type in types) go.AddComponent(type);
 				if (parts.Length == 1) objects.Add(go);
 				else PlaceUnder(go, parts[0], objects, !entry.StartsWith('~'));
