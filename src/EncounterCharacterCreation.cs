@@ -53,6 +53,13 @@ namespace Archmage
         {
             isParchmentClean = true;
 
+            // The Character Creation quest holds the classmates (student1-3) and the HEART, BODY and MIND totals.
+            if (Game.Instance.characterCreationQuest == null)
+            {
+                Game.Instance.characterCreationQuest = QuestSystem.GetCloneQuestByGUID("4d9decd9bb084d5291065f8ad80f0ba7");
+                Game.Instance.characterCreationQuest.InitializeQuestVariables(null);
+            }
+
             characterCreationQuest = Game.Instance.characterCreationQuest;
         }
 
@@ -662,6 +669,7 @@ namespace Archmage
                 student.StartNewJob(utility.random, job);
                 EnsureStudentHasConclave(student);
 
+                player.Meet(student);
                 Relationship relationshipWithStudent = student.RelationshipWithPlayer();
                 rewards.Add(new RelationshipReward(student, relationshipWithStudent.GetState(), (int)relationshipWithStudent.strength));
             }
