@@ -38,16 +38,8 @@ namespace Archmage.Tests
 					int goldBefore = player.inventory.Gold;
 					Assert.True(game.characterCreation && HUDController.Instance.worldGenSummaryScreen.gameObject.activeSelf);
 					Assert.False(TowerQuestSystem.HasStartedTowerQuest());
-					HUDController.Instance.worldGenSummaryScreen.gameObject.GetChildByCustomTag<Button>("ContinueButton").onClick.Invoke();
 					EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
-					await Choose(ui, sex);
-					var names = ui.gameObject.GetChildrenByCustomTag<TMP_InputField>("TextInput", true);
-					names[0].text = first;
-					names[1].text = last;
-					await Choose(ui, "Continue");
-					await Choose(ui, "Continue");
-					await Choose(ui, bundle);
-
+					await CreateCharacter(sex, first, last, bundle);
 					Assert.Null(ui.CurrentEncounter);
 					Assert.False(game.characterCreation);
 					Assert.Equal((name, male), (player.FullName, player.FactGender));
@@ -71,9 +63,159 @@ namespace Archmage.Tests
 					await GameHarness.Frames(2);
 					Quest tower = Assert.Single(Object.FindObjectOfType<CharacterSheet>().questList).quest;
 					Assert.Contains("towerquest", tower.tags);
+					HUDController.Instance.ToggleTabQuest();
 				});
 			}
 			finally { ApplicationMaster.Instance.Settings.quickCharacterCreation = quick; }
+		}
+
+		// The character sheet of a new character (made on the quick path): opened from the HUD, each tab shows the player's own
+		// things: the core tab the name, the magic tab the schools' spells not yet learned, the relationships tab the people
+		// the player knows (the teacher and the classmates), the legacy tab the great people's and the player's legacies.
+		[Fact]
+		public void TheCharacterSheetsTabsShowThePlayersOwnThings()
+		{
+			Game game = GameHarness.StartNewGame();
+			bool quick = ApplicationMaster.Instance.Settings.quickCharacterCreation;
+			ApplicationMaster.Instance.Settings.quickCharacterCreation = true;
+			try
+			{
+				GameHarness.Run(async () =>
+				{
+					Player player = game.player;
+					await CreateCharacter("Girl!", "Wren", "Hollow", "Pilgrim");
+					GameHarness.Get<Button>(Object.FindObjectOfType<CharacterCreationSummaryWindow>(), "closeButton").onClick.Invoke();
+					if (CharacterSheet.IsOpen()) HUDController.Instance.ToggleCharacterSheet();
+					HUDController.Instance.ToggleCharacterSheet();
+					HUDController.Instance.SetTabCore();
+					await GameHarness.Frames(2);
+					CharacterSheet sheet = Object.FindObjectOfType<CharacterSheet>();
+					Assert.Equal("Wren Hollow", GameHarness.Get<TMP_Text>(sheet, "playerName").text);
+
+					HUDController.Instance.ToggleTabMagic();
+					await GameHarness.Frames(2);
+					var unlocked = Spells.GetPlayerMagicProgressionManager().unlockedSpellsGuids;
+					int toLearn = MagicProgressionConfig.Config.levelRestrictedSpells.Count(b => !b.unlockSpells.Any(s => unlocked.Contains(s.spellGuid)));
+					Assert.True(toLearn > 0);
+					Assert.Equal(toLearn, sheet.GetComponentsInChildren<LockedSpell>().Length);
+
+					HUDController.Instance.ToggleTabRelationship();
+					await GameHarness.Frames(2);
+					var tab = GameHarness.Get<Archmage.RelationshipsTab.WindowRelationshipsTab>(sheet, "relationshipsTab");
+					var rows = tab.GetComponentsInChildren<Archmage.RelationshipsTab.RelationshipCharacterContainer>().Select(r => r.characterPortrait.character).ToList();
+					Assert.Equal(player, rows[0]);
+					Assert.Equal(player.relationships.Keys.ToHashSet(), rows.Skip(1).ToHashSet());
+					Quest creation = game.characterCreationQuest;
+					Assert.All(new[] { "student1", "student2", "student3" }, s => Assert.Contains(creation.GetVariable<Character>(s), rows));
+
+					HUDController.Instance.ToggleTabLegacy();
+					await GameHarness.Frames(2);
+					var legacy = GameHarness.Get<WindowLegacyPanel>(sheet, "legacyTab");
+					Assert.Equal(Archmage.Legacy.GreatPersonLegacyManager.GetGreatPersonLegacies().Count, legacy.GetComponentsInChildren<UIGreatPersonLegacyRow>().Length);
+					Assert.Equal("Wren Hollow", GameHarness.Get<TMP_Text>(Assert.Single(legacy.GetComponentsInChildren<UIPlayerAllTimeLegacyRow>()), "textCharacterName").text);
+					HUDController.Instance.ToggleTabLegacy();
+					Assert.False(CharacterSheet.IsOpen());
+				});
+			}
+			finally { ApplicationMaster.Instance.Settings.quickCharacterCreation = quick; }
+		}
+
+		// A rival (one whose legacy the console asks for) and a month passed from the pass-time panel: the rivals' legacies
+		// update and the HUD's popup ranks the rival and the player; its button opens the legacy tab, whose rivals tab ranks them.
+		[Fact]
+		public void AMonthPassedShowsTheRivalsPopupAndItsLegacyTab()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				Character rival = game.player.Hometown.Innkeeper;
+				QuantumConsoleProcessor.InvokeCommand($"Legacy.GetCharacterLegacyScore \"{rival.FullName}\"");
+				Object.FindObjectOfType<PassTimeHelper>(true).PassTime(744);
+				await GameHarness.Frames(2);
+				var popup = Object.FindObjectOfType<WindowLegacyNotificationPopup>();
+				string[] Ranked(UnityEngine.Component window) => window.GetComponentsInChildren<UIRivalLegacyRow>().Select(r => GameHarness.Get<TMP_Text>(r, "textCharacterName").text).OrderBy(n => n).ToArray();
+				string[] both = new[] { rival.FullName, game.player.FullName }.OrderBy(n => n).ToArray();
+				Assert.Equal(both, Ranked(popup));
+
+				if (CharacterSheet.IsOpen()) HUDController.Instance.ToggleCharacterSheet();
+				GameHarness.Get<Button>(popup, "buttonOpenAllTime").onClick.Invoke();
+				await GameHarness.Frames(2);
+				Assert.Null(Object.FindObjectOfType<WindowLegacyNotificationPopup>());
+				var legacy = GameHarness.Get<WindowLegacyPanel>(Object.FindObjectOfType<CharacterSheet>(), "legacyTab");
+				Button rivals = GameHarness.Get<Button>(legacy, "buttonRivalTab");
+				Assert.True(rivals.gameObject.activeSelf);
+				rivals.onClick.Invoke();
+				Assert.Equal(both, Ranked(legacy));
+				HUDController.Instance.ToggleTabLegacy();
+			});
+		}
+
+		// The character editor from the HUD, for the player and for an NPC: the names typed, the portrait picked in the file
+		// picker (its default: the generated portrait), and Save renames the character.
+		[Fact]
+		public void TheCharacterEditorRenamesThePlayerAndAnNpc()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				foreach (Character character in new Character[] { game.player, game.player.Hometown.Innkeeper })
+				{
+					HUDController.Instance.OpenWindowCharacterEditor(character);
+					await GameHarness.Frames(2);
+					WindowCharacterEditor editor = Object.FindObjectsOfType<WindowCharacterEditor>().Single(e => e.gameObject.activeSelf);
+					Assert.Equal(character.FirstName, GameHarness.Get<TMP_InputField>(editor, "inputFirstName").text);
+					GameHarness.Get<TMP_InputField>(editor, "inputFirstName").text = "Ansel";
+					GameHarness.Get<TMP_InputField>(editor, "inputLastName").text = "Brook";
+					GameHarness.Get<Button>(editor, "buttonPortraitPanel").onClick.Invoke();
+					await GameHarness.Frames(2);
+					var picker = Object.FindObjectOfType<WindowFileSelector>();
+					GameHarness.Get<Button>(Assert.Single(picker.GetComponentsInChildren<InputButtonFile>()), "button").onClick.Invoke();
+					await GameHarness.Frames(2);
+					Assert.Null(Object.FindObjectOfType<WindowFileSelector>());
+					GameHarness.Get<Button>(editor, "buttonSaveChanges").onClick.Invoke();
+					Assert.False(editor.gameObject.activeSelf);
+					Assert.Equal("Ansel Brook", character.FullName);
+					Assert.Null(character.portraitOverride);
+				}
+			});
+		}
+
+		// The HUD's transfer slider, as a gift of gold or a trade asks for it (the StartSliderTransfer broadcast): the amount
+		// slid to is handed on when confirmed, and the window closes.
+		[Fact]
+		public void TheTransferSliderHandsOnTheAmountChosen()
+		{
+			GameHarness.StartNewGame();
+			float chosen = GameHarness.Run(async () =>
+			{
+				float amount = -1;
+				Messenger<string, float, Action<float>>.Broadcast(Events.StartSliderTransfer, "Gold", 50, value => amount = value);
+				await GameHarness.Frames(2);
+				SliderTransfer slider = Object.FindObjectOfType<SliderTransfer>();
+				Assert.Equal("Gold", slider.textTitle.text);
+				GameHarness.Get<Slider>(slider, "slider").value = 30;
+				Assert.Equal("30", slider.textAmount.text);
+				slider.confirmButton.onClick.Invoke();
+				await GameHarness.Frames(2);
+				Assert.Null(Object.FindObjectOfType<SliderTransfer>());
+				return amount;
+			});
+			Assert.Equal(30, chosen);
+		}
+
+		// Character creation on the quick path from the world summary's Continue: the sex, the names typed in the encounter
+		// window's fields, and a starting bundle; it ends in the summary window.
+		private static async Task CreateCharacter(string sex, string first, string last, string bundle)
+		{
+			HUDController.Instance.worldGenSummaryScreen.gameObject.GetChildByCustomTag<Button>("ContinueButton").onClick.Invoke();
+			EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+			await Choose(ui, sex);
+			var names = ui.gameObject.GetChildrenByCustomTag<TMP_InputField>("TextInput", true);
+			names[0].text = first;
+			names[1].text = last;
+			await Choose(ui, "Continue");
+			await Choose(ui, "Continue");
+			await Choose(ui, bundle);
 		}
 
 		// Chooses the encounter window's option of that title once the window offers it.
