@@ -9,6 +9,7 @@ using Archmage.UI.CharacterCreation;
 using Defiance;
 using QFSW.QC;
 using TMPro;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -71,7 +72,8 @@ namespace Archmage.Tests
 
 		// The character sheet of a new character (made on the quick path): opened from the HUD, each tab shows the player's own
 		// things: the core tab the name, the magic tab the schools' spells not yet learned, the relationships tab the people
-		// the player knows (the teacher and the classmates), the legacy tab the great people's and the player's legacies.
+		// the player knows (the teacher and the classmates; a classmate's job bar shows the job's tooltip on hover), the legacy
+		// tab the great people's and the player's legacies.
 		[Fact]
 		public void TheCharacterSheetsTabsShowThePlayersOwnThings()
 		{
@@ -107,6 +109,16 @@ namespace Archmage.Tests
 					Assert.Equal(player.relationships.Keys.ToHashSet(), rows.Skip(1).ToHashSet());
 					Quest creation = game.characterCreationQuest;
 					Assert.All(new[] { "student1", "student2", "student3" }, s => Assert.Contains(creation.GetVariable<Character>(s), rows));
+					// A classmate's job bar, hovered, shows the job's tooltip (a house mage's job has tiers).
+					Character classmate = creation.GetVariable<Character>("student1");
+					var row = tab.GetComponentsInChildren<Archmage.RelationshipsTab.RelationshipCharacterContainer>().First(r => r.characterPortrait.character == classmate);
+					JobBar bar = GameHarness.Get<JobBar>(row, "jobBar");
+					bar.OnPointerEnter(new PointerEventData(EventSystem.current));
+					var tooltip = Object.FindObjectOfType<Archmage.JobTooltip.TooltipJob>();
+					Assert.Equal(classmate.Job.Name.ToTitleCase(), GameHarness.Get<TMP_Text>(tooltip, "tmpTextTitle").text);
+					bar.OnPointerExit(new PointerEventData(EventSystem.current));
+					await GameHarness.Frames(1);
+					Assert.Null(Object.FindObjectOfType<Archmage.JobTooltip.TooltipJob>());
 
 					HUDController.Instance.ToggleTabLegacy();
 					await GameHarness.Frames(2);
