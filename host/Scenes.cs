@@ -25,7 +25,8 @@ namespace Archmage.Host
 		// (found with GetComponentInChildren); "Owner.field/Type" such a child set into Owner's field (a GameObject, or a
 		// component found through it); a leading "~" leaves the object inactive (a window the game opens later); "@path" is
 		// an object of the scene made from the prefab under src/Resources (its name and parts as the prefab has them); a
-		// trailing "#Tag" tags the object (Camera.main finds the camera tagged MainCamera).
+		// trailing "#Tag" tags the object, with the engine's tag (Camera.main finds the camera tagged MainCamera) and as its
+		// custom tag (GetChildByCustomTag finds it).
 		// "Owner.field=value" (or "Owner.field.field=value") is a value the scene sets (a number or true/false, or JSON of the
 		// field's type when it begins with '[' or '{'), or else the path of the prefab under src/Resources that the field refers to.
 		private static readonly Dictionary<string, string[]> Contents = new()
