@@ -60,6 +60,7 @@ namespace Archmage.Tests
 					await GameHarness.Frames(2);
 					Assert.Null(Object.FindObjectOfType<CharacterCreationSummaryWindow>());
 					Assert.True(TowerQuestSystem.HasStartedTowerQuest());
+					if (CharacterSheet.IsOpen()) HUDController.Instance.ToggleCharacterSheet();
 					HUDController.Instance.ToggleTabQuest();
 					await GameHarness.Frames(2);
 					Quest tower = Assert.Single(Object.FindObjectOfType<CharacterSheet>().questList).quest;
