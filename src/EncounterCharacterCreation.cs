@@ -53,7 +53,7 @@ namespace Archmage
         {
             isParchmentClean = true;
 
-            // The Character Creation quest holds the classmates (student1-3) and the HEART, BODY and MIND totals.
+            // The Character Creation quest, which holds the classmates (student1-3), is made when creation first starts.
             if (Game.Instance.characterCreationQuest == null)
             {
                 Game.Instance.characterCreationQuest = QuestSystem.GetCloneQuestByGUID("4d9decd9bb084d5291065f8ad80f0ba7");
