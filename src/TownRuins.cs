@@ -28,6 +28,14 @@ namespace Archmage
         TownRuins()
         {
             Messenger<float>.AddListener(Events.PassHours, PassTime);
+            ApplicationMaster.Instance.OnCloseSession += OnCloseSession;
+        }
+
+        void OnCloseSession()
+        {
+            // A closed session's ruins stop receiving hour ticks, so they rebuild nothing in the next game.
+            Messenger<float>.RemoveListener(Events.PassHours, PassTime);
+            ApplicationMaster.Instance.OnCloseSession -= OnCloseSession;
         }
 
         public TownRuins(string _name, int _mapx, int _mapy, LocationType _type, int lootOpportunities): base(_name, _mapx, _mapy, _type)
@@ -51,6 +59,7 @@ namespace Archmage
             baseBackground = null;
             type = LocationType.Ruin;
             Messenger<float>.AddListener(Events.PassHours, PassTime);
+            ApplicationMaster.Instance.OnCloseSession += OnCloseSession;
         }
 
         public int GetLootOpportunities()
