@@ -71,6 +71,50 @@ namespace Archmage.Tests
 			finally { ApplicationMaster.Instance.Settings.quickCharacterCreation = quick; }
 		}
 
+		// The default (long) path from the world summary's Continue: a mentor, then the school years' encounters, each season
+		// spent training (BODY), and the ending that those totals pick, whose road takes a bundle. Its end shows the summary
+		// window with the teacher and the three classmates, and starts the tower quest.
+		[Fact]
+		public void TheLongCharacterCreationGoesThroughTheSchoolYearsToItsSummary()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				Player player = game.player;
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+				int goldBefore = player.inventory.Gold;
+				await CreateCharacter("Girl!", "Ada", "Fenn", "Village Children - Random interests, dislikes, and skills.", "Choose Village Children");
+				var met = new List<string>();
+				for (int step = 0; step < 40 && Object.FindObjectOfType<CharacterCreationSummaryWindow>() == null; step++)
+				{
+					await GameHarness.Until(() => EventCardManager.IsCardActive || ui.encounterMenu.selectionList.Any() || Object.FindObjectOfType<CharacterCreationSummaryWindow>() != null);
+					if (EventCardManager.IsCardActive) { if (!GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating")) EventCardManager.Instance.CardClicked(); }
+					else if (ui.CurrentEncounter != null)
+					{
+						if (met.LastOrDefault() != ui.CurrentEncounter.titleText) met.Add(ui.CurrentEncounter.titleText);
+						(ui.encounterMenu.selectionList.FirstOrDefault(o => o.nameText.text.EndsWith(". Train hard in the yard")) ?? ui.encounterMenu.selectionList.First()).Submit();
+					}
+					await GameHarness.Frames(2);
+				}
+				Quest creation = game.characterCreationQuest;
+				Assert.Equal(11, met.Count);
+				Assert.Equal(("Barely Passed", 6), (met.Last(), creation.GetVariable<int>("BODY")));
+				Assert.Null(ui.CurrentEncounter);
+				var summary = Object.FindObjectOfType<CharacterCreationSummaryWindow>();
+				var rewards = GameHarness.Get<UnityEngine.Transform>(summary, "rewardsContainer").GetComponentsInChildren<BaseUIElement>().Select(r => r.gameObject.GetChildByCustomTag<TMP_Text>("Label").text).ToList();
+				var people = new[] { "teacher", "student1", "student2", "student3" }.Select(s => creation.GetVariable<Character>(s)).ToList();
+				Assert.All(people, c => Assert.Contains(rewards, r => r.StartsWith($"<b>{c.FullName}</b>: ")));
+				Assert.Contains(rewards, r => r.EndsWith($" {Tag.IconGold()}"));
+				Assert.True(player.inventory.Gold > goldBefore);
+				Assert.Equal(people[0], player.brain.memories[MemoryType.CCTeacher].Single().whoBy);
+				Assert.Contains(player.brain.memories[MemoryType.CCRival].Single().whoBy, people.Skip(1));
+
+				GameHarness.Get<Button>(summary, "closeButton").onClick.Invoke();
+				await GameHarness.Frames(2);
+				Assert.True(TowerQuestSystem.HasStartedTowerQuest());
+			});
+		}
+
 		// The character sheet of a new character (made on the quick path): opened from the HUD, each tab shows the player's own
 		// things: the core tab the name, the magic tab the schools' spells not yet learned, the relationships tab the people
 		// the player knows (the teacher and the classmates; a classmate's job bar shows the job's tooltip on hover), the legacy
@@ -216,9 +260,9 @@ namespace Archmage.Tests
 			Assert.Equal(30, chosen);
 		}
 
-		// Character creation on the quick path from the world summary's Continue: the sex, the names typed in the encounter
-		// window's fields, and a starting bundle; it ends in the summary window.
-		private static async Task CreateCharacter(string sex, string first, string last, string bundle)
+		// Character creation from the world summary's Continue: the sex, the names typed in the encounter window's fields, then
+		// the path's choices (on the quick path a starting bundle, which ends it in the summary window).
+		private static async Task CreateCharacter(string sex, string first, string last, params string[] choices)
 		{
 			HUDController.Instance.worldGenSummaryScreen.gameObject.GetChildByCustomTag<Button>("ContinueButton").onClick.Invoke();
 			EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
@@ -228,7 +272,7 @@ namespace Archmage.Tests
 			names[1].text = last;
 			await Choose(ui, "Continue");
 			await Choose(ui, "Continue");
-			await Choose(ui, bundle);
+			foreach (string choice in choices) await Choose(ui, choice);
 		}
 
 		// Chooses the encounter window's option of that title once the window offers it.
