@@ -1131,10 +1131,10 @@ namespace Archmage
 
             encounter.quest = characterCreationQuest;
 
-            // The handler subscribes before the encounter is queued, so it runs when this last
-            // encounter finishes the queue.
+            // The queue has just finished, so this last encounter is run, not queued. The handler
+            // subscribes before it runs, so it runs when this encounter finishes the queue.
             HUDController.Instance.encounterManagerUI.onFinishEncounterQueue += OnFinishEncounterEncounterManagerQueue;
-            HUDController.Instance.encounterManagerUI.QueueEncounter(encounter);
+            HUDController.Instance.encounterManagerUI.RunEncounter(encounter);
         }
 
         public void OnFinishEncounterEncounterManagerQueue()

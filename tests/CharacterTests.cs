@@ -71,9 +71,9 @@ namespace Archmage.Tests
 			finally { ApplicationMaster.Instance.Settings.quickCharacterCreation = quick; }
 		}
 
-		// The default (long) path from the world summary's Continue: a mentor, then the school years' encounters, each season
-		// spent training (BODY), and the ending that those totals pick, whose road takes a bundle. Its end shows the summary
-		// window with the teacher and the three classmates, and starts the tower quest.
+		// The default (long) path from the world summary's Continue: a mentor, then the school years' encounters (each closed by
+		// Continue), each season spent training (BODY), and the ending that those totals pick, whose road takes a bundle. Its
+		// end shows the summary window with the teacher and the three classmates, and starts the tower quest.
 		[Fact]
 		public void TheLongCharacterCreationGoesThroughTheSchoolYearsToItsSummary()
 		{
@@ -83,23 +83,16 @@ namespace Archmage.Tests
 				Player player = game.player;
 				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
 				int goldBefore = player.inventory.Gold;
-				await CreateCharacter("Girl!", "Ada", "Fenn", "Village Children - Random interests, dislikes, and skills.", "Choose Village Children");
-				var met = new List<string>();
-				for (int step = 0; step < 40 && Object.FindObjectOfType<CharacterCreationSummaryWindow>() == null; step++)
-				{
-					await GameHarness.Until(() => EventCardManager.IsCardActive || ui.encounterMenu.selectionList.Any() || Object.FindObjectOfType<CharacterCreationSummaryWindow>() != null);
-					if (EventCardManager.IsCardActive) { if (!GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating")) EventCardManager.Instance.CardClicked(); }
-					else if (ui.CurrentEncounter != null)
-					{
-						if (met.LastOrDefault() != ui.CurrentEncounter.titleText) met.Add(ui.CurrentEncounter.titleText);
-						(ui.encounterMenu.selectionList.FirstOrDefault(o => o.nameText.text.EndsWith(". Train hard in the yard")) ?? ui.encounterMenu.selectionList.First()).Submit();
-					}
-					await GameHarness.Frames(2);
-				}
-				Quest creation = game.characterCreationQuest;
-				Assert.Equal(11, met.Count);
-				Assert.Equal(("Barely Passed", 6), (met.Last(), creation.GetVariable<int>("BODY")));
+				const string train = "Train hard in the yard", go = "Continue";
+				await CreateCharacter("Girl!", "Ada", "Fenn", "Village Children - Random interests, dislikes, and skills.", "Choose Village Children",
+					go, go, train, go, train, go, go, train, go, train, go, go, train, go, train, go);
+				Assert.Equal("Barely Passed", ui.CurrentEncounter.titleText);
+				await Choose(ui, "Take the road north");
+				await Choose(ui, go);
 				Assert.Null(ui.CurrentEncounter);
+				Assert.DoesNotContain(GameHarness.Errors, e => e.StartsWith("Tried to queue an encounter"));
+
+				Quest creation = game.characterCreationQuest;
 				var summary = Object.FindObjectOfType<CharacterCreationSummaryWindow>();
 				var rewards = GameHarness.Get<UnityEngine.Transform>(summary, "rewardsContainer").GetComponentsInChildren<BaseUIElement>().Select(r => r.gameObject.GetChildByCustomTag<TMP_Text>("Label").text).ToList();
 				var people = new[] { "teacher", "student1", "student2", "student3" }.Select(s => creation.GetVariable<Character>(s)).ToList();
