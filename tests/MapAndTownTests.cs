@@ -213,6 +213,81 @@ namespace Archmage.Tests
 			Assert.StartsWith("Marked location: ", r.playerNote);
 		}
 
+		// The household table (Town.MenuOptionShowCitizenTableHome: ShowCitizenTable, AddCitizenRow): a row for each household
+		// the player knows, and a row's click takes the player to that home and closes the table.
+		[Fact]
+		public void TheHouseholdTableListsTheKnownHouseholds()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				Town town = game.player.Hometown;
+				if (!game.Now.IsSunUp()) await Choose(game, "Wait Until Open");
+				await Choose(game, town.walled ? "Enter Town Gate" : "Enter Town");
+				// The household of a townsperson is made when the game first asks for it (its fact); the player meets three.
+				foreach (Character c in town.npcs.Where(c => c.IsAdult).Take(3))
+				{
+					c.Get<Household>(Facts.household);
+					game.player.Meet(c);
+				}
+				town.MenuOptionShowCitizenTableHome();
+				var panel = Object.FindObjectOfType<CitizenListPanel>();
+				bool shown = panel.citizenScrollParentGo.activeSelf;
+				var rows = panel.citizenParentTransform.GetComponentsInChildren<CitizenDataRowInputController>();
+				var listed = rows.Select(x => x.household).ToList();
+				var names = rows.Select(x => x.GetComponent<MarketDataUI>().item.text).ToList();
+				rows[0].OnPointerClick(null);
+				await Settle(game);
+				return (shown, listed, names, town.HouseholdsKnown, game.player.currentLocation, panel.citizenScrollParentGo.activeSelf);
+			});
+			Assert.True(r.shown);
+			Assert.NotEmpty(r.listed);
+			Assert.Equal(r.Item4.ToHashSet(), r.listed.ToHashSet());
+			Assert.Equal(r.listed.Select(h => h.lastname), r.names);
+			Assert.Same(r.listed[0].home, r.Item5);
+			Assert.False(r.Item6);
+		}
+
+		// Map notes from a right-clicked hex's menu: "Add Note" opens the notes window (OpenLocationNoteEditor), its icon
+		// menu (closed once its rows are laid out; the icons' art is not shipped, so it lists none) opens from the icon button,
+		// the note written is saved on the hex with the icon shown (the default), and the menu's "Remove Note"
+		// (OnDeleteMapNote) clears it.
+		[Fact]
+		public void AMapNoteIsAddedFromTheHexMenuAndRemoved()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				Location hex = game.player.currentLocation.GetTopLevelLocation().GetNeighbors().First(l => !l.IsWaterTile);
+				var menu = Object.FindObjectOfType<HexRightClickMenu>().gameObject;
+				void Press(string title)
+				{
+					Messenger<Location>.Broadcast(Events.OnRightClickHex, hex);
+					menu.GetChildByCustomTag("MenuButtonLayout").GetComponentsInChildren<UnityEngine.UI.Button>()
+						.First(b => b.GetComponentInChildren<TMPro.TMP_Text>().text == title).onClick.Invoke();
+				}
+				Press("Add Note");
+				var notes = Object.FindObjectOfType<LocationNotesWindowController>().gameObject;
+				var window = notes.GetChildByCustomTag("LocationNotesWindow");
+				bool opened = window.activeSelf;
+				var iconMenu = notes.GetChildByCustomTag("IconSelectionWindow");
+				bool closed = !iconMenu.activeSelf;
+				notes.GetChildByCustomTag<UnityEngine.UI.Button>("IconDisplayButton").onClick.Invoke();
+				bool icons = closed && iconMenu.activeSelf;
+				window.GetChildByCustomTag<TMPro.TMP_InputField>("TextInput").text = "A well by the old oak";
+				window.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonPrimary").onClick.Invoke();
+				var saved = (hex.playerNote, hex.noteImage, window.activeSelf);
+				await GameHarness.Frames(2);
+				Press("Remove Note");
+				return (opened, icons, saved, hex.HasLocationNote(), hex.noteImage);
+			});
+			Assert.True(r.opened);
+			Assert.True(r.icons);
+			Assert.Equal(("A well by the old oak", "SGI_01", false), r.saved);
+			Assert.False(r.Item4);
+			Assert.Equal("", r.noteImage);
+		}
+
 		private sealed class DueAt : Schedulable
 		{
 			private readonly WorldDate due;

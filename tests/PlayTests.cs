@@ -168,6 +168,45 @@ namespace Archmage.Tests
 			});
 		}
 
+		// The title screen's list of saves (ContinueGameWindow.ShowWindow): a row for each save, and a row's Delete, confirmed,
+		// deletes the save and the list refreshes without it (RefreshLoadSaves).
+		[Fact]
+		public void TheListOfSavesShowsEachSaveAndDeletesOne()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				string[] before = Directory.Exists(Saves) ? Directory.GetDirectories(Saves) : Array.Empty<string>();
+				WindowSettings.Create().SaveWithoutQuitting();
+				await GameHarness.Until(() => ApplicationMaster.Instance.Settings.lastGamePlayedFileName.StartsWith(game.world.name + "_Timestamp")
+					&& !ApplicationMaster.isSaving);
+				string manual = Path.GetFileName(Directory.GetDirectories(Saves).Except(before).Single());
+				WindowSettings.instance.CancelSettings();
+
+				TitleScreen title = await GameHarness.OpenTitleScreen();
+				var window = title.GetComponentInChildren<ContinueGameWindow>(true);
+				window.ShowWindow();
+				await GameHarness.Frames(1);
+				string[] Listed() => window.GetComponentsInChildren<ContinueGameButton>().Select(b => GameHarness.Get<GameSaveHeader>(b, "header").fileName).ToArray();
+				string[] listed = Listed();
+				var row = window.GetComponentsInChildren<ContinueGameButton>().Single(b => GameHarness.Get<GameSaveHeader>(b, "header").fileName == manual);
+				string name = row.gameObject.GetChildByCustomTag<TMPro.TMP_Text>("World Name Text").text;
+				row.gameObject.GetChildByCustomTag<Button>("Delete Button").onClick.Invoke();
+				WindowConfirmDialog dialog = Object.FindObjectsOfType<WindowConfirmDialog>()
+					.Single(d => d.gameObject.GetChildByCustomTag<TMPro.TMP_Text>("TextTitle").text == "Are you sure you want to delete " + game.world.name + "?");
+				dialog.gameObject.GetChildByCustomTag<Button>("ButtonConfirm").onClick.Invoke();
+				await GameHarness.Frames(2);
+				return (manual, listed, name, Listed(), Directory.Exists(Path.Combine(Saves, manual)), window.gameObject.activeSelf,
+					headers: GameSaveSystem.LoadSaveHeaderData().Select(h => h.fileName).ToArray());
+			}, 300);
+			Assert.Contains(r.manual, r.listed);
+			Assert.Equal(game.world.name, r.name);
+			Assert.Equal(r.listed.Except(new[] { r.manual }).OrderBy(f => f), r.Item4.OrderBy(f => f));
+			Assert.Equal(r.headers.OrderBy(f => f), r.Item4.OrderBy(f => f));
+			Assert.False(r.Item5);
+			Assert.True(r.Item6);
+		}
+
 		// The settings window's Save pressed again while the first save still runs (its warm-up steps): the second is refused
 		// with its notice, and the first writes its folder whole, with no error.
 		[Fact]
