@@ -837,7 +837,7 @@ namespace Archmage
 
 			returnAction.Add(async () => await StartCoroutine(UnloadGameplayScenes()).ToAsync().DLogMultithreadedExceptions(), "Closing the gameplay scenes");
 
-			returnAction.Add(() => OnCloseSession?.Invoke(), "Sending session close event");
+			returnAction.Add(CloseSession, "Sending session close event");
 
 			returnAction.Add(() => {
 					Messenger<TownVicinity>.Broadcast(Events.TownVicinityChanged, TownVicinity.AwayFromTowns);

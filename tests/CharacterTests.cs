@@ -29,46 +29,40 @@ namespace Archmage.Tests
 		public void CharacterCreationEndsInItsSummaryAndTheTowerQuest(string sex, string first, string last, string name, bool male, string bundle, int gold)
 		{
 			Game game = GameHarness.StartNewGame();
-			bool quick = ApplicationMaster.Instance.Settings.quickCharacterCreation;
-			ApplicationMaster.Instance.Settings.quickCharacterCreation = true;
-			try
+			OnTheQuickPath(async () =>
 			{
-				GameHarness.Run(async () =>
-				{
-					Player player = game.player;
-					int goldBefore = player.inventory.Gold;
-					Assert.True(game.characterCreation && HUDController.Instance.worldGenSummaryScreen.gameObject.activeSelf);
-					Assert.False(TowerQuestSystem.HasStartedTowerQuest());
-					EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
-					await CreateCharacter(sex, first, last, bundle);
-					Assert.Null(ui.CurrentEncounter);
-					Assert.False(game.characterCreation);
-					Assert.Equal((name, male), (player.FullName, player.FactGender));
-					Assert.Equal(goldBefore + gold, player.inventory.Gold);
-					var summary = Object.FindObjectOfType<CharacterCreationSummaryWindow>();
-					Assert.Equal("Your Youth Draws to a Close", GameHarness.Get<TMP_Text>(summary, "titleText").text);
-					var rewards = GameHarness.Get<UnityEngine.Transform>(summary, "rewardsContainer").GetComponentsInChildren<BaseUIElement>().Select(r => r.gameObject.GetChildByCustomTag<TMP_Text>("Label").text).ToList();
-					Quest creation = game.characterCreationQuest;
-					var classmates = new[] { "student1", "student2", "student3" }.Select(s => creation.GetVariable<Character>(s)).ToList();
-					Assert.Contains($"{gold:N0} {Tag.IconGold()}", rewards);
-					Assert.All(classmates, c => Assert.Contains(rewards, r => r.StartsWith($"<b>{c.FullName}</b>: ")));
-					Assert.Equal(4, rewards.Count(r => r.StartsWith("<b>")));
-					Assert.Contains(player.brain.memories[MemoryType.CCRival].Single().whoBy, classmates);
-					Assert.All(classmates, c => Assert.Equal(JobType.HouseMage, c.Job.JobType));
+				Player player = game.player;
+				int goldBefore = player.inventory.Gold;
+				Assert.True(game.characterCreation && HUDController.Instance.worldGenSummaryScreen.gameObject.activeSelf);
+				Assert.False(TowerQuestSystem.HasStartedTowerQuest());
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+				await CreateCharacter(sex, first, last, bundle);
+				Assert.Null(ui.CurrentEncounter);
+				Assert.False(game.characterCreation);
+				Assert.Equal((name, male), (player.FullName, player.FactGender));
+				Assert.Equal(goldBefore + gold, player.inventory.Gold);
+				var summary = Object.FindObjectOfType<CharacterCreationSummaryWindow>();
+				Assert.Equal("Your Youth Draws to a Close", GameHarness.Get<TMP_Text>(summary, "titleText").text);
+				var rewards = GameHarness.Get<UnityEngine.Transform>(summary, "rewardsContainer").GetComponentsInChildren<BaseUIElement>().Select(r => r.gameObject.GetChildByCustomTag<TMP_Text>("Label").text).ToList();
+				Quest creation = game.characterCreationQuest;
+				var classmates = new[] { "student1", "student2", "student3" }.Select(s => creation.GetVariable<Character>(s)).ToList();
+				Assert.Contains($"{gold:N0} {Tag.IconGold()}", rewards);
+				Assert.All(classmates, c => Assert.Contains(rewards, r => r.StartsWith($"<b>{c.FullName}</b>: ")));
+				Assert.Equal(4, rewards.Count(r => r.StartsWith("<b>")));
+				Assert.Contains(player.brain.memories[MemoryType.CCRival].Single().whoBy, classmates);
+				Assert.All(classmates, c => Assert.Equal(JobType.HouseMage, c.Job.JobType));
 
-					GameHarness.Get<Button>(summary, "closeButton").onClick.Invoke();
-					await GameHarness.Frames(2);
-					Assert.Null(Object.FindObjectOfType<CharacterCreationSummaryWindow>());
-					Assert.True(TowerQuestSystem.HasStartedTowerQuest());
-					if (CharacterSheet.IsOpen()) HUDController.Instance.ToggleCharacterSheet();
-					HUDController.Instance.ToggleTabQuest();
-					await GameHarness.Frames(2);
-					Quest tower = Assert.Single(Object.FindObjectOfType<CharacterSheet>().questList).quest;
-					Assert.Contains("towerquest", tower.tags);
-					HUDController.Instance.ToggleTabQuest();
-				});
-			}
-			finally { ApplicationMaster.Instance.Settings.quickCharacterCreation = quick; }
+				GameHarness.Get<Button>(summary, "closeButton").onClick.Invoke();
+				await GameHarness.Frames(2);
+				Assert.Null(Object.FindObjectOfType<CharacterCreationSummaryWindow>());
+				Assert.True(TowerQuestSystem.HasStartedTowerQuest());
+				if (CharacterSheet.IsOpen()) HUDController.Instance.ToggleCharacterSheet();
+				HUDController.Instance.ToggleTabQuest();
+				await GameHarness.Frames(2);
+				Quest tower = Assert.Single(Object.FindObjectOfType<CharacterSheet>().questList).quest;
+				Assert.Contains("towerquest", tower.tags);
+				HUDController.Instance.ToggleTabQuest();
+			});
 		}
 
 		// The default (long) path from the world summary's Continue: a mentor, then the school years' encounters (each closed by
@@ -116,58 +110,52 @@ namespace Archmage.Tests
 		public void TheCharacterSheetsTabsShowThePlayersOwnThings()
 		{
 			Game game = GameHarness.StartNewGame();
-			bool quick = ApplicationMaster.Instance.Settings.quickCharacterCreation;
-			ApplicationMaster.Instance.Settings.quickCharacterCreation = true;
-			try
+			OnTheQuickPath(async () =>
 			{
-				GameHarness.Run(async () =>
-				{
-					Player player = game.player;
-					await CreateCharacter("Girl!", "Wren", "Hollow", "Pilgrim");
-					GameHarness.Get<Button>(Object.FindObjectOfType<CharacterCreationSummaryWindow>(), "closeButton").onClick.Invoke();
-					if (CharacterSheet.IsOpen()) HUDController.Instance.ToggleCharacterSheet();
-					HUDController.Instance.ToggleCharacterSheet();
-					HUDController.Instance.SetTabCore();
-					await GameHarness.Frames(2);
-					CharacterSheet sheet = Object.FindObjectOfType<CharacterSheet>();
-					Assert.Equal("Wren Hollow", GameHarness.Get<TMP_Text>(sheet, "playerName").text);
+				Player player = game.player;
+				await CreateCharacter("Girl!", "Wren", "Hollow", "Pilgrim");
+				GameHarness.Get<Button>(Object.FindObjectOfType<CharacterCreationSummaryWindow>(), "closeButton").onClick.Invoke();
+				if (CharacterSheet.IsOpen()) HUDController.Instance.ToggleCharacterSheet();
+				HUDController.Instance.ToggleCharacterSheet();
+				HUDController.Instance.SetTabCore();
+				await GameHarness.Frames(2);
+				CharacterSheet sheet = Object.FindObjectOfType<CharacterSheet>();
+				Assert.Equal("Wren Hollow", GameHarness.Get<TMP_Text>(sheet, "playerName").text);
 
-					HUDController.Instance.ToggleTabMagic();
-					await GameHarness.Frames(2);
-					var unlocked = Spells.GetPlayerMagicProgressionManager().unlockedSpellsGuids;
-					int toLearn = MagicProgressionConfig.Config.levelRestrictedSpells.Count(b => !b.unlockSpells.Any(s => unlocked.Contains(s.spellGuid)));
-					Assert.True(toLearn > 0);
-					Assert.Equal(toLearn, sheet.GetComponentsInChildren<LockedSpell>().Length);
+				HUDController.Instance.ToggleTabMagic();
+				await GameHarness.Frames(2);
+				var unlocked = Spells.GetPlayerMagicProgressionManager().unlockedSpellsGuids;
+				int toLearn = MagicProgressionConfig.Config.levelRestrictedSpells.Count(b => !b.unlockSpells.Any(s => unlocked.Contains(s.spellGuid)));
+				Assert.True(toLearn > 0);
+				Assert.Equal(toLearn, sheet.GetComponentsInChildren<LockedSpell>().Length);
 
-					HUDController.Instance.ToggleTabRelationship();
-					await GameHarness.Frames(2);
-					var tab = GameHarness.Get<Archmage.RelationshipsTab.WindowRelationshipsTab>(sheet, "relationshipsTab");
-					var rows = tab.GetComponentsInChildren<Archmage.RelationshipsTab.RelationshipCharacterContainer>().Select(r => r.characterPortrait.character).ToList();
-					Assert.Equal(player, rows[0]);
-					Assert.Equal(player.relationships.Keys.ToHashSet(), rows.Skip(1).ToHashSet());
-					Quest creation = game.characterCreationQuest;
-					Assert.All(new[] { "student1", "student2", "student3" }, s => Assert.Contains(creation.GetVariable<Character>(s), rows));
-					// A classmate's job bar, hovered, shows the job's tooltip (a house mage's job has tiers).
-					Character classmate = creation.GetVariable<Character>("student1");
-					var row = tab.GetComponentsInChildren<Archmage.RelationshipsTab.RelationshipCharacterContainer>().First(r => r.characterPortrait.character == classmate);
-					JobBar bar = GameHarness.Get<JobBar>(row, "jobBar");
-					bar.OnPointerEnter(new PointerEventData(EventSystem.current));
-					var tooltip = Object.FindObjectOfType<Archmage.JobTooltip.TooltipJob>();
-					Assert.Equal(classmate.Job.Name.ToTitleCase(), GameHarness.Get<TMP_Text>(tooltip, "tmpTextTitle").text);
-					bar.OnPointerExit(new PointerEventData(EventSystem.current));
-					await GameHarness.Frames(1);
-					Assert.Null(Object.FindObjectOfType<Archmage.JobTooltip.TooltipJob>());
+				HUDController.Instance.ToggleTabRelationship();
+				await GameHarness.Frames(2);
+				var tab = GameHarness.Get<Archmage.RelationshipsTab.WindowRelationshipsTab>(sheet, "relationshipsTab");
+				var rows = tab.GetComponentsInChildren<Archmage.RelationshipsTab.RelationshipCharacterContainer>().Select(r => r.characterPortrait.character).ToList();
+				Assert.Equal(player, rows[0]);
+				Assert.Equal(player.relationships.Keys.ToHashSet(), rows.Skip(1).ToHashSet());
+				Quest creation = game.characterCreationQuest;
+				Assert.All(new[] { "student1", "student2", "student3" }, s => Assert.Contains(creation.GetVariable<Character>(s), rows));
+				// A classmate's job bar, hovered, shows the job's tooltip (a house mage's job has tiers).
+				Character classmate = creation.GetVariable<Character>("student1");
+				var row = tab.GetComponentsInChildren<Archmage.RelationshipsTab.RelationshipCharacterContainer>().First(r => r.characterPortrait.character == classmate);
+				JobBar bar = GameHarness.Get<JobBar>(row, "jobBar");
+				bar.OnPointerEnter(new PointerEventData(EventSystem.current));
+				var tooltip = Object.FindObjectOfType<Archmage.JobTooltip.TooltipJob>();
+				Assert.Equal(classmate.Job.Name.ToTitleCase(), GameHarness.Get<TMP_Text>(tooltip, "tmpTextTitle").text);
+				bar.OnPointerExit(new PointerEventData(EventSystem.current));
+				await GameHarness.Frames(1);
+				Assert.Null(Object.FindObjectOfType<Archmage.JobTooltip.TooltipJob>());
 
-					HUDController.Instance.ToggleTabLegacy();
-					await GameHarness.Frames(2);
-					var legacy = GameHarness.Get<WindowLegacyPanel>(sheet, "legacyTab");
-					Assert.Equal(Archmage.Legacy.GreatPersonLegacyManager.GetGreatPersonLegacies().Count, legacy.GetComponentsInChildren<UIGreatPersonLegacyRow>().Length);
-					Assert.Equal("Wren Hollow", GameHarness.Get<TMP_Text>(Assert.Single(legacy.GetComponentsInChildren<UIPlayerAllTimeLegacyRow>()), "textCharacterName").text);
-					HUDController.Instance.ToggleTabLegacy();
-					Assert.False(CharacterSheet.IsOpen());
-				});
-			}
-			finally { ApplicationMaster.Instance.Settings.quickCharacterCreation = quick; }
+				HUDController.Instance.ToggleTabLegacy();
+				await GameHarness.Frames(2);
+				var legacy = GameHarness.Get<WindowLegacyPanel>(sheet, "legacyTab");
+				Assert.Equal(Archmage.Legacy.GreatPersonLegacyManager.GetGreatPersonLegacies().Count, legacy.GetComponentsInChildren<UIGreatPersonLegacyRow>().Length);
+				Assert.Equal("Wren Hollow", GameHarness.Get<TMP_Text>(Assert.Single(legacy.GetComponentsInChildren<UIPlayerAllTimeLegacyRow>()), "textCharacterName").text);
+				HUDController.Instance.ToggleTabLegacy();
+				Assert.False(CharacterSheet.IsOpen());
+			});
 		}
 
 		// A rival (one whose legacy the console asks for) and a month passed from the pass-time panel: the rivals' legacies
@@ -268,12 +256,20 @@ namespace Archmage.Tests
 			foreach (string choice in choices) await Choose(ui, choice);
 		}
 
+		// Runs the job with the settings' Quick character creation on, as the player may set it, and restores the setting.
+		private static void OnTheQuickPath(Func<Task> job)
+		{
+			bool quick = ApplicationMaster.Instance.Settings.quickCharacterCreation;
+			ApplicationMaster.Instance.Settings.quickCharacterCreation = true;
+			try { GameHarness.Run(job); }
+			finally { ApplicationMaster.Instance.Settings.quickCharacterCreation = quick; }
+		}
+
 		// Chooses the encounter window's option of that title once the window offers it.
 		private static async Task Choose(EncounterManagerUI ui, string title)
 		{
 			MenuSelection Option() => ui.encounterMenu.selectionList.FirstOrDefault(o => o.nameText.text.EndsWith(". " + title));
-			for (int frame = 0; frame < 300 && Option() == null; frame++) await GameHarness.Frames(1);
-			Assert.True(Option() != null, $"No '{title}' among: {string.Join(" | ", EncounterMenu.menuItems.Select(o => o.title))}");
+			await GameHarness.Until(() => Option() != null, 10);
 			Option().Submit();
 			await GameHarness.Frames(2);
 		}
