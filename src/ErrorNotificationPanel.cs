@@ -28,11 +28,12 @@ namespace Archmage
         }
 
         public void Activate(List<ErrorData> data, int count, Action CountClicked) {
-            // The click handler is only added when the panel goes from hidden to shown, so it is
-            // not added again every frame.
+            // The click handler is only set when the panel goes from hidden to shown, so it is
+            // not added again every frame; the one set at an earlier showing is replaced.
             if (!gameObject.activeSelf)
             {
                 gameObject.SetActive(true);
+                notificationCount.onClick.RemoveAllListeners();
                 notificationCount.onClick.AddListener(()=>CountClicked());
             }
             

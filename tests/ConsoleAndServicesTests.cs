@@ -240,6 +240,11 @@ namespace Archmage.Tests
 				try
 				{
 					ui.Clear();
+					// The Bad badge shown, hidden by a worse error, the list closed, and the badge shown again.
+					DLogger.Error(7418, "console and services test: the error badge", ErrorSeverity.Bad, ProcessTag.General);
+					DLogger.Error(7419, "console and services test: a worse error", ErrorSeverity.Worst, ProcessTag.General);
+					await Task.Delay(100);
+					ui.gameObject.GetChildByCustomTag<Button>("Close Notifications Button").onClick.Invoke();
 					DLogger.Error(7418, "console and services test: the error badge", ErrorSeverity.Bad, ProcessTag.General);
 					await Task.Delay(100);
 					var logged = ui.loggedErrors.Select(e => (e.severity, e.message)).ToArray();
