@@ -108,7 +108,7 @@ namespace Archmage.Tests
 					System.Environment.SetEnvironmentVariable("ARCHMAGE_BUG_REPORT_URL", FreeUrl("report"));
 					string noServer = await Submit(window, "The door", "It would not open.");
 					Object.Destroy(window.gameObject);
-					return (succeeded, refused, noServer);
+					return (succeeded, refused, noServer, errors: GameHarness.Errors.ToArray());
 				}
 				finally
 				{
@@ -125,6 +125,8 @@ namespace Archmage.Tests
 			using var zip = ZipFile.OpenRead(Path.Combine(report, "player-files.zip"));
 			Assert.Contains(zip.Entries, e => e.Name.StartsWith("DLogger_"));
 			Assert.Contains(zip.Entries, e => e.Name == "Settings.json");
+			Assert.Contains(zip.Entries, e => e.Name == "Player.log");
+			Assert.DoesNotContain(r.errors, e => e.Contains("Could not find Unity Log file"));
 			using var saveZip = new ZipArchive(zip.GetEntry("save-file.zip").Open());
 			Assert.Equal(new[] { "Info.save" }, saveZip.Entries.Select(e => e.Name));
 			Assert.Empty(strict.Reports);

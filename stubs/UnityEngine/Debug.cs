@@ -1,6 +1,8 @@
-// Stand-in for the Unity engine: Debug, printing to the console and raising Application.logMessageReceived(Threaded).
+// Stand-in for the Unity engine: Debug, printing to the console and to the log file (Application.consoleLogPath), and
+// raising Application.logMessageReceived(Threaded).
 using System;
 using System.Diagnostics;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -8,6 +10,16 @@ namespace UnityEngine
 
 	public static class Debug
 	{
+		private static StreamWriter logFile;
+
+		// As the engine does at start: the last run's log is kept as "Player-prev.log", and a new one is begun.
+		internal static void OpenLogFile()
+		{
+			string path = Application.consoleLogPath;
+			if (File.Exists(path)) File.Move(path, Path.Combine(Path.GetDirectoryName(path), "Player-prev.log"), true);
+			lock (typeof(Debug)) logFile = new StreamWriter(new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.ReadWrite)) { AutoFlush = true };
+		}
+
 		public static void Log(object message) => Write(LogType.Log, message, null);
 
 		public static void Log(object message, Object context) => Write(LogType.Log, message, null);
@@ -58,18 +70,15 @@ namespace UnityEngine
 			};
 			stackTrace ??= type is LogType.Error or LogType.Assert ? new StackTrace(2, true).ToString() : "";
 
-			switch (type)
+			string line = type switch
 			{
-				case LogType.Log:
-					Console.WriteLine(text);
-					break;
-				case LogType.Warning:
-					Console.WriteLine("Warning: " + text);
-					break;
-				default:
-					Console.Error.WriteLine(type + ": " + text + (type == LogType.Exception ? Environment.NewLine + stackTrace : ""));
-					break;
-			}
+				LogType.Log => text,
+				LogType.Warning => "Warning: " + text,
+				_ => type + ": " + text + (type == LogType.Exception ? Environment.NewLine + stackTrace : ""),
+			};
+			if (type is LogType.Log or LogType.Warning) Console.WriteLine(line);
+			else Console.Error.WriteLine(line);
+			lock (typeof(Debug)) logFile?.WriteLine(line);
 
 			Application.RaiseLogMessage(text, stackTrace, type);
 		}

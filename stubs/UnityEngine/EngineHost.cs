@@ -30,6 +30,7 @@ namespace UnityEngine
 			// The engine's runtime carries the Windows code pages (1252 and others) that readers of older files ask for.
 			System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
 			Application.persistentDataPath = persistentDataPath;
+			Debug.OpenLogFile();
 			ResourcesPath = resourcesPath;
 			MainThreadContext = new MainThreadSynchronizationContext(Thread.CurrentThread);
 			SynchronizationContext.SetSynchronizationContext(MainThreadContext);
