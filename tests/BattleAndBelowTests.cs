@@ -328,12 +328,19 @@ namespace Archmage.Tests
 				await PlayersTurn();
 				Combat.UI.SpellSidebar.SpellButtons.First(b => b.Key.template.GetGuid() == "spell_spark").Value.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
 				await GameHarness.Frames(2);
-				UnityEngine.Object.FindObjectOfType<UI.WindowCastboxSpell>().OnPointerEnter(null);
+				var window = UnityEngine.Object.FindObjectOfType<UI.WindowCastboxSpell>();
+				window.OnPointerEnter(null);
 				await GameHarness.Frames(2);
-				return (UnityEngine.Object.FindObjectOfType<UI.WindowCastboxSpell>().GetComponentInChildren<UI.CastboxBlockInfo>() != null, Faults());
+				// The spell's info row, and the info box's rows from their prefabs.
+				static string Text(UI.TextElement row) => row.GetComponentInChildren<TMPro.TMP_Text>().text;
+				var box = window.GetComponentInChildren<UI.CastboxBlockInfo>();
+				return (window.GetComponentsInChildren<UI.TextElement>().Select(Text).ToArray(),
+					box.GetComponentsInChildren<UI.TextElement>().Select(t => (t.name, Text(t))).ToArray(), Faults());
 			});
-			Assert.Empty(r.Item2);
-			Assert.True(r.Item1);
+			Assert.Empty(r.Item3);
+			Assert.Contains("Deals 4 fire damage to one target.", r.Item1);
+			Assert.Equal(new[] { ("SpellStatText(Clone)", "4 fire damage"), ("SpellStatSubText(Clone)", "Strikes the creature on the chosen spot."),
+				("SpellStatSubSubText(Clone)", "Cast outside battle, it trains Fire.") }, r.Item2);
 		}
 
 		private static async Task<(ChunkyMageTower.MageTower, SceneChunkyMageTower)> GoToTower(Game game)
