@@ -176,16 +176,16 @@ namespace Archmage
 
 										protected virtual void ProcessInventorySlot(InventorySlot inventorySlot)
 										{
-															// An empty slot hides its icon and removes its
-															// tooltip component. The removal is permanent for
-															// this button.
+															// An empty slot hides its icon and turns its
+															// tooltip component off until an item shows here
+															// again.
 															if (ItemCount == 0)
 															{
 																				image.enabled = false;
 																HoverToolTip tip = gameObject.GetComponentInChildren<HoverToolTip>();
 																				if (tip != null)
 																				{
-																									Destroy(tip);
+																									tip.enabled = false;
 																				}
 																				
 																				return;
@@ -241,6 +241,7 @@ namespace Archmage
 
 															if (descriptionSetter != null)
 															{
+																				descriptionSetter.enabled = true;
 																				descriptionSetter.helpText = item.GetDescription();
 
 																				// Falls back to the item name when it has no

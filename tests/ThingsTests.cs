@@ -42,9 +42,11 @@ namespace Archmage.Tests
 				var book = new BookSkill();
 				player.inventory.Add(rations, 2);
 				player.inventory.Add(torch);
-				player.inventory.Add(book);
 				player.Hunger = 0;
 				InventorySystemWindow.ToggleInventory();
+				await GameHarness.Frames(2);
+				// The book comes into an empty slot while the inventory is open.
+				player.inventory.Add(book);
 				await GameHarness.Frames(2);
 
 				int rationsBefore = player.inventory.GetQuantity(typeof(TrailRations));
