@@ -29,13 +29,20 @@ namespace Archmage.Host
 		// custom tag (the game's CustomTag: one of several children that the code finds by the tag).
 		// "Owner.field=value" (or "Owner.field.field=value") is a value the scene sets (a number or true/false, or JSON of the
 		// field's type when it begins with '[' or '{'), or else the path of the prefab under src/Resources that the field refers to.
+		// "control>Type.Method" (or "control>Type.Method(argument)") wires the control's click or value change (a Button's
+		// onClick, a Toggle's, Slider's or dropdown's onValueChanged) to the method of the scene object holding Type, as a
+		// persistent call; the control is the object that the entry before '>' makes, or the one set in "Owner.field".
 		private static readonly Dictionary<string, string[]> Contents = new()
 		{
 			["Base"] = new[] { "Archmage.LoadingScreenManager", "Archmage.ErrorNotificationUI", "~Archmage.ErrorNotificationUI/Archmage.ErrorNotificationPanel$Mild Notification",
 				"~Archmage.ErrorNotificationUI/Archmage.ErrorNotificationPanel$Bad Notification", "~Archmage.ErrorNotificationUI/Archmage.ErrorNotificationPanel$Worst Notification",
 				"Archmage.WorldGenScreen", "Archmage.UI.WindowContainer",
 				"Archmage.UI.WindowContainerOverlay", "QFSW.QC.QuantumConsole", "Archmage.WorldGenScreen.floatingTextPrefab=Prefabs/WorldGenScreen/FloatingText" },
-			["TitleScreen"] = new[] { "Archmage.TitleScreen", "Archmage.WindowWorldGeneration", "Archmage.UIAnnouncementsWindow", "~Archmage.TitleScreen/Archmage.ContinueGameWindow" },
+			["TitleScreen"] = new[] { "Archmage.TitleScreen", "Archmage.WindowWorldGeneration", "Archmage.UIAnnouncementsWindow", "~Archmage.TitleScreen/Archmage.ContinueGameWindow",
+				"Archmage.TitleScreen.buttonLoadGame>Archmage.ContinueGameWindow.ShowWindow",
+				"Archmage.TitleScreen/UnityEngine.UI.Button>Archmage.TitleScreen.Steam", "Archmage.TitleScreen/UnityEngine.UI.Button>Archmage.TitleScreen.Facebook", "Archmage.TitleScreen/UnityEngine.UI.Button>Archmage.TitleScreen.Wishlist",
+				"Archmage.TitleScreen/UnityEngine.UI.Button>Archmage.TitleScreen.Forum", "Archmage.TitleScreen/UnityEngine.UI.Button>Archmage.TitleScreen.Youtube", "Archmage.TitleScreen/UnityEngine.UI.Button>Archmage.TitleScreen.Website",
+				"Archmage.TitleScreen/UnityEngine.UI.Button>Archmage.TitleScreen.Mail", "Archmage.TitleScreen/UnityEngine.UI.Button>Archmage.TitleScreen.OpenDiscordServer", "Archmage.TitleScreen/UnityEngine.UI.Button>Archmage.TitleScreen.OpenWiki" },
 			["AudioInstances"] = new[] { "DarkTonic.MasterAudio.MasterAudio", "Archmage.MasterAudioObjectController", "@MasterAudio/SFX_Action_OpenDoor" },
 			["Main"] = new[] { "Archmage.HUDController", "Archmage.HUDController/Archmage.StudyBox",
 				"Archmage.MenuManagerEncounter.prefabMenuSelection=UI/Menu/MenuSelection",
@@ -63,7 +70,17 @@ namespace Archmage.Host
 				"Archmage.LocationNotesWindowController/UnityEngine.UI.Button+UnityEngine.UI.Image$IconDisplayButton",
 				"Archmage.LocationNotesWindowController/UnityEngine.UI.ScrollRect$IconSelectionWindow", "UnityEngine.UI.ScrollRect/UnityEngine.UI.VerticalLayoutGroup$ButtonLayout",
 				"Archmage.EventLogBox", "Archmage.UI.DamageOverlay", "Archmage.EffectsManager", "Archmage.WeatherSystem",
-				"Archmage.HUDController/DigitalRuby.RainMaker.RainScript2D$Rain Location", "Archmage.HUDController/DigitalRuby.RainMaker.RainScript2D$Rain Battle" },
+				"Archmage.HUDController/DigitalRuby.RainMaker.RainScript2D$Rain Location", "Archmage.HUDController/DigitalRuby.RainMaker.RainScript2D$Rain Battle",
+				"Archmage.HUDController/UnityEngine.UI.Button$ButtonGameMenu>Archmage.HUDController.ToggleGameMenu",
+				"Archmage.HUDController/UnityEngine.UI.Button$ButtonCharacterSheet>Archmage.HUDController.ToggleCharacterSheet",
+				"Archmage.HUDController/UnityEngine.UI.Button$ButtonQuit>Archmage.HUDController.QuitGameClicked",
+				"Archmage.PassTimeHelper/UnityEngine.UI.Button>Archmage.PassTimeHelper.WaitTillMorning",
+				"Archmage.StudyBox/UnityEngine.UI.Button$ButtonStudy>Archmage.StudyBox.OnClickedStudy", "Archmage.StudyBox/UnityEngine.UI.Button$ButtonClose>Archmage.StudyBox.OnClickedCloseStudyBox",
+				"Archmage.WindowCommissionSlider/UnityEngine.UI.Button$ButtonConfirm>Archmage.WindowCommissionSlider.ConfirmCommissionButtonPushed",
+				"Archmage.WindowCommissionSlider/UnityEngine.UI.Button$ButtonCancel>Archmage.WindowCommissionSlider.CancelButtonClicked",
+				"Archmage.HUDController/Archmage.IntensiveStudyUI$Intensive Study UI",
+				"Archmage.IntensiveStudyUI/UnityEngine.UI.Slider$Completion Slider>Archmage.IntensiveStudyUI.HandleSliderValueChanged",
+				"Archmage.HUDController/Archmage.AccompanyUI" },
 			["Location"] = new[] { "Archmage.SceneSwitcher", "Archmage.SceneSwitcher/Archmage.SceneLocation", "Archmage.SceneSwitcher/Archmage.SceneTown",
 				"Archmage.BirdsEyeView+UnityEngine.RectTransform" },
 			["Dungeon"] = new[] { "@Dungeon/Entrance", "Archmage.SceneDungeon.minimap.DungeonMapElement=Dungeon/DungeonMapElement",
@@ -94,8 +111,10 @@ namespace Archmage.Host
 				objects.Add(go);
 			}
 
-			foreach (string entry in entries.Where(e => !e.Contains('=') && !e.StartsWith('@')))
+			var controls = new Dictionary<string, GameObject>();
+			foreach (string line in entries.Where(e => !e.Contains('=') && !e.StartsWith('@') && !(e.Contains('>') && !e.Contains('/') && Find(e.Split('>')[0]) == null)))
 			{
+				string entry = line.Split('>')[0];
 				string[] parts = entry.TrimStart('~').Split('#', '$')[0].Split('/');
 				Type[] types = parts[^1].Split('+').Select(Find).ToArray();
 				if (types.Contains(null))
@@ -109,6 +128,7 @@ namespace Archmage.Host
 				if (entry.Contains('#')) go.tag = entry.Split('#')[1];
 				if (entry.Contains('$')) go.AddComponent<Defiance.CustomTag>().tags.Add(entry.Split('$')[1]);
 				foreach (Type type in types) go.AddComponent(type);
+				controls[line] = go;
 				if (parts.Length == 1) objects.Add(go);
 				else PlaceUnder(go, parts[0], objects, !entry.StartsWith('~'));
 			}
@@ -116,6 +136,9 @@ namespace Archmage.Host
 			foreach (GameObject go in objects) Placeholders.Fill(go);
 			foreach (string[] setting in entries.Where(e => e.Contains('=')).Select(e => e.Split('=')))
 				SetField(objects, setting[0], double.TryParse(setting[1], out _) || bool.TryParse(setting[1], out _) || setting[1][0] is '[' or '{' ? setting[1] : Resources.Load<GameObject>(setting[1]));
+
+			foreach (string line in entries.Where(e => e.Contains('>')))
+				Wire(objects, controls.GetValueOrDefault(line) ?? FieldObject(objects, line.Split('>')[0]), line.Split('>')[1]);
 
 			Console.WriteLine($"Host: scene {scene.name} loaded{(entries.Length > 0 ? ": " + string.Join(", ", objects.Select(o => o.name)) : "")}");
 			foreach (GameObject go in objects) go.SetActive(true);
@@ -147,6 +170,26 @@ namespace Archmage.Host
 			f.SetValue(holder, value is string text ? text[0] is '[' or '{' ? JsonConvert.DeserializeObject(text, f.FieldType) : Convert.ChangeType(text, f.FieldType, System.Globalization.CultureInfo.InvariantCulture)
 				: f.FieldType == typeof(GameObject) ? value : ((GameObject)value).GetComponent(f.FieldType));
 			return holder as Component;
+		}
+
+		// The control's click or value change calls "Type.Method" or "Type.Method(argument)" of the scene object holding Type.
+		private static void Wire(List<GameObject> objects, GameObject control, string call)
+		{
+			string[] target = call.TrimEnd(')').Split('(')[0].Split('.');
+			var unityEvent = control.GetComponents<Component>().Select(c => c.GetType().GetProperty("onClick")?.GetValue(c) ?? c.GetType().GetProperty("onValueChanged")?.GetValue(c)
+				?? c.GetType().GetField("onValueChanged")?.GetValue(c)).OfType<UnityEngine.Events.UnityEventBase>().First();
+			unityEvent.AddPersistentListener(Holder(objects, Find(string.Join('.', target[..^1]))), target[^1], call.Contains('(') ? call.TrimEnd(')').Split('(')[1] : null);
+		}
+
+		// The object that "Type.field" (or "Type.field.field...") of the scene object holding the type refers to.
+		private static GameObject FieldObject(List<GameObject> objects, string ownerField)
+		{
+			string[] names = ownerField.Split('.');
+			int typeLength = Enumerable.Range(1, names.Length - 1).Last(n => Find(string.Join('.', names[..n])) != null);
+			object value = Holder(objects, Find(string.Join('.', names[..typeLength])));
+			foreach (string name in names[typeLength..])
+				value = value.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(value);
+			return (value as Component)?.gameObject ?? (GameObject)value;
 		}
 
 		private static Component Holder(List<GameObject> objects, Type type) => objects.Select(o => o.GetComponentInChildren(type, true)).First(c => c != null);

@@ -21,6 +21,7 @@ namespace TMPro
 			public string text { get; set; }
 		}
 
+		[System.Serializable]
 		public class DropdownEvent : UnityEvent<int> { }
 
 		private int m_Value;

@@ -11,6 +11,12 @@
 // A GameObject given with "active": false is inactive in the prefab (as a panel hidden until shown).
 // A component may be given with serialized field values instead: { "type": "Full.Type.Name", "field": value, ... },
 // filled as JsonUtility.FromJsonOverwrite does; a reference field given as null is left empty (None in the engine).
+// A control's event (a Button's "onClick", a Toggle's, Slider's or TMP_Dropdown's "onValueChanged") is given as a list
+// of persistent calls, each naming a component type and its public method, with an "argument" where the method takes a
+// fixed one; the target is that component on the control's object or its parents:
+//   { "type": "UnityEngine.UI.Button", "onClick": [{ "target": "Full.Type.Name", "method": "Method", "argument": "text" }] }
+// A method taking the event's own value type (bool, float, int, string) gets the control's value; one taking nothing is
+// called plainly.
 // Component types are looked up by full name across the loaded assemblies ("UnityEngine.RectTransform" makes the
 // transform a RectTransform). The result is a template GameObject outside every scene: it receives no messages and
 // Instantiate copies it into the active scene.
@@ -153,7 +159,10 @@ namespace UnityEngine
 			{
 				if (!cache.TryGetValue((file, typeof(GameObject)), out Object template))
 				{
-					template = IsPrefab(file) ? BuildPrefab(JObject.Parse(File.ReadAllText(file))) : new GameObject(AssetName(file), (SceneManagement.SceneData)null);
+					var calls = new List<(GameObject control, Events.UnityEventBase unityEvent, JObject call)>();
+					template = IsPrefab(file) ? BuildPrefab(JObject.Parse(File.ReadAllText(file)), calls) : new GameObject(AssetName(file), (SceneManagement.SceneData)null);
+					foreach (var (control, unityEvent, call) in calls)
+						unityEvent.AddPersistentListener(control.GetComponentInParent(FindType((string)call["target"]), true), (string)call["method"], (string)call["argument"]);
 					if (IsPrefab(file)) EngineHost.PrefabBuilder?.Invoke((GameObject)template);
 					cache[(file, typeof(GameObject))] = template;
 				}
@@ -195,7 +204,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		private static GameObject BuildPrefab(JObject node)
+		private static GameObject BuildPrefab(JObject node, List<(GameObject, Events.UnityEventBase, JObject)> calls)
 		{
 			var go = new GameObject((string)node["name"] ?? "", (SceneManagement.SceneData)null);
 			foreach (JToken entry in node["components"] ?? new JArray())
@@ -207,6 +216,13 @@ namespace UnityEngine
 					Component component = go.AddComponent(type);
 					if (entry is JObject fields)
 					{
+						foreach (JProperty p in fields.Properties().Where(p => p.Value is JArray).ToList())
+						{
+							if ((type.GetProperty(p.Name)?.GetValue(component) ?? type.GetField(p.Name)?.GetValue(component)) is not Events.UnityEventBase unityEvent) continue;
+							calls.AddRange(p.Value.Children<JObject>().Select(call => (go, unityEvent, call)));
+							p.Remove();
+						}
+
 						JsonUtility.FromJsonOverwrite(fields.ToString(), component);
 						emptyReferences.Add(component, fields.Properties().Where(p => p.Value.Type == JTokenType.Null).Select(p => p.Name).ToHashSet());
 					}
@@ -216,7 +232,7 @@ namespace UnityEngine
 
 			foreach (JObject child in node["children"]?.Children<JObject>() ?? Enumerable.Empty<JObject>())
 			{
-				BuildPrefab(child).transform.SetParent(go.transform, false);
+				BuildPrefab(child, calls).transform.SetParent(go.transform, false);
 			}
 
 			if (node["active"]?.Type == JTokenType.Boolean && !(bool)node["active"]) go.SetActive(false);

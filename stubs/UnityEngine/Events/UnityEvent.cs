@@ -1,6 +1,12 @@
 // Stand-in for the Unity engine: UnityEvent and UnityAction (UnityEngine.Events). Listeners are called for real.
+// Persistent calls are the editor's wiring (a prefab's or scene's control naming a component's public method): each
+// names its target object and method, and a fixed argument where it has one; an event invoked calls them first (a
+// method taking the event's own argument type gets the event's value, one taking nothing is called plainly), then the
+// listeners added by code (events of two or more arguments hold none). They are serialized, so Instantiate copies them with the target remapped into the copy.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -13,7 +19,16 @@ namespace UnityEngine.Events
 	[Serializable]
 	public abstract class UnityEventBase
 	{
+		[Serializable]
+		private class PersistentCall
+		{
+			public Object target;
+			public string methodName;
+			public string argument;
+		}
+
 		[NonSerialized] private List<Delegate> listeners = new();
+		private List<PersistentCall> persistentCalls = new();
 
 		private List<Delegate> Listeners => listeners ??= new List<Delegate>();
 
@@ -30,7 +45,27 @@ namespace UnityEngine.Events
 
 		public void RemoveAllListeners() => Listeners.Clear();
 
-		public int GetPersistentEventCount() => 0;
+		public int GetPersistentEventCount() => persistentCalls.Count;
+
+		/// <summary> The editor's wiring: the prefab reader and the host's scenes add the calls that a control names. </summary>
+		public void AddPersistentListener(Object target, string methodName, string argument = null) =>
+			persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
+
+		// Calls the persistent calls whose target is alive, with the event's value where the method takes its type.
+		protected void InvokePersistent(Type valueType = null, object value = null)
+		{
+			foreach (PersistentCall call in persistentCalls.ToArray())
+			{
+				if (!Object.IsAlive(call.target)) continue;
+				MethodInfo[] methods = call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == call.methodName).ToArray();
+				MethodInfo method = call.argument != null ? methods.First(m => m.GetParameters().Length == 1)
+					: methods.FirstOrDefault(m => valueType != null && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == valueType)
+					?? methods.First(m => m.GetParameters().Length == 0);
+				object[] arguments = method.GetParameters().Length == 0 ? Array.Empty<object>()
+					: new[] { call.argument != null ? Convert.ChangeType(call.argument, method.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) : value };
+				method.Invoke(call.target, BindingFlags.DoNotWrapExceptions, null, arguments, null);
+			}
+		}
 	}
 
 	[Serializable]
@@ -42,6 +77,7 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
+			InvokePersistent();
 			foreach (Delegate d in Snapshot()) ((UnityAction)d)();
 		}
 	}
@@ -55,6 +91,7 @@ namespace UnityEngine.Events
 
 		public void Invoke(T0 arg0)
 		{
+			InvokePersistent(typeof(T0), arg0);
 			foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0);
 		}
 	}

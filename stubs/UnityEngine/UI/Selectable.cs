@@ -41,6 +41,7 @@ namespace UnityEngine.UI
 
 	public class Button : Selectable
 	{
+		[System.Serializable]
 		public class ButtonClickedEvent : UnityEvent { }
 
 		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
@@ -48,6 +49,7 @@ namespace UnityEngine.UI
 
 	public class Toggle : Selectable
 	{
+		[System.Serializable]
 		public class ToggleEvent : UnityEvent<bool> { }
 
 		public ToggleEvent onValueChanged = new ToggleEvent();
@@ -128,6 +130,7 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
+		[System.Serializable]
 		public class SliderEvent : UnityEvent<float> { }
 
 		private float m_MinValue;
