@@ -254,8 +254,8 @@ namespace Archmage.Tests
 		}
 
 		// A study chosen through the gear's popup and entered: its Study action opens the item picker, the book carried is
-		// picked and studied in the study panel; after the time passes the book's summary shows its progress, and its
-		// Continue fades the screen back in.
+		// picked and studied in the study panel to the completion its slider sets (50%, then 100%); after the time passes the
+		// book's summary shows its progress, and its Continue fades the screen back in.
 		[Fact]
 		public void TheTowersStudyStudiesABookAndEndsOnItsSummary()
 		{
@@ -272,22 +272,31 @@ namespace Archmage.Tests
 				await GameHarness.Frames(5);
 				await ChooseRoomType("Study");
 				scene.HUD.MenuStopBuild();
-				await ChooseRoomAction("Study");
-				var picker = UnityEngine.Object.FindObjectOfType<FilteredItemPicker>();
-				picker.GetComponentsInChildren<FilteredItemUI>().First(s => s.item?.item == book).OnPointerClick(null);
-				GameHarness.Call(picker, "HandleAccept");
-				await GameHarness.Frames(1);
-				UnityEngine.Object.FindObjectOfType<IntensiveStudyUI>().gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Study Button", true).onClick.Invoke();
-				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<BookSummaryUI>() != null, 30);
-				var summary = UnityEngine.Object.FindObjectOfType<BookSummaryUI>();
-				string shown = summary.gameObject.GetChildByCustomTag<TMPro.TMP_Text>("Completion Text").text;
-				summary.gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Continue Button").onClick.Invoke();
-				await GameHarness.Until(() => !game.screenFadeManager.FadeInProgress, 30);
-				return (tower.GetRoom(1, 0)?.RoomType, book.studyProgress, book.read, shown == book.GetName() + " Complete!", Faults());
+				async Task<string> Study(float percent)
+				{
+					await ChooseRoomAction("Study");
+					var picker = UnityEngine.Object.FindObjectOfType<FilteredItemPicker>();
+					picker.GetComponentsInChildren<FilteredItemUI>().First(s => s.item?.item == book).OnPointerClick(null);
+					GameHarness.Call(picker, "HandleAccept");
+					await GameHarness.Frames(1);
+					GameObject panel = UnityEngine.Object.FindObjectOfType<IntensiveStudyUI>().gameObject;
+					panel.GetChildByCustomTag<UnityEngine.UI.Slider>("Completion Slider", true).value = percent;
+					panel.GetChildByCustomTag<UnityEngine.UI.Button>("Study Button", true).onClick.Invoke();
+					await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<BookSummaryUI>() != null, 30);
+					var summary = UnityEngine.Object.FindObjectOfType<BookSummaryUI>();
+					string shown = summary.gameObject.GetChildByCustomTag<TMPro.TMP_Text>("Completion Text").text;
+					summary.gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Continue Button").onClick.Invoke();
+					await GameHarness.Until(() => !game.screenFadeManager.FadeInProgress && UnityEngine.Object.FindObjectOfType<BookSummaryUI>() == null, 30);
+					return shown;
+				}
+				await Study(50);
+				var half = (book.StudyPercent, book.read);
+				string shown = await Study(100);
+				return (tower.GetRoom(1, 0)?.RoomType, half, book.read, shown == book.GetName() + " Complete!", Faults());
 			});
 			Assert.Empty(r.Item5);
 			Assert.Equal("RoomStudy", r.Item1);
-			Assert.True(r.studyProgress > 0);
+			Assert.Equal((0.5f, false), r.half);
 			Assert.True(r.read);
 			Assert.True(r.Item4);
 		}

@@ -1,5 +1,5 @@
-// Play after the title screen: new game, continue, saving during play and the settings, each from the handler the UI
-// calls (behind the licence check), with the game's own loading into scenes Main and Location.
+// Play after the title screen: new game, continue, saving during play and the settings, each from the control or handler
+// the UI calls (behind the licence check), with the game's own loading into scenes Main and Location.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,6 +37,9 @@ namespace Archmage.Tests
 		}
 
 		private static string Saves => ApplicationMaster.Instance.persistentSavePath;
+
+		// Clicks the control of the screen that carries the tag, as a player does.
+		private static void Click(MonoBehaviour screen, string tag) => screen.GetChildByCustomTag<Button>(tag).onClick.Invoke();
 
 		// The player stands in the hometown of a game the loading screen dropped into scenes Main and Location (that loading
 		// screen ended "with 0 errors": GameHarness.InPlay).
@@ -130,8 +133,8 @@ namespace Archmage.Tests
 			Assert.Equal((true, true, 6, 5), flows);
 		}
 
-		// The in-game settings window's save buttons (Game.TrySaveWithoutQuitting, TrySaveAndQuit), then the title screen's
-		// Continue (ApplicationMaster.LoadMostRecentGameFile) back into play from the last save.
+		// The in-game menu's save buttons (the HUD's menu button opens it; Game.TrySaveWithoutQuitting, TrySaveAndQuit), then the
+		// title screen's Continue button (ApplicationMaster.LoadMostRecentGameFile) back into play from the last save.
 		[Fact]
 		public void SaveDuringPlayThenContinueFromTheTitleScreen()
 		{
@@ -140,14 +143,15 @@ namespace Archmage.Tests
 			{
 				string auto = game.AutoSaveFolderName;
 				string[] before = Directory.Exists(Saves) ? Directory.GetDirectories(Saves) : Array.Empty<string>();
-				WindowSettings.Create().SaveWithoutQuitting();
+				Click(HUDController.Instance, "ButtonGameMenu");
+				Click(WindowSettings.instance, "ButtonSave");
 				await GameHarness.Until(() => ApplicationMaster.Instance.Settings.lastGamePlayedFileName.StartsWith(game.world.name + "_Timestamp")
 					&& !ApplicationMaster.isSaving);
 				string manual = Directory.GetDirectories(Saves).Except(before).Single();
 
 				game.player.inventory.AddGold(77, true);
 				var saved = (game.player.FullName, game.player.inventory.Gold, game.Now.pureMinutes);
-				WindowSettings.instance.SaveAndQuit();
+				Click(WindowSettings.instance, "ButtonSaveAndQuit");
 				await GameHarness.Until(() => Game.Instance == null && !GameHarness.LoadingScreenOpen);
 				return (saved, manual, auto);
 			}, 300);
@@ -156,8 +160,7 @@ namespace Archmage.Tests
 
 			Game loaded = GameHarness.Run(async () =>
 			{
-				TitleScreen title = await GameHarness.OpenTitleScreen();
-				title.ContinueGame();
+				Click(await GameHarness.OpenTitleScreen(), "ButtonContinue");
 				return await GameHarness.InPlay();
 			}, 300);
 			GameHarness.Do(() =>
@@ -168,8 +171,8 @@ namespace Archmage.Tests
 			});
 		}
 
-		// The title screen's list of saves (ContinueGameWindow.ShowWindow): a row for each save, and a row's Delete, confirmed,
-		// deletes the save and the list refreshes without it (RefreshLoadSaves).
+		// The title screen's Load game button opens its list of saves (ContinueGameWindow.ShowWindow): a row for each save, and
+		// a row's Delete, confirmed, deletes the save and the list refreshes without it (RefreshLoadSaves).
 		[Fact]
 		public void TheListOfSavesShowsEachSaveAndDeletesOne()
 		{
@@ -177,15 +180,16 @@ namespace Archmage.Tests
 			var r = GameHarness.Run(async () =>
 			{
 				string[] before = Directory.Exists(Saves) ? Directory.GetDirectories(Saves) : Array.Empty<string>();
-				WindowSettings.Create().SaveWithoutQuitting();
+				Click(HUDController.Instance, "ButtonGameMenu");
+				Click(WindowSettings.instance, "ButtonSave");
 				await GameHarness.Until(() => ApplicationMaster.Instance.Settings.lastGamePlayedFileName.StartsWith(game.world.name + "_Timestamp")
 					&& !ApplicationMaster.isSaving);
 				string manual = Path.GetFileName(Directory.GetDirectories(Saves).Except(before).Single());
-				WindowSettings.instance.CancelSettings();
+				Click(WindowSettings.instance, "ButtonCancel");
 
 				TitleScreen title = await GameHarness.OpenTitleScreen();
 				var window = title.GetComponentInChildren<ContinueGameWindow>(true);
-				window.ShowWindow();
+				Click(title, "ButtonLoadGame");
 				await GameHarness.Frames(1);
 				string[] Listed() => window.GetComponentsInChildren<ContinueGameButton>().Select(b => GameHarness.Get<GameSaveHeader>(b, "header").fileName).ToArray();
 				string[] listed = Listed();
@@ -216,13 +220,14 @@ namespace Archmage.Tests
 			var (notice, manual, errors) = GameHarness.Run(async () =>
 			{
 				string[] before = Directory.Exists(Saves) ? Directory.GetDirectories(Saves) : Array.Empty<string>();
-				WindowSettings.Create().SaveWithoutQuitting();
-				WindowSettings.instance.SaveWithoutQuitting();
+				Click(HUDController.Instance, "ButtonGameMenu");
+				Click(WindowSettings.instance, "ButtonSave");
+				Click(WindowSettings.instance, "ButtonSave");
 				string notice = GameHarness.Get<TMPro.TextMeshProUGUI>(Object.FindObjectOfType<WindowNotificationPanel>(), "notificationText").text;
 				await GameHarness.Until(() => ApplicationMaster.Instance.Settings.lastGamePlayedFileName.StartsWith(game.world.name + "_Timestamp")
 					&& !ApplicationMaster.isSaving);
 				await GameHarness.Frames(5);
-				WindowSettings.instance.CancelSettings();
+				Click(WindowSettings.instance, "ButtonCancel");
 				return (notice, Directory.GetDirectories(Saves).Except(before).ToArray(), GameHarness.Errors.ToArray());
 			}, 300);
 			Assert.Equal("Cannot save when we are already saving.", notice);
@@ -268,7 +273,7 @@ namespace Archmage.Tests
 				try
 				{
 					ApplicationMaster.Instance.Settings.lastGamePlayedFileName = "";
-					title.ContinueGame();
+					Click(title, "ButtonContinue");
 					await GameHarness.Frames(30);
 					return (Game.Instance, GameHarness.LoadingScreens.Count, title != null);
 				}
@@ -301,7 +306,7 @@ namespace Archmage.Tests
 
 			Game loaded = GameHarness.Run(async () =>
 			{
-				(await GameHarness.OpenTitleScreen()).ContinueGame();
+				Click(await GameHarness.OpenTitleScreen(), "ButtonContinue");
 				return await GameHarness.InPlay();
 			}, 300);
 			GameHarness.Do(() => AssertInPlay(loaded));
@@ -311,7 +316,7 @@ namespace Archmage.Tests
 			SetVersion(folder, 9, removeSkeletons: false);
 			var (screens, dialog, inPlay) = GameHarness.Run(async () =>
 			{
-				(await GameHarness.OpenTitleScreen()).ContinueGame();
+				Click(await GameHarness.OpenTitleScreen(), "ButtonContinue");
 				await GameHarness.Until(() => GameHarness.LoadingScreens.Count >= 2 && !GameHarness.LoadingScreenOpen);
 				var dialog = Object.FindObjectsOfType<WindowConfirmDialog>().Select(d => d.GetComponentInChildren<TMPro.TMP_Text>()?.text).ToArray();
 				return (GameHarness.LoadingScreens.ToArray(), dialog, Game.Instance?.hasGameStarted == true);
@@ -339,8 +344,8 @@ namespace Archmage.Tests
 			File.WriteAllText(folder + GameSaveSystem.MainFile, rows.ToString());
 		}
 
-		// The title screen's settings button opens WindowSettings; its own handlers change the values and confirming leaves
-		// them in Settings.json.
+		// The title screen's settings button opens WindowSettings; its sliders and toggle change the values and its Confirm
+		// button leaves them in Settings.json.
 		[Fact]
 		public void SettingsFromTheTitleScreenAreWrittenToTheSettingsFile()
 		{
@@ -349,15 +354,13 @@ namespace Archmage.Tests
 			{
 				var (open, closed) = GameHarness.Run(async () =>
 				{
-					TitleScreen title = await GameHarness.OpenTitleScreen();
-					title.OpenSettingsWindow();
+					Click(await GameHarness.OpenTitleScreen(), "ButtonSettings");
 					WindowSettings window = WindowSettings.instance;
 					Slider Slider(string tag) => window.gameObject.GetChildByCustomTag(tag).GetComponentInChildren<Slider>();
 					Slider("SliderMasterVolume").value = 0.25f;
 					Slider("SliderTextScaling").value = 120;
 					window.autosave.isOn = !ApplicationMaster.Instance.Settings.autosave;
-					window.AutosaveClicked();
-					window.ConfirmSettings();
+					Click(window, "ButtonConfirm");
 					await GameHarness.Frames(1);
 					return (window.autosave.isOn, WindowSettings.instance);
 				});

@@ -246,11 +246,21 @@ namespace Archmage.Tests
 					await GameHarness.Frames(1);
 				}
 				var companion = player.followers.Single();
-				return (tries, leader: companion.following == player, armed: companion.EquipmentManager.GetWeapon() != null && companion.EquipmentManager.GetArmor() != null);
+				bool leader = companion.following == player, armed = companion.EquipmentManager.GetWeapon() != null && companion.EquipmentManager.GetArmor() != null;
+				// The HUD's companion list shows a row for them; the row's dismiss button sends them home.
+				await GameHarness.Frames(1);
+				var list = Object.FindObjectOfType<AccompanyUI>();
+				var row = list.GetComponentsInChildren<CharacterDisplayUI>().Single();
+				bool listed = row.character == companion;
+				row.GetChildByCustomTag<UnityEngine.UI.Button>("Dismiss Button").onClick.Invoke();
+				await GameHarness.Frames(1);
+				return (tries, leader, armed, listed, dismissed: player.followers.Count == 0 && companion.following == null
+					&& list.GetComponentsInChildren<CharacterDisplayUI>().Length == 0);
 			});
 			Assert.Equal(r.tries - 1, Errors().Count(e => e.StartsWith("NullReferenceException")));
 			Assert.Equal(r.tries - 1, Errors().Length);
 			Assert.True(r.leader && r.armed);
+			Assert.True(r.listed && r.dismissed);
 		}
 
 		[Fact]
