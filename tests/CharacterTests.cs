@@ -56,7 +56,7 @@ namespace Archmage.Tests
 				await GameHarness.Frames(2);
 				Assert.Null(Object.FindObjectOfType<CharacterCreationSummaryWindow>());
 				Assert.True(TowerQuestSystem.HasStartedTowerQuest());
-				if (CharacterSheet.IsOpen()) HUDController.Instance.ToggleCharacterSheet();
+				if (CharacterSheet.IsOpen()) HUDController.Instance.GetChildByCustomTag<Button>("ButtonCharacterSheet").onClick.Invoke();
 				HUDController.Instance.ToggleTabQuest();
 				await GameHarness.Frames(2);
 				Quest tower = Assert.Single(Object.FindObjectOfType<CharacterSheet>().questList).quest;
@@ -115,8 +115,8 @@ namespace Archmage.Tests
 				Player player = game.player;
 				await CreateCharacter("Girl!", "Wren", "Hollow", "Pilgrim");
 				GameHarness.Get<Button>(Object.FindObjectOfType<CharacterCreationSummaryWindow>(), "closeButton").onClick.Invoke();
-				if (CharacterSheet.IsOpen()) HUDController.Instance.ToggleCharacterSheet();
-				HUDController.Instance.ToggleCharacterSheet();
+				if (CharacterSheet.IsOpen()) HUDController.Instance.GetChildByCustomTag<Button>("ButtonCharacterSheet").onClick.Invoke();
+				HUDController.Instance.GetChildByCustomTag<Button>("ButtonCharacterSheet").onClick.Invoke();
 				HUDController.Instance.SetTabCore();
 				await GameHarness.Frames(2);
 				CharacterSheet sheet = Object.FindObjectOfType<CharacterSheet>();
@@ -175,7 +175,7 @@ namespace Archmage.Tests
 				string[] both = new[] { rival.FullName, game.player.FullName }.OrderBy(n => n).ToArray();
 				Assert.Equal(both, Ranked(popup));
 
-				if (CharacterSheet.IsOpen()) HUDController.Instance.ToggleCharacterSheet();
+				if (CharacterSheet.IsOpen()) HUDController.Instance.GetChildByCustomTag<Button>("ButtonCharacterSheet").onClick.Invoke();
 				GameHarness.Get<Button>(popup, "buttonOpenAllTime").onClick.Invoke();
 				await GameHarness.Frames(2);
 				Assert.Null(Object.FindObjectOfType<WindowLegacyNotificationPopup>());

@@ -313,7 +313,7 @@ namespace Archmage.Tests
 				panel.PassTime(5);
 				Assert.Equal(start.pureMinutes + 300, game.Now.pureMinutes);
 				Assert.Equal(new WorldDate(start).AddMinutes(180).pureMinutes, due.ranAt.pureMinutes);
-				panel.WaitTillMorning();
+				panel.GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
 				Assert.Equal(9f, game.Now.Hour);
 				Assert.True(game.Now > start);
 

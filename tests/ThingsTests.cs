@@ -303,7 +303,7 @@ namespace Archmage.Tests
 			var r = GameHarness.Run(async () =>
 			{
 				var settings = WindowSettings.Create();
-				settings.OpenArchopedia();
+				settings.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonArchopedia").onClick.Invoke();
 				await GameHarness.Frames(2);
 				var window = Object.FindObjectOfType<WindowArchopedia>();
 				string Page() => string.Join("|", window.GetComponentsInChildren<TMPro.TMP_Text>()
