@@ -27,8 +27,9 @@ namespace Archmage.Host
 		// an object of the scene made from the prefab under src/Resources (its name and parts as the prefab has them); a
 		// trailing "#Tag" tags the object (Camera.main finds the camera tagged MainCamera), a trailing "$Tag" gives it that
 		// custom tag (the game's CustomTag: one of several children that the code finds by the tag).
-		// "Owner.field=value" (or "Owner.field.field=value") is a value the scene sets (a number or true/false, or JSON of the
-		// field's type when it begins with '[' or '{'), or else the path of the prefab under src/Resources that the field refers to.
+		// "Owner.field=value" (or "Owner.field.field=value"; a property where no field has the name) is a value the scene sets
+		// (a number or true/false, or JSON of the field's type when it begins with '[' or '{'), or else the path of the prefab
+		// under src/Resources that the field refers to.
 		private static readonly Dictionary<string, string[]> Contents = new()
 		{
 			["Base"] = new[] { "Archmage.LoadingScreenManager", "Archmage.ErrorNotificationUI", "~Archmage.ErrorNotificationUI/Archmage.ErrorNotificationPanel$Mild Notification",
@@ -63,7 +64,9 @@ namespace Archmage.Host
 				"Archmage.LocationNotesWindowController/UnityEngine.UI.Button+UnityEngine.UI.Image$IconDisplayButton",
 				"Archmage.LocationNotesWindowController/UnityEngine.UI.ScrollRect$IconSelectionWindow", "UnityEngine.UI.ScrollRect/UnityEngine.UI.VerticalLayoutGroup$ButtonLayout",
 				"Archmage.EventLogBox", "Archmage.UI.DamageOverlay", "Archmage.EffectsManager", "Archmage.WeatherSystem",
-				"Archmage.HUDController/DigitalRuby.RainMaker.RainScript2D$Rain Location", "Archmage.HUDController/DigitalRuby.RainMaker.RainScript2D$Rain Battle" },
+				"Archmage.HUDController/DigitalRuby.RainMaker.RainScript2D$Rain Location", "Archmage.HUDController/DigitalRuby.RainMaker.RainScript2D$Rain Battle",
+				"Archmage.RealDieRollManager", "Archmage.RealDieRollManager/UnityEngine.BoxCollider#Table", "UnityEngine.BoxCollider.center={\"x\":0,\"y\":-1,\"z\":0}",
+				"Archmage.RealDieRollManager.transform.position={\"x\":1000,\"y\":0,\"z\":0}" },
 			["Location"] = new[] { "Archmage.SceneSwitcher", "Archmage.SceneSwitcher/Archmage.SceneLocation", "Archmage.SceneSwitcher/Archmage.SceneTown",
 				"Archmage.BirdsEyeView+UnityEngine.RectTransform" },
 			["Dungeon"] = new[] { "@Dungeon/Entrance", "Archmage.SceneDungeon.minimap.DungeonMapElement=Dungeon/DungeonMapElement",
@@ -138,14 +141,19 @@ namespace Archmage.Host
 			Type type = Find(string.Join('.', names[..typeLength]));
 			object holder = Holder(objects, type);
 			FieldInfo f = null;
+			PropertyInfo p = null;
 			foreach (string name in names[typeLength..])
 			{
-				if (f != null) holder = f.GetValue(holder);
+				if (f != null || p != null) holder = f != null ? f.GetValue(holder) : p.GetValue(holder);
 				f = holder.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				p = f == null ? holder.GetType().GetProperty(name) : null;
 			}
 
-			f.SetValue(holder, value is string text ? text[0] is '[' or '{' ? JsonConvert.DeserializeObject(text, f.FieldType) : Convert.ChangeType(text, f.FieldType, System.Globalization.CultureInfo.InvariantCulture)
-				: f.FieldType == typeof(GameObject) ? value : ((GameObject)value).GetComponent(f.FieldType));
+			Type fieldType = f?.FieldType ?? p.PropertyType;
+			object set = value is string text ? text[0] is '[' or '{' ? JsonConvert.DeserializeObject(text, fieldType) : Convert.ChangeType(text, fieldType, System.Globalization.CultureInfo.InvariantCulture)
+				: fieldType == typeof(GameObject) ? value : ((GameObject)value).GetComponent(fieldType);
+			if (f != null) f.SetValue(holder, set);
+			else p.SetValue(holder, set);
 			return holder as Component;
 		}
 

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the built-in components the game touches (camera, renderers, light, physics,
 // particles, audio, animation). Value holders and no-ops: nothing is rendered, simulated or played; rays are cast against
-// the colliders' boxes.
+// the colliders' boxes, and a thrown body comes to rest on the collider below it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -83,7 +83,7 @@ namespace UnityEngine
 			Hits(origin, direction, maxDistance).Select(h => new RaycastHit { collider = h.collider }).ToArray();
 
 		// The slab test of each live, enabled collider's box with volume; the distance along the ray where it enters.
-		private static List<(Collider collider, float distance)> Hits(Vector3 origin, Vector3 direction, float maxDistance)
+		internal static List<(Collider collider, float distance)> Hits(Vector3 origin, Vector3 direction, float maxDistance)
 		{
 			Vector3 d = direction.normalized;
 			var hits = new List<(Collider, float)>();
@@ -200,13 +200,50 @@ namespace UnityEngine
 
 	public sealed class PolygonCollider2D : Collider2D { }
 
+	// A body that a force sets moving comes to rest a short while later (no simulation): it rests on the nearest collider
+	// below it, and one of its own colliders, a random pick (the face it lands on), touches that one: the scripts of that
+	// collider's object get OnTriggerStay with it.
 	public sealed class Rigidbody : Component
 	{
+		private const float MovingTime = 2f;
+		private static readonly List<Rigidbody> moving = new();
+		private float restTime;
+
 		public Vector3 velocity { get; set; }
 		public bool isKinematic { get; set; }
 		public float sleepThreshold { get; set; } = 0.005f;
-		public void AddForce(Vector3 force) { }
-		public bool IsSleeping() => true;
+
+		public void AddForce(Vector3 force)
+		{
+			restTime = Time.fixedTime + MovingTime;
+			lock (moving) if (!moving.Contains(this)) moving.Add(this);
+		}
+
+		public bool IsSleeping()
+		{
+			lock (moving) return !moving.Contains(this);
+		}
+
+		// The physics step after FixedUpdate: the bodies whose while is up come to rest.
+		internal static void Step()
+		{
+			List<Rigidbody> resting;
+			lock (moving)
+			{
+				resting = moving.FindAll(b => b.isDestroyed || b.restTime <= Time.fixedTime);
+				moving.RemoveAll(resting.Contains);
+			}
+
+			foreach (Rigidbody body in resting.Where(b => !b.isDestroyed))
+			{
+				Collider[] own = body.GetComponentsInChildren<Collider>();
+				Collider below = Physics.Hits(body.transform.position, Vector3.down, float.PositiveInfinity)
+					.Where(h => !own.Contains(h.collider)).OrderBy(h => h.distance).Select(h => h.collider).FirstOrDefault();
+				if (below == null || own.Length == 0) continue;
+				foreach (MonoBehaviour mb in own[Random.Range(0, own.Length)].GetComponents<MonoBehaviour>())
+					if (mb.isActiveAndEnabled && Messages.Find(mb.GetType(), "OnTriggerStay", 1) != null) Messages.Call(mb, "OnTriggerStay", below);
+			}
+		}
 	}
 
 	public sealed class ParticleSystem : Component

@@ -105,6 +105,7 @@ namespace UnityEngine
 				Time.fixedTime += Time.fixedDeltaTime;
 				Time.fixedUnscaledTime = Time.fixedTime;
 				Send("FixedUpdate");
+				Rigidbody.Step();
 			}
 
 			RunStarts();
