@@ -81,6 +81,56 @@ namespace Archmage.Tests
 			Assert.Equal(r.e3, r.e4);
 		}
 
+		// At the shipped settings (real dice), the market's trade window's soft barter shows the Persuasion check's card and
+		// throws the d20 onto the dice table: the face it comes to rest on resolves the check, whose result card shows that roll.
+		[Fact]
+		public void SkillCheckIsResolvedByTheThrownDie()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				Marketplace market = game.player.Hometown.GetBuildingByType<Marketplace>();
+				market.town.MenuOptionEnterBuilding(market);
+				await GameHarness.Until(() => game.player.currentLocation == market && LoadingScreenManager.Instance.LoadingProgress >= 1, 60);
+				await GameHarness.Frames(2);
+				typeof(PeopleList).GetMethod("PersonSelect", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+					.Invoke(null, new object[] { market.GetAllPeopleHere().First() });
+				await GameHarness.Frames(2);
+				WindowConversation.instance.playerOptionsList.GetComponentsInChildren<PlayerConversationOptionUI>(true)
+					.First(o => o.promptText.Contains("What services")).button.onClick.Invoke();
+				await GameHarness.Frames(2);
+				// A ware into the cart (its amount, for a pile, from the transfer slider), whose deal the barter counters.
+				UnityEngine.Object.FindObjectsOfType<NPCMenuOption>().First().gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Main Button", true).onClick.Invoke();
+				await GameHarness.Frames(2);
+				UnityEngine.Object.FindObjectOfType<Archmage.UI.SliderTransfer>()?.confirmButton.onClick.Invoke();
+				await GameHarness.Frames(2);
+				var rolls = new List<int>();
+				Action<RealDie, int> onResult = (_, value) => rolls.Add(value);
+				Messenger<RealDie, int>.AddListener(Events.DieResult, onResult);
+				try
+				{
+					HUDController.Instance.GetWindowTrade().gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Barter Soft Button", true).onClick.Invoke();
+					var card = EventCardManager.Instance;
+					await GameHarness.Until(() => EventCardManager.IsCardActive);
+					string check = card.title.text + " / " + card.description.text;
+					// The check's card closes once the die rests; the cards after it (a skill's rise) are clicked away until the result's.
+					string[] results = { "Success!", "Critical Success!", "Fail!", "Critical Fail!" };
+					await GameHarness.Until(() =>
+					{
+						if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(card, "isCardAnimating") && !results.Contains(card.title.text)) card.CardClicked();
+						return EventCardManager.IsCardActive && results.Contains(card.title.text);
+					}, 20);
+					return (check, rolls.ToList(), card.resultRight.text, GameHarness.Errors.ToArray());
+				}
+				finally { Messenger<RealDie, int>.RemoveListener(Events.DieResult, onResult); }
+			});
+			Assert.Empty(r.Item4);
+			Assert.Equal("Persuasion Check / Difficulty:10", r.check);
+			int roll = Assert.Single(r.Item2);
+			Assert.InRange(roll, 1, 20);
+			Assert.EndsWith("\n" + roll, r.Item3);
+		}
+
 		[Fact]
 		public void DamageToZeroHPKillsThePlayerAndEndsTheGame()
 		{
