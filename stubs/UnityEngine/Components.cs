@@ -201,8 +201,8 @@ namespace UnityEngine
 	public sealed class PolygonCollider2D : Collider2D { }
 
 	// A body that a force sets moving comes to rest a short while later (no simulation): it rests on the nearest collider
-	// below it, and one of its own colliders, a random pick (the face it lands on), touches that one: the scripts of that
-	// collider's object get OnTriggerStay with it.
+	// below it that no body holds (the ground, not another die thrown with it), and one of its own colliders, a random pick
+	// (the face it lands on), touches that one: the scripts of that collider's object get OnTriggerStay with it.
 	public sealed class Rigidbody : Component
 	{
 		private const float MovingTime = 2f;
@@ -238,7 +238,7 @@ namespace UnityEngine
 			{
 				Collider[] own = body.GetComponentsInChildren<Collider>();
 				Collider below = Physics.Hits(body.transform.position, Vector3.down, float.PositiveInfinity)
-					.Where(h => !own.Contains(h.collider)).OrderBy(h => h.distance).Select(h => h.collider).FirstOrDefault();
+					.Where(h => h.collider.GetComponentInParent<Rigidbody>() == null).OrderBy(h => h.distance).Select(h => h.collider).FirstOrDefault();
 				if (below == null || own.Length == 0) continue;
 				foreach (MonoBehaviour mb in own[Random.Range(0, own.Length)].GetComponents<MonoBehaviour>())
 					if (mb.isActiveAndEnabled && Messages.Find(mb.GetType(), "OnTriggerStay", 1) != null) Messages.Call(mb, "OnTriggerStay", below);
