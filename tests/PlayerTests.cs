@@ -131,6 +131,52 @@ namespace Archmage.Tests
 			Assert.EndsWith("\n" + roll, r.Item3);
 		}
 
+		// The inn's Gamble (its trade window's entry) plays at the shipped settings: the opening throw of two dice and a throw of
+		// three more (ThrowMultipleDieWithoutFX) each report all their dice, whose faces add up to the player's score.
+		[Fact]
+		public void TheGamblingTablesThrowsReportAllTheirDice()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				Inn inn = game.player.Hometown.GetBuildingByType<Inn>();
+				inn.town.MenuOptionEnterBuilding(inn);
+				await GameHarness.Until(() => game.player.currentLocation == inn && LoadingScreenManager.Instance.LoadingProgress >= 1, 60);
+				await GameHarness.Frames(2);
+				typeof(PeopleList).GetMethod("PersonSelect", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+					.Invoke(null, new object[] { inn.town.Innkeeper });
+				await GameHarness.Frames(2);
+				WindowConversation.instance.playerOptionsList.GetComponentsInChildren<PlayerConversationOptionUI>(true)
+					.First(o => o.promptText.Contains("What services")).button.onClick.Invoke();
+				await GameHarness.Frames(2);
+				game.player.inventory.AddGold(100, false);
+				UnityEngine.Object.FindObjectsOfType<NPCMenuOption>().First(o => o.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == "Gamble"))
+					.gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Main Button", true).onClick.Invoke();
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+				var rolls = new List<int>();
+				var scores = new List<(int score, int dice)>();
+				Action<RealDie, int> onResult = (_, value) => rolls.Add(value);
+				Messenger<RealDie, int>.AddListener(Events.DieResult, onResult);
+				try
+				{
+					foreach (string option in new[] { "Play at", "Throw 3 more" })
+					{
+						await GameHarness.Until(() => ui.encounterMenu.selectionList.Any(o => o.nameText.text.Contains(option)), 20);
+						int thrown = rolls.Count;
+						ui.encounterMenu.selectionList.First(o => o.nameText.text.Contains(option)).Submit();
+						Gambler player = GameHarness.Get<Gambler>(ui.CurrentEncounter, "playerGambler");
+						await GameHarness.Until(() => rolls.Count == player.totalDiceRolled, 20);
+						scores.Add((player.totalScore, rolls.Count - thrown));
+					}
+					return (scores, rolls.ToList(), GameHarness.Errors.ToArray());
+				}
+				finally { Messenger<RealDie, int>.RemoveListener(Events.DieResult, onResult); }
+			});
+			Assert.Empty(r.Item3);
+			Assert.All(r.Item2, roll => Assert.InRange(roll, 1, 20));
+			Assert.Equal(new[] { (r.Item2.Take(2).Sum(), 2), (r.Item2.Sum(), 3) }, r.scores);
+		}
+
 		[Fact]
 		public void DamageToZeroHPKillsThePlayerAndEndsTheGame()
 		{
