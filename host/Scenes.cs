@@ -27,8 +27,9 @@ namespace Archmage.Host
 		// an object of the scene made from the prefab under src/Resources (its name and parts as the prefab has them); a
 		// trailing "#Tag" tags the object (Camera.main finds the camera tagged MainCamera), a trailing "$Tag" gives it that
 		// custom tag (the game's CustomTag: one of several children that the code finds by the tag).
-		// "Owner.field=value" (or "Owner.field.field=value") is a value the scene sets (a number or true/false, or JSON of the
-		// field's type when it begins with '[' or '{'), or else the path of the prefab under src/Resources that the field refers to.
+		// "Owner.field=value" (or "Owner.field.field=value"; a property where no field has the name) is a value the scene sets
+		// (a number or true/false, or JSON of the field's type when it begins with '[' or '{'), or else the path of the prefab
+		// under src/Resources that the field refers to.
 		// "control>Type.Method" (or "control>Type.Method(argument)") wires the control's click or value change (a Button's
 		// onClick, a Toggle's, Slider's or dropdown's onValueChanged) to the method of the scene object holding Type, as a
 		// persistent call; the control is the object that the entry before '>' makes, or the one set in "Owner.field".
@@ -80,7 +81,9 @@ namespace Archmage.Host
 				"Archmage.WindowCommissionSlider/UnityEngine.UI.Button$ButtonCancel>Archmage.WindowCommissionSlider.CancelButtonClicked",
 				"Archmage.HUDController/Archmage.IntensiveStudyUI$Intensive Study UI",
 				"Archmage.IntensiveStudyUI/UnityEngine.UI.Slider$Completion Slider>Archmage.IntensiveStudyUI.HandleSliderValueChanged",
-				"Archmage.HUDController/Archmage.AccompanyUI" },
+				"Archmage.HUDController/Archmage.AccompanyUI",
+				"Archmage.RealDieRollManager", "Archmage.RealDieRollManager/UnityEngine.BoxCollider#Table", "UnityEngine.BoxCollider.center={\"x\":0,\"y\":-1,\"z\":0}",
+				"Archmage.RealDieRollManager.transform.position={\"x\":1000,\"y\":0,\"z\":0}" },
 			["Location"] = new[] { "Archmage.SceneSwitcher", "Archmage.SceneSwitcher/Archmage.SceneLocation", "Archmage.SceneSwitcher/Archmage.SceneTown",
 				"Archmage.BirdsEyeView+UnityEngine.RectTransform" },
 			["Dungeon"] = new[] { "@Dungeon/Entrance", "Archmage.SceneDungeon.minimap.DungeonMapElement=Dungeon/DungeonMapElement",
@@ -161,14 +164,19 @@ namespace Archmage.Host
 			Type type = Find(string.Join('.', names[..typeLength]));
 			object holder = Holder(objects, type);
 			FieldInfo f = null;
+			PropertyInfo p = null;
 			foreach (string name in names[typeLength..])
 			{
-				if (f != null) holder = f.GetValue(holder);
+				if (f != null || p != null) holder = f != null ? f.GetValue(holder) : p.GetValue(holder);
 				f = holder.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				p = f == null ? holder.GetType().GetProperty(name) : null;
 			}
 
-			f.SetValue(holder, value is string text ? text[0] is '[' or '{' ? JsonConvert.DeserializeObject(text, f.FieldType) : Convert.ChangeType(text, f.FieldType, System.Globalization.CultureInfo.InvariantCulture)
-				: f.FieldType == typeof(GameObject) ? value : ((GameObject)value).GetComponent(f.FieldType));
+			Type fieldType = f?.FieldType ?? p.PropertyType;
+			object set = value is string text ? text[0] is '[' or '{' ? JsonConvert.DeserializeObject(text, fieldType) : Convert.ChangeType(text, fieldType, System.Globalization.CultureInfo.InvariantCulture)
+				: fieldType == typeof(GameObject) ? value : ((GameObject)value).GetComponent(fieldType);
+			if (f != null) f.SetValue(holder, set);
+			else p.SetValue(holder, set);
 			return holder as Component;
 		}
 
