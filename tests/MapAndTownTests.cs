@@ -380,8 +380,8 @@ namespace Archmage.Tests
 		}
 
 		// The jobs' days off are days of the week (1..7, WorldDate.DayOfWeek): the shipped jobs rest on Sol (1), and on it
-		// their workplaces are closed and each worker is where his day's timeline puts him. On a workday's working hours a
-		// worker is at the workplace, at night elsewhere. The inn's keeper keeps it open at all hours.
+		// their workplaces are closed and each worker is where his day's timeline puts him, somewhere open. On a workday's
+		// working hours a worker is at the workplace, at night elsewhere. The inn's keeper keeps it open at all hours.
 		[Fact]
 		public void WorkersHaveTheirDayOffAndAreAtWorkByTheHour()
 		{
@@ -399,6 +399,7 @@ namespace Archmage.Tests
 				game.PassMinutes(new WorldDate(sol).AddHours(10).pureMinutes - game.Now.pureMinutes);
 				Assert.All(workers, j => Assert.True(j.workplace.IsClosed()));
 				Assert.All(workers, j => Assert.Equal(Archmage.TimelineSystem.Timelines.GetNodeAt(j.Character, game.Now).Location, (int)((Building)j.Character.currentLocation).buildingType));
+				Assert.All(workers, j => Assert.True(((Building)j.Character.currentLocation).IsOpen()));
 				game.PassHours(24);
 				Job open = workers.First(j => j.workplace.IsOpen());
 				Assert.Same(open.workplace, open.Character.currentLocation);

@@ -138,8 +138,8 @@ namespace Archmage.Tests
 			});
 		}
 
-		// The street's People menu lists the townsfolk who stand there by their timeline (a beggar begs in the street in
-		// working hours), not the player; chosen, one of them talks.
+		// The street's People menu lists the townsfolk who stand there by their timeline (townsfolk go out into the street
+		// by day), not the player; chosen, one of them talks.
 		[Fact]
 		public void TheStreetsPeopleMenuListsTheTownsfolkThere()
 		{
@@ -148,22 +148,17 @@ namespace Archmage.Tests
 			{
 				Town town = game.player.Hometown;
 				Street street = town.GetBuildingByType<Street>();
-				// A beggar of the town (one made, if the town has none) whom no visit has put elsewhere.
-				bool Unplaced(Character c) => GameHarness.Get<Location>(c, "currentLocationOverride") == null;
-				Character beggar = town.npcs.FirstOrDefault(c => c.Job is JobBeggar && Unplaced(c));
-				if (beggar == null)
-				{
-					beggar = town.AdultNPCs.First(Unplaced);
-					beggar.FactJob = JobType.Beggar;
-				}
-				for (int hour = 0; hour < 24 && beggar.currentLocation != street; hour++)
+				Character folk = null;
+				for (int hour = 0; hour < 24 && (folk = town.npcs.FirstOrDefault(c => c.currentLocation == street)) == null; hour++)
 					game.PassHours(1);
+				Assert.NotNull(folk);
+				Assert.True(game.Now.IsSunUp());
 				await TravelTo(street);
 				await Choose($"People ({street.GetAllPeopleHere().Count - 1})");
 				Assert.DoesNotContain(Menu.menuItems.OfType<MenuOption>(), o => o.command == "PEOPLESELECT" && o.payload == game.player);
-				await Choose(beggar.FullName);
+				await Choose(folk.FullName);
 				await GameHarness.Frames(2);
-				Assert.Equal(beggar, game.CurrentNPC);
+				Assert.Equal(folk, game.CurrentNPC);
 				Assert.False(string.IsNullOrWhiteSpace(Said()));
 				Assert.DoesNotContain(GameHarness.Errors, e => e.Contains("Exception"));
 			});
