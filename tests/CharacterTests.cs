@@ -20,13 +20,16 @@ namespace Archmage.Tests
 	{
 		// A new game as the shipped settings make it (not in developer mode): the world summary waits for its Continue, which
 		// runs character creation in the encounter window, here on the quick path (the settings' Quick character creation):
-		// the baby's sex, its names (typed; left blank, the code refuses them for "Nameless Nobody"), and a starting bundle. Its
-		// end shows the summary window with the bundle's rewards, the teacher and the three classmates, and starts the tower
-		// quest, which the character sheet's quest tab lists once the summary is closed.
+		// the baby's sex, its names (typed; left blank, the code refuses them for "Nameless Nobody"), and a starting bundle, whose
+		// tooltip (on hover) names its school upgrades with their schools. Its end shows the summary window with the bundle's
+		// rewards (its upgrades among them), the teacher and the three classmates, and starts the tower quest, which the
+		// character sheet's quest tab lists once the summary is closed.
 		[Theory]
-		[InlineData("Boy!", "Tobin", "Marsh", "Tobin Marsh", true, "Hermit", 240)]
-		[InlineData("Girl!", "", "", "Nameless Nobody", false, "Arcanist", 200)]
-		public void CharacterCreationEndsInItsSummaryAndTheTowerQuest(string sex, string first, string last, string name, bool male, string bundle, int gold)
+		[InlineData("Boy!", "Tobin", "Marsh", "Tobin Marsh", true, "Hermit", 240,
+			"Ice Ice Resistance +4, Storm Storm Resistance +8, Arcane Arcane Study +4, Ice Ice Study +4, Storm Storm Study +4")]
+		[InlineData("Girl!", "", "", "Nameless Nobody", false, "Arcanist", 200,
+			"Arcane Arcane Resistance +4, Fire Fire Resistance +8, Arcane Arcane Study +4, Fire Fire Study +4, Earth Earth Study +4")]
+		public void CharacterCreationEndsInItsSummaryAndTheTowerQuest(string sex, string first, string last, string name, bool male, string bundle, int gold, string upgrades)
 		{
 			Game game = GameHarness.StartNewGame();
 			OnTheQuickPath(async () =>
@@ -36,7 +39,14 @@ namespace Archmage.Tests
 				Assert.True(game.characterCreation && HUDController.Instance.worldGenSummaryScreen.gameObject.activeSelf);
 				Assert.False(TowerQuestSystem.HasStartedTowerQuest());
 				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
-				await CreateCharacter(sex, first, last, bundle);
+				await CreateCharacter(sex, first, last);
+				var tips = new List<string>();
+				Action<ToolTipData> shown = t => tips.Add(t.content);
+				Messenger<ToolTipData>.AddListener(Events.ShowTooltip, shown);
+				(await Option(ui, bundle)).OnSelect(null);
+				Messenger<ToolTipData>.RemoveListener(Events.ShowTooltip, shown);
+				Assert.Contains($"Upgrades: {upgrades}\n", Assert.Single(tips));
+				await Choose(ui, bundle);
 				Assert.Null(ui.CurrentEncounter);
 				Assert.False(game.characterCreation);
 				Assert.Equal((name, male), (player.FullName, player.FactGender));
@@ -47,6 +57,7 @@ namespace Archmage.Tests
 				Quest creation = game.characterCreationQuest;
 				var classmates = new[] { "student1", "student2", "student3" }.Select(s => creation.GetVariable<Character>(s)).ToList();
 				Assert.Contains($"{gold:N0} {Tag.IconGold()}", rewards);
+				Assert.All(upgrades.Split(", "), u => Assert.Contains(rewards, r => r.StartsWith(u[(u.IndexOf(' ') + 1)..u.IndexOf('+')])));
 				Assert.All(classmates, c => Assert.Contains(rewards, r => r.StartsWith($"<b>{c.FullName}</b>: ")));
 				Assert.Equal(4, rewards.Count(r => r.StartsWith("<b>")));
 				Assert.Contains(player.brain.memories[MemoryType.CCRival].Single().whoBy, classmates);
@@ -268,10 +279,16 @@ namespace Archmage.Tests
 		// Chooses the encounter window's option of that title once the window offers it.
 		private static async Task Choose(EncounterManagerUI ui, string title)
 		{
-			MenuSelection Option() => ui.encounterMenu.selectionList.FirstOrDefault(o => o.nameText.text.EndsWith(". " + title));
-			await GameHarness.Until(() => Option() != null, 10);
-			Option().Submit();
+			(await Option(ui, title)).Submit();
 			await GameHarness.Frames(2);
+		}
+
+		// The encounter window's option of that title, once the window offers it.
+		private static async Task<MenuSelection> Option(EncounterManagerUI ui, string title)
+		{
+			MenuSelection Find() => ui.encounterMenu.selectionList.FirstOrDefault(o => o.nameText.text.EndsWith(". " + title));
+			await GameHarness.Until(() => Find() != null, 10);
+			return Find();
 		}
 	}
 }
