@@ -19,7 +19,7 @@ namespace Archmage.Tests
 	public class CharacterTests
 	{
 		// A new game as the shipped settings make it (not in developer mode): the world summary waits for its Continue, which
-		// runs character creation in the encounter window, here on the quick path (the settings' Quick character creation):
+		// runs character creation in the encounter window, here on the quick path (the choose-world window's Quick toggle):
 		// the baby's sex, its names (typed; left blank, the code refuses them for "Nameless Nobody"), and a starting bundle. Its
 		// end shows the summary window with the bundle's rewards, the teacher and the three classmates, and starts the tower
 		// quest, which the character sheet's quest tab lists once the summary is closed.
@@ -28,8 +28,7 @@ namespace Archmage.Tests
 		[InlineData("Girl!", "", "", "Nameless Nobody", false, "Arcanist", 200)]
 		public void CharacterCreationEndsInItsSummaryAndTheTowerQuest(string sex, string first, string last, string name, bool male, string bundle, int gold)
 		{
-			Game game = GameHarness.StartNewGame();
-			OnTheQuickPath(async () =>
+			OnTheQuickPath(async game =>
 			{
 				Player player = game.player;
 				int goldBefore = player.inventory.Gold;
@@ -109,8 +108,7 @@ namespace Archmage.Tests
 		[Fact]
 		public void TheCharacterSheetsTabsShowThePlayersOwnThings()
 		{
-			Game game = GameHarness.StartNewGame();
-			OnTheQuickPath(async () =>
+			OnTheQuickPath(async game =>
 			{
 				Player player = game.player;
 				await CreateCharacter("Girl!", "Wren", "Hollow", "Pilgrim");
@@ -256,14 +254,28 @@ namespace Archmage.Tests
 			foreach (string choice in choices) await Choose(ui, choice);
 		}
 
-		// Runs the job with the settings' Quick character creation on, as the player may set it, and restores the setting.
-		private static void OnTheQuickPath(Func<Task> job)
+		// Runs the job in a new game begun with Quick character creation on: the player switches on the choose-world window's
+		// toggle (title screen, New game), which saves the setting to the settings file; it is switched off there again after.
+		private static void OnTheQuickPath(Func<Game, Task> job)
 		{
-			bool quick = ApplicationMaster.Instance.Settings.quickCharacterCreation;
-			ApplicationMaster.Instance.Settings.quickCharacterCreation = true;
-			try { GameHarness.Run(job); }
-			finally { ApplicationMaster.Instance.Settings.quickCharacterCreation = quick; }
+			Assert.True(SetQuick(true));
+			try
+			{
+				Game game = GameHarness.StartNewGame();
+				GameHarness.Run(() => job(game));
+			}
+			finally { Assert.False(SetQuick(false)); }
 		}
+
+		// The choose-world window's Quick character creation toggle set; returns the setting as the settings file holds it.
+		private static bool SetQuick(bool on) => GameHarness.Run(async () =>
+		{
+			TitleScreen title = await GameHarness.OpenTitleScreen();
+			GameHarness.Call(title, "OnClickNewGame");
+			await GameHarness.Frames(1);
+			title.GetComponentInChildren<QuickCharacterCreationToggle>().GetComponent<Toggle>().isOn = on;
+			return SettingsFile.Load().quickCharacterCreation;
+		});
 
 		// Chooses the encounter window's option of that title once the window offers it.
 		private static async Task Choose(EncounterManagerUI ui, string title)
