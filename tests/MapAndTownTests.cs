@@ -136,7 +136,8 @@ namespace Archmage.Tests
 
 		// A destroyed town (the console's Town.Destroy) leaves ruins: explored, their menu's search shows its summary
 		// (ShowTownLootSummary from Location), and with the cost in hand "Build Town" opens the founding window
-		// (ShowNewTownWindow from TownRuins), whose Submit starts the building under the name given.
+		// (ShowNewTownWindow from TownRuins), whose Submit starts the building under the name given and the affiliation chosen
+		// in its dropdown (the scene's options).
 		[Fact]
 		public void TheRuinsOfADestroyedTownAreSearchedAndFoundedAnew()
 		{
@@ -164,16 +165,17 @@ namespace Archmage.Tests
 				bool opened = founding.GetChildByCustomTag("New Town UI").activeSelf;
 				founding.GetChildByCustomTag<TMPro.TMP_InputField>("Name Input").text = "Newhold";
 				var affiliation = founding.GetChildByCustomTag<TMPro.TMP_Dropdown>("Affiliation Dropdown");
-				// The scene lists the affiliations in its dropdown (set in the scene, not by code): one is given.
-				affiliation.options.Add(new TMPro.TMP_Dropdown.OptionData("Independent"));
+				affiliation.value = affiliation.options.Count - 1;
 				founding.GetChildByCustomTag<UnityEngine.UI.Button>("Submit Button").onClick.Invoke();
-				return (searched, shown, opened, GameHarness.Get<string>(ruins, "newTownName"), ruins.CanBuild());
+				return (searched, shown, opened, GameHarness.Get<string>(ruins, "newTownName"), ruins.CanBuild(), affiliation.options.Count,
+					chosen: GameHarness.Get<string>(ruins, "newTownAffiliation") == affiliation.options[^1].text);
 			});
 			Assert.StartsWith("You searched the ruins for ", r.searched);
 			Assert.True(r.shown);
 			Assert.True(r.opened);
 			Assert.Equal("Newhold", r.Item4);
 			Assert.False(r.Item5);
+			Assert.True(r.Item6 > 1 && r.chosen);
 		}
 
 		// The screens of the town that answer the game's broadcasts: entering the town, the HUD shows the town's stats

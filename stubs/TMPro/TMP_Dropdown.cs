@@ -1,5 +1,7 @@
 // Stand-in for TextMeshPro (TMPro): the dropdown. Options and the selected index are held; setting the
-// value keeps it within the options and raises onValueChanged when it changes.
+// value keeps it within the options and raises onValueChanged when it changes. The options are serialized (m_Options),
+// as a scene or prefab gives them.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -9,6 +11,7 @@ namespace TMPro
 {
 	public class TMP_Dropdown : Selectable
 	{
+		[Serializable]
 		public class OptionData
 		{
 			public OptionData() { }
@@ -18,14 +21,18 @@ namespace TMPro
 				this.text = text;
 			}
 
-			public string text { get; set; }
+			[SerializeField] private string m_Text;
+
+			public string text { get => m_Text; set => m_Text = value; }
 		}
 
 		public class DropdownEvent : UnityEvent<int> { }
 
 		private int m_Value;
 
-		public List<OptionData> options { get; set; } = new List<OptionData>();
+		[SerializeField] private List<OptionData> m_Options = new List<OptionData>();
+
+		public List<OptionData> options { get => m_Options; set => m_Options = value; }
 		public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
 
 		public int value
