@@ -210,7 +210,8 @@ namespace Archmage.Tests
 		// SceneChunkyMageTower; in edit mode (the menu's Build) a slot beside the room is bought: with too little gold the
 		// purchase is refused, with enough the new room shows in the tower, the gold is spent and the tower stores a room's
 		// share more (Data/Misc/TowerRooms). Its gear opens the room popup, where the library is chosen; entered in play
-		// mode, the library's popup researches Arcane magic: the time passes and the summary shows the exp gained.
+		// mode, the library's popup researches Arcane magic: the time passes and the summary shows the exp gained. The popups
+		// show only their rows (no template rows), each with its "requirements not met" overlay only where they are not met.
 		[Fact]
 		public void TheMageTowerBuildsARoomForGoldThenItsGearMakesItALibraryThatResearches()
 		{
@@ -234,14 +235,14 @@ namespace Archmage.Tests
 				var built = (cost, refused, tower.GetRoom(1, 0)?.RoomType, shown, game.player.inventory.Gold, tower.GetInventory().NumberOfSlots - slots);
 
 				game.player.GetStats().SetBool("BlueprintLibrary", true);
-				await ChooseRoomType("Library");
+				var rows = await ChooseRoomType("Library");
 				string type = tower.GetRoom(1, 0)?.RoomType;
 				scene.HUD.MenuStopBuild();
 				ExpController arcane = game.player.statExp.GetExpController(Stat.Arcane);
 				var before = (arcane.GetLevel(), arcane.Get());
-				await ChooseRoomAction("Arcane Magic Research");
+				rows.AddRange(await ChooseRoomAction("Arcane Magic Research"));
 				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<WindowSummary>() != null, 30);
-				return (built, type, (arcane.GetLevel(), arcane.Get()) != before, Faults());
+				return (built, type, (arcane.GetLevel(), arcane.Get()) != before, Faults(), rows);
 			});
 			Assert.Equal(new[] { "Attempted to spend more gold than there was available" }, r.Item4);
 			Assert.Equal((false, r.built.cost - 1), r.built.refused);
@@ -251,6 +252,8 @@ namespace Archmage.Tests
 			Assert.Equal(5, r.built.Item6);
 			Assert.Equal("RoomLibrary", r.type);
 			Assert.True(r.Item3);
+			Assert.All(r.rows, row => Assert.True(!string.IsNullOrEmpty(row.title) && row.overlay != row.met, row.title));
+			Assert.Contains(r.rows, row => row.overlay);
 		}
 
 		// A study chosen through the gear's popup and entered: its Study action opens the item picker, the book carried is
@@ -355,23 +358,34 @@ namespace Archmage.Tests
 			await GameHarness.Frames(2);
 		}
 
-		// The gear's popup: the room type with this title is chosen.
-		private static async Task ChooseRoomType(string title)
+		// The gear's popup: the room type with this title is chosen. Returns the rows shown.
+		private static async Task<List<(string title, bool overlay, bool met)>> ChooseRoomType(string title)
 		{
 			await ClickRoom();
+			var rows = Rows(UnityEngine.Object.FindObjectOfType<ChunkyMageTower.ChooseRoomPopup.GenericOptionListPopup>());
 			UnityEngine.Object.FindObjectOfType<ChunkyMageTower.ChooseRoomPopup.GenericOptionListPopup>().GetComponentsInChildren<ChunkyMageTower.ChooseRoomPopup.RoomItemRenderer>()
 				.First(i => i.Title.text == title).MainButton.onClick.Invoke();
 			await GameHarness.Frames(5);
+			return rows;
 		}
 
-		// The room's popup: the action with this title is chosen.
-		private static async Task ChooseRoomAction(string title)
+		// The room's popup: the action with this title is chosen. Returns the rows shown.
+		private static async Task<List<(string title, bool overlay, bool met)>> ChooseRoomAction(string title)
 		{
 			await ClickRoom();
+			var rows = Rows(UnityEngine.Object.FindObjectOfType<ChunkyMageTower.ChooseRoomPopup.ChooseRoomActionPopup>());
 			UnityEngine.Object.FindObjectOfType<ChunkyMageTower.ChooseRoomPopup.ChooseRoomActionPopup>().GetComponentsInChildren<ChunkyMageTower.ChooseRoomPopup.ChooseRoomActionItemRenderer>()
 				.First(i => i.Title.text == title).MainButton.onClick.Invoke();
 			await GameHarness.Frames(2);
+			return rows;
 		}
+
+		// A tower popup's rows on screen: each one's title, whether its "requirements not met" overlay shows, and whether its
+		// data's requirements are met.
+		private static List<(string title, bool overlay, bool met)> Rows(ChunkyMageTower.ChooseRoomPopup.GenericOptionListPopup popup) =>
+			popup.GetComponentsInChildren<ChunkyMageTower.ChooseRoomPopup.PopupItemRenderer>().Select(i => (GameHarness.Get<TMPro.TextMeshProUGUI>(i, "Title").text,
+				GameHarness.Get<UnityEngine.GameObject>(i, "RequirementsNotMetVisual").activeSelf,
+				GameHarness.Get<object>(i, "source") is { } data && GameHarness.Get<bool>(data, "RequirementsMet"))).ToList();
 
 		// Besides art: the banners' materials, the post-processing profile, the lair's ambience (not shipped); and what the
 		// game logs and skips: patrols the generator finds no room for, tracks to lairs whose dungeon is not made yet, a battle's
