@@ -181,6 +181,34 @@ namespace Archmage.Tests
 			Assert.Contains("You don't have enough gold.", r.said);
 		}
 
+		// The market's wares through its merchant's services: the first ware chosen (on the slider for more than three, at one)
+		// goes into the cart, which opens on it, and nothing fails.
+		[Fact]
+		public void AWareChosenAtTheMarketGoesIntoItsCart()
+		{
+			var game = Play();
+			var r = GameHarness.Run(async () =>
+			{
+				var market = game.player.Hometown.GetBuildingByType<Marketplace>();
+				await Enter(market);
+				await OpenServices(market);
+				game.player.inventory.AddGold(1000, false);
+				var ware = market.inventory.GetAllItemTags(false).Where(t => t != ItemTag.Equipment).SelectMany(t => market.inventory.GetItemAggregatesWithTag(t, false)).First();
+				bool listed = await Choose(ware.item.GetName());
+				await GameHarness.Frames(1);
+				if (Object.FindObjectOfType<Archmage.UI.SliderTransfer>() is { } slider)
+				{
+					GameHarness.Get<UnityEngine.UI.Slider>(slider, "slider").value = 1;
+					slider.confirmButton.onClick.Invoke();
+					await GameHarness.Frames(2);
+				}
+				var trade = HUDController.Instance.GetWindowTrade();
+				return (listed, cart: trade.gameObject.GetChildByCustomTag("Cart Panel", true).activeSelf, inCart: trade.deal?.itemAmountsInCart.GetValueOrDefault(ware.item.id));
+			});
+			Assert.Empty(Errors());
+			Assert.Equal((true, true, (int?)1), r);
+		}
+
 		[Fact]
 		public void AMountBoughtAtTheAnimalTraderIsMountedThroughThePrompt()
 		{
