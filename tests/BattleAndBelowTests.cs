@@ -186,13 +186,12 @@ namespace Archmage.Tests
 					if (battle.IsCombatFinished()) break;
 					await Cast("spell_spark", battle.Enemies.First());
 				}
-				List<string> faults = Faults();
 				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<CombatResultsUI>() != null);
 				bool lootShown = battle.loot.GetAllItemReferences().OfType<Purse>().Any();
 				GameHarness.Call(UnityEngine.Object.FindObjectOfType<CombatResultsUI>(), "Close");
 				await BackOnTheMap();
 				return (full, afterFists, afterRefused, afterSpark, hp, playerHpAfterEnemies, lootShown, battle.GetBattleOverRecord().battleResult,
-					game.player.inventory.Gold - gold, UnityEngine.SceneManagement.SceneManager.GetSceneByName("Combat").IsValid(), faults);
+					game.player.inventory.Gold - gold, UnityEngine.SceneManagement.SceneManager.GetSceneByName("Combat").IsValid(), GameHarness.Errors.ToList());
 			}, 120);
 			Assert.Empty(r.Item11);
 			Assert.True(r.afterFists.Item1 < r.full && r.afterFists.Item2 == 2);
@@ -377,7 +376,7 @@ namespace Archmage.Tests
 		// game logs and skips: patrols the generator finds no room for, tracks to lairs whose dungeon is not made yet, a battle's
 		// clean-up of its slain (the battle tests').
 		private static readonly string[] DungeonFaults = { "material for banner", "No HBAO found", "location audio", "No room to place patrols",
-			"Tracks not searchable", "Tried to remove BattleObject without a current spot", "Tried to remove a UI element" };
+			"Tracks not searchable", "Tried to remove a UI element" };
 
 		// The dungeon's scene is up and its loading done; it is unloaded again.
 		private static Task InTheDungeon() => GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);

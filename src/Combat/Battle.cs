@@ -272,11 +272,12 @@ namespace Archmage.Combat
             PositionComponent position = battleObject.Get<PositionComponent>();
 
             // A missing position is logged as minor and removal goes on, so the lists are always
-            // cleaned.
+            // cleaned. The player stands beside the grid and has none.
             if (position == null)
             {
-                DLogger.Error($"Tried to remove BattleObject without a current spot", ErrorSeverity.Minor,
-                    ProcessTag.SceneCombat);
+                if (battleObject != player)
+                    DLogger.Error($"Tried to remove BattleObject without a current spot", ErrorSeverity.Minor,
+                        ProcessTag.SceneCombat);
             }
             else
             {

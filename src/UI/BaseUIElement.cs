@@ -75,12 +75,14 @@ namespace Archmage.UI
 		/// </summary>
 		protected void Setup(EvaluateValue evaluateValue, Context context) {
 			this.evaluateValue = evaluateValue;
+			// An element set up again (a button refreshed) is already registered with the manager.
+			bool registered = this.context != null;
 			// The child context is owned by this element and is disposed in OnDestroy along with
 			// its triggers.
 			this.context = new Context(context, "" + this); // For consistency's sake, any triggers held by a UIElement should be disposed if the UI is destroyed.
 			
 			this.context.Set<ValueFunctionMyUIElement>(this).Wait();
-			UIElementManager.AddElement(this);
+			if(!registered) UIElementManager.AddElement(this);
 			SetupInternal();
 			UIElementCreated.Dispatch(this).Wait();
 		}
