@@ -373,15 +373,24 @@ namespace Archmage.Tests
 		}
 
 		// Besides art: the banners' materials, the post-processing profile, the lair's ambience (not shipped); and what the
-		// game logs and skips: patrols the generator finds no room for, tracks to lairs whose dungeon is not made yet, a battle's
-		// clean-up of its slain (the battle tests').
+		// game logs and skips: patrols the generator finds no room for, tracks to lairs whose dungeon is not made yet.
 		private static readonly string[] DungeonFaults = { "material for banner", "No HBAO found", "location audio", "No room to place patrols",
-			"Tracks not searchable", "Tried to remove a UI element" };
+			"Tracks not searchable" };
 
 		// The dungeon's scene is up and its loading done; it is unloaded again.
 		private static Task InTheDungeon() => GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
 
 		private static Task OutOfTheDungeon() => GameHarness.Until(() => !UnityEngine.SceneManagement.SceneManager.GetSceneByName("Dungeon").isLoaded && HUDController.Instance.currentScene != null, 30);
+
+		// The player leaves as in play: walked back to the entrance, where Shift+Up (its handler, GoUpADungeonLevel) goes up and
+		// out of the dungeon, back to the map.
+		private static async Task LeaveByTheEntrance(Dungeon dungeon)
+		{
+			await Walk(dungeon, WayBetween(dungeon.currentCard, dungeon.dungeonLevels[0].cards.First(c => c?.cardType == CardType.Entrance)));
+			var scene = (SceneDungeon)HUDController.Instance.currentScene;
+			await GameHarness.Until(() => { scene.GoUpADungeonLevel(); return Dungeons.CurrentDungeon == null; }, 10);
+			await OutOfTheDungeon();
+		}
 
 		// The console's Dungeon.Generate for a goblin lair, on the game's random seeded from the console (System.SetRandomSeed),
 		// from which the developer tools draw theirs as at their start; the player is taken into it.
@@ -398,7 +407,7 @@ namespace Archmage.Tests
 		}
 
 		// Visiting a lair from its hex's menu (Location.VisitLair) travels into it: scene Dungeon and its SceneDungeon, the
-		// lair's dungeon current and its first room entered; the console's Dungeon.Leave takes the player out again, back to
+		// lair's dungeon current and its first room entered; going up from the entrance takes the player out again, back to
 		// the lair's hex, the dungeon's scene closed.
 		[Fact]
 		public void VisitingALairEntersItsDungeonAndLeavesIt()
@@ -410,8 +419,7 @@ namespace Archmage.Tests
 				GameHarness.Call(lair.ParentLocation, "VisitLair", lair);
 				await InTheDungeon();
 				var inside = (Dungeons.CurrentDungeon == lair.dungeon, lair.dungeon.currentCard != null, game.sceneSetup);
-				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Leave");
-				await OutOfTheDungeon();
+				await LeaveByTheEntrance(lair.dungeon);
 				return (inside, Dungeons.CurrentDungeon, game.player.currentLocation == lair.GetTopLevelLocation(), game.sceneSetup,
 					UnityEngine.Object.FindObjectOfType<SceneDungeon>() == null);
 			});
@@ -445,7 +453,7 @@ namespace Archmage.Tests
 		// A goblin lair from the console walked as the player walks it: a torch used (Item.Use) lights its dark rooms; the
 		// keyboard's move (MoveWithDoorsOnClick) goes through the entrance's door into the next room; a trap sprung there
 		// (the console's Dungeon.SpringTrap) shows its encounter, whose dodge fails on the skill-check card and hurts; the
-		// way back to the entrance, and the scene's leave handler (LeaveDungeon) takes the player out, back to the map.
+		// way back to the entrance, and up from there (Shift+Up) takes the player out, back to the map.
 		[Fact]
 		public void ADungeonIsWalkedRoomToRoomThroughATrapAndLeft()
 		{
@@ -462,10 +470,8 @@ namespace Archmage.Tests
 					way = dungeon.currentCard.GetAllowedDirections().First();
 					if (dungeon.currentCard.connectedRooms[way].patrol == null)
 						break;
-					QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Leave");
-					await OutOfTheDungeon();
+					await LeaveByTheEntrance(dungeon);
 				}
-				var scene = (SceneDungeon)HUDController.Instance.currentScene;
 				Card entrance = dungeon.currentCard, next = entrance.connectedRooms[way];
 				var torch = new Torch();
 				game.player.inventory.Add(torch);
@@ -497,10 +503,7 @@ namespace Archmage.Tests
 				await GameHarness.Until(() => ui.CurrentEncounter == null);
 
 				await GameHarness.Frames(90);
-				await Walk(dungeon, new[] { Card.OppositeFacing(way) });
-				await GameHarness.Frames(90);
-				GameHarness.Call(scene, "LeaveDungeon");
-				await OutOfTheDungeon();
+				await LeaveByTheEntrance(dungeon);
 				return (lit, trapShown, game.player.HP < hp, Dungeons.CurrentDungeon, game.player.currentLocation == dungeon.lair.GetTopLevelLocation(),
 					Faults().Where(e => !DungeonFaults.Any(e.Contains)).ToList());
 			});
@@ -636,14 +639,45 @@ namespace Archmage.Tests
 							return (looted, opened, dungeon.currentCard == beyond, Faults().Where(e => !DungeonFaults.Any(e.Contains)).ToList());
 						}
 					}
-					QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Leave");
-					await OutOfTheDungeon();
+					await LeaveByTheEntrance(dungeon);
 				}
 				return (false, false, false, Faults());
 			}, 180);
 			Assert.Empty(r.Item4);
 			Assert.True(r.Item1);
 			Assert.True(r.Item2);
+			Assert.True(r.Item3);
+		}
+
+		// A goblin lair from the console, whose second level the console's Dungeon.GoDownALevel reaches (the first level's
+		// stairway lies behind a locked door): Shift+Up on the stairway up (its handler, GoUpADungeonLevel) climbs back to the
+		// entrance, and Shift+Up there leaves the dungeon, back to the map.
+		[Fact]
+		public void ADungeonLevelIsClimbedAndTheDungeonLeftFromItsEntrance()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				foreach (string seed in new[] { "a", "b", "d", "e" })
+				{
+					await GenerateGoblinLair(seed);
+					if (Dungeons.CurrentDungeon.dungeonLevels.Count > 1)
+						break;
+					await LeaveByTheEntrance(Dungeons.CurrentDungeon);
+				}
+				Dungeon dungeon = Dungeons.CurrentDungeon;
+				Card entrance = dungeon.currentCard;
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.GoDownALevel");
+				CardType arrival = dungeon.currentCard.cardType;
+				var scene = (SceneDungeon)HUDController.Instance.currentScene;
+				await GameHarness.Until(() => { scene.GoUpADungeonLevel(); return dungeon.currentLevelIndex == 0; }, 10);
+				bool atTheEntrance = dungeon.currentCard == entrance;
+				await LeaveByTheEntrance(dungeon);
+				return (arrival, atTheEntrance, game.player.currentLocation == dungeon.lair.GetTopLevelLocation(), Faults().Where(e => !DungeonFaults.Any(e.Contains)).ToList());
+			});
+			Assert.Empty(r.Item4);
+			Assert.Equal(CardType.StairwayUp, r.arrival);
+			Assert.True(r.atTheEntrance);
 			Assert.True(r.Item3);
 		}
 
