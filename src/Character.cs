@@ -3432,9 +3432,9 @@ namespace Archmage
                     continue;
                 }
 
-                // A dead creature's belongings move to the owner before the creature is dropped.
-                creature.inventory?.MoveAllItemsAndGold(this.inventory);
+                // A dead creature is dropped before its belongings move to the owner.
                 RemoveCreature(creature);
+                creature.inventory?.MoveAllItemsAndGold(this.inventory);
             }
         }
 
