@@ -81,7 +81,7 @@ namespace Archmage
         [CommandDescription("Randomly picks an NPC who is then forced into joining your party")]
         public static void SummonCompanion()
         {
-            var npc = Game.Instance.world.towns.ChooseOne().npcs.ChooseOne();
+            var npc = Game.Instance.world.towns.Where(town => town.npcs.Any()).ChooseOne().npcs.ChooseOne();
 
             npc.StartFollowing(Game.Instance.player);
             Debug.Log($"Added {npc.NameEx} to your party.");
