@@ -221,12 +221,23 @@ namespace Archmage.Tests
 				int packs = player.inventory.GetEmptySlots().Count - slots;
 				int torches = player.inventory.GetQuantity(typeof(Torch));
 				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Player.Inventory.AddItemByTypeName Torch");
-				return (withoutGold, owned: player.GetCreatures().Contains(mule), mounted: player.mountedCreature == mule,
+				var result = (withoutGold, owned: player.GetCreatures().Contains(mule), mounted: player.mountedCreature == mule,
 					packs: packs > 0 && packs == mule.inventory?.inventorySlots.Count, added: player.inventory.GetQuantity(typeof(Torch)) - torches);
+
+				// A week with the trader's animals (his Train Animal Handling) passes; the mule lives on. Once old, it dies as
+				// time passes, and what it carries goes to the player.
+				var week = new WorldDate(game.Now).AddHours(WorldDate.hoursPerWeek);
+				await Choose("Train Animal Handling");
+				await GameHarness.Until(() => game.Now >= week);
+				bool alive = player.GetCreatures().Contains(mule);
+				mule.deathDate = new WorldDate(game.Now);
+				mule.inventory.Add(new Rope());
+				panel.PassTime(1);
+				return (result, alive, dead: !player.GetCreatures().Contains(mule), rope: player.inventory.GetQuantity(typeof(Rope)));
 			}, 300);
 			// A first visit to a town runs its life up to now, which logs the trade and quest sources its world lacks (town life's part).
 			Assert.Empty(Errors().Where(e => !e.Contains("Unable to find a trade source") && !e.Contains("Unable to create a quest source")));
-			Assert.Equal((0, true, true, true, 1), r);
+			Assert.Equal(((0, true, true, true, 1), true, true, 1), r);
 		}
 
 		[Fact]
@@ -237,20 +248,17 @@ namespace Archmage.Tests
 			var r = GameHarness.Run(async () =>
 			{
 				var player = game.player;
-				// The command picks a town at random, then someone in it; in a young world a town may have no one in it yet,
-				// and the command fails (logged): the line is typed again.
-				int tries = 0;
-				while (player.followers.Count == 0 && tries++ < 20)
+				// The command picks a town with people in it, then someone there: each line typed brings one.
+				for (int i = 0; i < 6; i++)
 				{
 					QFSW.QC.QuantumConsoleProcessor.InvokeCommand("SummonCompanion");
 					await GameHarness.Frames(1);
 				}
-				var companion = player.followers.Single();
-				return (tries, leader: companion.following == player, armed: companion.EquipmentManager.GetWeapon() != null && companion.EquipmentManager.GetArmor() != null);
+				return (player.followers.Count, leaders: player.followers.All(c => c.following == player),
+					armed: player.followers.All(c => c.EquipmentManager.GetWeapon() != null && c.EquipmentManager.GetArmor() != null));
 			});
-			Assert.Equal(r.tries - 1, Errors().Count(e => e.StartsWith("NullReferenceException")));
-			Assert.Equal(r.tries - 1, Errors().Length);
-			Assert.True(r.leader && r.armed);
+			Assert.Empty(Errors());
+			Assert.True(r.Count > 0 && r.leaders && r.armed);
 		}
 
 		[Fact]
