@@ -248,7 +248,7 @@ namespace Archmage.Tests
 			var r = GameHarness.Run(async () =>
 			{
 				var player = game.player;
-				// The command picks a town with people in it, then someone there: each line typed brings one.
+				// The command picks a town with people in it, then someone there: each line typed brings someone.
 				for (int i = 0; i < 6; i++)
 				{
 					QFSW.QC.QuantumConsoleProcessor.InvokeCommand("SummonCompanion");
