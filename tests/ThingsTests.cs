@@ -251,12 +251,23 @@ namespace Archmage.Tests
 				int packs = player.inventory.GetEmptySlots().Count - slots;
 				int torches = player.inventory.GetQuantity(typeof(Torch));
 				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Player.Inventory.AddItemByTypeName Torch");
-				return (withoutGold, owned: player.GetCreatures().Contains(mule), mounted: player.mountedCreature == mule,
+				var result = (withoutGold, owned: player.GetCreatures().Contains(mule), mounted: player.mountedCreature == mule,
 					packs: packs > 0 && packs == mule.inventory?.inventorySlots.Count, added: player.inventory.GetQuantity(typeof(Torch)) - torches);
+
+				// A week with the trader's animals (his Train Animal Handling) passes; the mule lives on. Once old, it dies as
+				// time passes, and what it carries goes to the player.
+				var week = new WorldDate(game.Now).AddHours(WorldDate.hoursPerWeek);
+				await Choose("Train Animal Handling");
+				await GameHarness.Until(() => game.Now >= week);
+				bool alive = player.GetCreatures().Contains(mule);
+				mule.deathDate = new WorldDate(game.Now);
+				mule.inventory.Add(new Rope());
+				panel.PassTime(1);
+				return (result, alive, dead: !player.GetCreatures().Contains(mule), rope: player.inventory.GetQuantity(typeof(Rope)));
 			}, 300);
 			// A first visit to a town runs its life up to now, which logs the trade and quest sources its world lacks (town life's part).
 			Assert.Empty(Errors().Where(e => !e.Contains("Unable to find a trade source") && !e.Contains("Unable to create a quest source")));
-			Assert.Equal((0, true, true, true, 1), r);
+			Assert.Equal(((0, true, true, true, 1), true, true, 1), r);
 		}
 
 		[Fact]
@@ -267,29 +278,27 @@ namespace Archmage.Tests
 			var r = GameHarness.Run(async () =>
 			{
 				var player = game.player;
-				// The command picks a town at random, then someone in it; in a young world a town may have no one in it yet,
-				// and the command fails (logged): the line is typed again.
-				int tries = 0;
-				while (player.followers.Count == 0 && tries++ < 20)
+				// The command picks a town with people in it, then someone there: each line typed brings someone.
+				for (int i = 0; i < 6; i++)
 				{
 					QFSW.QC.QuantumConsoleProcessor.InvokeCommand("SummonCompanion");
 					await GameHarness.Frames(1);
 				}
-				var companion = player.followers.Single();
-				bool leader = companion.following == player, armed = companion.EquipmentManager.GetWeapon() != null && companion.EquipmentManager.GetArmor() != null;
-				// The HUD's companion list shows a row for them; the row's dismiss button sends them home.
+				var leaders = player.followers.All(c => c.following == player);
+				var armed = player.followers.All(c => c.EquipmentManager.GetWeapon() != null && c.EquipmentManager.GetArmor() != null);
+				// The HUD's companion list shows a row for each; a row's dismiss button sends that one home.
 				await GameHarness.Frames(1);
 				var list = Object.FindObjectOfType<AccompanyUI>();
-				var row = list.GetComponentsInChildren<CharacterDisplayUI>().Single();
-				bool listed = row.character == companion;
-				row.GetChildByCustomTag<UnityEngine.UI.Button>("Dismiss Button").onClick.Invoke();
+				var rows = list.GetComponentsInChildren<CharacterDisplayUI>();
+				bool listed = player.followers.Count > 0 && rows.Select(row => row.character).ToHashSet().SetEquals(player.followers);
+				var companion = rows[0].character;
+				rows[0].GetChildByCustomTag<UnityEngine.UI.Button>("Dismiss Button").onClick.Invoke();
 				await GameHarness.Frames(1);
-				return (tries, leader, armed, listed, dismissed: player.followers.Count == 0 && companion.following == null
-					&& list.GetComponentsInChildren<CharacterDisplayUI>().Length == 0);
+				return (leaders, armed, listed, dismissed: !player.followers.Contains(companion) && companion.following == null
+					&& list.GetComponentsInChildren<CharacterDisplayUI>().Length == rows.Length - 1);
 			});
-			Assert.Equal(r.tries - 1, Errors().Count(e => e.StartsWith("NullReferenceException")));
-			Assert.Equal(r.tries - 1, Errors().Length);
-			Assert.True(r.leader && r.armed);
+			Assert.Empty(Errors());
+			Assert.True(r.leaders && r.armed);
 			Assert.True(r.listed && r.dismissed);
 		}
 
