@@ -90,15 +90,8 @@ namespace Archmage.Tests
 			var r = GameHarness.Run(async () =>
 			{
 				Marketplace market = game.player.Hometown.GetBuildingByType<Marketplace>();
-				market.town.MenuOptionEnterBuilding(market);
-				await GameHarness.Until(() => game.player.currentLocation == market && LoadingScreenManager.Instance.LoadingProgress >= 1, 60);
-				await GameHarness.Frames(2);
-				typeof(PeopleList).GetMethod("PersonSelect", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-					.Invoke(null, new object[] { market.GetAllPeopleHere().First() });
-				await GameHarness.Frames(2);
-				WindowConversation.instance.playerOptionsList.GetComponentsInChildren<PlayerConversationOptionUI>(true)
-					.First(o => o.promptText.Contains("What services")).button.onClick.Invoke();
-				await GameHarness.Frames(2);
+				await ThingsTests.Enter(market);
+				await ThingsTests.OpenServices(market);
 				// A ware into the cart (its amount, for a pile, from the transfer slider), whose deal the barter counters.
 				UnityEngine.Object.FindObjectsOfType<NPCMenuOption>().First().gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Main Button", true).onClick.Invoke();
 				await GameHarness.Frames(2);
@@ -140,18 +133,10 @@ namespace Archmage.Tests
 			var r = GameHarness.Run(async () =>
 			{
 				Inn inn = game.player.Hometown.GetBuildingByType<Inn>();
-				inn.town.MenuOptionEnterBuilding(inn);
-				await GameHarness.Until(() => game.player.currentLocation == inn && LoadingScreenManager.Instance.LoadingProgress >= 1, 60);
-				await GameHarness.Frames(2);
-				typeof(PeopleList).GetMethod("PersonSelect", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-					.Invoke(null, new object[] { inn.town.Innkeeper });
-				await GameHarness.Frames(2);
-				WindowConversation.instance.playerOptionsList.GetComponentsInChildren<PlayerConversationOptionUI>(true)
-					.First(o => o.promptText.Contains("What services")).button.onClick.Invoke();
-				await GameHarness.Frames(2);
+				await ThingsTests.Enter(inn);
+				await ThingsTests.OpenServices(inn);
 				game.player.inventory.AddGold(100, false);
-				UnityEngine.Object.FindObjectsOfType<NPCMenuOption>().First(o => o.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == "Gamble"))
-					.gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Main Button", true).onClick.Invoke();
+				await ThingsTests.Choose("Gamble");
 				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
 				var rolls = new List<int>();
 				var scores = new List<(int score, int dice)>();

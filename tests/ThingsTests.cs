@@ -105,7 +105,7 @@ namespace Archmage.Tests
 		}
 
 		/// <summary> Enters the building from its town's menu, as the town screen's buttons do, and waits for the scene. </summary>
-		private static async Task Enter(Building building)
+		internal static async Task Enter(Building building)
 		{
 			building.town.MenuOptionEnterBuilding(building);
 			await GameHarness.Until(() => Game.Instance.player.currentLocation == building && LoadingScreenManager.Instance.LoadingProgress >= 1, 60);
@@ -113,7 +113,7 @@ namespace Archmage.Tests
 		}
 
 		/// <summary> The People menu's choice of the shop's owner, then the conversation's services prompt, which opens the shop's trade window. </summary>
-		private static async Task OpenServices(Building shop)
+		internal static async Task OpenServices(Building shop)
 		{
 			typeof(PeopleList).GetMethod("PersonSelect", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
 				.Invoke(null, new object[] { shop.Owner });
@@ -124,7 +124,7 @@ namespace Archmage.Tests
 		}
 
 		/// <summary> The trade window's entry showing the name, clicked as the player clicks it. </summary>
-		private static async Task<bool> Choose(string name)
+		internal static async Task<bool> Choose(string name)
 		{
 			var option = Object.FindObjectsOfType<NPCMenuOption>().FirstOrDefault(o => o.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == name));
 			bool found = option != null;
