@@ -324,9 +324,7 @@ namespace Archmage
             public TownRuinsDataRow()
             {
                 id = GameSaveSystem.GetNextId();
-                // The row type is recorded as the base location row type, not as this nested
-                // class.
-                rowType = typeof(Location.DataRow).ToString();
+                rowType = typeof(TownRuinsDataRow).ToString();
             }
 
             /// <summary>
@@ -335,12 +333,14 @@ namespace Archmage
             /// </summary>
             public override ISaveable Extract()
             {
-                return new TownRuins()
+                var ruins = new TownRuins()
                 {
                     lootOpportunities = lootOpportunities,
                     newTownName = newTownName,
                     newTownAffiliation = newTownAffiliation,
                 };
+                SetBaseLocation(ruins);
+                return ruins;
             }
         }
 
@@ -357,6 +357,7 @@ namespace Archmage
             // The row is registered before its children are saved, so references back to these
             // ruins resolve to this row.
             GameSaveSystem.SaveRow(row, this);
+            row.SetBaseLocationRow(this);
             foreach (var keyItem in keyItems)
             {
                 row.keyItemsIDs.Add(keyItem.CreateDataRow());
@@ -371,6 +372,8 @@ namespace Archmage
 
         public override void FillReference(BaseDataRow row)
         {
+            base.FillReference(row);
+
             var castRow = row as TownRuinsDataRow;
 
             foreach (ulong id in castRow.keyItemsIDs)

@@ -140,8 +140,8 @@ namespace Archmage
 
         /// <summary>
         /// Rebuilds all coordinate lookups from the lists, for example after loading. Town hexes
-        /// are kept out of locationDictionary and live only in townDictionary. Two entries at the
-        /// same coordinates in one list make Add throw.
+        /// are kept out of locationDictionary and live only in townDictionary, and town ruins only
+        /// in townRuinsDictionary. Two entries at the same coordinates in one list make Add throw.
         /// </summary>
         public void RefillDictionaries()
         {
@@ -151,7 +151,7 @@ namespace Archmage
             lairDictionary.Clear();
             locations.ForEach(x =>
             {
-                if (!x.isTown)
+                if (!x.isTown && x is not TownRuins)
                 { locationDictionary.Add(new Vector2Int(x.x, x.y), x); }
             }
             );

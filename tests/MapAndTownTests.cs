@@ -136,7 +136,8 @@ namespace Archmage.Tests
 
 		// A destroyed town (the console's Town.Destroy) leaves ruins: explored, their menu's search shows its summary
 		// (ShowTownLootSummary from Location), and with the cost in hand "Build Town" opens the founding window
-		// (ShowNewTownWindow from TownRuins), whose Submit starts the building under the name given.
+		// (ShowNewTownWindow from TownRuins), whose Submit starts the building under the name given. Saved and continued
+		// from the title screen, the ruins come back in their place with their fields.
 		[Fact]
 		public void TheRuinsOfADestroyedTownAreSearchedAndFoundedAnew()
 		{
@@ -167,13 +168,22 @@ namespace Archmage.Tests
 				// The scene lists the affiliations in its dropdown (set in the scene, not by code): one is given.
 				affiliation.options.Add(new TMPro.TMP_Dropdown.OptionData("Independent"));
 				founding.GetChildByCustomTag<UnityEngine.UI.Button>("Submit Button").onClick.Invoke();
-				return (searched, shown, opened, GameHarness.Get<string>(ruins, "newTownName"), ruins.CanBuild());
-			});
+				bool canBuild = ruins.CanBuild();
+
+				WindowSettings.Create().SaveWithoutQuitting();
+				TitleScreen title = await GameHarness.OpenTitleScreen();
+				GameHarness.Get<UnityEngine.UI.Button>(title, "buttonContinue").onClick.Invoke();
+				Game loaded = await GameHarness.InPlay(300);
+				TownRuins back = loaded.world.townRuinsDictionary[ruins.Position];
+				return (searched, shown, opened, GameHarness.Get<string>(ruins, "newTownName"), canBuild,
+					(ruins.name, ruins.GetLootOpportunities()), (back.name, back.GetLootOpportunities(), GameHarness.Get<string>(back, "newTownName")));
+			}, 400);
 			Assert.StartsWith("You searched the ruins for ", r.searched);
 			Assert.True(r.shown);
 			Assert.True(r.opened);
 			Assert.Equal("Newhold", r.Item4);
 			Assert.False(r.Item5);
+			Assert.Equal((r.Item6.name, r.Item6.Item2, "Newhold"), r.Item7);
 		}
 
 		// The screens of the town that answer the game's broadcasts: entering the town, the HUD shows the town's stats
