@@ -137,7 +137,8 @@ namespace Archmage.Tests
 		// A destroyed town (the console's Town.Destroy) leaves ruins: explored, their menu's search shows its summary
 		// (ShowTownLootSummary from Location), and with the cost in hand "Build Town" opens the founding window
 		// (ShowNewTownWindow from TownRuins), whose Submit starts the building under the name given and the affiliation chosen
-		// in its dropdown (the scene's options).
+		// in its dropdown (the scene's options). Saved and continued from the title screen, the ruins come back in their place
+		// with their fields.
 		[Fact]
 		public void TheRuinsOfADestroyedTownAreSearchedAndFoundedAnew()
 		{
@@ -167,15 +168,24 @@ namespace Archmage.Tests
 				var affiliation = founding.GetChildByCustomTag<TMPro.TMP_Dropdown>("Affiliation Dropdown");
 				affiliation.value = affiliation.options.Count - 1;
 				founding.GetChildByCustomTag<UnityEngine.UI.Button>("Submit Button").onClick.Invoke();
-				return (searched, shown, opened, GameHarness.Get<string>(ruins, "newTownName"), ruins.CanBuild(), affiliation.options.Count,
-					chosen: GameHarness.Get<string>(ruins, "newTownAffiliation") == affiliation.options[^1].text);
-			});
+				bool canBuild = ruins.CanBuild(), chosen = GameHarness.Get<string>(ruins, "newTownAffiliation") == affiliation.options[^1].text;
+				int options = affiliation.options.Count;
+
+				WindowSettings.Create().SaveWithoutQuitting();
+				TitleScreen title = await GameHarness.OpenTitleScreen();
+				GameHarness.Get<UnityEngine.UI.Button>(title, "buttonContinue").onClick.Invoke();
+				Game loaded = await GameHarness.InPlay(300);
+				TownRuins back = loaded.world.townRuinsDictionary[ruins.Position];
+				return (searched, shown, opened, GameHarness.Get<string>(ruins, "newTownName"), canBuild, options > 1 && chosen,
+					(ruins.name, ruins.GetLootOpportunities()), (back.name, back.GetLootOpportunities(), GameHarness.Get<string>(back, "newTownName")));
+			}, 400);
 			Assert.StartsWith("You searched the ruins for ", r.searched);
 			Assert.True(r.shown);
 			Assert.True(r.opened);
 			Assert.Equal("Newhold", r.Item4);
 			Assert.False(r.Item5);
-			Assert.True(r.Item6 > 1 && r.chosen);
+			Assert.True(r.Item6);
+			Assert.Equal((r.Item7.name, r.Item7.Item2, "Newhold"), r.Item8);
 		}
 
 		// The screens of the town that answer the game's broadcasts: entering the town, the HUD shows the town's stats
