@@ -181,7 +181,9 @@ namespace Archmage
 
 		public void UpdatePlayerOptions()
 		{
-			// Needs a focused character; called with none, it fails on null.
+			// With no focused character (the conversation left, as the trade window closes with it) there is nothing to offer.
+			if (focusedCharacter == null)
+				return;
 			var available = focusedCharacter.GetCharacterVerbs();
 			var attacks  =available.Where(x => x.Verb == Character.Verb.Attack).ToList();
 								   

@@ -82,7 +82,7 @@ namespace Archmage.Tests
 				GameHarness.Get<UnityEngine.UI.Button>(HUDController.Instance.GetWindowTrade(), "leaveButton").onClick.Invoke();
 				await GameHarness.Until(() => game.player.currentLocation == town && !game.traveling);
 				Assert.Null(WindowConversation.instance);
-				Assert.DoesNotContain(GameHarness.Errors, e => e.Contains("Couldn't find any relevant lines") || e.Contains("Error encounterd"));
+				Assert.Empty(GameHarness.Errors);
 				ApplicationMaster.Instance.Settings.rollRealDice = true;
 			});
 		}
