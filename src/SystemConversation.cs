@@ -391,20 +391,20 @@ namespace Archmage
 				return false;
 			}
 			extensionOption.text = GetPrompt(Character.Verb.QuestExtension);
-			// Handlers are added to a shared option each time this runs, so repeat visits can
-			// stack more than one handler on the same option.
-			extensionOption.OnCheckSuccess += delegate
-			{
-				HandleExtensionSuccess(quest);
-			};
-			extensionOption.OnCheckFail += delegate
-			{
-				HandleExtensionFail(quest);
-			};
 			string questIcon = quest.IsJobSkillQuest() ? Tag.IconJobQuest() : Tag.IconQuest();
 			WindowConversation.instance.AppendConversationButton(extensionOption.GetText(quest) + " " + questIcon, delegate
 			{
 				extensionPrompt.Select();
+				// The handlers go on the shared option when it is chosen, which is once: the prompt is
+				// not offered again, however often the prompts are rebuilt.
+				extensionOption.OnCheckSuccess += delegate
+				{
+					HandleExtensionSuccess(quest);
+				};
+				extensionOption.OnCheckFail += delegate
+				{
+					HandleExtensionFail(quest);
+				};
 				OnQuestFirstSelection(extensionOption, quest);
 			});
 			return true;

@@ -169,8 +169,8 @@ namespace Archmage.Tests
 			});
 		}
 
-		// A quest giver asked for more time (the extension prompt, its Persuasion check passed on the card) answers and
-		// moves the due date by the quest's extension; the abandon prompt beside it has its answers too.
+		// A quest giver asked for more time (the extension prompt, its Persuasion check passed on the card), after a chat verb,
+		// answers and moves the due date by the quest's extension, once; the abandon prompt beside it has its answers too.
 		[Fact]
 		public void AQuestGiverGrantsMoreTime()
 		{
@@ -184,6 +184,9 @@ namespace Archmage.Tests
 				await Click("I'll find it.");
 				Quest satchel = QuestSystem.Instance.activeQuests.Single(q => q.guid == "quest_lost_satchel");
 				ulong due = satchel.dueDate.pureMinutes;
+				// A chat verb first, after which the prompts are built again: the extension still counts once.
+				string[] chats = { "How are things?", "How has your day been?", "What brings you here?", "You have a good eye" };
+				await Click(Options().Select(Prompt).First(p => chats.Any(p.StartsWith)));
 				QuantumConsoleProcessor.InvokeCommand("Player.D20.ForceNext 20");
 				await Click("I need a little more time.");
 				// The check's card (after the skill's improvement card, if any) is clicked away.
