@@ -106,8 +106,19 @@ namespace Archmage.Tests
 				await Click("I'll find it.");
 				Quest satchel = QuestSystem.Instance.activeQuests.Single(q => q.guid == "quest_lost_satchel");
 				Assert.Equal("Search the field", satchel.CurrentPhase.name);
+				// Its completion is offered once the field is explored (the hex menu's Explore), and answered.
+				Assert.DoesNotContain(Options(), o => Prompt(o).StartsWith("I found your satchel."));
+				await Click("Leave");
+				await GameHarness.Until(() => game.player.currentLocation == town && !game.traveling);
+				await TravelTo(town.ParentLocation);
+				Location field = game.world.locations.Where(l => l.CanExplore && !l.IsSameHex(town)).OrderBy(l => l.DistanceTo(town)).First();
+				await WalkToAndOpenTheHexMenu(game, HUDController.Instance.encounterManagerUI, field);
+				await Choose("Explore");
+				await TravelTo(town.GetBuildingByType<Inn>());
+				await PersonSelect(town.Innkeeper);
 				int gold = game.player.inventory.Gold;
 				await Click("I found your satchel.");
+				Assert.Equal("My satchel! Thank you, here is something for your trouble.", Said());
 				Assert.True(QuestSystem.Instance.IsQuestComplete("quest_lost_satchel"));
 				Assert.Equal(gold + 10, game.player.inventory.Gold);
 				await Click("Leave");
@@ -355,12 +366,12 @@ namespace Archmage.Tests
 			await GameHarness.Until(() => !game.traveling && LoadingScreenManager.Instance.LoadingProgress >= 1);
 		}
 
-		// Chooses the (active) option of the side menu (or its sub-menu) and clicks away the event cards that follow.
+		// Chooses the (active) option of the side menu (or its sub-menu) as its click does and clicks away the event cards that follow.
 		private static async Task Choose(string title)
 		{
 			MenuOption option = Menu.menuItems.OfType<MenuOption>().FirstOrDefault(o => o.title == title);
 			Assert.True(option != null && option.active, $"No active '{title}' among: {string.Join(" | ", Menu.menuItems.OfType<MenuOption>().Select(o => o.title + (o.active ? "" : " (inactive)")))}");
-			option.method(option.payload);
+			Menu.OnClick(option.id);
 			for (int frame = 0; frame < 20; frame++)
 			{
 				await GameHarness.Frames(1);
@@ -482,7 +493,7 @@ namespace Archmage.Tests
 			WindowConversation.instance.gameObject.GetChildByCustomTag(panel).GetChildByCustomTag<TMPro.TMP_Text>(tag).text;
 
 		// Clicks the offered prompt that starts with the text, and lets the frame end (the old buttons go).
-		private static async Task Click(string text)
+		internal static async Task Click(string text)
 		{
 			PlayerConversationOptionUI option = Options().FirstOrDefault(o => Prompt(o).StartsWith(text));
 			Assert.True(option != null, $"No prompt '{text}' among: {string.Join(" | ", Options().Select(o => o.promptText))}");
@@ -491,7 +502,7 @@ namespace Archmage.Tests
 		}
 
 		// Travels as a click on the place does, and waits for the scene of the place.
-		private static async Task TravelTo(Location place)
+		internal static async Task TravelTo(Location place)
 		{
 			Game.Instance.TravelTo(place);
 			await GameHarness.Until(() => Game.Instance.player.currentLocation == place && !Game.Instance.traveling);
@@ -499,7 +510,7 @@ namespace Archmage.Tests
 		}
 
 		// The People menu's choice of a person (PeopleList.PersonSelect, the handler of its sub-menu item).
-		private static async Task PersonSelect(Character person)
+		internal static async Task PersonSelect(Character person)
 		{
 			typeof(PeopleList).GetMethod("PersonSelect", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { person });
 			await GameHarness.Frames(2);
