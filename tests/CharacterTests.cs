@@ -158,16 +158,37 @@ namespace Archmage.Tests
 			});
 		}
 
-		// A rival (one whose legacy the console asks for) and a month passed from the pass-time panel: the rivals' legacies
-		// update and the HUD's popup ranks the rival and the player; its button opens the legacy tab, whose rivals tab ranks them.
+		// A rival made in play: the tower quest, started as character creation ends, has the player take on the creation's
+		// rival (its prompt to the quest giver starts the rival's battle, run from with the dice forced from the console);
+		// then a month passed from the pass-time panel: the rivals' legacies update and the HUD's popup ranks the rival and the
+		// player; its button opens the legacy tab, whose rivals tab ranks them.
 		[Fact]
 		public void AMonthPassedShowsTheRivalsPopupAndItsLegacyTab()
 		{
 			Game game = GameHarness.StartNewGame();
-			GameHarness.Run(async () =>
+			OnTheQuickPath(async () =>
 			{
-				Character rival = game.player.Hometown.Innkeeper;
-				QuantumConsoleProcessor.InvokeCommand($"Legacy.GetCharacterLegacyScore \"{rival.FullName}\"");
+				await CreateCharacter("Girl!", "Wren", "Hollow", "Pilgrim");
+				GameHarness.Get<Button>(Object.FindObjectOfType<CharacterCreationSummaryWindow>(), "closeButton").onClick.Invoke();
+				Character rival = game.player.GetRival(), giver = QuestSystem.Instance.activeQuests.Single(q => q.guid == QuestSystem.MabrensTowerGuid).GetVariable<Character>("Quest Giver");
+				await PeopleTests.TravelTo(giver.Job.workplace);
+				await PeopleTests.PersonSelect(giver);
+				QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue 20");
+				await PeopleTests.Click("I am ready to take the tower from my rival.");
+				Assert.True(Legacy.RivalLegacyManager.IsCharacterRival(rival.characterId));
+				bool NoCard()
+				{
+					if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating")) EventCardManager.Instance.CardClicked();
+					return !EventCardManager.IsCardActive;
+				}
+				await GameHarness.Until(() => NoCard() && Combat.SceneCombat.battle?.Player?.ap >= 2);
+				Object.FindObjectOfType<UIButtonRun>().OnClickedLeft();
+				await GameHarness.Until(() => Object.FindObjectsOfType<EventCardButton>().Any() && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"));
+				Object.FindObjectsOfType<EventCardButton>().Single(b => b.GetComponentInChildren<TMP_Text>().text == "Run").OnPointerClick(new PointerEventData(null));
+				await GameHarness.Until(() => NoCard() && Object.FindObjectOfType<CombatResultsUI>() != null);
+				GameHarness.Call(Object.FindObjectOfType<CombatResultsUI>(), "Close");
+				await GameHarness.Until(() => Combat.SceneCombat.instance == null && HUDController.Instance.currentScene != null);
+				QuantumConsoleProcessor.InvokeCommand("Game.DisableForcedDiceValue");
 				Object.FindObjectOfType<PassTimeHelper>(true).PassTime(744);
 				await GameHarness.Frames(2);
 				var popup = Object.FindObjectOfType<WindowLegacyNotificationPopup>();

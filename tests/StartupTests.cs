@@ -22,7 +22,7 @@ namespace Archmage.Tests
 				Assert.Equal("Field Hand", JobDataCache.GetData("Fieldworker").name);
 				Assert.Equal("Horse", Creatures.Creatures.GetCreatureTemplate("Horse").Name);
 				Assert.NotNull(Buffs.TryGetBuffTemplate("Stinky"));
-				Assert.Equal(new[] { "4d9decd9bb084d5291065f8ad80f0ba7", "quest_goblin_scouts", "quest_lost_satchel", "quest_tower_of_your_own" },
+				Assert.Equal(new[] { "0fd81f2b16f34b3caf38e828fe50864c", "4d9decd9bb084d5291065f8ad80f0ba7", "quest_goblin_scouts", "quest_lost_satchel" },
 					QuestSystem.GetQuestTemplatesFromJSON().Select(q => q.guid).OrderBy(g => g));
 			});
 		}
