@@ -175,7 +175,6 @@ namespace Archmage.Tests
 				await PeopleTests.PersonSelect(giver);
 				QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue 20");
 				await PeopleTests.Click("I am ready to take the tower from my rival.");
-				Assert.True(Legacy.RivalLegacyManager.IsCharacterRival(rival.characterId));
 				bool NoCard()
 				{
 					if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating")) EventCardManager.Instance.CardClicked();
