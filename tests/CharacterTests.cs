@@ -174,8 +174,7 @@ namespace Archmage.Tests
 		[Fact]
 		public void AMonthPassedShowsTheRivalsPopupAndItsLegacyTab()
 		{
-			Game game = GameHarness.StartNewGame();
-			OnTheQuickPath(async () =>
+			OnTheQuickPath(async game =>
 			{
 				await CreateCharacter("Girl!", "Wren", "Hollow", "Pilgrim");
 				GameHarness.Get<Button>(Object.FindObjectOfType<CharacterCreationSummaryWindow>(), "closeButton").onClick.Invoke();
