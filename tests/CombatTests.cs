@@ -16,20 +16,24 @@ namespace Archmage.Tests
 		// do closing the game and unloading scene Combat, which a battle left unfinished keeps loaded.
 		public void Dispose() => BattleAndBelowTests.EndBattleAndGame();
 
-		// The console's battle in a new game: the player's turn; the fists on an enemy, as the weapon's button and the
-		// enemy's cell are clicked, float the damage dealt over that enemy (the action's display, the weapon's
-		// DisplayPlayerAction, plays the damage on the enemy).
+		// The console's battle in a new game: the player's turn; a short sword (equipped from the console, a template other
+		// than the fists') on an enemy, as the weapon's button and the enemy's cell are clicked, deals its damage roll and
+		// floats the damage dealt over that enemy (the action's display, the weapon's DisplayPlayerAction, plays the damage
+		// on the enemy).
 		[Fact]
 		public void APlayersHitFloatsItsDamageOverTheEnemy()
 		{
 			GameHarness.StartNewGame();
 			var r = GameHarness.Run(async () =>
 			{
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Combat.EquipWeaponByGuid ShortSword_Common");
 				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Combat.SpawnBattle Wolf easy default");
 				await GameHarness.Until(() => SceneCombat.battle?.Player?.ap > 0 && SceneCombat.instance != null);
 				BattleObject wolf = SceneCombat.battle.Enemies[0];
 				int full = wolf.Get<HealthComponent>().hp;
-				UnityEngine.Object.FindObjectOfType<WeaponButton>().OnClickedLeft();
+				WeaponButton button = UnityEngine.Object.FindObjectOfType<WeaponButton>();
+				Assert.Equal("ShortSword_Common", GameHarness.Get<Weapon>(button, "weapon").weaponTemplate.Guid());
+				button.OnClickedLeft();
 				await GameHarness.Frames(2);
 				BattleAndBelowTests.ClickSpot(wolf.GetGridSpot());
 				await GameHarness.Until(() => wolf.Get<HealthComponent>().hp < full);
@@ -41,6 +45,7 @@ namespace Archmage.Tests
 			});
 			Assert.Empty(r.Item3);
 			Assert.Equal(new List<string> { r.dealt }, r.shown);
+			Assert.InRange(int.Parse(r.dealt), 2, 6);
 		}
 
 		// Focus (the battle's Wait button) ends the player's turn with its unused AP turned into Ara (two an AP): the enemies
