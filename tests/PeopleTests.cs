@@ -82,7 +82,8 @@ namespace Archmage.Tests
 				GameHarness.Get<UnityEngine.UI.Button>(HUDController.Instance.GetWindowTrade(), "leaveButton").onClick.Invoke();
 				await GameHarness.Until(() => game.player.currentLocation == town && !game.traveling);
 				Assert.Null(WindowConversation.instance);
-				Assert.Empty(GameHarness.Errors);
+				// No error but the game's own 902, which asking why someone at work is there (VerbAskWhyHere) logs.
+				Assert.Empty(GameHarness.Errors.Where(e => !e.StartsWith("No response is available for a location override.")));
 				ApplicationMaster.Instance.Settings.rollRealDice = true;
 			});
 		}
@@ -376,12 +377,14 @@ namespace Archmage.Tests
 		}
 
 		// Chooses the named option of each card (else the first one), and clicks each event card away, until the encounter
-		// closes.
+		// closes. A skill check's card with real dice is not clicked: it closes itself once the thrown die rests.
 		internal static async Task PlayToTheEnd(EncounterManagerUI ui, params string[] choices)
 		{
 			for (int card = 0; ui.CurrentEncounter != null; card++)
 			{
-				bool Ready() => EventCardManager.IsCardActive ? !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating") : ui.encounterMenu.selectionList.Any();
+				bool Ready() => EventCardManager.IsCardActive ? !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating")
+					&& GameHarness.Get<EventCardData>(EventCardManager.Instance, "currentEventCardData")?.eventCardAction != EventCardAction.RollDice
+					: ui.encounterMenu.selectionList.Any();
 				for (int frame = 0; frame < 300 && !Ready(); frame++) await GameHarness.Frames(1);
 				Assert.True(card < 10 && Ready(), $"{ui.CurrentEncounter} stuck at {GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "encounterDescription").text} ({string.Join(" | ", EncounterMenu.menuItems.Select(o => o.title))})");
 				if (EventCardManager.IsCardActive) EventCardManager.Instance.CardClicked();

@@ -104,16 +104,19 @@ namespace Archmage.Tests
 				{
 					HUDController.Instance.GetWindowTrade().gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Barter Soft Button", true).onClick.Invoke();
 					var card = EventCardManager.Instance;
-					await GameHarness.Until(() => EventCardManager.IsCardActive);
-					string check = card.title.text + " / " + card.description.text;
-					// The check's card closes once the die rests; the cards after it (a skill's rise) are clicked away until the result's.
+					// The cards shown, from the check's (up at once) on: it closes once the die rests; the cards after it (a
+					// skill's rise) are clicked away until the result's.
+					var shown = new List<string>();
+					void Seen() { if (EventCardManager.IsCardActive && !shown.Contains(card.title.text + " / " + card.description.text)) shown.Add(card.title.text + " / " + card.description.text); }
+					Seen();
 					string[] results = { "Success!", "Critical Success!", "Fail!", "Critical Fail!" };
 					await GameHarness.Until(() =>
 					{
+						Seen();
 						if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(card, "isCardAnimating") && !results.Contains(card.title.text)) card.CardClicked();
 						return EventCardManager.IsCardActive && results.Contains(card.title.text);
 					}, 20);
-					return (check, rolls.ToList(), card.resultRight.text, GameHarness.Errors.ToArray());
+					return (check: shown.First(), rolls.ToList(), card.resultRight.text, GameHarness.Errors.ToArray());
 				}
 				finally { Messenger<RealDie, int>.RemoveListener(Events.DieResult, onResult); }
 			});
