@@ -171,7 +171,10 @@ namespace Archmage.Tests
 				bool canBuild = ruins.CanBuild(), chosen = GameHarness.Get<string>(ruins, "newTownAffiliation") == affiliation.options[^1].text;
 				int options = affiliation.options.Count;
 
-				WindowSettings.Create().SaveWithoutQuitting();
+				HUDController.Instance.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonGameMenu").onClick.Invoke();
+				WindowSettings.instance.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonSave").onClick.Invoke();
+				await GameHarness.Until(() => !ApplicationMaster.isSaving);
+				WindowSettings.instance.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonCancel").onClick.Invoke();
 				TitleScreen title = await GameHarness.OpenTitleScreen();
 				GameHarness.Get<UnityEngine.UI.Button>(title, "buttonContinue").onClick.Invoke();
 				Game loaded = await GameHarness.InPlay(300);
