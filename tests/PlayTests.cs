@@ -18,7 +18,14 @@ namespace Archmage.Tests
 {
 	public class PlayTests : IDisposable
 	{
-		private readonly Dictionary<Events, Delegate> listeners = GameHarness.Do(() => new Dictionary<Events, Delegate>(MessengerInternal.eventTable));
+		private readonly Dictionary<Events, Delegate> listeners;
+
+		// A game that another test left in play goes first: its listeners (Game's own) are none of those put back.
+		public PlayTests()
+		{
+			GameHarness.EndGame();
+			listeners = GameHarness.Do(() => new Dictionary<Events, Delegate>(MessengerInternal.eventTable));
+		}
 
 		// The game in play is closed after each test. The game's own return to the title screen (save and quit, a failed
 		// load) clears every listener, also those of the scenes that stay loaded: they are put back as they were.
