@@ -75,6 +75,7 @@ namespace Archmage.Host
 				"Archmage.HUDController/DigitalRuby.RainMaker.RainScript2D$Rain Location", "Archmage.HUDController/DigitalRuby.RainMaker.RainScript2D$Rain Battle",
 				"Archmage.HUDController/UnityEngine.UI.Button$ButtonGameMenu>Archmage.HUDController.ToggleGameMenu",
 				"Archmage.HUDController/UnityEngine.UI.Button$ButtonCharacterSheet>Archmage.HUDController.ToggleCharacterSheet",
+				"Archmage.HUDController/UnityEngine.UI.Button$ButtonInventory>Archmage.HUDController.ToggleInventory",
 				"Archmage.HUDController/UnityEngine.UI.Button$ButtonQuit>Archmage.HUDController.QuitGameClicked",
 				"Archmage.PassTimeHelper/UnityEngine.UI.Button>Archmage.PassTimeHelper.WaitTillMorning",
 				"Archmage.StudyBox/UnityEngine.UI.Button$ButtonStudy>Archmage.StudyBox.OnClickedStudy", "Archmage.StudyBox/UnityEngine.UI.Button$ButtonClose>Archmage.StudyBox.OnClickedCloseStudyBox",

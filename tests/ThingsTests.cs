@@ -43,7 +43,9 @@ namespace Archmage.Tests
 				player.inventory.Add(rations, 2);
 				player.inventory.Add(torch);
 				player.Hunger = 0;
-				InventorySystemWindow.ToggleInventory();
+				// The HUD's inventory button opens the inventory with the starting items and these, without an error.
+				var inventoryButton = HUDController.Instance.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonInventory");
+				inventoryButton.onClick.Invoke();
 				await GameHarness.Frames(2);
 				// The book comes into an empty slot while the inventory is open.
 				player.inventory.Add(book);
@@ -58,7 +60,7 @@ namespace Archmage.Tests
 				bool torchUsedUp = player.inventory.GetQuantity(typeof(Torch)) == torches - 1;
 				bool lit = player.IsBuffActive(BuffType.Light);
 				Click(ButtonOf(book));
-				InventorySystemWindow.ToggleInventory();
+				inventoryButton.onClick.Invoke();
 				// The torch's light is a buff that runs out after its hours.
 				Game.Instance.PassHours(torch.durationOfEffect + 1);
 				return (rationsEaten, hunger, torchUsedUp, lit, kept: player.inventory.HasItemWithId(book.id), burntOut: !player.IsBuffActive(BuffType.Light));
