@@ -122,6 +122,7 @@ namespace Archmage
             }
 
             // When everything queued fits, no ranking is needed.
+            lock (queuedReports)
             if (queuedReports.Count <= toShow)
             {
                 queuedReports.ToList();
@@ -141,7 +142,7 @@ namespace Archmage
         /// </summary>
         public void Report(string message, ISimulatable entity, int priority = 1) 
         {
-            queuedReports.Add(new SimReport(message, entity, priority));
+            lock (queuedReports) queuedReports.Add(new SimReport(message, entity, priority));
 
             if (entityReportTallies.ContainsKey(entity)) 
             {

@@ -188,10 +188,15 @@ namespace Archmage
                 // queued.
                 if(timeSinceLastEvent >= 0.2f && Simulation.Instance.queuedReports.Count > 0)
                 {
-                    var report = Simulation.Instance.queuedReports.ChooseOne(random);
-                    // The report is removed before the null check, so a null entry is dropped
-                    // rather than retried every frame.
-                    Simulation.Instance.queuedReports.Remove(report);
+                    SimReport report;
+                    // The history thread adds reports while this takes one: the list is locked between.
+                    lock (Simulation.Instance.queuedReports)
+                    {
+                        report = Simulation.Instance.queuedReports.ChooseOne(random);
+                        // The report is removed before the null check, so a null entry is dropped
+                        // rather than retried every frame.
+                        Simulation.Instance.queuedReports.Remove(report);
+                    }
 
                     if (report == null) { DLogger.Error($"SimReport was null.", ProcessTag.level); return; }
 
