@@ -126,6 +126,9 @@ namespace Archmage.Tests
 			await GameHarness.Frames(2);
 		}
 
+		// The battle's results window closed with its Close button, as the player closes it.
+		private static void CloseResults() => UnityEngine.Object.FindObjectOfType<CombatResultsUI>().gameObject.GetChildByCustomTag<Button>("Close").onClick.Invoke();
+
 		// Leaving the battle has brought the player back to the map (FinishLeaveBattle) and its transition has ended.
 		private static async Task BackOnTheMap()
 		{
@@ -147,7 +150,8 @@ namespace Archmage.Tests
 
 		// The console's battle: scene Combat, the player's turn; the fists and a spell hit an enemy, a spell beyond the AP
 		// left is refused, the last AP spent ends the turn and the enemies act by their behaviour; every enemy slain is a
-		// victory whose loot (the goblins' purses) the player takes back to the map.
+		// victory whose loot (the goblins' purses) the player takes back to the map as the results window's Close button
+		// closes it, with no error logged.
 		[Fact]
 		public void ABattleFromTheConsoleIsFoughtAndWonWithLoot()
 		{
@@ -188,7 +192,7 @@ namespace Archmage.Tests
 				}
 				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<CombatResultsUI>() != null);
 				bool lootShown = battle.loot.GetAllItemReferences().OfType<Purse>().Any();
-				GameHarness.Call(UnityEngine.Object.FindObjectOfType<CombatResultsUI>(), "Close");
+				CloseResults();
 				await BackOnTheMap();
 				return (full, afterFists, afterRefused, afterSpark, hp, playerHpAfterEnemies, lootShown, battle.GetBattleOverRecord().battleResult,
 					game.player.inventory.Gold - gold, UnityEngine.SceneManagement.SceneManager.GetSceneByName("Combat").IsValid(), GameHarness.Errors.ToList());
@@ -605,7 +609,7 @@ namespace Archmage.Tests
 					await GameHarness.Frames(2);
 				}
 				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<CombatResultsUI>() != null);
-				GameHarness.Call(UnityEngine.Object.FindObjectOfType<CombatResultsUI>(), "Close");
+				CloseResults();
 				await BackOnTheMap();
 				await InTheDungeon();
 			}
