@@ -37,7 +37,7 @@ namespace Archmage
         private void Initialize(Buff buff)
         {
             this.buff = buff;
-            context = buff.GetOwnerContext();
+            Setup(null, buff.GetOwnerContext());
             evaluateValueTooltip = buff.template?.GetTooltip();
             htt = gameObject.GetComponent<HoverToolTip>();
             if (evaluateValueTooltip != null)

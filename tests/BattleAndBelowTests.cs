@@ -148,10 +148,10 @@ namespace Archmage.Tests
 			return game;
 		}
 
-		// The console's battle: scene Combat, the player's turn; the fists and a spell hit an enemy, a spell beyond the AP
-		// left is refused, the last AP spent ends the turn and the enemies act by their behaviour; every enemy slain is a
-		// victory whose loot (the goblins' purses) the player takes back to the map as the results window's Close button
-		// closes it, with no error logged.
+		// The console's battle, the player lit by a torch (its buff shown in the battle's sidebar): scene Combat, the player's
+		// turn; the fists and a spell hit an enemy, a spell beyond the AP left is refused, the last AP spent ends the turn and
+		// the enemies act by their behaviour; every enemy slain is a victory whose loot (the goblins' purses) the player takes
+		// back to the map as the results window's Close button closes it, with no error logged.
 		[Fact]
 		public void ABattleFromTheConsoleIsFoughtAndWonWithLoot()
 		{
@@ -160,6 +160,9 @@ namespace Archmage.Tests
 			{
 				int gold = game.player.inventory.Gold;
 				float hp = game.player.HP;
+				var torch = new Torch();
+				game.player.inventory.Add(torch);
+				torch.Use();
 				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Combat.SpawnBattle Goblin easy terrain_dungeon1");
 				await GameHarness.Until(() => SceneCombat.battle?.terrain?.guid == "terrain_dungeon1");
 				await PlayersTurn();
