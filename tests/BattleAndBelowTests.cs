@@ -126,6 +126,9 @@ namespace Archmage.Tests
 			await GameHarness.Frames(2);
 		}
 
+		// The battle's results window closed with its Close button, as the player closes it.
+		private static void CloseResults() => UnityEngine.Object.FindObjectOfType<CombatResultsUI>().gameObject.GetChildByCustomTag<Button>("Close").onClick.Invoke();
+
 		// Leaving the battle has brought the player back to the map (FinishLeaveBattle) and its transition has ended.
 		private static async Task BackOnTheMap()
 		{
@@ -145,9 +148,10 @@ namespace Archmage.Tests
 			return game;
 		}
 
-		// The console's battle: scene Combat, the player's turn; the fists and a spell hit an enemy, a spell beyond the AP
-		// left is refused, the last AP spent ends the turn and the enemies act by their behaviour; every enemy slain is a
-		// victory whose loot (the goblins' purses) the player takes back to the map.
+		// The console's battle, the player lit by a torch (its buff shown in the battle's sidebar): scene Combat, the player's
+		// turn; the fists and a spell hit an enemy, a spell beyond the AP left is refused, the last AP spent ends the turn and
+		// the enemies act by their behaviour; every enemy slain is a victory whose loot (the goblins' purses) the player takes
+		// back to the map as the results window's Close button closes it, with no error logged.
 		[Fact]
 		public void ABattleFromTheConsoleIsFoughtAndWonWithLoot()
 		{
@@ -156,6 +160,9 @@ namespace Archmage.Tests
 			{
 				int gold = game.player.inventory.Gold;
 				float hp = game.player.HP;
+				var torch = new Torch();
+				game.player.inventory.Add(torch);
+				torch.Use();
 				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Combat.SpawnBattle Goblin easy terrain_dungeon1");
 				await GameHarness.Until(() => SceneCombat.battle?.terrain?.guid == "terrain_dungeon1");
 				await PlayersTurn();
@@ -188,7 +195,7 @@ namespace Archmage.Tests
 				}
 				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<CombatResultsUI>() != null);
 				bool lootShown = battle.loot.GetAllItemReferences().OfType<Purse>().Any();
-				GameHarness.Call(UnityEngine.Object.FindObjectOfType<CombatResultsUI>(), "Close");
+				CloseResults();
 				await BackOnTheMap();
 				return (full, afterFists, afterRefused, afterSpark, hp, playerHpAfterEnemies, lootShown, battle.GetBattleOverRecord().battleResult,
 					game.player.inventory.Gold - gold, UnityEngine.SceneManagement.SceneManager.GetSceneByName("Combat").IsValid(), GameHarness.Errors.ToList());
@@ -605,7 +612,7 @@ namespace Archmage.Tests
 					await GameHarness.Frames(2);
 				}
 				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<CombatResultsUI>() != null);
-				GameHarness.Call(UnityEngine.Object.FindObjectOfType<CombatResultsUI>(), "Close");
+				CloseResults();
 				await BackOnTheMap();
 				await InTheDungeon();
 			}
