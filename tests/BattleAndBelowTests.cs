@@ -601,7 +601,13 @@ namespace Archmage.Tests
 					await PlayersTurn();
 					if (battle.IsCombatFinished()) break;
 					if (battle.Player.ap >= 2) await Cast("spell_spark", battle.Enemies.First());
-					else UnityEngine.Object.FindObjectOfType<UIButtonPassTurn>().OnClickedLeft();
+					else
+					{
+						// The AP left stay through the enemies' turn: the next pass waits for the player's next turn.
+						int turn = battle.turnsTaken;
+						UnityEngine.Object.FindObjectOfType<UIButtonPassTurn>().OnClickedLeft();
+						await GameHarness.Until(() => battle.turnsTaken > turn || battle.IsCombatFinished(), 30);
+					}
 					await GameHarness.Frames(2);
 				}
 				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<CombatResultsUI>() != null);
