@@ -52,9 +52,8 @@ namespace Archmage
 
             patrol.traveler.AddTask(new TravelTo(loc));
             
-            // Picks a random town, then a random NPC there; an empty town list or a town with no
-            // NPCs gives no NPC.
-            var npc2 = Game.Instance.world.towns.ChooseOne().npcs.ChooseOne();
+            // Picks a random town with people in it, then a random NPC there.
+            var npc2 = Game.Instance.world.towns.Where(town => town.npcs.Any()).ChooseOne().npcs.ChooseOne();
 
             // The NPC is registered like a patrol so it moves on the map, then placed on the east
             // hex with Visit.

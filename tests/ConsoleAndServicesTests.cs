@@ -36,6 +36,11 @@ namespace Archmage.Tests
 				string quest = QuestSystem.GetQuestTemplatesFromJSON(false).First().title;
 				QuantumConsoleProcessor.InvokeCommand($"Quest.SpawnTestQuest \"{quest}\"");
 				QuantumConsoleProcessor.InvokeCommand("Dungeon.Leave");
+				// Each line sends someone from a town with people in it against a patrol.
+				int skirmishers = game.npcPatrols.Count;
+				for (int i = 0; i < 6; i++)
+					QuantumConsoleProcessor.InvokeCommand("TestSkirmishNPC");
+				skirmishers = game.npcPatrols.Count - skirmishers;
 				await Task.Delay(50);
 				string[] errors = GameHarness.Errors.ToArray();
 				int days = game.Now.PureDays - day;
@@ -43,7 +48,7 @@ namespace Archmage.Tests
 				GameHarness.Errors.Clear();
 				QuantumConsoleProcessor.InvokeCommand("WorldDate.SkipDays many");
 				QuantumConsoleProcessor.InvokeCommand("Map.NoSuchCommand");
-				return (errors, days, known: game.world.locations.All(l => l.visibleToPlayer), QuestSystem.Instance.hasTestQuest,
+				return (errors, days, skirmishers, known: game.world.locations.All(l => l.visibleToPlayer), QuestSystem.Instance.hasTestQuest,
 					refused: GameHarness.Errors.ToArray(), daysAfter: game.Now.PureDays - day);
 			});
 			// Registered with the others: the battle's commands (run in a battle).
@@ -51,6 +56,7 @@ namespace Archmage.Tests
 			// (What passing the days logs is the map's and the calendar's; the commands are judged by what they did.)
 			Assert.DoesNotContain(r.errors, e => e.Contains("command") || e.Contains("argument"));
 			Assert.Equal(2, r.days);
+			Assert.Equal(6, r.skirmishers);
 			Assert.True(r.known);
 			Assert.True(r.hasTestQuest);
 			Assert.Equal(2, r.daysAfter);
