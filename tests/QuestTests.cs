@@ -21,14 +21,27 @@ namespace Archmage.Tests
 		public void TriggerThatCompletesItsQuestRunsOnceWithoutBreakingTheLoop()
 		{
 			GameHarness.StartNewGame();
-			GameHarness.Do(() =>
+			GameHarness.Run(async () =>
 			{
 				var game = Game.Instance;
-				Quest quest = QuestSystem.GetCloneQuestByGUID("quest_lost_satchel");
-				new QuestEffectAcceptQuest().Execute(quest);
-				quest.MoveToPhase(quest.GetPhase(quest.startingPhase));
+				Town town = game.player.Hometown;
+				// Taken from the innkeeper and the satchel found (the phase's trigger on the menu's Explore), its return is
+				// offered to her alone: not to someone else.
+				await PeopleTests.TravelTo(town.GetBuildingByType<Inn>());
+				await PeopleTests.PersonSelect(town.Innkeeper);
+				await PeopleTests.Click("Is something wrong?");
+				await PeopleTests.Click("I'll find it.");
+				Quest quest = QuestSystem.Instance.activeQuests.Single(q => q.guid == "quest_lost_satchel");
+				Menu.lastMenuItemSelected = "Explore";
+				QuestSystem.Instance.ProcessTriggers(TriggerType.OnMenuItemSelected);
+				await PeopleTests.PersonSelect(town.AdultNPCs.First(n => n != town.Innkeeper));
+				Assert.DoesNotContain(WindowConversation.instance.playerOptionsList.GetComponentsInChildren<PlayerConversationOptionUI>(true),
+					o => o.promptText.Contains("I found your satchel."));
+
+				// (An id of its own: a spent trigger's id, the Explore trigger's 0, stays blocked.)
 				quest.CurrentPhase.triggers.Add(new QuestTrigger
 				{
+					bardID = 1,
 					types = { TriggerType.OnPassTime },
 					conditions = { new ConditionAlwaysTrue() },
 					effects = { new QuestEffectCompleteQuest() },
