@@ -437,19 +437,28 @@ namespace Archmage.Tests
 		}
 
 		// Visiting a lair from its hex's menu (Location.VisitLair) travels into it: scene Dungeon and its SceneDungeon, the
-		// lair's dungeon current and its first room entered; going up from the entrance takes the player out again, back to
-		// the lair's hex, the dungeon's scene closed.
+		// lair's dungeon current and its first room entered; a patrol in the room beyond the entrance (the first such lair)
+		// springs its ambush, fought and won with no error (the patrol killed once); going up from the entrance takes the
+		// player out again, back to the lair's hex, the dungeon's scene closed.
 		[Fact]
 		public void VisitingALairEntersItsDungeonAndLeavesIt()
 		{
-			Game game = GameHarness.StartNewGame();
+			Game game = NewGameKnowingSpells();
 			var r = GameHarness.Run(async () =>
 			{
-				Lair lair = game.world.lairs.First();
-				GameHarness.Call(lair.ParentLocation, "VisitLair", lair);
-				await InTheDungeon();
+				Lair lair = null;
+				foreach (Lair each in game.world.lairs)
+				{
+					if (lair != null) await LeaveByTheEntrance(lair.dungeon);
+					lair = each;
+					GameHarness.Call(lair.ParentLocation, "VisitLair", lair);
+					await InTheDungeon();
+					if (lair.dungeon.currentCard.connectedRooms.Values.Any(c => c?.patrol != null)) break;
+				}
 				var inside = (Dungeons.CurrentDungeon == lair.dungeon, lair.dungeon.currentCard != null, game.sceneSetup);
+				await Walk(lair.dungeon, new[] { lair.dungeon.currentCard.connectedRooms.First(w => w.Value?.patrol != null).Key });
 				await LeaveByTheEntrance(lair.dungeon);
+				Assert.Empty(Faults().Where(e => !DungeonFaults.Any(e.Contains)));
 				return (inside, Dungeons.CurrentDungeon, game.player.currentLocation == lair.GetTopLevelLocation(), game.sceneSetup,
 					UnityEngine.Object.FindObjectOfType<SceneDungeon>() == null);
 			});
