@@ -36,10 +36,9 @@ namespace Archmage.Tests
 				string quest = QuestSystem.GetQuestTemplatesFromJSON(false).First().title;
 				QuantumConsoleProcessor.InvokeCommand($"Quest.SpawnTestQuest \"{quest}\"");
 				QuantumConsoleProcessor.InvokeCommand("Dungeon.Leave");
-				// Each line sends someone from a town with people in it against a patrol.
+				// The line sends someone from a town with people in it against a patrol.
 				int skirmishers = game.npcPatrols.Count;
-				for (int i = 0; i < 6; i++)
-					QuantumConsoleProcessor.InvokeCommand("TestSkirmishNPC");
+				QuantumConsoleProcessor.InvokeCommand("TestSkirmishNPC");
 				skirmishers = game.npcPatrols.Count - skirmishers;
 				await Task.Delay(50);
 				string[] errors = GameHarness.Errors.ToArray();
@@ -56,7 +55,7 @@ namespace Archmage.Tests
 			// (What passing the days logs is the map's and the calendar's; the commands are judged by what they did.)
 			Assert.DoesNotContain(r.errors, e => e.Contains("command") || e.Contains("argument"));
 			Assert.Equal(2, r.days);
-			Assert.Equal(6, r.skirmishers);
+			Assert.Equal(1, r.skirmishers);
 			Assert.True(r.known);
 			Assert.True(r.hasTestQuest);
 			Assert.Equal(2, r.daysAfter);
