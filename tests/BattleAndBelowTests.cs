@@ -767,6 +767,27 @@ namespace Archmage.Tests
 			Assert.All(r.summaries.Take(2), s => Assert.True(s.Item3 > 0));
 		}
 
+		// The bigger battles the game asks for (a dungeon's ambush, at its exit most, a strong rival, the console's random
+		// difficulty): the console's hard and boss battles each start with a family's layout of enemies, with no error logged.
+		[Fact]
+		public void HardAndBossBattlesStartWithTheirEnemies()
+		{
+			foreach (string difficulty in new[] { "hard", "boss" })
+			{
+				GameHarness.StartNewGame();
+				var r = GameHarness.Run(async () =>
+				{
+					QFSW.QC.QuantumConsoleProcessor.InvokeCommand($"Combat.SpawnBattle Goblin {difficulty} terrain_dungeon1");
+					await GameHarness.Until(() => SceneCombat.battle?.terrain?.guid == "terrain_dungeon1" && SceneCombat.battle.Enemies.Count > 0);
+					await PlayersTurn();
+					return (SceneCombat.battle.Enemies.Count, Faults());
+				});
+				EndBattleAndGame();
+				Assert.Empty(r.Item2);
+				Assert.True(r.Count >= 2);
+			}
+		}
+
 		// A refusal in battle reaches the battle's own notice panel: the run button with less than 2 AP left.
 		[Fact]
 		public void RunningAwayWithoutTheAPShowsTheBattlesNotice()
