@@ -123,16 +123,18 @@ namespace Archmage
 
             // When everything queued fits, no ranking is needed.
             lock (queuedReports)
-            if (queuedReports.Count <= toShow)
             {
-                queuedReports.ToList();
-                return;
-            }
-            else 
-            {
-                // Otherwise the highest priority reports are picked; priority includes the
-                // favourite bonus, so reported-on entities rank higher.
-                queuedReports.OrderByDescending(x => x.GetPriority()).Take(toShow).ToList();
+                if (queuedReports.Count <= toShow)
+                {
+                    queuedReports.ToList();
+                    return;
+                }
+                else 
+                {
+                    // Otherwise the highest priority reports are picked; priority includes the
+                    // favourite bonus, so reported-on entities rank higher.
+                    queuedReports.OrderByDescending(x => x.GetPriority()).Take(toShow).ToList();
+                }
             }
         }
 
