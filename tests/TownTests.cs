@@ -84,7 +84,7 @@ namespace Archmage.Tests
 		}
 
 		// In a new game (the world's generation sets a game of its own before the one loaded), a lair whose dungeon the player
-		// has explored and cleared is destroyed as he leaves it (the console's Dungeon.Leave): its legacy activity counts once,
+		// has explored and cleared is destroyed as he leaves it (Shift+Up at its entrance): its legacy activity counts once,
 		// and no error comes from the tracks that led to it. A close friend writes as the hours pass, once in the three months
 		// that letters keep apart.
 		[Fact]
@@ -102,7 +102,7 @@ namespace Archmage.Tests
 					card.patrol = null;
 				}
 				int before = LegacyManager.GetPlayerLegacyPayload().baseLegacyScore;
-				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.Leave");
+				await GameHarness.Until(() => { ((SceneDungeon)HUDController.Instance.currentScene).GoUpADungeonLevel(); return Dungeons.CurrentDungeon == null; }, 10);
 				await GameHarness.Until(() => !UnityEngine.SceneManagement.SceneManager.GetSceneByName("Dungeon").isLoaded && HUDController.Instance.currentScene != null && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
 				await GameHarness.Frames(2);
 				int gained = LegacyManager.GetPlayerLegacyPayload().baseLegacyScore - before;
