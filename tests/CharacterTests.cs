@@ -193,7 +193,7 @@ namespace Archmage.Tests
 				await GameHarness.Until(() => Object.FindObjectsOfType<EventCardButton>().Any() && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"));
 				Object.FindObjectsOfType<EventCardButton>().Single(b => b.GetComponentInChildren<TMP_Text>().text == "Run").OnPointerClick(new PointerEventData(null));
 				await GameHarness.Until(() => NoCard() && Object.FindObjectOfType<CombatResultsUI>() != null);
-				GameHarness.Call(Object.FindObjectOfType<CombatResultsUI>(), "Close");
+				Object.FindObjectOfType<CombatResultsUI>().gameObject.GetChildByCustomTag<Button>("Close").onClick.Invoke();
 				await GameHarness.Until(() => Combat.SceneCombat.instance == null && HUDController.Instance.currentScene != null);
 				QuantumConsoleProcessor.InvokeCommand("Game.DisableForcedDiceValue");
 				Object.FindObjectOfType<PassTimeHelper>(true).PassTime(744);
