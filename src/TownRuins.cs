@@ -288,6 +288,7 @@ namespace Archmage
             newTown.inventory.Add(keyItems, true);
 
             newTown.baseEnvironment = location.Environment.environment;
+            newTown.ParentLocation = location;
             Game.Instance.world.locations.Add(newTown);
             Game.Instance.world.towns.Add(newTown);
             Game.Instance.world.townDictionary.Add(new Vector2Int(newTown.x, newTown.y), newTown);

@@ -191,6 +191,37 @@ namespace Archmage.Tests
 			Assert.Equal((r.Item7.name, r.Item7.Item2, "Newhold"), r.Item8);
 		}
 
+		// A town founded anew on ruins (TownRuins.GenerateTown, the founding time passed from the console) stands on its hex as
+		// a founded town does: entered from the hex's menu and left, the player is back on the hex.
+		[Fact]
+		public void ATownFoundedAnewOnRuinsIsLeftOntoItsHex()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				QuantumConsoleProcessor.InvokeCommand("Town.Destroy");
+				await Settle(game);
+				Location hex = game.player.currentLocation;
+				game.player.inventory.AddGold(Constants.townRebuildCostGold);
+				game.player.inventory.Add(new Wood(), Constants.townRebuildCostWood, true);
+				game.player.inventory.Add(new Stone(), Constants.townRebuildCostStone, true);
+				HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration);
+				await Settle(game);
+				await Choose(game, "Build Town");
+				var founding = Object.FindObjectOfType<NewTownUI>().gameObject;
+				founding.GetChildByCustomTag<TMPro.TMP_InputField>("Name Input").text = "Newhold";
+				founding.GetChildByCustomTag<UnityEngine.UI.Button>("Submit Button").onClick.Invoke();
+				QuantumConsoleProcessor.InvokeCommand("Game.PassDays 29");
+				await Settle(game);
+				Town town = hex.GetTownAtLocation();
+				if (!game.Now.IsSunUp()) await Choose(game, "Wait Until Open");
+				await Choose(game, town.walled ? "Enter Town Gate" : "Enter Town");
+				Assert.Same(town, game.player.currentLocation);
+				await Choose(game, Tag.Highlight("Leave"));
+				Assert.Same(hex, game.player.currentLocation);
+			});
+		}
+
 		// The screens of the town that answer the game's broadcasts: entering the town, the HUD shows the town's stats
 		// (ShowTownStats) with the town's rows, the bird's-eye view draws the town (LoadBirdsEyeView from SceneSwitcher),
 		// rain on the town shows on the HUD (UpdateWeather), and a right-clicked hex's menu marks the hex on the map.
