@@ -1913,10 +1913,10 @@ namespace Archmage
         {
             DLogger.Log($"Destroying town: {this}", ProcessTag.town);
 
-            // Moves the player out first so they are not left inside a location that is about to
-            // be torn down.
-            if (Game.Instance.player.currentLocation == this)
-                Game.Instance.TravelToParentLocation();
+            // Moves the player out of the town or one of its buildings first so they are not left
+            // inside a location that is about to be torn down.
+            if (Game.Instance.player.currentLocation == this || Game.Instance.player.currentLocation.ParentLocation == this)
+                Game.Instance.TravelTo(ParentLocation);
 
             // Data is cleared while the town is still registered in the world, before it is
             // removed from the world's lists.

@@ -191,6 +191,30 @@ namespace Archmage.Tests
 			Assert.Equal((r.Item7.name, r.Item7.Item2, "Newhold"), r.Item8);
 		}
 
+		// The console's Town.Destroy with the player in one of the town's buildings moves the player out to the map first,
+		// as from the town itself, so the console's way out (Player.TravelToParentLocation) leaves no torn-down town to
+		// travel into: the player ends on the map with no error.
+		[Fact]
+		public void DestroyingATownMovesThePlayerOutOfItsBuildings()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				Town town = game.player.Hometown;
+				if (!game.Now.IsSunUp()) await Choose(game, "Wait Until Open");
+				await Choose(game, town.walled ? "Enter Town Gate" : "Enter Town");
+				await Choose(game, Menu.menuItems.OfType<MenuOption>().First(o => o.payload is Building && o.active).title);
+				QuantumConsoleProcessor.InvokeCommand("Town.Destroy");
+				await Settle(game);
+				QuantumConsoleProcessor.InvokeCommand("Player.TravelToParentLocation");
+				await Settle(game);
+				return (game.player.currentLocation, game.sceneSetup, GameHarness.Errors.ToList());
+			});
+			Assert.Same(r.currentLocation.GetTopLevelLocation(), r.currentLocation);
+			Assert.Equal(SceneSetup.HexMap, r.sceneSetup);
+			Assert.Empty(r.Item3);
+		}
+
 		// The screens of the town that answer the game's broadcasts: entering the town, the HUD shows the town's stats
 		// (ShowTownStats) with the town's rows, the bird's-eye view draws the town (LoadBirdsEyeView from SceneSwitcher),
 		// rain on the town shows on the HUD (UpdateWeather), and a right-clicked hex's menu marks the hex on the map.
