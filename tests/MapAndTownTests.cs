@@ -191,17 +191,28 @@ namespace Archmage.Tests
 			Assert.Equal((r.Item7.name, r.Item7.Item2, "Newhold"), r.Item8);
 		}
 
-		// A town founded anew on ruins (TownRuins.GenerateTown, the founding time passed from the console) stands on its hex as
-		// a founded town does: entered from the hex's menu and left, the player is back on the hex.
+		// The console's Town.Destroy with the player in one of the town's buildings moves the player out to the map first, as
+		// from the town itself: the console's way out (Player.TravelToParentLocation) leaves him on the map with no error.
+		// A town founded anew on the ruins (TownRuins.GenerateTown, the founding time passed from the console) stands on its
+		// hex as a founded town does: entered from the hex's menu and left, the player is back on the hex.
 		[Fact]
-		public void ATownFoundedAnewOnRuinsIsLeftOntoItsHex()
+		public void ADestroyedTownMovesThePlayerOutAndOneFoundedAnewIsLeftOntoItsHex()
 		{
 			Game game = GameHarness.StartNewGame();
 			GameHarness.Run(async () =>
 			{
+				Town home = game.player.Hometown;
+				if (!game.Now.IsSunUp()) await Choose(game, "Wait Until Open");
+				await Choose(game, home.walled ? "Enter Town Gate" : "Enter Town");
+				await Choose(game, Menu.menuItems.OfType<MenuOption>().First(o => o.payload is Building && o.active).title);
 				QuantumConsoleProcessor.InvokeCommand("Town.Destroy");
 				await Settle(game);
+				QuantumConsoleProcessor.InvokeCommand("Player.TravelToParentLocation");
+				await Settle(game);
 				Location hex = game.player.currentLocation;
+				Assert.Same(hex.GetTopLevelLocation(), hex);
+				Assert.Equal(SceneSetup.HexMap, game.sceneSetup);
+				Assert.Empty(GameHarness.Errors);
 				game.player.inventory.AddGold(Constants.townRebuildCostGold);
 				game.player.inventory.Add(new Wood(), Constants.townRebuildCostWood, true);
 				game.player.inventory.Add(new Stone(), Constants.townRebuildCostStone, true);
