@@ -112,9 +112,16 @@ namespace Archmage.Tests
 				typeof(Combat.UI.UIBattleSpot).GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(cell, null);
 		}
 
-		// The player's turn is waiting: the battle is up, not over, the player holds AP and no action is running.
+		// The player's turn is waiting: the battle is up, not over, the turn order stands at the player's turn (the AP left after a
+		// pass stay through the enemies' turn, whose chain a click then would run beside another), the player holds AP and no
+		// action is running.
 		private static Task PlayersTurn() => GameHarness.Until(() => SceneCombat.battle?.Player != null && SceneCombat.instance != null
-			&& (SceneCombat.battle.IsCombatFinished() || SceneCombat.battle.Player.ap > 0 && !GameHarness.Get<bool>(SceneCombat.instance, "isRunningPlayerActions")), 60);
+			&& (SceneCombat.battle.IsCombatFinished() || SceneCombat.battle.Player.ap > 0 && AtPlayersTurn(SceneCombat.battle) && !GameHarness.Get<bool>(SceneCombat.instance, "isRunningPlayerActions")), 60);
+
+		// The turn order (made as the battle's setup ends) has the player's turn's end next: it stopped at the player's turn,
+		// which waits for the player.
+		private static bool AtPlayersTurn(Battle battle) => battle.turnOrder != null && GameHarness.Get<Queue<TurnEvent>>(battle.turnOrder, "entries").TryPeek(out TurnEvent next)
+			&& next is TurnEnded && GameHarness.Get<BattleObject>(next, "battleObject") == battle.Player;
 
 		// A cast as the player makes it: the spell's button in the sidebar opens its castbox, then the enemy's cell is clicked.
 		private static async Task Cast(string spellGuid, BattleObject target)
