@@ -848,26 +848,31 @@ namespace Archmage.Tests
 			Assert.NotEmpty(r.Item4);
 		}
 
-		// A rival attacked (Game.AttackRival, here with the goblins in the cave hall): the battle starts in scene Combat with
-		// the rival in its context, and the player's turn waits.
+		// A rival attacked (Game.AttackRival, with the rivals' family in town as Game.AttackCharacter does): the battle starts in
+		// scene Combat with the rival in its context, and the player's turn waits; a second rival's battle after it takes the
+		// family's other layout, with no error.
 		[Fact]
 		public void AttackingARivalStartsItsBattle()
 		{
-			Game game = GameHarness.StartNewGame();
-			var r = GameHarness.Run(async () =>
+			for (int i = 0; i < 2; i++)
 			{
-				Character rival = game.world.towns.SelectMany(t => t.AdultNPCs).First();
-				_ = game.AttackRival("family_goblins", "easy", "terrain_dungeon1", rival);
-				await GameHarness.Until(() => SceneCombat.battle?.terrain?.guid == "terrain_dungeon1" && SceneCombat.battle.Enemies.Count > 0);
-				await PlayersTurn();
-				Battle battle = SceneCombat.battle;
-				return (await battle.context.Get<ValueFunctionTargetPrimaryRival, Character>() == rival, battle.Enemies.Select(e => e.template.GetGuid()).Distinct().ToList(),
-					battle.Player.ap, Faults());
-			});
-			Assert.Empty(r.Item4);
-			Assert.True(r.Item1);
-			Assert.Equal(new List<string> { "unit_goblin_scout" }, r.Item2);
-			Assert.Equal(3, r.Item3);
+				Game game = GameHarness.StartNewGame();
+				var r = GameHarness.Run(async () =>
+				{
+					Character rival = game.world.towns.SelectMany(t => t.AdultNPCs).First();
+					_ = game.AttackRival("family_Rivals_Fire", "easy", "terrain_town", rival);
+					await GameHarness.Until(() => SceneCombat.battle?.terrain?.guid == "terrain_town" && SceneCombat.battle.Enemies.Count > 0);
+					await PlayersTurn();
+					Battle battle = SceneCombat.battle;
+					return (await battle.context.Get<ValueFunctionTargetPrimaryRival, Character>() == rival, battle.Enemies.Select(e => e.template.GetGuid()).Distinct().ToList(),
+						battle.Player.ap, Faults());
+				});
+				EndBattleAndGame();
+				Assert.Empty(r.Item4);
+				Assert.True(r.Item1);
+				Assert.Equal(new List<string> { "unit_rival_mage" }, r.Item2);
+				Assert.Equal(3, r.Item3);
+			}
 		}
 	}
 }
