@@ -112,9 +112,16 @@ namespace Archmage.Tests
 				typeof(Combat.UI.UIBattleSpot).GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(cell, null);
 		}
 
-		// The player's turn is waiting: the battle is up, not over, the player holds AP and no action is running.
+		// The player's turn is waiting: the battle is up, not over, the turn order stands at the player's turn (the AP left after a
+		// pass stay through the enemies' turn, whose chain a click then would run beside another), the player holds AP and no
+		// action is running.
 		private static Task PlayersTurn() => GameHarness.Until(() => SceneCombat.battle?.Player != null && SceneCombat.instance != null
-			&& (SceneCombat.battle.IsCombatFinished() || SceneCombat.battle.Player.ap > 0 && !GameHarness.Get<bool>(SceneCombat.instance, "isRunningPlayerActions")), 60);
+			&& (SceneCombat.battle.IsCombatFinished() || SceneCombat.battle.Player.ap > 0 && AtPlayersTurn(SceneCombat.battle) && !GameHarness.Get<bool>(SceneCombat.instance, "isRunningPlayerActions")), 60);
+
+		// The turn order (made as the battle's setup ends) has the player's turn's end next: it stopped at the player's turn,
+		// which waits for the player.
+		private static bool AtPlayersTurn(Battle battle) => battle.turnOrder != null && GameHarness.Get<Queue<TurnEvent>>(battle.turnOrder, "entries").TryPeek(out TurnEvent next)
+			&& next is TurnEnded && GameHarness.Get<BattleObject>(next, "battleObject") == battle.Player;
 
 		// A cast as the player makes it: the spell's button in the sidebar opens its castbox, then the enemy's cell is clicked.
 		private static async Task Cast(string spellGuid, BattleObject target)
@@ -841,26 +848,31 @@ namespace Archmage.Tests
 			Assert.NotEmpty(r.Item4);
 		}
 
-		// A rival attacked (Game.AttackRival, here with the goblins in the cave hall): the battle starts in scene Combat with
-		// the rival in its context, and the player's turn waits.
+		// A rival attacked (Game.AttackRival, with the rivals' family in town as Game.AttackCharacter does): the battle starts in
+		// scene Combat with the rival in its context, and the player's turn waits; a second rival's battle after it takes the
+		// family's other layout, with no error.
 		[Fact]
 		public void AttackingARivalStartsItsBattle()
 		{
-			Game game = GameHarness.StartNewGame();
-			var r = GameHarness.Run(async () =>
+			for (int i = 0; i < 2; i++)
 			{
-				Character rival = game.world.towns.SelectMany(t => t.AdultNPCs).First();
-				_ = game.AttackRival("family_goblins", "easy", "terrain_dungeon1", rival);
-				await GameHarness.Until(() => SceneCombat.battle?.terrain?.guid == "terrain_dungeon1" && SceneCombat.battle.Enemies.Count > 0);
-				await PlayersTurn();
-				Battle battle = SceneCombat.battle;
-				return (await battle.context.Get<ValueFunctionTargetPrimaryRival, Character>() == rival, battle.Enemies.Select(e => e.template.GetGuid()).Distinct().ToList(),
-					battle.Player.ap, Faults());
-			});
-			Assert.Empty(r.Item4);
-			Assert.True(r.Item1);
-			Assert.Equal(new List<string> { "unit_goblin_scout" }, r.Item2);
-			Assert.Equal(3, r.Item3);
+				Game game = GameHarness.StartNewGame();
+				var r = GameHarness.Run(async () =>
+				{
+					Character rival = game.world.towns.SelectMany(t => t.AdultNPCs).First();
+					_ = game.AttackRival("family_Rivals_Fire", "easy", "terrain_town", rival);
+					await GameHarness.Until(() => SceneCombat.battle?.terrain?.guid == "terrain_town" && SceneCombat.battle.Enemies.Count > 0);
+					await PlayersTurn();
+					Battle battle = SceneCombat.battle;
+					return (await battle.context.Get<ValueFunctionTargetPrimaryRival, Character>() == rival, battle.Enemies.Select(e => e.template.GetGuid()).Distinct().ToList(),
+						battle.Player.ap, Faults());
+				});
+				EndBattleAndGame();
+				Assert.Empty(r.Item4);
+				Assert.True(r.Item1);
+				Assert.Equal(new List<string> { "unit_rival_mage" }, r.Item2);
+				Assert.Equal(3, r.Item3);
+			}
 		}
 	}
 }
