@@ -114,12 +114,15 @@ namespace Archmage.Tests
 				else settings.hexMapGeneratorSettings.SetWidthHeightDirectly(new Range(20, 20), new Range(20, 20));
 				settings.hexMapGeneratorSettings.UpdateHexMapSettings();
 
-				// The world-generation screen plays out (skipping is a developer-mode setting); its summary waits for Continue.
+				// The world-generation screen plays out (skipping is a developer-mode setting); its summary, a row for each of
+				// the generation's figures, waits for its Continue.
 				WorldGenScreen screen = ApplicationMaster.Instance.WorldGenScreen;
 				screen.isSkipping = false;
 				Get<Button>(generation, "buttonGenerateWorld").onClick.Invoke();
 				await Until(() => Get<List<GameSaveHeader>>(chooseWorld, "headers").Any(h => h.name == name), 300);
-				screen.OnDetailsContinue();
+				GameObject summary = screen.GetChildByCustomTag("DetailsPanel");
+				await Until(() => summary.activeSelf && summary.GetChildByCustomTag("Content").transform.childCount == screen.data.details.Count);
+				summary.GetChildByCustomTag<Button>("ContinueButton").onClick.Invoke();
 
 				Get<Button>(chooseWorld, "buttonStartGame").onClick.Invoke();
 				return await InPlay();

@@ -91,6 +91,8 @@ namespace Archmage.Tests
 			// History runs the generations from the simulation's start (the world-generation screen's data).
 			WorldGenData history = ApplicationMaster.Instance.WorldGenScreen.data;
 			Assert.Equal(withHistory, history.CurrentDate.pureMinutes > history.SimulationStart.pureMinutes);
+			// The summary's Continue (GameHarness.StartNewGame) closed the world-generation screen.
+			Assert.False(GameHarness.Do(() => ApplicationMaster.Instance.WorldGenScreen.GetChildByCustomTag("Background").activeSelf));
 		}
 
 		// ApplicationMaster's start-up settings (ini.json): CompleteStartNewGame as NewGameSimple calls it (a 20x20 map without
