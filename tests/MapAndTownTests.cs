@@ -373,6 +373,11 @@ namespace Archmage.Tests
 				panel.GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
 				Assert.Equal(9f, game.Now.Hour);
 				Assert.True(game.Now > start);
+				// The wait hides the panel; the HUD's pass-time button shows it again for the second night.
+				var morning = new WorldDate(game.Now);
+				HUDController.Instance.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonPassTime").onClick.Invoke();
+				panel.GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
+				Assert.Equal(morning.pureMinutes + (ulong)WorldDate.minutesPerDay, game.Now.pureMinutes);
 
 				var before = new WorldDate(game.Now);
 				QuantumConsoleProcessor.InvokeCommand("Game.PassDays 3");
