@@ -136,7 +136,7 @@ namespace Archmage.Tests
 
 		// A destroyed town (the console's Town.Destroy) leaves ruins: explored, their menu's search shows its summary
 		// (ShowTownLootSummary from Location), and with the cost in hand "Build Town" opens the founding window
-		// (ShowNewTownWindow from TownRuins), whose Submit starts the building under the name given and the affiliation chosen
+		// (ShowNewTownWindow from TownRuins), both hidden until then, whose Submit starts the building under the name given and the affiliation chosen
 		// in its dropdown (the scene's options). Saved and continued from the title screen, the ruins come back in their place
 		// with their fields.
 		[Fact]
@@ -151,8 +151,10 @@ namespace Archmage.Tests
 				HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration);
 				await Settle(game);
 				TownRuins ruins = game.player.currentLocation.GetRuinsAtLocation();
-				await Choose(game, "Search Ruins");
 				var loot = Object.FindObjectOfType<TownLootSummaryUI>().gameObject;
+				var founding = Object.FindObjectOfType<NewTownUI>().gameObject;
+				bool hidden = !loot.GetChildByCustomTag("Town Loot Summary Panel").activeSelf && !founding.GetChildByCustomTag("New Town UI").activeSelf;
+				await Choose(game, "Search Ruins");
 				string searched = loot.GetChildByCustomTag<TMPro.TMP_Text>("Search Time Text").text;
 				bool shown = loot.GetChildByCustomTag("Town Loot Summary Panel").activeSelf;
 
@@ -161,8 +163,8 @@ namespace Archmage.Tests
 				game.player.inventory.Add(new Stone(), Constants.townRebuildCostStone, true);
 				HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration);
 				await Settle(game);
+				hidden &= !founding.GetChildByCustomTag("New Town UI").activeSelf;
 				await Choose(game, "Build Town");
-				var founding = Object.FindObjectOfType<NewTownUI>().gameObject;
 				bool opened = founding.GetChildByCustomTag("New Town UI").activeSelf;
 				founding.GetChildByCustomTag<TMPro.TMP_InputField>("Name Input").text = "Newhold";
 				var affiliation = founding.GetChildByCustomTag<TMPro.TMP_Dropdown>("Affiliation Dropdown");
@@ -180,8 +182,9 @@ namespace Archmage.Tests
 				Game loaded = await GameHarness.InPlay(300);
 				TownRuins back = loaded.world.townRuinsDictionary[ruins.Position];
 				return (searched, shown, opened, GameHarness.Get<string>(ruins, "newTownName"), canBuild, options > 1 && chosen,
-					(ruins.name, ruins.GetLootOpportunities()), (back.name, back.GetLootOpportunities(), GameHarness.Get<string>(back, "newTownName")));
+					(ruins.name, ruins.GetLootOpportunities()), (back.name, back.GetLootOpportunities(), GameHarness.Get<string>(back, "newTownName")), hidden);
 			}, 400);
+			Assert.True(r.hidden);
 			Assert.StartsWith("You searched the ruins for ", r.searched);
 			Assert.True(r.shown);
 			Assert.True(r.opened);
