@@ -235,10 +235,10 @@ namespace Archmage
 					int totalDamage = Defiance.utility.RandomRange(2,4);
 					Game.Instance.player.TakeDamage(new Damage(totalDamage,new List<DamageType>() {DamageType.Physical}));
 
-                    // The pole is looked up by type, not by requiredItem, and pole.name is read
+                    // The pole is looked up by type, not by requiredItem, and its name is read
                     // without a null check, so a critical failure assumes a FishingPole is held.
                     Item pole = Game.Instance.player.inventory.GetItemOfType(typeof(FishingPole));
-					newtext+=$"\nAnd your {pole.name} broke!";
+					newtext+=$"\nAnd your {pole.DisplayName} broke!";
                     Game.Instance.player.inventory.Remove(pole);
 				}
 				else

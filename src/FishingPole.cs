@@ -43,6 +43,8 @@ namespace Archmage
 			// Only bonuses of 3 or more get a random prefix, such as "Glass Fishing Pole".
 			if (useEffect >= 3)
 				name = utility.ChooseOne(prefixes) + " Fishing Pole";
+			else
+				name = "Fishing Pole";
 
             // The id holds name and bonus, so poles with the same values share an id.
             id = string.Format("Fishing Pole {0}{1}", GetName(), useEffect);

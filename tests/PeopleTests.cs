@@ -291,9 +291,10 @@ namespace Archmage.Tests
 
 		// Fishing where the world has fish: walked over the hex map to the nearest bog (land whose base feature stocks
 		// fisheries when the hex, seen from the map, rolls its resources; any encounter on the way run from), its hex menu's
-		// Explore makes the fish known, and its Fish menu, with a fishing pole and a fisher's skills from the console's
+		// Explore makes the fish known, and its Fish menu, with two fishing poles and a fisher's skills from the console's
 		// inventory and stat lines (bog fish are beyond a beginner's Fishing, which offers them, and Survival, which lands
-		// them), casts for one of them: the catch is kept. The dice are forced from the console.
+		// them), casts for one of them: on a natural 1 the first pole (a plain one, as the console's seed rolls it) breaks and
+		// the text names it; with the other pole, the catch is kept. The dice are forced from the console.
 		[Fact]
 		public void FishingWhereTheWorldHasFish()
 		{
@@ -305,16 +306,24 @@ namespace Archmage.Tests
 				Location shore = game.world.locations.Where(l => l.ParentLocation == null && l.baseEnvironment == BaseEnvironments.Bog && !l.isTown && l.GetRuinsAtLocation() == null)
 					.OrderBy(l => l.DistanceTo(p.currentLocation)).First();
 				QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue 20");
-				QuantumConsoleProcessor.InvokeCommand("Player.Inventory.AddItemByTypeName FishingPole");
+				QuantumConsoleProcessor.InvokeCommand("System.SetRandomSeed plain");
+				QuantumConsoleProcessor.InvokeCommand("Player.Inventory.AddItemByTypeName FishingPole 2");
 				QuantumConsoleProcessor.InvokeCommand("Player.Stat.Set Fishing 100");
 				QuantumConsoleProcessor.InvokeCommand("Player.Stat.Set Survival 100");
 				try
 				{
 					await WalkToAndOpenTheHexMenu(game, ui, shore);
 					await Choose("Explore");
-					await Choose("Fish");
-					await Choose(shore.resources.OfType<Fishery>().First(f => f.creates.knownSkillRequired <= shore.ExploredAmount).creates.GetName());
-					await PlayToTheEnd(ui);
+					string fish = shore.resources.OfType<Fishery>().First(f => f.creates.knownSkillRequired <= shore.ExploredAmount).creates.GetName();
+					foreach (int die in new[] { 1, 20 })
+					{
+						QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue " + die);
+						await Choose("Fish");
+						await Choose(fish);
+						await PlayToTheEnd(ui);
+						if (die == 1)
+							Assert.Contains("\nAnd your Fishing Pole broke!\n", GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "encounterDescription").text);
+					}
 					Assert.Contains(p.inventory.GetAllItemsSelf(), i => i is Fish);
 				}
 				finally { QuantumConsoleProcessor.InvokeCommand("Game.DisableForcedDiceValue"); }
