@@ -117,11 +117,12 @@ namespace Archmage
         }
 
         /// <summary>
-        /// The log's OnEnable clears old rows when it is activated; this adds the current list
-        /// again.
+        /// The log's OnEnable clears old rows when it is activated, so an open log is closed
+        /// first; this adds the current list again.
         /// </summary>
         private void ShowLogs()
         {
+            errorLogObject.gameObject.SetActive(false);
             errorLogObject.gameObject.SetActive(true);
             
             foreach (ErrorData data in loggedErrors) {

@@ -258,7 +258,10 @@ namespace Archmage.Tests
 					GameObject badge = ui.gameObject.GetChildByCustomTag("Bad Notification");
 					string count = badge.GetChildByCustomTag<TMP_Text>("Count Text").text;
 
-					badge.GetChildByCustomTag<Button>("Notification Count Button").onClick.Invoke();
+					// The count clicked twice, the second time while the log is open: its rows are listed once.
+					for (int click = 0; click < 2; click++)
+						badge.GetChildByCustomTag<Button>("Notification Count Button").onClick.Invoke();
+					await Task.Delay(50);
 					var log = ui.gameObject.GetChildByCustomTag<ErrorNotificationLog>("Error Log");
 					ErrorNotificationLogItem[] items = log.GetComponentsInChildren<ErrorNotificationLogItem>().Where(i => i.gameObject != log.errorListItemPrefab.gameObject).ToArray();
 					items.Single().GetComponent<Button>().onClick.Invoke();
