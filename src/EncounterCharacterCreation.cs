@@ -349,8 +349,6 @@ namespace Archmage
 
                 if (upgradeBuffs.Any())
                 {
-                    var upgradeStatuses = MagicProgressionConfig.Config.schoolMinorUpgradesData.SelectMany(data => data.upgradeUnlockDataList);
-
                     int upgradeTotal = upgradeBuffs.Keys.Count;
                     int upgradeCounter = 0;
 
@@ -358,12 +356,9 @@ namespace Archmage
 
                     foreach (string guid in upgradeBuffs.Keys)
                     {
-                        // The school label comes from the upgrade data whose first-level buff id
-                        // equals the guid. If nothing matches, the label prints blank instead of
-                        // throwing.
-                        var status = upgradeStatuses.FirstOrDefault(upgradeStatus => upgradeStatus.upgrade.buffGuidsPerLevel?[0] == guid);
+                        // The buff's name already names its school, such as "Ice Resistance".
                         Buff upgradeBuff = Buff.CreateFromTemplateId(guid);
-                        sb.Append($"{status?.school} {upgradeBuff?.name} +{upgradeBuffs[guid]}");
+                        sb.Append($"{upgradeBuff?.name} +{upgradeBuffs[guid]}");
                         upgradeCounter++;
 
                         if (upgradeCounter == upgradeTotal)

@@ -21,14 +21,14 @@ namespace Archmage.Tests
 		// A new game as the shipped settings make it (not in developer mode): the world summary waits for its Continue, which
 		// runs character creation in the encounter window, here on the quick path (the choose-world window's Quick toggle):
 		// the baby's sex, its names (typed; left blank, the code refuses them for "Nameless Nobody"), and a starting bundle, whose
-		// tooltip (on hover) names its school upgrades with their schools. Its end shows the summary window with the bundle's
+		// tooltip (on hover) names its school upgrades, each school once. Its end shows the summary window with the bundle's
 		// rewards (its upgrades among them), the teacher and the three classmates, and starts the tower quest, which the
 		// character sheet's quest tab lists once the summary is closed.
 		[Theory]
 		[InlineData("Boy!", "Tobin", "Marsh", "Tobin Marsh", true, "Hermit", 240,
-			"Ice Ice Resistance +4, Storm Storm Resistance +8, Arcane Arcane Study +4, Ice Ice Study +4, Storm Storm Study +4")]
+			"Ice Resistance +4, Storm Resistance +8, Arcane Study +4, Ice Study +4, Storm Study +4")]
 		[InlineData("Girl!", "", "", "Nameless Nobody", false, "Arcanist", 200,
-			"Arcane Arcane Resistance +4, Fire Fire Resistance +8, Arcane Arcane Study +4, Fire Fire Study +4, Earth Earth Study +4")]
+			"Arcane Resistance +4, Fire Resistance +8, Arcane Study +4, Fire Study +4, Earth Study +4")]
 		public void CharacterCreationEndsInItsSummaryAndTheTowerQuest(string sex, string first, string last, string name, bool male, string bundle, int gold, string upgrades)
 		{
 			OnTheQuickPath(async game =>
@@ -56,7 +56,7 @@ namespace Archmage.Tests
 				Quest creation = game.characterCreationQuest;
 				var classmates = new[] { "student1", "student2", "student3" }.Select(s => creation.GetVariable<Character>(s)).ToList();
 				Assert.Contains($"{gold:N0} {Tag.IconGold()}", rewards);
-				Assert.All(upgrades.Split(", "), u => Assert.Contains(rewards, r => r.StartsWith(u[(u.IndexOf(' ') + 1)..u.IndexOf('+')])));
+				Assert.All(upgrades.Split(", "), u => Assert.Contains(rewards, r => r.StartsWith(u[..u.IndexOf('+')])));
 				Assert.All(classmates, c => Assert.Contains(rewards, r => r.StartsWith($"<b>{c.FullName}</b>: ")));
 				Assert.Equal(4, rewards.Count(r => r.StartsWith("<b>")));
 				Assert.Contains(player.brain.memories[MemoryType.CCRival].Single().whoBy, classmates);
