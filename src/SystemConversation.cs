@@ -181,8 +181,9 @@ namespace Archmage
 
 		public void UpdatePlayerOptions()
 		{
-			// With no focused character (the conversation left, as the trade window closes with it) there is nothing to offer.
-			if (focusedCharacter == null)
+			// With no focused character or no current NPC (the conversation or the building left, as the trade window closes
+			// with it) there is nothing to offer.
+			if (focusedCharacter == null || Game.Instance.CurrentNPC == null)
 				return;
 			var available = focusedCharacter.GetCharacterVerbs();
 			var attacks  =available.Where(x => x.Verb == Character.Verb.Attack).ToList();

@@ -272,6 +272,29 @@ namespace Archmage.Tests
 			Assert.Equal(((0, true, true, true, 1), true, true, 1), r);
 		}
 
+		// The Town Center's Tower Request, bought through its official's services, and its dialog's Yes: the player goes to the
+		// new tower, the trade window closing on the way without an error.
+		[Fact]
+		public void TheTownCentersTowerRequestTakesThePlayerToTheNewTower()
+		{
+			var game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				var center = game.player.Hometown.GetBuildingByType<TownCenter>();
+				await Enter(center);
+				await OpenServices(center);
+				game.player.inventory.AddGold(TownCenter.MageTowerLandCost * 2, false);
+				await Choose("Tower Request");
+				await GameHarness.Frames(2);
+				Object.FindObjectsOfType<WindowConfirmDialog>().First(d => d.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == "Go to your new Mage Tower now?"))
+					.gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonConfirm", true).onClick.Invoke();
+				await GameHarness.Until(() => HUDController.Instance.currentScene is SceneChunkyMageTower && LoadingScreenManager.Instance.LoadingProgress >= 1);
+				return ChunkyMageTower.MageTowers.GetMageTower(game.player.currentLocation) != null;
+			});
+			Assert.Empty(Errors());
+			Assert.True(r);
+		}
+
 		[Fact]
 		public void ACompanionSummonedFromTheConsoleJoinsArmed()
 		{
