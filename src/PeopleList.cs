@@ -59,6 +59,7 @@ namespace Archmage
         /// </summary>
         private static void PeopleMenu(object payload)
         {
+            Menu.SetSubMenu(PeopleMenu);
             // Prompt text is set only while a conversation with someone is already open.
             if (Game.Instance.CurrentNPC != null)
             {

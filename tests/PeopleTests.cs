@@ -362,12 +362,16 @@ namespace Archmage.Tests
 			await GameHarness.Until(() => !game.traveling && LoadingScreenManager.Instance.LoadingProgress >= 1);
 		}
 
-		// Chooses the (active) option of the side menu (or its sub-menu) as its click does and clicks away the event cards that follow.
+		// Clicks the (active) row of the side menu (or its sub-menu), through MenuManager's click as the player's does, and clicks
+		// away the event cards that follow.
 		private static async Task Choose(string title)
 		{
-			MenuOption option = Menu.menuItems.OfType<MenuOption>().FirstOrDefault(o => o.title == title);
-			Assert.True(option != null && option.active, $"No active '{title}' among: {string.Join(" | ", Menu.menuItems.OfType<MenuOption>().Select(o => o.title + (o.active ? "" : " (inactive)")))}");
-			Menu.OnClick(option.id);
+			MenuManager menu = HUDController.Instance.menuManager;
+			MenuSelection Row() => menu.selectionList.Concat(menu.subSelectionList).FirstOrDefault(r => r && (r.nameText.text == title || r.nameText.text.EndsWith(". " + title)));
+			MenuSelection row = null;
+			for (int frame = 0; frame < 60 && (row = Row()) == null; frame++) await GameHarness.Frames(1); // the rows are drawn with the HUD's next update
+			Assert.True(row != null && GameHarness.Get<bool>(row, "interactable"), $"No active '{title}' among: {string.Join(" | ", menu.selectionList.Concat(menu.subSelectionList).Where(r => r).Select(r => r.nameText.text))}");
+			row.Submit();
 			for (int frame = 0; frame < 20; frame++)
 			{
 				await GameHarness.Frames(1);
