@@ -307,8 +307,10 @@ namespace Archmage
             Game.Instance.world.locations.Remove(this);
             Game.Instance.world.townRuins.Remove(this);
             Game.Instance.world.townRuinsDictionary.Remove(Position);
-            this.Remove(Facts.simulatable);
-            this.Remove(Facts.locationInventory);
+            if (this.Has<SimulatableObject>(Facts.simulatable))
+                this.Remove(Facts.simulatable);
+            if (this.Has<Inventory>(Facts.locationInventory))
+                this.Remove(Facts.locationInventory);
         }
         
         public class TownRuinsDataRow : DataRow

@@ -230,6 +230,8 @@ namespace Archmage.Tests
 				Assert.Same(town, game.player.currentLocation);
 				await Choose(game, Tag.Highlight("Leave"));
 				Assert.Same(hex, game.player.currentLocation);
+				// No error in the founding; the new town's life up to now logs the trade and quest sources its world lacks (town life's part).
+				Assert.Empty(GameHarness.Errors.Where(e => !e.Contains("Unable to find a trade source") && !e.Contains("Unable to create a quest source")));
 			});
 		}
 
