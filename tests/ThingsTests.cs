@@ -185,8 +185,8 @@ namespace Archmage.Tests
 			Assert.Contains("You don't have enough gold.", r.said);
 		}
 
-		// The market's wares through its merchant's services: the first ware chosen (on the slider for more than three, at one)
-		// goes into the cart, which opens on it, and nothing fails.
+		// The market's wares through its merchant's services: the empty cart offers no Purchase; the first ware chosen (on the
+		// slider for more than three, at one) goes into the cart, which opens on it with its Purchase, and nothing fails.
 		[Fact]
 		public void AWareChosenAtTheMarketGoesIntoItsCart()
 		{
@@ -197,6 +197,9 @@ namespace Archmage.Tests
 				await Enter(market);
 				await OpenServices(market);
 				game.player.inventory.AddGold(1000, false);
+				var trade = HUDController.Instance.GetWindowTrade();
+				bool Offered() => trade.gameObject.GetChildByCustomTag("Purchase Button", true).activeInHierarchy;
+				bool emptyOffers = Offered();
 				var ware = market.inventory.GetAllItemTags(false).Where(t => t != ItemTag.Equipment).SelectMany(t => market.inventory.GetItemAggregatesWithTag(t, false)).First();
 				bool listed = await Choose(ware.item.GetName());
 				await GameHarness.Frames(1);
@@ -206,11 +209,11 @@ namespace Archmage.Tests
 					slider.confirmButton.onClick.Invoke();
 					await GameHarness.Frames(2);
 				}
-				var trade = HUDController.Instance.GetWindowTrade();
-				return (listed, cart: trade.gameObject.GetChildByCustomTag("Cart Panel", true).activeSelf, inCart: trade.deal?.itemAmountsInCart.GetValueOrDefault(ware.item.id));
+				return (listed, cart: trade.gameObject.GetChildByCustomTag("Cart Panel", true).activeSelf, inCart: trade.deal?.itemAmountsInCart.GetValueOrDefault(ware.item.id),
+					emptyOffers, offers: Offered());
 			});
 			Assert.Empty(Errors());
-			Assert.Equal((true, true, (int?)1), r);
+			Assert.Equal((true, true, (int?)1, false, true), r);
 		}
 
 		[Fact]
