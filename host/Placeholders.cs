@@ -116,8 +116,8 @@ namespace Archmage.Host
 			type = Concrete(type);
 			if (type == null || type.GetConstructor(Declared & ~BindingFlags.Static, Type.EmptyTypes) == null) return null;
 			// A child that the prefab names after the reference is the one it points to, a template row as much as a part (a
-			// template may sit in a hidden child, out of sight, as its copies are not).
-			if ((owner.transform.Find(name) ?? owner.transform.Cast<Transform>().Where(t => !t.gameObject.activeSelf).Select(t => t.Find(name)).FirstOrDefault(t => t != null)) is Transform named && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+			// template may sit in a hidden child, out of sight, as its copies are not; a control in a tab's panel, further down).
+			if ((owner.transform.Find(name) ?? owner.GetComponentsInChildren<Transform>(true).Skip(1).FirstOrDefault(t => t.name == name)) is Transform named && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
 				return type == typeof(GameObject) ? named.gameObject : Add(named.gameObject, type, depth, work);
 			// A reference that the code instantiates, or that is named as a prefab, is a template outside every scene, as a
 			// prefab asset is: it receives no messages.

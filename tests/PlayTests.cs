@@ -351,29 +351,34 @@ namespace Archmage.Tests
 			File.WriteAllText(folder + GameSaveSystem.MainFile, rows.ToString());
 		}
 
-		// The title screen's settings button opens WindowSettings; its sliders and toggle change the values and its Confirm
-		// button leaves them in Settings.json.
+		// The title screen's settings button opens WindowSettings; each tab shows its own controls (the volume on Audio, the
+		// toggles on Game), whose sliders and toggle change the values, and its Confirm button leaves them in Settings.json.
 		[Fact]
 		public void SettingsFromTheTitleScreenAreWrittenToTheSettingsFile()
 		{
 			string kept = File.ReadAllText(Files.Settings);
 			try
 			{
-				var (open, closed) = GameHarness.Run(async () =>
+				var (open, closed, tabs) = GameHarness.Run(async () =>
 				{
 					Click(await GameHarness.OpenTitleScreen(), "ButtonSettings");
 					WindowSettings window = WindowSettings.instance;
 					Slider Slider(string tag) => window.gameObject.GetChildByCustomTag(tag).GetComponentInChildren<Slider>();
+					Click(window, "ButtonAudio");
+					bool audioTab = !window.autosave.gameObject.activeInHierarchy;
 					Slider("SliderMasterVolume").value = 0.25f;
+					Click(window, "ButtonGame");
+					bool gameTab = window.autosave.gameObject.activeInHierarchy && Slider("SliderMasterVolume") == null;
 					Slider("SliderTextScaling").value = 120;
 					window.autosave.isOn = !ApplicationMaster.Instance.Settings.autosave;
 					Click(window, "ButtonConfirm");
 					await GameHarness.Frames(1);
-					return (window.autosave.isOn, WindowSettings.instance);
+					return (window.autosave.isOn, WindowSettings.instance, tabs: audioTab && gameTab);
 				});
 				SettingsFile written = JsonUtility.FromJson<SettingsFile>(File.ReadAllText(Files.Settings));
 				Assert.Equal((0.25f, 120, open), (written.masterVolume, written.textScalingPercentage, written.autosave));
 				Assert.Null(closed);
+				Assert.True(tabs);
 			}
 			finally
 			{
