@@ -321,8 +321,9 @@ namespace Archmage.Tests
 			});
 		}
 
-		// A trap where the world has them, in a lair's dungeon entered from its hex's menu (Location.VisitLair): the console's
-		// trap (Dungeon.SpringTrap) goes off, the player dodges it (the dice forced from the console) and leaves it behind.
+		// A trap where the world has them, in the nearest lair's dungeon, found by its hex's Explore with no error (the hex
+		// menu's row for the lair builds the dungeon) and entered from that row (Location.VisitLair): the console's trap
+		// (Dungeon.SpringTrap) goes off, the player dodges it (the dice forced from the console) and leaves it behind.
 		[Fact]
 		public void ATrapInALairsDungeonIsDodged()
 		{
@@ -330,12 +331,15 @@ namespace Archmage.Tests
 			GameHarness.Run(async () =>
 			{
 				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
-				Lair lair = game.world.lairs.First();
-				GameHarness.Call(lair.ParentLocation, "VisitLair", lair);
-				await GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
+				Lair lair = game.world.lairs.OrderBy(l => l.DistanceTo(game.player.currentLocation)).First();
 				QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue 20");
 				try
 				{
+					await WalkToAndOpenTheHexMenu(game, ui, lair.ParentLocation);
+					await Choose("Explore");
+					Assert.Empty(GameHarness.Errors);
+					await Choose(lair.dungeon.name);
+					await GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
 					QuantumConsoleProcessor.InvokeCommand("Dungeon.SpringTrap Undetected Mechanical DartTrap");
 					await GameHarness.Frames(2);
 					Assert.IsType<EncounterTrap>(ui.CurrentEncounter);

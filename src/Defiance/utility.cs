@@ -181,8 +181,10 @@ namespace Defiance
             return taken;
         }
 
+        /// <summary> Removes the element at the index and returns it; default when the list is empty. </summary>
         public static T TakeAt<T>(List<T> list, int index)
         {
+            if (list.Count == 0) return default;
             T item = list[index];
             list.RemoveAt(index);
             return item;

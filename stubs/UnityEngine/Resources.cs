@@ -2,7 +2,7 @@
 // Files are stored with their extension (Data/Foo.json, .txt, .xml, .bytes, .xlsx, ...); the path asked for has none,
 // and is matched without regard to case, as in the engine. A TextAsset gives the file's text and bytes; any other asset
 // type gives a blank placeholder of the type asked for, named after the file; null where no such file exists, save for
-// art (sprites, textures, animator controllers, audio and video clips): art is not shipped, so Load gives a blank one.
+// art (sprites, textures, materials, animator controllers, audio and video clips): art is not shipped, so Load gives a blank one.
 // LoadAll over a folder gives one asset per file, subfolders included. Assets are cached until UnloadAsset.
 //
 // Prefabs (Load<GameObject>, or a Component type, or Load(path) of a prefab) are read from "<path>.prefab.json",
@@ -101,7 +101,7 @@ namespace UnityEngine
 			}
 		}
 
-		private static bool IsArt(Type type) => typeof(Sprite) == type || typeof(Texture).IsAssignableFrom(type) || typeof(RuntimeAnimatorController).IsAssignableFrom(type)
+		private static bool IsArt(Type type) => typeof(Sprite) == type || typeof(Texture).IsAssignableFrom(type) || typeof(Material) == type || typeof(RuntimeAnimatorController).IsAssignableFrom(type)
 			|| typeof(AudioClip) == type || typeof(Video.VideoClip) == type;
 
 		private static bool IsPrefab(string file) => file.EndsWith(PrefabSuffix, StringComparison.OrdinalIgnoreCase);
