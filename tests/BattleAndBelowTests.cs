@@ -115,7 +115,7 @@ namespace Archmage.Tests
 		// The player's turn is waiting: the battle is up, not over, the turn order stands at the player's turn (the AP left after a
 		// pass stay through the enemies' turn, whose chain a click then would run beside another), the player holds AP and no
 		// action is running.
-		private static Task PlayersTurn() => GameHarness.Until(() => SceneCombat.battle?.Player != null && SceneCombat.instance != null
+		internal static Task PlayersTurn() => GameHarness.Until(() => SceneCombat.battle?.Player != null && SceneCombat.instance != null
 			&& (SceneCombat.battle.IsCombatFinished() || SceneCombat.battle.Player.ap > 0 && AtPlayersTurn(SceneCombat.battle) && !GameHarness.Get<bool>(SceneCombat.instance, "isRunningPlayerActions")), 60);
 
 		// The turn order (made as the battle's setup ends) has the player's turn's end next: it stopped at the player's turn,
@@ -134,10 +134,10 @@ namespace Archmage.Tests
 		}
 
 		// The battle's results window closed with its Close button, as the player closes it.
-		private static void CloseResults() => UnityEngine.Object.FindObjectOfType<CombatResultsUI>().gameObject.GetChildByCustomTag<Button>("Close").onClick.Invoke();
+		internal static void CloseResults() => UnityEngine.Object.FindObjectOfType<CombatResultsUI>().gameObject.GetChildByCustomTag<Button>("Close").onClick.Invoke();
 
 		// Leaving the battle has brought the player back to the map (FinishLeaveBattle) and its transition has ended.
-		private static async Task BackOnTheMap()
+		internal static async Task BackOnTheMap()
 		{
 			await GameHarness.Until(() => SceneCombat.instance == null && HUDController.Instance?.currentScene != null);
 			await GameHarness.Frames(30);

@@ -216,6 +216,47 @@ namespace Archmage.Tests
 			});
 		}
 
+		// The rival's battle, started by the tower quest's prompt, won with the player's weapon: the legacy records the rival's
+		// defeat, the quest giver's prompt completes the quest, and the tower it gives, on the giver's town's hex, is entered
+		// from the hex's menu.
+		[Fact]
+		public void TheRivalsBattleWonCompletesTheTowerQuestWhoseTowerIsEnteredFromItsHex()
+		{
+			OnTheQuickPath(async game =>
+			{
+				await CreateCharacter("Boy!", "Tobin", "Marsh", "Hermit");
+				GameHarness.Get<Button>(Object.FindObjectOfType<CharacterCreationSummaryWindow>(), "closeButton").onClick.Invoke();
+				Character rival = game.player.GetRival(), giver = QuestSystem.Instance.activeQuests.Single(q => q.guid == QuestSystem.MabrensTowerGuid).GetVariable<Character>("Quest Giver");
+				await PeopleTests.TravelTo(giver.Job.workplace);
+				await PeopleTests.PersonSelect(giver);
+				await PeopleTests.Click("I am ready to take the tower from my rival.");
+				await GameHarness.Until(() => Combat.SceneCombat.battle?.Enemies.Count > 0);
+				Combat.Battle battle = Combat.SceneCombat.battle;
+				while (!battle.IsCombatFinished())
+				{
+					await BattleAndBelowTests.PlayersTurn();
+					if (battle.IsCombatFinished()) break;
+					Object.FindObjectOfType<WeaponButton>().OnClickedLeft();
+					await GameHarness.Frames(2);
+					BattleAndBelowTests.ClickSpot(battle.Enemies.First().GetGridSpot());
+					await GameHarness.Frames(2);
+				}
+				await GameHarness.Until(() => Object.FindObjectOfType<CombatResultsUI>() != null);
+				BattleAndBelowTests.CloseResults();
+				await BattleAndBelowTests.BackOnTheMap();
+				await GameHarness.Until(() => !game.traveling);
+				Assert.Contains(Legacy.PlayerLegacyExtensions.GetLegacyActivities(Legacy.LegacyManager.GetPlayerLegacy()), a => a.legacyActivityTemplateId == "DefeatRivalInDuel" && a.values.Single() == rival.characterId);
+
+				await PeopleTests.PersonSelect(giver);
+				await PeopleTests.Click("My rival is beaten.");
+				Assert.True(QuestSystem.Instance.IsQuestComplete(QuestSystem.MabrensTowerGuid));
+				await PeopleTests.TravelTo(giver.Hometown.ParentLocation);
+				Object.FindObjectOfType<MenuManager>().OnClick(Menu.menuItems.OfType<MenuOption>().Single(o => o.title == "Tower").id);
+				await GameHarness.Until(() => HUDController.Instance.currentScene is SceneChunkyMageTower && LoadingScreenManager.Instance.LoadingProgress >= 1);
+				Assert.Equal((giver.Hometown.x, giver.Hometown.y), (SceneChunkyMageTower.MageTower.X, SceneChunkyMageTower.MageTower.Y));
+			});
+		}
+
 		// The character editor from the HUD, for the player and for an NPC: the names typed, the portrait picked in the file
 		// picker (its default: the generated portrait), and Save renames the character.
 		[Fact]

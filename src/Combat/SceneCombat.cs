@@ -398,6 +398,10 @@ namespace Archmage.Combat {
                     await ShowBanner("Victory", 2.25f);
                     DisplayLootScreen();
                     battle.KillPatrol();
+                    Character rival = await battle.context.Get<ValueFunctionTargetPrimaryRival, Character>();
+                    if (rival != null) {
+                        Messenger<Character>.Broadcast(Events.DefeatRivalInDuel, rival);
+                    }
 
                     MasterAudioObjectController.PlaySoundDirect("MX_Stinger_CombatVictory");
                     break;
