@@ -72,6 +72,8 @@ namespace Archmage.Host
 				"Archmage.LocationNotesWindowController/UnityEngine.UI.Button+UnityEngine.UI.Image$IconDisplayButton",
 				"Archmage.LocationNotesWindowController/UnityEngine.UI.ScrollRect$IconSelectionWindow", "UnityEngine.UI.ScrollRect/UnityEngine.UI.VerticalLayoutGroup$ButtonLayout",
 				"Archmage.EventLogBox", "Archmage.UI.DamageOverlay", "Archmage.EffectsManager", "Archmage.WeatherSystem",
+				"Archmage.EventCardManager.cardGameObject/UnityEngine.UI.Button>Archmage.EventCardManager.CardClicked",
+				"Archmage.TutorialManager.cardGameObject/UnityEngine.UI.Button>Archmage.TutorialManager.CardClicked",
 				"Archmage.HUDController/DigitalRuby.RainMaker.RainScript2D$Rain Location", "Archmage.HUDController/DigitalRuby.RainMaker.RainScript2D$Rain Battle",
 				"Archmage.HUDController/UnityEngine.UI.Button$ButtonGameMenu>Archmage.HUDController.ToggleGameMenu",
 				"Archmage.HUDController/UnityEngine.UI.Button$ButtonCharacterSheet>Archmage.HUDController.ToggleCharacterSheet",

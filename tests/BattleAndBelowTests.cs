@@ -547,7 +547,7 @@ namespace Archmage.Tests
 					await GameHarness.Until(() =>
 					{
 						if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"))
-							EventCardManager.Instance.CardClicked();
+							EventCardManager.Instance.cardGameObject.GetComponent<Button>().onClick.Invoke();
 						return Offers("Leave");
 					}, 20);
 				}
@@ -597,7 +597,7 @@ namespace Archmage.Tests
 			if (!EventCardManager.IsCardActive)
 				return false;
 			if (!GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"))
-				EventCardManager.Instance.CardClicked();
+				EventCardManager.Instance.cardGameObject.GetComponent<Button>().onClick.Invoke();
 			return true;
 		}
 

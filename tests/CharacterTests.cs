@@ -185,7 +185,7 @@ namespace Archmage.Tests
 				await PeopleTests.Click("I am ready to take the tower from my rival.");
 				bool NoCard()
 				{
-					if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating")) EventCardManager.Instance.CardClicked();
+					if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating")) EventCardManager.Instance.cardGameObject.GetComponent<Button>().onClick.Invoke();
 					return !EventCardManager.IsCardActive;
 				}
 				await GameHarness.Until(() => NoCard() && Combat.SceneCombat.battle?.Player?.ap >= 2);

@@ -201,7 +201,7 @@ namespace Archmage.Tests
 				await GameHarness.Until(() => EventCardManager.IsCardActive, 10);
 				while (EventCardManager.IsCardActive || Animating())
 				{
-					if (!Animating()) EventCardManager.Instance.CardClicked();
+					if (!Animating()) EventCardManager.Instance.cardGameObject.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 					await GameHarness.Frames(1);
 				}
 				Assert.Equal("All right, take a little longer. Just see it done.", Said());
@@ -372,7 +372,7 @@ namespace Archmage.Tests
 			{
 				await GameHarness.Frames(1);
 				if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"))
-					EventCardManager.Instance.CardClicked();
+					EventCardManager.Instance.cardGameObject.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 			}
 		}
 
@@ -387,7 +387,7 @@ namespace Archmage.Tests
 					: ui.encounterMenu.selectionList.Any();
 				for (int frame = 0; frame < 300 && !Ready(); frame++) await GameHarness.Frames(1);
 				Assert.True(card < 10 && Ready(), $"{ui.CurrentEncounter} stuck at {GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "encounterDescription").text} ({string.Join(" | ", EncounterMenu.menuItems.Select(o => o.title))})");
-				if (EventCardManager.IsCardActive) EventCardManager.Instance.CardClicked();
+				if (EventCardManager.IsCardActive) EventCardManager.Instance.cardGameObject.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 				else (ui.encounterMenu.selectionList.FirstOrDefault(o => choices.Any(c => o.nameText.text.EndsWith(". " + c))) ?? ui.encounterMenu.selectionList.First()).Submit();
 				await GameHarness.Frames(2);
 			}
@@ -439,6 +439,7 @@ namespace Archmage.Tests
 			{
 				Game game = Game.Instance;
 				TutorialManager tutorials = UnityEngine.Object.FindObjectOfType<TutorialManager>();
+				var card = tutorials.cardGameObject.GetComponent<UnityEngine.UI.Button>();
 				// Tutorials on, as the settings window's toggle leaves them by default; the autosave off, since no tutorial
 				// shows while a save is loading (Game.CheckTutorial).
 				SettingsFile settings = ApplicationMaster.Instance.Settings;
@@ -447,7 +448,7 @@ namespace Archmage.Tests
 				await TravelTo(game.player.Hometown);
 				Assert.Equal("1/3 Towns", tutorials.title.text);
 				Assert.True(tutorials.interactionBlockerImage.enabled);
-				tutorials.CardClicked();
+				card.onClick.Invoke();
 				await GameHarness.Frames(3);
 				Assert.Equal("2/3 Towns", tutorials.title.text);
 
@@ -457,10 +458,10 @@ namespace Archmage.Tests
 				Assert.Equal("2/3 Towns", tutorials.title.text);
 				while (tutorials.title.text != "Auto Eating")
 				{
-					tutorials.CardClicked();
+					card.onClick.Invoke();
 					await GameHarness.Frames(3);
 				}
-				tutorials.CardClicked();
+				card.onClick.Invoke();
 				await GameHarness.Frames(3);
 				Assert.False(tutorials.interactionBlockerImage.enabled);
 				QuantumConsoleProcessor.InvokeCommand("Tutorial.ResetAll");

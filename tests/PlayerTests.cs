@@ -113,7 +113,7 @@ namespace Archmage.Tests
 					await GameHarness.Until(() =>
 					{
 						Seen();
-						if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(card, "isCardAnimating") && !results.Contains(card.title.text)) card.CardClicked();
+						if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(card, "isCardAnimating") && !results.Contains(card.title.text)) card.cardGameObject.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 						return EventCardManager.IsCardActive && results.Contains(card.title.text);
 					}, 20);
 					return (check: shown.First(), rolls.ToList(), card.resultRight.text, GameHarness.Errors.ToArray());
