@@ -211,5 +211,27 @@ namespace Archmage.Tests
 			Assert.Contains(second, equipped);
 			Assert.DoesNotContain(first, equipped);
 		}
+
+		[Fact]
+		public void AHoveredItemsTooltipShowsItsDescription()
+		{
+			var player = GameHarness.StartNewGame().player;
+			var (shown, description, alpha) = GameHarness.Run(async () =>
+			{
+				var torch = new Torch();
+				player.inventory.Add(torch);
+				HUDController.Instance.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonInventory").onClick.Invoke();
+				await GameHarness.Frames(2);
+				// The pointer enters the torch's slot: the tooltip shows the torch's description.
+				UnityEngine.Object.FindObjectsOfType<ItemButton>().First(b => b.ReferenceItem?.id == torch.id).GetComponent<HoverToolTip>()
+					.OnPointerEnter(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+				await GameHarness.Frames(2);
+				var tip = UnityEngine.Object.FindObjectOfType<ToolTip>();
+				return (tip.gameObject.GetChildByCustomTag<TMPro.TMP_Text>("TextContent").text, torch.GetDescription(), tip.GetComponentInChildren<UnityEngine.CanvasGroup>().alpha);
+			});
+			Assert.Equal(description, shown);
+			Assert.Equal(1f, alpha);
+			Assert.Empty(GameHarness.Errors);
+		}
 }
 }
