@@ -99,6 +99,7 @@ namespace Archmage.Host
 				"Archmage.SceneChunkyMageTower.FloorInner=ChunkyTower/TowerBorder", "Archmage.SceneChunkyMageTower.FloorOuter=ChunkyTower/TowerBorder" },
 			["Combat"] = new[] { "Archmage.Combat.SceneCombat", "Archmage.Combat.UI.SpellSidebar", "Archmage.WeaponButton", "Archmage.UIButtonRun", "Archmage.UIButtonPassTurn",
 				"Archmage.UIButtonMeditation", "Archmage.UI.UIFloatingTextPool", "Archmage.UI.UIFloatingTextPool.templates=" + FloatingTextTemplates,
+				"Archmage.EventCardManager", "Archmage.EventCardManager.cardGameObject/UnityEngine.UI.Button>Archmage.EventCardManager.CardClicked",
 				"Archmage.UI.UIFloatingTextPool.pool.prefab=UI/FloatingText", "UnityEngine.Camera#MainCamera", "Archmage.WindowNotificationPanel", "Archmage.UI.DamageOverlay" },
 			["SceneGameOver"] = new[] { "Archmage.GameOverController", "Archmage.GameOverController/TMPro.TextMeshProUGUI$TextBlock",
 				"Archmage.GameOverController/TMPro.TextMeshProUGUI$TextBlock", "Archmage.GameOverController/TMPro.TextMeshProUGUI$TextBlock",
