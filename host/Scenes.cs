@@ -75,6 +75,7 @@ namespace Archmage.Host
 				"Archmage.EventCardManager.cardGameObject/UnityEngine.UI.Button>Archmage.EventCardManager.CardClicked",
 				"Archmage.TutorialManager.cardGameObject/UnityEngine.UI.Button>Archmage.TutorialManager.CardClicked",
 				"UnityEngine.UI.CanvasScaler", "UnityEngine.UI.CanvasScaler/Archmage.ToolTip+UnityEngine.RectTransform",
+				"Archmage.TradeManager", "~Archmage.TradeManager.tradeManagerTransform/Archmage.InventoryUIControler", "Archmage.InventoryUIControler/UnityEngine.UI.Button$ButtonSellAll>Archmage.TradeManager.SellAll",
 				"Archmage.HUDController/DigitalRuby.RainMaker.RainScript2D$Rain Location", "Archmage.HUDController/DigitalRuby.RainMaker.RainScript2D$Rain Battle",
 				"Archmage.HUDController/UnityEngine.UI.Button$ButtonGameMenu>Archmage.HUDController.ToggleGameMenu",
 				"Archmage.HUDController/UnityEngine.UI.Button$ButtonCharacterSheet>Archmage.HUDController.ToggleCharacterSheet",

@@ -93,6 +93,48 @@ namespace Archmage.Tests
 		}
 	}
 
+	// A gift through the conversation: Give Gift's Give Item opens the gift window (TradeManager), the item goes into it and
+	// its button gives it.
+	public class GiftTests
+	{
+		[Fact]
+		public void AnItemGivenAsAGiftGoesFromThePlayersInventoryToTheNPCs()
+		{
+			Game game = GameHarness.StartNewGame();
+			var (given, taken, open) = GameHarness.Run(async () =>
+			{
+				// A good friend (gifts are for friends), on the friend's birthday: any gift is taken (else the d20 that scales
+				// what the friend takes can refuse it).
+				Character friend = game.player.Hometown.Innkeeper;
+				friend.Meet(game.player);
+				friend.RelationshipWithPlayer().strength = Relationship.GoodFriend;
+				friend.Set(Facts.birth, new WorldDate(friend.Get<WorldDate>(Facts.birth).Year, game.Now.Month, game.Now.Day));
+				var torch = new Torch();
+				game.player.inventory.Add(torch);
+				await PeopleTests.TravelTo(game.player.Hometown.GetBuildingByType<Inn>());
+				// The prompts offered are three of the verbs at random: the friend is chosen again until the gift's is.
+				do await PeopleTests.PersonSelect(friend);
+				while (!WindowConversation.instance.playerOptionsList.GetComponentsInChildren<PlayerConversationOptionUI>(true).Any(o => o.promptText.Contains("I brought you something")));
+				await PeopleTests.Click("I brought you something");
+				await PeopleTests.Click("Give Item");
+				HUDController.Instance.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonInventory").onClick.Invoke();
+				await GameHarness.Frames(2);
+				// The torch dragged onto the gift window's first slot: headless no slot is under the pointer, so the drop's
+				// transfer is made as ItemButton.OnEndDrag makes it for the slot under the pointer.
+				TradeManager window = UnityEngine.Object.FindObjectOfType<TradeManager>();
+				ItemButton slot = window.InventoryUIControler.GetComponentsInChildren<ItemButton>().First();
+				new DragDropInventoryTransfer().DoTransfer(UnityEngine.Object.FindObjectsOfType<ItemButton>().First(b => b.ReferenceItem?.id == torch.id).PayloadInventorySlot, slot.PayloadInventorySlot);
+				window.InventoryUIControler.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonSellAll").onClick.Invoke();
+				await GameHarness.Frames(2);
+				return (!game.player.inventory.HasItemWithId(torch.id), friend.inventory.HasItemWithId(torch.id), window.tradeManagerTransform.activeSelf);
+			});
+			Assert.True(given);
+			Assert.True(taken);
+			Assert.False(open);
+			Assert.Empty(GameHarness.Errors);
+		}
+	}
+
 	// The player in battle: the battle unit built from the character (BattleObject.CreatePlayer) has the character's
 	// health, its maximum the character's too, so the console's refill gives no more than the world's maximum.
 	public class PlayerInBattleTests : System.IDisposable
