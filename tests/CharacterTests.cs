@@ -181,21 +181,31 @@ namespace Archmage.Tests
 				Character rival = game.player.GetRival(), giver = QuestSystem.Instance.activeQuests.Single(q => q.guid == QuestSystem.MabrensTowerGuid).GetVariable<Character>("Quest Giver");
 				await PeopleTests.TravelTo(giver.Job.workplace);
 				await PeopleTests.PersonSelect(giver);
-				QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue 20");
 				await PeopleTests.Click("I am ready to take the tower from my rival.");
 				bool NoCard()
 				{
 					if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating")) EventCardManager.Instance.CardClicked();
 					return !EventCardManager.IsCardActive;
 				}
-				await GameHarness.Until(() => NoCard() && Combat.SceneCombat.battle?.Player?.ap >= 2);
-				Object.FindObjectOfType<UIButtonRun>().OnClickedLeft();
-				await GameHarness.Until(() => Object.FindObjectsOfType<EventCardButton>().Any() && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"));
-				Object.FindObjectsOfType<EventCardButton>().Single(b => b.GetComponentInChildren<TMP_Text>().text == "Run").OnPointerClick(new PointerEventData(null));
+				// The Run check's die is thrown, at the shipped setting; a failed run spends its AP, and with the turn passed the
+				// player runs again.
+				for (string result = null; result != "Success!";)
+				{
+					await GameHarness.Until(() => NoCard() && Combat.SceneCombat.battle?.Player?.ap >= 2);
+					Object.FindObjectOfType<UIButtonRun>().OnClickedLeft();
+					await GameHarness.Until(() => Object.FindObjectsOfType<EventCardButton>().Any() && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"));
+					Object.FindObjectsOfType<EventCardButton>().Single(b => b.GetComponentInChildren<TMP_Text>().text == "Run").OnPointerClick(new PointerEventData(null));
+					await GameHarness.Until(() => (result = EventCardManager.IsCardActive ? EventCardManager.Instance.title.text : null) is "Success!" or "Fail", 20);
+					Assert.Matches("\\n([1-9]|1[0-9]|20)$", EventCardManager.Instance.resultRight.text);
+					if (result == "Fail")
+					{
+						await GameHarness.Until(() => NoCard() && Combat.SceneCombat.battle.Player.ap < 2);
+						Object.FindObjectOfType<UIButtonPassTurn>().OnClickedLeft();
+					}
+				}
 				await GameHarness.Until(() => NoCard() && Object.FindObjectOfType<CombatResultsUI>() != null);
 				Object.FindObjectOfType<CombatResultsUI>().gameObject.GetChildByCustomTag<Button>("Close").onClick.Invoke();
 				await GameHarness.Until(() => Combat.SceneCombat.instance == null && HUDController.Instance.currentScene != null);
-				QuantumConsoleProcessor.InvokeCommand("Game.DisableForcedDiceValue");
 				Object.FindObjectOfType<PassTimeHelper>(true).PassTime(744);
 				await GameHarness.Frames(2);
 				var popup = Object.FindObjectOfType<WindowLegacyNotificationPopup>();
