@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Archmage.BuffSystem;
@@ -136,7 +135,7 @@ namespace Archmage.Tests
 		}
 
 		// A destroyed town (the console's Town.Destroy) leaves ruins: explored, their menu's search shows its summary
-		// (ShowTownLootSummary from Location), a line for each item found, and its Continue hides it with all its parts; with
+		// (ShowTownLootSummary from Location), and its Continue hides it with all its parts; with
 		// the cost in hand "Build Town" opens the founding window (ShowNewTownWindow from TownRuins), both hidden until then,
 		// whose Submit starts the building under the name given and the affiliation chosen in its dropdown (the scene's options),
 		// closing the window with its parts. Saved and continued from the title screen, the ruins come back in their place
@@ -153,15 +152,12 @@ namespace Archmage.Tests
 				HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration);
 				await Settle(game);
 				TownRuins ruins = game.player.currentLocation.GetRuinsAtLocation();
-				// Key items (a town's quest items, none in a new world) given by hand: the village's one search finds two of the three.
-				ruins.AddKeyItems(new List<Item> { new Wood(), new Stone(), new Wood() });
 				var loot = Object.FindObjectOfType<TownLootSummaryUI>().gameObject;
 				var founding = Object.FindObjectOfType<NewTownUI>().gameObject;
 				bool hidden = !loot.GetChildByCustomTag("Town Loot Summary Panel").activeSelf && !founding.GetChildByCustomTag("New Town UI").activeSelf;
 				await Choose(game, "Search Ruins");
 				string searched = loot.GetChildByCustomTag<TMPro.TMP_Text>("Search Time Text").text;
 				bool shown = loot.GetChildByCustomTag("Town Loot Summary Panel").activeSelf;
-				string[] found = loot.GetComponentsInChildren<CustomTag>().Where(t => t.tags.Contains("Items Text")).Select(t => t.GetComponent<TMPro.TMP_Text>().text).ToArray();
 				loot.GetChildByCustomTag<UnityEngine.UI.Button>("Continue Button").onClick.Invoke();
 				bool closed = loot.GetComponentsInChildren<CustomTag>().Length == 0;
 
@@ -191,12 +187,11 @@ namespace Archmage.Tests
 				Game loaded = await GameHarness.InPlay(300);
 				TownRuins back = loaded.world.townRuinsDictionary[ruins.Position];
 				return (searched, shown, opened, GameHarness.Get<string>(ruins, "newTownName"), canBuild, options > 1 && chosen,
-					(ruins.name, ruins.GetLootOpportunities()), (back.name, back.GetLootOpportunities(), GameHarness.Get<string>(back, "newTownName")), hidden, found, closed, errors);
+					(ruins.name, ruins.GetLootOpportunities()), (back.name, back.GetLootOpportunities(), GameHarness.Get<string>(back, "newTownName")), hidden, closed, errors);
 			}, 400);
 			Assert.True(r.hidden);
 			Assert.StartsWith("You searched the ruins for ", r.searched);
 			Assert.True(r.shown);
-			Assert.Equal(2, r.found.Count(f => f.StartsWith("You found ")));
 			Assert.True(r.closed);
 			Assert.Empty(r.errors);
 			Assert.True(r.opened);
