@@ -709,12 +709,13 @@ namespace Archmage.Tests
 		}
 
 		// A goblin lair from the console, whose second level the console's Dungeon.GoDownALevel reaches (the first level's
-		// stairway lies behind a locked door): Shift+Up on the stairway up (its handler, GoUpADungeonLevel) climbs back to the
-		// entrance, and Shift+Up there leaves the dungeon, back to the map.
+		// stairway lies behind a locked door), after an ambush on the first level won (issue 38: the stairs then logged that
+		// the maps' and the room's objects were inactive): the stairway up's click (RoomFeatureDungeon.OnClick, on the scene
+		// the HUD holds) climbs back to the entrance, and Shift+Up there leaves the dungeon, back to the map, with no error.
 		[Fact]
 		public void ADungeonLevelIsClimbedAndTheDungeonLeftFromItsEntrance()
 		{
-			Game game = GameHarness.StartNewGame();
+			Game game = NewGameKnowingSpells();
 			var r = GameHarness.Run(async () =>
 			{
 				foreach (string seed in new[] { "a", "b", "d", "e" })
@@ -726,10 +727,15 @@ namespace Archmage.Tests
 				}
 				Dungeon dungeon = Dungeons.CurrentDungeon;
 				Card entrance = dungeon.currentCard;
-				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.GoDownALevel");
+				var torch = new Torch();
+				game.player.inventory.Add(torch);
+				torch.Use();
+				await Walk(dungeon, dungeon.dungeonLevels[0].cards.Where(c => c?.patrol != null).Select(c => WayBetween(entrance, c)).First(w => w != null));
+				await Walk(dungeon, WayBetween(dungeon.currentCard, entrance));
+				await GameHarness.Until(() => { QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.GoDownALevel"); return dungeon.currentLevelIndex == 1; }, 10);
 				CardType arrival = dungeon.currentCard.cardType;
-				var scene = (SceneDungeon)HUDController.Instance.currentScene;
-				await GameHarness.Until(() => { scene.GoUpADungeonLevel(); return dungeon.currentLevelIndex == 0; }, 10);
+				Stairway stairway = dungeon.currentCard.dungeonRoomModel.roomFeatures.OfType<Stairway>().Single();
+				await GameHarness.Until(() => { stairway.OnClick((SceneDungeon)HUDController.Instance.currentScene); return dungeon.currentLevelIndex == 0; }, 10);
 				bool atTheEntrance = dungeon.currentCard == entrance;
 				await LeaveByTheEntrance(dungeon);
 				return (arrival, atTheEntrance, game.player.currentLocation == dungeon.lair.GetTopLevelLocation(), Faults().Where(e => !DungeonFaults.Any(e.Contains)).ToList());
