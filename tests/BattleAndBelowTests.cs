@@ -838,7 +838,9 @@ namespace Archmage.Tests
 				UnityEngine.Object.FindObjectOfType<UIButtonPassTurn>().OnClickedLeft();
 				await GameHarness.Until(() => battle.IsCombatFinished());
 				BattleResult result = battle.GetBattleOverRecord().battleResult;
-				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<GameOverController>() != null, 60);
+				// The screen is clicked once the game over's loading screen has ended, as the player sees it: a return to the title
+				// started while that loading screen fades out is piled onto its finished queue and never runs.
+				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<GameOverController>() != null && !GameHarness.LoadingScreenOpen, 60);
 				GameObject screen = UnityEngine.Object.FindObjectOfType<GameOverController>().gameObject;
 				screen.GetChildByCustomTag<Button>("ContinueButtonDead").onClick.Invoke();
 				var funeral = screen.GetChildByCustomTag<Button>("ContinueButtonFuneral");
