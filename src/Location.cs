@@ -508,8 +508,6 @@ public class Location : ISimulatable, IFactable, ISaveable, ITextGenContext, Sch
             return;
         }
 
-        resources = new List<Resource>();
-
         // Water and bog features stock the hex's fisheries whenever its resources are rolled.
         foreach (var feature in features.Where(Environment.validTerrainFeatures.ContainsKey))
         {

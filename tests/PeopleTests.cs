@@ -150,6 +150,21 @@ namespace Archmage.Tests
 			});
 		}
 
+		// The metal vein a new game lays near the hometown (Game.EnsureResourcesAreAvailable, before any hex has rolled its
+		// resources) outlasts its hex's roll as the player comes near: walked to, the hex offers Explore, and the vein is there.
+		[Fact]
+		public void TheHometownsMetalVeinOutlastsItsHexsFirstRoll()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				Location hill = game.world.locations.Single(l => l.resources.Any(r => r is MetalVein));
+				await WalkToAndOpenTheHexMenu(game, HUDController.Instance.encounterManagerUI, hill);
+				await Choose("Explore");
+				Assert.Contains(hill.resources, r => r is MetalVein);
+			});
+		}
+
 		// The street's People menu lists the townsfolk who stand there by their timeline (townsfolk go out into the street
 		// by day), not the player; chosen, one of them talks.
 		[Fact]
