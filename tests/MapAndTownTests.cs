@@ -155,9 +155,12 @@ namespace Archmage.Tests
 				var loot = Object.FindObjectOfType<TownLootSummaryUI>().gameObject;
 				var founding = Object.FindObjectOfType<NewTownUI>().gameObject;
 				bool hidden = !loot.GetChildByCustomTag("Town Loot Summary Panel").activeSelf && !founding.GetChildByCustomTag("New Town UI").activeSelf;
+				// A seeded search: a critical failure's Continue would start the bandits' battle.
+				QuantumConsoleProcessor.InvokeCommand("System.SetRandomSeed ruins");
 				await Choose(game, "Search Ruins");
 				string searched = loot.GetChildByCustomTag<TMPro.TMP_Text>("Search Time Text").text;
 				bool shown = loot.GetChildByCustomTag("Town Loot Summary Panel").activeSelf;
+				bool bandits = loot.GetChildByCustomTag("Bandit Attack Panel").activeSelf;
 				loot.GetChildByCustomTag<UnityEngine.UI.Button>("Continue Button").onClick.Invoke();
 				bool closed = loot.GetComponentsInChildren<CustomTag>().Length == 0;
 
@@ -187,11 +190,12 @@ namespace Archmage.Tests
 				Game loaded = await GameHarness.InPlay(300);
 				TownRuins back = loaded.world.townRuinsDictionary[ruins.Position];
 				return (searched, shown, opened, GameHarness.Get<string>(ruins, "newTownName"), canBuild, options > 1 && chosen,
-					(ruins.name, ruins.GetLootOpportunities()), (back.name, back.GetLootOpportunities(), GameHarness.Get<string>(back, "newTownName")), hidden, closed, errors);
+					(ruins.name, ruins.GetLootOpportunities()), (back.name, back.GetLootOpportunities(), GameHarness.Get<string>(back, "newTownName")), hidden, closed, errors, bandits);
 			}, 400);
 			Assert.True(r.hidden);
 			Assert.StartsWith("You searched the ruins for ", r.searched);
 			Assert.True(r.shown);
+			Assert.False(r.bandits);
 			Assert.True(r.closed);
 			Assert.Empty(r.errors);
 			Assert.True(r.opened);
