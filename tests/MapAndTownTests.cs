@@ -421,8 +421,9 @@ namespace Archmage.Tests
 			Assert.Equal(events.Select(e => e.title).OrderBy(t => t), window.timeBarEvents.Where(e => e.iconName == "Event").Select(e => e.eventName).OrderBy(t => t));
 		}
 
-		// The HUD's calendar window over the weeks about now: the player's calendar with its events and the holidays that
-		// fall in them, then a town's calendar, which its archives broadcast (ShowCalendar).
+		// The HUD's calendar window, opened by the HUD's calendar button, over the weeks about now: the player's calendar with
+		// its events and the holidays that fall in them, then a town's calendar, which its archives broadcast (ShowCalendar);
+		// the window's close button closes it.
 		[Fact]
 		public void CalendarWindowShowsTheEventsAndHolidays()
 		{
@@ -432,7 +433,7 @@ namespace Archmage.Tests
 				GameObject window = HUDController.Instance.CalendarParentGo;
 				var calendar = window.GetComponent<CalendarUI>();
 				Assert.False(window.activeInHierarchy);
-				HUDController.Instance.ToggleCalendarWindow();
+				HUDController.Instance.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonCalendar").onClick.Invoke();
 				await Settle(game);
 				Assert.True(window.activeInHierarchy);
 				Assert.Same(game.player.playerCalendar, calendar.currentCalendar);
@@ -452,7 +453,7 @@ namespace Archmage.Tests
 				await Settle(game);
 				Assert.Same(game.player.Hometown.calendar, calendar.currentCalendar);
 				AssertShowsItsSpan(calendar);
-				HUDController.Instance.ToggleCalendarWindow();
+				calendar.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonClose").onClick.Invoke();
 				Assert.False(window.activeInHierarchy);
 			});
 		}
@@ -518,7 +519,7 @@ namespace Archmage.Tests
 				});
 
 				var calendar = HUDController.Instance.CalendarParentGo.GetComponent<CalendarUI>();
-				HUDController.Instance.ToggleCalendarWindow();
+				HUDController.Instance.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonCalendar").onClick.Invoke();
 				await Settle(game);
 				Assert.Contains(calendar.timeBarEvents, e => e.eventName == "Midsummer Hunt" && e.eventDate.Year == game.Now.Year); // 20 Apmer
 			});
