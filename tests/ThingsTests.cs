@@ -186,7 +186,8 @@ namespace Archmage.Tests
 		}
 
 		// The market's wares through its merchant's services: the empty cart offers no Purchase; the first ware chosen (on the
-		// slider for more than three, at one) goes into the cart, which opens on it with its Purchase, and nothing fails.
+		// slider for more than three, at one) goes into the cart, which opens on it with its Purchase, showing only copies of the
+		// row templates; the ware's row clicked takes it out again, and nothing fails.
 		[Fact]
 		public void AWareChosenAtTheMarketGoesIntoItsCart()
 		{
@@ -209,11 +210,15 @@ namespace Archmage.Tests
 					slider.confirmButton.onClick.Invoke();
 					await GameHarness.Frames(2);
 				}
-				return (listed, cart: trade.gameObject.GetChildByCustomTag("Cart Panel", true).activeSelf, inCart: trade.deal?.itemAmountsInCart.GetValueOrDefault(ware.item.id),
+				var result = (listed, cart: trade.gameObject.GetChildByCustomTag("Cart Panel", true).activeSelf, inCart: trade.deal?.itemAmountsInCart.GetValueOrDefault(ware.item.id),
 					emptyOffers, offers: Offered());
+				bool templatesShown = trade.GetComponentsInChildren<UnityEngine.Transform>().Any(t => t.name is "tradeCartItemPrefab" or "menuFilterPrefab");
+				trade.GetComponentsInChildren<TradeCartItem>().First(i => i.Data?.id == ware.item.id).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+				await GameHarness.Frames(1);
+				return (result, templatesShown, removed: trade.deal?.itemAmountsInCart.ContainsKey(ware.item.id) != true && !trade.GetComponentsInChildren<TradeCartItem>().Any());
 			});
 			Assert.Empty(Errors());
-			Assert.Equal((true, true, (int?)1, false, true), r);
+			Assert.Equal(((true, true, (int?)1, false, true), false, true), r);
 		}
 
 		[Fact]
