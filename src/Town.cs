@@ -1969,7 +1969,8 @@ namespace Archmage
             var hex = World.locationDictionary[Position];
 
             childLocations.Clear();
-            this.Remove<Building>(Facts.buildings);
+            if (this.Have<Building>(Facts.buildings))
+                this.Remove<Building>(Facts.buildings);
             locationDecorations.Clear();
             newcomers.Clear();
             visualFeatureData.Clear();

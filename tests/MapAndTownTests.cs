@@ -249,6 +249,23 @@ namespace Archmage.Tests
 			});
 		}
 
+		// A town the player never entered (its buildings never made), destroyed from its hex, logs no error.
+		[Fact]
+		public void ATownNeverEnteredIsDestroyedWithNoError()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				Town other = game.world.towns.First(t => t != game.player.Hometown);
+				QuantumConsoleProcessor.InvokeCommand($"Map.TeleportTo \"{other.name}\"");
+				await Settle(game);
+				QuantumConsoleProcessor.InvokeCommand("Town.Destroy");
+				await Settle(game);
+				Assert.DoesNotContain(other, game.world.towns);
+				Assert.Empty(GameHarness.Errors);
+			});
+		}
+
 		// The screens of the town that answer the game's broadcasts: entering the town, the HUD shows the town's stats
 		// (ShowTownStats) with the town's rows, the bird's-eye view draws the town (LoadBirdsEyeView from SceneSwitcher),
 		// rain on the town shows on the HUD (UpdateWeather), and a right-clicked hex's menu marks the hex on the map.
