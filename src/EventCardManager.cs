@@ -120,9 +120,6 @@ namespace Archmage
                     eventCardData.isValidForQueue = false;
                     return;
                 }
-                // The thrown die's value goes to the callback, then the card closes itself, since
-                // CardClicked ignores dice cards.
-                Messenger<Action<int>>.Broadcast(Events.ThrowDie, (value) => { callback(value); HideCurrentCard(); });
             }
         }
 
@@ -203,6 +200,12 @@ namespace Archmage
             if (!currentEventCardData.soundEffect.IsEmpty())
             {
                 MasterAudioObjectController.PlaySound(currentEventCardData.soundEffect);
+            }
+            // A dice card throws its die once it is shown: the thrown value goes to the callback,
+            // then the card closes itself, since CardClicked ignores dice cards.
+            if (evc.eventCardAction == EventCardAction.RollDice)
+            {
+                Messenger<Action<int>>.Broadcast(Events.ThrowDie, (value) => { evc.onRollDice(value); HideCurrentCard(); });
             }
         }
 

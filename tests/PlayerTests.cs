@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Archmage;
 using Archmage.Creatures;
 using Defiance;
@@ -125,6 +126,58 @@ namespace Archmage.Tests
 			int roll = Assert.Single(r.Item2);
 			Assert.InRange(roll, 1, 20);
 			Assert.EndsWith("\n" + roll, r.Item3);
+		}
+
+		// In a dungeon at the shipped settings (the real die): entered by its row on the map right after the hex's Explore, whose
+		// cards (a skill's rise, its result) are still up, a trap's Dodge queues its Athletics check behind them: its die is thrown
+		// once its own card shows, the face it rests on resolves it (its result card shows that roll), and the cards, clicked
+		// away in turn, leave none up.
+		[Fact]
+		public void ASkillCheckQueuedBehindACardIsResolvedByItsOwnDie()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+				Lair lair = game.world.lairs.OrderBy(l => l.DistanceTo(game.player.currentLocation)).First();
+				await PeopleTests.WalkToAndOpenTheHexMenu(game, ui, lair.ParentLocation);
+				var rolls = new List<int>();
+				Action<RealDie, int> onResult = (_, value) => rolls.Add(value);
+				Messenger<RealDie, int>.AddListener(Events.DieResult, onResult);
+				try
+				{
+					var card = EventCardManager.Instance;
+					EventCardData Shown() => GameHarness.Get<EventCardData>(card, "currentEventCardData");
+					async Task Choose(string name)
+					{
+						MenuSelection row = null;
+						await GameHarness.Until(() => (row = HUDController.Instance.menuManager.selectionList.FirstOrDefault(s => s && s.nameText.text.EndsWith(name))) != null, 20);
+						row.Submit();
+					}
+					await Choose("Explore");
+					await Choose(lair.dungeon.name);
+					await GameHarness.Until(() => HUDController.Instance.currentScene is SceneDungeon && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
+					QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.SpringTrap Undetected Mechanical DartTrap");
+					await GameHarness.Until(() => ui.encounterMenu.selectionList.Any() && EventCardManager.IsCardActive, 10);
+					int errors = GameHarness.Errors.Count;
+					ui.encounterMenu.selectionList.Single(o => o.nameText.text.EndsWith("Dodge")).Submit();
+					var results = new List<string>();
+					await GameHarness.Until(() =>
+					{
+						if (Shown() is { eventCardAction: not EventCardAction.RollDice } shown && !GameHarness.Get<bool>(card, "isCardAnimating"))
+						{
+							if (shown.skillCheckResult) results.Add(card.resultRight.text);
+							card.cardGameObject.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+						}
+						return rolls.Count == 2 && !card.interactionBlockerImage.enabled;
+					}, 30);
+					return (rolls.ToList(), results, GameHarness.Errors.Skip(errors).ToArray());
+				}
+				finally { Messenger<RealDie, int>.RemoveListener(Events.DieResult, onResult); }
+			});
+			Assert.Empty(r.Item3);
+			Assert.Equal(2, r.results.Count);
+			Assert.All(r.Item1.Zip(r.results), p => Assert.EndsWith("\n" + p.First, p.Second));
 		}
 
 		// The inn's Gamble (its trade window's entry) plays at the shipped settings: the opening throw of two dice and a throw of
