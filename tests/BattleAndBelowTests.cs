@@ -505,31 +505,39 @@ namespace Archmage.Tests
 
 		// A goblin lair from the console walked as the player walks it: a torch used (Item.Use) lights its dark rooms; the
 		// keyboard's move (MoveWithDoorsOnClick) goes through the entrance's door into the next room; a trap sprung there
-		// (the console's Dungeon.SpringTrap) shows its encounter, whose dodge fails on the skill-check card and hurts; the
-		// way back to the entrance, and up from there (Shift+Up) takes the player out, back to the map.
+		// (the console's Dungeon.SpringTrap) shows its encounter, whose dodge fails on the skill-check card and hurts; a trapped
+		// searchable's click (RoomFeatureDungeon.OnClick), its trap detected, opens the disarm encounter with its spell's option
+		// named (issue 42: the spells had no template); the way back to the entrance, and up from there (Shift+Up) takes the
+		// player out, back to the map, with no error.
 		[Fact]
 		public void ADungeonIsWalkedRoomToRoomThroughATrapAndLeft()
 		{
 			Game game = GameHarness.StartNewGame();
 			var r = GameHarness.Run(async () =>
 			{
-				// A lair whose room beyond the entrance holds no patrol (an ambush there starts a battle: the battle tests).
+				// A lair whose room beyond the entrance holds no patrol (an ambush there starts a battle: the battle tests) and,
+				// once entered, some loot.
 				Dungeon dungeon = null;
 				WallFacing way = default;
-				foreach (string seed in new[] { "a", "b", "d", "e", "f" })
+				Card entrance = null, next = null;
+				foreach (string seed in new[] { "a", "b", "d", "e", "f", "g", "h", "i" })
 				{
 					await GenerateGoblinLair(seed);
+					var torch = new Torch();
+					game.player.inventory.Add(torch);
+					torch.Use();
 					dungeon = Dungeons.CurrentDungeon;
-					way = dungeon.currentCard.GetAllowedDirections().First();
-					if (dungeon.currentCard.connectedRooms[way].patrol == null)
-						break;
+					entrance = dungeon.currentCard;
+					way = entrance.GetAllowedDirections().First();
+					next = entrance.connectedRooms[way];
+					if (next.patrol == null)
+					{
+						await Walk(dungeon, new[] { way });
+						if (next.dungeonRoomModel.GetAllRoomFeaturesWithItems().Any())
+							break;
+					}
 					await LeaveByTheEntrance(dungeon);
 				}
-				Card entrance = dungeon.currentCard, next = entrance.connectedRooms[way];
-				var torch = new Torch();
-				game.player.inventory.Add(torch);
-				torch.Use();
-				await Walk(dungeon, new[] { way });
 				bool lit = next.GetTorchesAreLit();
 
 				float hp = game.player.HP;
@@ -555,10 +563,23 @@ namespace Archmage.Tests
 				ui.encounterMenu.selectionList.Single(o => o.nameText.text.EndsWith("Leave")).Submit();
 				await GameHarness.Until(() => ui.CurrentEncounter == null);
 
+				// The room's searchables with loot trapped from the console; the way out and back in reveals their traps (the
+				// check on entry, again while it fails), and one's click opens the disarm encounter with its spell's option named.
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.SetTrapStateOfAllContainers true");
+				RoomFeatureDungeon spot = next.dungeonRoomModel.GetAllRoomFeaturesWithItems().First();
+				for (int tries = 0; tries < 5 && spot.Trap?.state != TrapState.Detected; tries++)
+					await Walk(dungeon, WayBetween(next, entrance).Append(way));
+				await GameHarness.Until(() => !CardClickedAway(), 10);
+				spot.OnClick((SceneDungeon)HUDController.Instance.currentScene);
+				await GameHarness.Until(() => ui.CurrentEncounter is EncounterTrapDisarm && ui.encounterMenu.selectionList.Any(), 10);
+				bool spellNamed = Offers(spot.Trap.type == TrapType.Magical ? "Cast Dispel Magic" : "Cast Freeze");
+				ui.encounterMenu.selectionList.Single(o => o.nameText.text.EndsWith("Leave")).Submit();
+				await GameHarness.Until(() => ui.CurrentEncounter == null);
+
 				await GameHarness.Frames(90);
 				await LeaveByTheEntrance(dungeon);
 				return (lit, trapShown, game.player.HP < hp, Dungeons.CurrentDungeon, game.player.currentLocation == dungeon.lair.GetTopLevelLocation(),
-					Faults().Where(e => !DungeonFaults.Any(e.Contains)).ToList());
+					Faults().Where(e => !DungeonFaults.Any(e.Contains)).ToList(), spellNamed);
 			});
 			Assert.Empty(r.Item6);
 			Assert.True(r.lit);
@@ -566,6 +587,7 @@ namespace Archmage.Tests
 			Assert.True(r.Item3);
 			Assert.Null(r.CurrentDungeon);
 			Assert.True(r.Item5);
+			Assert.True(r.spellNamed);
 		}
 
 		// The way between two rooms of the first level (the facings of the doors to go through), through open doors
