@@ -35,6 +35,8 @@ namespace Archmage
                 difficulty = "hard";
             }
 
+            // Leaves the current location before the attack, as VerbAttackRival.ConfirmCombat does.
+            Game.Instance.TravelToParentLocation();
             // The attack runs asynchronously, and its exceptions go to the log.
             Game.Instance.AttackRival(family, difficulty, location, rival).DLogMultithreadedExceptions();
         }

@@ -772,13 +772,14 @@ namespace Archmage
 
 		private void EndQuestDialog()
 		{
-			Game.Instance.CurrentNPC.Personality.emotionalState.ResetTemporaryEmotionState();
+			// An effect may have left the building (the rival's battle leaves it first), clearing the NPC and closing the window.
+			Game.Instance.CurrentNPC?.Personality.emotionalState.ResetTemporaryEmotionState();
 			// Unlocks verbs and drops the saved quest node so subject answers go back to plain
 			// mode.
 			suppressStandardVerbs = false;
 			currentQuestDialog = null;
 
-			WindowConversation.instance.ClearPlayerOptions();
+			WindowConversation.instance?.ClearPlayerOptions();
 
 			UpdatePlayerOptions();
 		}

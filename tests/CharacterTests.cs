@@ -227,8 +227,9 @@ namespace Archmage.Tests
 		}
 
 		// The rival's battle, started by the tower quest's prompt, won with the player's weapon: the legacy records the rival's
-		// defeat, the quest giver's prompt completes the quest, and the tower it gives, on the giver's town's hex, is entered
-		// from the hex's menu.
+		// defeat; back in the giver's town (the battle left her building first), her building's row brings her, whose first
+		// prompt is no longer offered and whose second completes the quest; the conversation's Leave and the town's Leave row
+		// reach the hex, and the tower the quest gives there is entered from the hex's menu.
 		[Fact]
 		public void TheRivalsBattleWonCompletesTheTowerQuestWhoseTowerIsEnteredFromItsHex()
 		{
@@ -257,11 +258,17 @@ namespace Archmage.Tests
 				await GameHarness.Until(() => !game.traveling);
 				Assert.Contains(Legacy.PlayerLegacyExtensions.GetLegacyActivities(Legacy.LegacyManager.GetPlayerLegacy()), a => a.legacyActivityTemplateId == "DefeatRivalInDuel" && a.values.Single() == rival.characterId);
 
-				await PeopleTests.PersonSelect(giver);
+				// Her building's row: she, its owner, answers.
+				Assert.Same(giver.Hometown, game.player.currentLocation);
+				await Row(o => o.payload == giver.Job.workplace);
+				Assert.DoesNotContain(WindowConversation.instance.playerOptionsList.GetComponentsInChildren<PlayerConversationOptionUI>(true), o => o.promptText.Contains("I am ready to take the tower"));
 				await PeopleTests.Click("My rival is beaten.");
 				Assert.True(QuestSystem.Instance.IsQuestComplete(QuestSystem.MabrensTowerGuid));
-				await PeopleTests.TravelTo(giver.Hometown.ParentLocation);
-				Object.FindObjectOfType<MenuManager>().OnClick(Menu.menuItems.OfType<MenuOption>().Single(o => o.title == "Tower").id);
+				await PeopleTests.Click("Leave");
+				await GameHarness.Until(() => game.player.currentLocation == giver.Hometown && !game.traveling);
+				await Row(o => o.title == Tag.Highlight("Leave"));
+				Assert.Same(giver.Hometown.ParentLocation, game.player.currentLocation);
+				await Row(o => o.title == "Tower");
 				await GameHarness.Until(() => HUDController.Instance.currentScene is SceneChunkyMageTower && LoadingScreenManager.Instance.LoadingProgress >= 1);
 				Assert.Equal((giver.Hometown.x, giver.Hometown.y), (SceneChunkyMageTower.MageTower.X, SceneChunkyMageTower.MageTower.Y));
 			});
@@ -318,6 +325,14 @@ namespace Archmage.Tests
 				return amount;
 			});
 			Assert.Equal(30, chosen);
+		}
+
+		// Clicks the side menu's row that matches, and waits for any travel it starts.
+		private static async Task Row(Func<MenuOption, bool> which)
+		{
+			Object.FindObjectOfType<MenuManager>().OnClick(Menu.menuItems.OfType<MenuOption>().Single(which).id);
+			await GameHarness.Until(() => !Game.Instance.traveling);
+			await GameHarness.Frames(2);
 		}
 
 		// Character creation from the world summary's Continue: the sex, the names typed in the encounter window's fields, then
