@@ -91,6 +91,7 @@ namespace Archmage.Host
 				"Archmage.HUDController/UnityEngine.UI.Button$ButtonQuit>Archmage.HUDController.QuitGameClicked",
 				"Archmage.HUDController/UnityEngine.UI.Button$ButtonPassTime>Archmage.HUDController.TogglePassTimeButton",
 				"Archmage.HUDController/UnityEngine.UI.Button$ButtonCalendar>Archmage.HUDController.ToggleCalendarWindow", "Archmage.CalendarUI/UnityEngine.UI.Button$ButtonClose>Archmage.CalendarUI.Close",
+				"Archmage.CalendarUI/Archmage.CalendarFilterIU",
 				"Archmage.PassTimeHelper/UnityEngine.UI.Button>Archmage.PassTimeHelper.WaitTillMorning",
 				"Archmage.StudyBox/UnityEngine.UI.Button$ButtonStudy>Archmage.StudyBox.OnClickedStudy", "Archmage.StudyBox/UnityEngine.UI.Button$ButtonClose>Archmage.StudyBox.OnClickedCloseStudyBox",
 				"Archmage.WindowCommissionSlider/UnityEngine.UI.Button$ButtonConfirm>Archmage.WindowCommissionSlider.ConfirmCommissionButtonPushed",

@@ -457,6 +457,14 @@ namespace Archmage.Tests
 				Assert.Contains(calendar.timeBarEvents, e => e.eventName == "Expelled!");
 				AssertShowsItsSpan(calendar);
 
+				// The filter row of its type turned off drops that type's events from the time bar; turned on, brings them back.
+				var row = calendar.GetComponentsInChildren<CalendarFilterOption>().Single(o => o.calendarEventType == CalendarEventType.Calendar).GetComponent<UnityEngine.UI.Toggle>();
+				var titles = calendar.currentCalendar.events.Where(e => e.type == CalendarEventType.Calendar).Select(e => e.title).ToList();
+				row.isOn = false;
+				Assert.DoesNotContain(calendar.timeBarEvents, e => titles.Contains(e.eventName));
+				row.isOn = true;
+				Assert.Contains(calendar.timeBarEvents, e => e.eventName == "Expelled!");
+
 				// Six weeks on (with food in the pack), the window moves on with the time.
 				for (int i = 0; i < 8; i++)
 					game.player.inventory.Add(new TrailRations(), true);

@@ -65,6 +65,7 @@ namespace UnityEngine
 				{ typeof(Bounds), new[] { "center", "extents" } },
 				{ typeof(LayerMask), new[] { "value" } },
 				{ typeof(UI.Slider), new[] { "minValue", "maxValue" } },
+				{ typeof(UI.Toggle), new[] { "isOn" } },
 			};
 
 			protected override JsonContract CreateContract(Type objectType)
