@@ -226,6 +226,19 @@ namespace Archmage.Tests
 			});
 		}
 
+		// The choose-world window's Disable rivals toggle set: the game begun under it keeps no rival legacy for anyone.
+		[Fact]
+		public void AGameBegunWithRivalsDisabledKeepsNoRivalLegacies()
+		{
+			Assert.True(SetToggle<DisableRivalsToggle>(true).disableRivals);
+			try
+			{
+				Game game = GameHarness.StartNewGame();
+				GameHarness.Do(() => Assert.All(game.player.Hometown.npcs.Append(game.player), c => Assert.Null(Legacy.CharacterExtensions.GetLegacy(c))));
+			}
+			finally { Assert.False(SetToggle<DisableRivalsToggle>(false).disableRivals); }
+		}
+
 		// The rival's battle, started by the tower quest's prompt, won with the player's weapon: the legacy records the rival's
 		// defeat; back in the giver's town (the battle left her building first), her building's row brings her, whose first
 		// prompt is no longer offered and whose second completes the quest; the conversation's Leave and the town's Leave row
@@ -364,13 +377,16 @@ namespace Archmage.Tests
 		}
 
 		// The choose-world window's Quick character creation toggle set; returns the setting as the settings file holds it.
-		private static bool SetQuick(bool on) => GameHarness.Run(async () =>
+		private static bool SetQuick(bool on) => SetToggle<QuickCharacterCreationToggle>(on).quickCharacterCreation;
+
+		// The choose-world window's toggle that the component keeps set; returns the settings file.
+		private static SettingsFile SetToggle<T>(bool on) where T : UnityEngine.Component => GameHarness.Run(async () =>
 		{
 			TitleScreen title = await GameHarness.OpenTitleScreen();
 			GameHarness.Call(title, "OnClickNewGame");
 			await GameHarness.Frames(1);
-			title.GetComponentInChildren<QuickCharacterCreationToggle>().GetComponent<Toggle>().isOn = on;
-			return SettingsFile.Load().quickCharacterCreation;
+			title.GetComponentInChildren<T>().GetComponent<Toggle>().isOn = on;
+			return SettingsFile.Load();
 		});
 
 		// Chooses the encounter window's option of that title once the window offers it.
