@@ -1036,7 +1036,8 @@ namespace Archmage
         {
             // The search covers wilderness only, within 10 hexes of the hometown. Towns and
             // lairs are excluded.
-            var allLocations = this.world.GetLocationsInRange(hometown, 10, includeTowns: false, includeLairs: false, includeHexLocations: true);
+            var allLocations = this.world.GetLocationsInRange(hometown, 10, includeTowns: false, includeLairs: false, includeHexLocations: true)
+                .Where(x => x.GetTownAtLocation() == null && x.GetLairAtLocation() == null).ToList();
             var allRawMaterials = allLocations.SelectMany(x => x.RawMaterials);
             var allResources = allLocations.SelectMany(x => x.resources).Distinct().ToList();
             var allTerrain = allLocations.Where(x => x.baseEnvironment != BaseEnvironments.BodyOfWater).ToList();

@@ -182,30 +182,7 @@ namespace Archmage.Tests
 				await PeopleTests.TravelTo(giver.Job.workplace);
 				await PeopleTests.PersonSelect(giver);
 				await PeopleTests.Click("I am ready to take the tower from my rival.");
-				bool NoCard()
-				{
-					if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating")) EventCardManager.Instance.cardGameObject.GetComponent<Button>().onClick.Invoke();
-					return !EventCardManager.IsCardActive;
-				}
-				// The Run check's die is thrown, at the shipped setting; a failed run spends its AP, and with the turn passed the
-				// player runs again.
-				for (string result = null; result != "Success!";)
-				{
-					await GameHarness.Until(() => NoCard() && Combat.SceneCombat.battle?.Player?.ap >= 2);
-					Object.FindObjectOfType<UIButtonRun>().OnClickedLeft();
-					await GameHarness.Until(() => Object.FindObjectsOfType<EventCardButton>().Any() && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"));
-					Object.FindObjectsOfType<EventCardButton>().Single(b => b.GetComponentInChildren<TMP_Text>().text == "Run").OnPointerClick(new PointerEventData(null));
-					await GameHarness.Until(() => (result = EventCardManager.IsCardActive ? EventCardManager.Instance.title.text : null) is "Success!" or "Fail", 20);
-					Assert.Matches("\\n([1-9]|1[0-9]|20)$", EventCardManager.Instance.resultRight.text);
-					if (result == "Fail")
-					{
-						await GameHarness.Until(() => NoCard() && Combat.SceneCombat.battle.Player.ap < 2);
-						Object.FindObjectOfType<UIButtonPassTurn>().OnClickedLeft();
-					}
-				}
-				await GameHarness.Until(() => NoCard() && Object.FindObjectOfType<CombatResultsUI>() != null);
-				Object.FindObjectOfType<CombatResultsUI>().gameObject.GetChildByCustomTag<Button>("Close").onClick.Invoke();
-				await GameHarness.Until(() => Combat.SceneCombat.instance == null && HUDController.Instance.currentScene != null);
+				await RunFromTheBattle();
 				Object.FindObjectOfType<PassTimeHelper>(true).PassTime(744);
 				await GameHarness.Frames(2);
 				var popup = Object.FindObjectOfType<WindowLegacyNotificationPopup>();
@@ -402,6 +379,34 @@ namespace Archmage.Tests
 			MenuSelection Find() => ui.encounterMenu.selectionList.FirstOrDefault(o => o.nameText.text.EndsWith(". " + title));
 			await GameHarness.Until(() => Find() != null, 10);
 			return Find();
+		}
+
+		// Runs from the battle on screen with its Run button, the Run check's die thrown at the shipped setting; a failed run
+		// spends its AP, and with the turn passed the player runs again. Then the results are closed, back on the map.
+		internal static async Task RunFromTheBattle()
+		{
+			bool NoCard()
+			{
+				if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating")) EventCardManager.Instance.cardGameObject.GetComponent<Button>().onClick.Invoke();
+				return !EventCardManager.IsCardActive;
+			}
+			for (string result = null; result != "Success!";)
+			{
+				await GameHarness.Until(() => NoCard() && Combat.SceneCombat.battle?.Player?.ap >= 2);
+				Object.FindObjectOfType<UIButtonRun>().OnClickedLeft();
+				await GameHarness.Until(() => Object.FindObjectsOfType<EventCardButton>().Any() && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"));
+				Object.FindObjectsOfType<EventCardButton>().Single(b => b.GetComponentInChildren<TMP_Text>().text == "Run").OnPointerClick(new PointerEventData(null));
+				await GameHarness.Until(() => (result = EventCardManager.IsCardActive ? EventCardManager.Instance.title.text : null) is "Success!" or "Fail", 20);
+				Assert.Matches("\\n([1-9]|1[0-9]|20)$", EventCardManager.Instance.resultRight.text);
+				if (result == "Fail")
+				{
+					await GameHarness.Until(() => NoCard() && Combat.SceneCombat.battle.Player.ap < 2);
+					Object.FindObjectOfType<UIButtonPassTurn>().OnClickedLeft();
+				}
+			}
+			await GameHarness.Until(() => NoCard() && Object.FindObjectOfType<CombatResultsUI>() != null);
+			Object.FindObjectOfType<CombatResultsUI>().gameObject.GetChildByCustomTag<Button>("Close").onClick.Invoke();
+			await GameHarness.Until(() => Combat.SceneCombat.instance == null && HUDController.Instance.currentScene != null);
 		}
 	}
 }

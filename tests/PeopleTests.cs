@@ -151,7 +151,8 @@ namespace Archmage.Tests
 		}
 
 		// The metal vein a new game lays near the hometown (Game.EnsureResourcesAreAvailable, before any hex has rolled its
-		// resources) outlasts its hex's roll as the player comes near: walked to, the hex offers Explore, and the vein is there.
+		// resources, on a wilderness hex: a town's hex offers no Explore) outlasts its hex's roll as the player comes near:
+		// walked to, the hex offers Explore, and the vein is there.
 		[Fact]
 		public void TheHometownsMetalVeinOutlastsItsHexsFirstRoll()
 		{
@@ -384,7 +385,7 @@ namespace Archmage.Tests
 				game.GUIMoveToLocation(hex);
 				await GameHarness.Until(() => !game.traveling && !game.areMapInstancesMoving);
 				await GameHarness.Frames(2);
-				await PlayToTheEnd(ui, "Run", "Leave");
+				if (await PlayToTheEnd(ui, "Run", "Leave")) await CharacterTests.RunFromTheBattle(); // a failed Run leaves only Fight
 			}
 			HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration); // a click on the hex the player is on
 			await GameHarness.Until(() => !game.traveling && LoadingScreenManager.Instance.LoadingProgress >= 1);
@@ -410,8 +411,9 @@ namespace Archmage.Tests
 
 		// Chooses the named option of each card (else the first one), and clicks each event card away, until the encounter
 		// closes. A skill check's card with real dice is not clicked: it closes itself once the thrown die rests.
-		internal static async Task PlayToTheEnd(EncounterManagerUI ui, params string[] choices)
+		internal static async Task<bool> PlayToTheEnd(EncounterManagerUI ui, params string[] choices)
 		{
+			bool fought = false;
 			for (int card = 0; ui.CurrentEncounter != null; card++)
 			{
 				bool Ready() => EventCardManager.IsCardActive ? !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating")
@@ -420,9 +422,15 @@ namespace Archmage.Tests
 				for (int frame = 0; frame < 300 && !Ready(); frame++) await GameHarness.Frames(1);
 				Assert.True(card < 10 && Ready(), $"{ui.CurrentEncounter} stuck at {GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "encounterDescription").text} ({string.Join(" | ", EncounterMenu.menuItems.Select(o => o.title))})");
 				if (EventCardManager.IsCardActive) EventCardManager.Instance.cardGameObject.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-				else (ui.encounterMenu.selectionList.FirstOrDefault(o => choices.Any(c => o.nameText.text.EndsWith(". " + c))) ?? ui.encounterMenu.selectionList.First()).Submit();
+				else
+				{
+					MenuSelection row = ui.encounterMenu.selectionList.FirstOrDefault(o => choices.Any(c => o.nameText.text.EndsWith(". " + c))) ?? ui.encounterMenu.selectionList.First();
+					fought |= row.nameText.text.EndsWith(". Fight");
+					row.Submit();
+				}
 				await GameHarness.Frames(2);
 			}
+			return fought;
 		}
 
 		[Fact]

@@ -169,14 +169,15 @@ namespace Archmage.Tests
 							if (shown.skillCheckResult) results.Add(card.resultRight.text);
 							card.cardGameObject.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 						}
-						return rolls.Count == 2 && !card.interactionBlockerImage.enabled;
+						return !card.interactionBlockerImage.enabled && ui.encounterMenu.selectionList.Any(o => o.nameText.text.EndsWith("Leave"));
 					}, 30);
 					return (rolls.ToList(), results, GameHarness.Errors.Skip(errors).ToArray());
 				}
 				finally { Messenger<RealDie, int>.RemoveListener(Events.DieResult, onResult); }
 			});
 			Assert.Empty(r.Item3);
-			Assert.Equal(2, r.results.Count);
+			Assert.True(r.results.Count >= 2); // Explore's check and the Dodge's, and any check the dungeon rolls on the way
+			Assert.Equal(r.Item1.Count, r.results.Count);
 			Assert.All(r.Item1.Zip(r.results), p => Assert.EndsWith("\n" + p.First, p.Second));
 		}
 
