@@ -410,7 +410,8 @@ namespace Archmage.Tests
 		}
 
 		// Chooses the named option of each card (else the first one), and clicks each event card away, until the encounter
-		// closes. A skill check's card with real dice is not clicked: it closes itself once the thrown die rests.
+		// closes. A skill check's card with real dice is not clicked: it closes itself once the thrown die rests. Tells whether
+		// Fight was chosen (its battle then follows).
 		internal static async Task<bool> PlayToTheEnd(EncounterManagerUI ui, params string[] choices)
 		{
 			bool fought = false;
