@@ -103,6 +103,8 @@ namespace Archmage.Tests
 				Messenger<RealDie, int>.AddListener(Events.DieResult, onResult);
 				try
 				{
+					// The soft ask's difficulty, 10, rises with the merchant's low well-being.
+					int difficulty = 10 + SystemConversation.Instance.GetCharacterPrimary().WellBeingPersuadeModifier();
 					HUDController.Instance.GetWindowTrade().gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Barter Soft Button", true).onClick.Invoke();
 					var card = EventCardManager.Instance;
 					// The cards shown, from the check's (up at once) on: it closes once the die rests; the cards after it (a
@@ -117,15 +119,15 @@ namespace Archmage.Tests
 						if (EventCardManager.IsCardActive && !GameHarness.Get<bool>(card, "isCardAnimating") && !results.Contains(card.title.text)) card.cardGameObject.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 						return EventCardManager.IsCardActive && results.Contains(card.title.text);
 					}, 20);
-					return (check: shown.First(), rolls.ToList(), card.resultRight.text, GameHarness.Errors.ToArray());
+					return (check: shown.First(), difficulty, rolls.ToList(), card.resultRight.text, GameHarness.Errors.ToArray());
 				}
 				finally { Messenger<RealDie, int>.RemoveListener(Events.DieResult, onResult); }
 			});
-			Assert.Empty(r.Item4);
-			Assert.Equal("Persuasion Check / Difficulty:10", r.check);
-			int roll = Assert.Single(r.Item2);
+			Assert.Empty(r.Item5);
+			Assert.Equal("Persuasion Check / Difficulty:" + r.difficulty, r.check);
+			int roll = Assert.Single(r.Item3);
 			Assert.InRange(roll, 1, 20);
-			Assert.EndsWith("\n" + roll, r.Item3);
+			Assert.EndsWith("\n" + roll, r.Item4);
 		}
 
 		// In a dungeon at the shipped settings (the real die): entered by its row on the map right after the hex's Explore, whose
