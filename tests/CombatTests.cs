@@ -45,7 +45,9 @@ namespace Archmage.Tests
 			});
 			Assert.Empty(r.Item3);
 			Assert.Equal(new List<string> { r.dealt }, r.shown);
-			Assert.InRange(int.Parse(r.dealt), 2, 6);
+			// The sword's 2 to 6, doubled on a critical hit (5 in 100).
+			int dealt = int.Parse(r.dealt);
+			Assert.InRange(dealt > 6 && dealt % 2 == 0 ? dealt / 2 : dealt, 2, 6);
 		}
 
 		// Focus (the battle's Wait button) ends the player's turn with its unused AP turned into Ara (two an AP): the enemies
