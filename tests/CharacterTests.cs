@@ -382,7 +382,8 @@ namespace Archmage.Tests
 		}
 
 		// Runs from the battle on screen with its Run button, the Run check's die thrown at the shipped setting; a failed run
-		// spends its AP, and with the turn passed the player runs again. Then the results are closed, back on the map.
+		// spends 2 AP: the player runs again while the AP allows it, else passes the turn and runs in the next. Then the
+		// results are closed, back on the map.
 		internal static async Task RunFromTheBattle()
 		{
 			bool NoCard()
@@ -393,6 +394,7 @@ namespace Archmage.Tests
 			for (string result = null; result != "Success!";)
 			{
 				await GameHarness.Until(() => NoCard() && Combat.SceneCombat.battle?.Player?.ap >= 2);
+				int ap = Combat.SceneCombat.battle.Player.ap;
 				Object.FindObjectOfType<UIButtonRun>().OnClickedLeft();
 				await GameHarness.Until(() => Object.FindObjectsOfType<EventCardButton>().Any() && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"));
 				Object.FindObjectsOfType<EventCardButton>().Single(b => b.GetComponentInChildren<TMP_Text>().text == "Run").OnPointerClick(new PointerEventData(null));
@@ -400,8 +402,8 @@ namespace Archmage.Tests
 				Assert.Matches("\\n([1-9]|1[0-9]|20)$", EventCardManager.Instance.resultRight.text);
 				if (result == "Fail")
 				{
-					await GameHarness.Until(() => NoCard() && Combat.SceneCombat.battle.Player.ap < 2);
-					Object.FindObjectOfType<UIButtonPassTurn>().OnClickedLeft();
+					await GameHarness.Until(() => NoCard() && Combat.SceneCombat.battle.Player.ap <= ap - 2);
+					if (ap < 4) Object.FindObjectOfType<UIButtonPassTurn>().OnClickedLeft();
 				}
 			}
 			await GameHarness.Until(() => NoCard() && Object.FindObjectOfType<CombatResultsUI>() != null);
