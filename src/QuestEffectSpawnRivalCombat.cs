@@ -19,7 +19,7 @@ namespace Archmage
             string family = rival.GetRivalFamilyGuid();
             string difficulty;
             string location = "terrain_town";
-            int score = RivalLegacyManager.GetLegacyManagerForCharacter(rival).scores[LegacyScoreType.BaseLegacy];
+            int score = RivalLegacyManager.GetLegacyManagerForCharacter(rival)?.scores[LegacyScoreType.BaseLegacy] ?? 0;
             // Scores below 1000 are easy, below 5000 medium, and otherwise hard; for example, 4999
             // is medium.
             if (score < 1000)

@@ -203,15 +203,23 @@ namespace Archmage.Tests
 			});
 		}
 
-		// The choose-world window's Disable rivals toggle set: the game begun under it keeps no rival legacy for anyone.
+		// The choose-world window's Disable rivals toggle set (with the quick path): the game begun under it plays the tower
+		// quest, the rival's battle won and the giver's second prompt completing it, with no error, and keeps no rival legacy.
 		[Fact]
 		public void AGameBegunWithRivalsDisabledKeepsNoRivalLegacies()
 		{
 			Assert.True(SetToggle<DisableRivalsToggle>(true).disableRivals);
 			try
 			{
-				Game game = GameHarness.StartNewGame();
-				GameHarness.Do(() => Assert.All(game.player.Hometown.npcs.Append(game.player), c => Assert.Null(Legacy.CharacterExtensions.GetLegacy(c))));
+				OnTheQuickPath(async game =>
+				{
+					var (_, giver, errors) = await WinTheRivalsBattle(game);
+					await Row(o => o.payload == giver.Job.workplace);
+					await PeopleTests.Click("My rival is beaten.");
+					Assert.True(QuestSystem.Instance.IsQuestComplete(QuestSystem.MabrensTowerGuid));
+					Assert.Empty(GameHarness.Errors.Skip(errors));
+					Assert.Empty(Legacy.RivalLegacyManager.GetAllRivalLegacies());
+				});
 			}
 			finally { Assert.False(SetToggle<DisableRivalsToggle>(false).disableRivals); }
 		}
@@ -225,27 +233,7 @@ namespace Archmage.Tests
 		{
 			OnTheQuickPath(async game =>
 			{
-				await CreateCharacter("Boy!", "Tobin", "Marsh", "Hermit");
-				GameHarness.Get<Button>(Object.FindObjectOfType<CharacterCreationSummaryWindow>(), "closeButton").onClick.Invoke();
-				Character rival = game.player.GetRival(), giver = QuestSystem.Instance.activeQuests.Single(q => q.guid == QuestSystem.MabrensTowerGuid).GetVariable<Character>("Quest Giver");
-				await PeopleTests.TravelTo(giver.Job.workplace);
-				await PeopleTests.PersonSelect(giver);
-				await PeopleTests.Click("I am ready to take the tower from my rival.");
-				await GameHarness.Until(() => Combat.SceneCombat.battle?.Enemies.Count > 0);
-				Combat.Battle battle = Combat.SceneCombat.battle;
-				while (!battle.IsCombatFinished())
-				{
-					await BattleAndBelowTests.PlayersTurn();
-					if (battle.IsCombatFinished()) break;
-					Object.FindObjectOfType<WeaponButton>().OnClickedLeft();
-					await GameHarness.Frames(2);
-					BattleAndBelowTests.ClickSpot(battle.Enemies.First().GetGridSpot());
-					await GameHarness.Frames(2);
-				}
-				await GameHarness.Until(() => Object.FindObjectOfType<CombatResultsUI>() != null);
-				BattleAndBelowTests.CloseResults();
-				await BattleAndBelowTests.BackOnTheMap();
-				await GameHarness.Until(() => !game.traveling);
+				var (rival, giver, _) = await WinTheRivalsBattle(game);
 				Assert.Contains(Legacy.PlayerLegacyExtensions.GetLegacyActivities(Legacy.LegacyManager.GetPlayerLegacy()), a => a.legacyActivityTemplateId == "DefeatRivalInDuel" && a.values.Single() == rival.characterId);
 
 				// Her building's row: she, its owner, answers.
@@ -315,6 +303,36 @@ namespace Archmage.Tests
 				return amount;
 			});
 			Assert.Equal(30, chosen);
+		}
+
+		// A character created on the quick path takes the tower quest's first prompt to its giver and wins the rival's battle
+		// that it starts with the player's weapon; the results closed, the player is back on the map. Returns the rival, the giver
+		// and the count of errors logged before the prompt.
+		private static async Task<(Character rival, Character giver, int errors)> WinTheRivalsBattle(Game game)
+		{
+			await CreateCharacter("Boy!", "Tobin", "Marsh", "Hermit");
+			GameHarness.Get<Button>(Object.FindObjectOfType<CharacterCreationSummaryWindow>(), "closeButton").onClick.Invoke();
+			Character rival = game.player.GetRival(), giver = QuestSystem.Instance.activeQuests.Single(q => q.guid == QuestSystem.MabrensTowerGuid).GetVariable<Character>("Quest Giver");
+			await PeopleTests.TravelTo(giver.Job.workplace);
+			await PeopleTests.PersonSelect(giver);
+			int errors = GameHarness.Errors.Count;
+			await PeopleTests.Click("I am ready to take the tower from my rival.");
+			await GameHarness.Until(() => Combat.SceneCombat.battle?.Enemies.Count > 0);
+			Combat.Battle battle = Combat.SceneCombat.battle;
+			while (!battle.IsCombatFinished())
+			{
+				await BattleAndBelowTests.PlayersTurn();
+				if (battle.IsCombatFinished()) break;
+				Object.FindObjectOfType<WeaponButton>().OnClickedLeft();
+				await GameHarness.Frames(2);
+				BattleAndBelowTests.ClickSpot(battle.Enemies.First().GetGridSpot());
+				await GameHarness.Frames(2);
+			}
+			await GameHarness.Until(() => Object.FindObjectOfType<CombatResultsUI>() != null);
+			BattleAndBelowTests.CloseResults();
+			await BattleAndBelowTests.BackOnTheMap();
+			await GameHarness.Until(() => !game.traveling);
+			return (rival, giver, errors);
 		}
 
 		// Clicks the side menu's row that matches, and waits for any travel it starts.
