@@ -55,6 +55,51 @@ namespace Archmage.Tests
 			});
 		}
 
+		// The mayor's scouts: their battle, offered by her alone, run from leaves the quest active; won, her prompt completes it.
+		[Fact]
+		public void TheScoutsQuestCompletesOnceTheirBattleIsWon()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				Town town = game.player.Hometown;
+				await PeopleTests.TravelTo(town.GetBuildingByType<TownCenter>());
+				await PeopleTests.PersonSelect(town.Mayor);
+				await PeopleTests.Click("You look worried.");
+				await PeopleTests.Click("Leave it to me.");
+				await PeopleTests.PersonSelect(town.Innkeeper);
+				Assert.DoesNotContain(WindowConversation.instance.playerOptionsList.GetComponentsInChildren<PlayerConversationOptionUI>(true),
+					o => o.promptText.Contains("Take me to them."));
+				await PeopleTests.PersonSelect(town.Mayor);
+				await PeopleTests.Click("Take me to them.");
+				await CharacterTests.RunFromTheBattle();
+				Assert.Contains(QuestSystem.Instance.activeQuests, q => q.guid == "quest_goblin_scouts");
+
+				await PeopleTests.PersonSelect(town.Mayor);
+				await PeopleTests.Click("Take me to them.");
+				await GameHarness.Until(() => Combat.SceneCombat.battle?.Enemies.Count > 0);
+				Combat.Battle battle = Combat.SceneCombat.battle;
+				while (!battle.IsCombatFinished())
+				{
+					await BattleAndBelowTests.PlayersTurn();
+					if (battle.IsCombatFinished()) break;
+					UnityEngine.Object.FindObjectOfType<WeaponButton>().OnClickedLeft();
+					await GameHarness.Frames(2);
+					BattleAndBelowTests.ClickSpot(battle.Enemies.First().GetGridSpot());
+					await GameHarness.Frames(2);
+				}
+				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<CombatResultsUI>() != null);
+				BattleAndBelowTests.CloseResults();
+				await BattleAndBelowTests.BackOnTheMap();
+				await GameHarness.Until(() => !game.traveling);
+				await PeopleTests.PersonSelect(town.Mayor);
+				int gold = game.player.inventory.Gold;
+				await PeopleTests.Click("The scouts are beaten.");
+				Assert.True(QuestSystem.Instance.IsQuestComplete("quest_goblin_scouts"));
+				Assert.Equal(gold + 25, game.player.inventory.Gold);
+			});
+		}
+
 		private static object Eval(string json) =>
 			((EvaluateValue) EvaluateParser.ParseEval(JObject.Parse(json))).Get<object>(new Context(null, "test"));
 
