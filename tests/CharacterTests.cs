@@ -306,8 +306,7 @@ namespace Archmage.Tests
 		}
 
 		// A character created on the quick path takes the tower quest's first prompt to its giver and wins the rival's battle
-		// that it starts with the player's weapon; the results closed, the player is back on the map. Returns the rival, the giver
-		// and the count of errors logged before the prompt.
+		// that it starts. Returns the rival, the giver and the count of errors logged before the prompt.
 		private static async Task<(Character rival, Character giver, int errors)> WinTheRivalsBattle(Game game)
 		{
 			await CreateCharacter("Boy!", "Tobin", "Marsh", "Hermit");
@@ -317,6 +316,13 @@ namespace Archmage.Tests
 			await PeopleTests.PersonSelect(giver);
 			int errors = GameHarness.Errors.Count;
 			await PeopleTests.Click("I am ready to take the tower from my rival.");
+			await WinTheBattle();
+			return (rival, giver, errors);
+		}
+
+		// Wins the battle that is starting with the player's weapon; the results closed, the player is back on the map.
+		internal static async Task WinTheBattle()
+		{
 			await GameHarness.Until(() => Combat.SceneCombat.battle?.Enemies.Count > 0);
 			Combat.Battle battle = Combat.SceneCombat.battle;
 			while (!battle.IsCombatFinished())
@@ -331,8 +337,7 @@ namespace Archmage.Tests
 			await GameHarness.Until(() => Object.FindObjectOfType<CombatResultsUI>() != null);
 			BattleAndBelowTests.CloseResults();
 			await BattleAndBelowTests.BackOnTheMap();
-			await GameHarness.Until(() => !game.traveling);
-			return (rival, giver, errors);
+			await GameHarness.Until(() => !Game.Instance.traveling);
 		}
 
 		// Clicks the side menu's row that matches, and waits for any travel it starts.

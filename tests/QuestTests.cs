@@ -77,21 +77,7 @@ namespace Archmage.Tests
 
 				await PeopleTests.PersonSelect(town.Mayor);
 				await PeopleTests.Click("Take me to them.");
-				await GameHarness.Until(() => Combat.SceneCombat.battle?.Enemies.Count > 0);
-				Combat.Battle battle = Combat.SceneCombat.battle;
-				while (!battle.IsCombatFinished())
-				{
-					await BattleAndBelowTests.PlayersTurn();
-					if (battle.IsCombatFinished()) break;
-					UnityEngine.Object.FindObjectOfType<WeaponButton>().OnClickedLeft();
-					await GameHarness.Frames(2);
-					BattleAndBelowTests.ClickSpot(battle.Enemies.First().GetGridSpot());
-					await GameHarness.Frames(2);
-				}
-				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<CombatResultsUI>() != null);
-				BattleAndBelowTests.CloseResults();
-				await BattleAndBelowTests.BackOnTheMap();
-				await GameHarness.Until(() => !game.traveling);
+				await CharacterTests.WinTheBattle();
 				await PeopleTests.PersonSelect(town.Mayor);
 				int gold = game.player.inventory.Gold;
 				await PeopleTests.Click("The scouts are beaten.");
