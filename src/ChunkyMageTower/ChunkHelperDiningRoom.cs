@@ -230,6 +230,7 @@ namespace Archmage.ChunkyMageTower {
                     local = local,
                     town = town
                 };
+                PriceAdjuster.CalculateBuyPrice(service, inn, diningData);
                 result.Add(diningData);
             }
 
