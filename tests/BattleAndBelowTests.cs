@@ -317,6 +317,47 @@ namespace Archmage.Tests
 			Assert.True(r.Item4);
 		}
 
+		// Two towers of the player's (the Town Center's Tower Request, its dialog declined, and the quest's), each with a Portal
+		// Chamber built from the Conclave's blueprint: the chamber's popup travels to the other tower behind its animation.
+		[Fact]
+		public void ThePortalChamberTravelsToTheOtherTower()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				var center = game.player.Hometown.GetBuildingByType<TownCenter>();
+				await ThingsTests.Enter(center);
+				await ThingsTests.OpenServices(center);
+				game.player.inventory.AddGold(TownCenter.MageTowerLandCost * 2, false);
+				await ThingsTests.Choose("Tower Request");
+				await GameHarness.Frames(2);
+				UnityEngine.Object.FindObjectOfType<WindowConfirmDialog>().gameObject.GetChildByCustomTag<Button>("ButtonCancel", true).onClick.Invoke();
+				game.player.GetStats().SetBool("BlueprintPortalRoom", true);
+				async Task BuildChamber(ChunkyMageTower.MageTower tower)
+				{
+					await GameHarness.Until(() => SceneChunkyMageTower.MageTower == tower && LoadingScreenManager.Instance.LoadingProgress >= 1);
+					var hud = ((SceneChunkyMageTower)HUDController.Instance.currentScene).HUD;
+					hud.MenuBuild();
+					game.player.inventory.AddGold(tower.GetNewRoomGoldCost(1, 0));
+					GameHarness.Call(UnityEngine.Object.FindObjectsOfType<ChunkyMageTower.ChunkHelperUnOwned>(true).First(h => h.X == 1 && h.Y == 0), "ButtonOnclicked");
+					await GameHarness.Frames(5);
+					await ChooseRoomType("Portal Chamber");
+					hud.MenuStopBuild();
+				}
+				(ChunkyMageTower.MageTower first, _) = await GoToTower(game);
+				await BuildChamber(first);
+				ChunkyMageTower.MageTower bought = ChunkyMageTower.MageTowers.GetMyTowers().Single(t => t != first);
+				game.GoToMageTower(bought);
+				await BuildChamber(bought);
+				await ChooseRoomAction(first.GetName());
+				// The animation's copy goes at its end, 10 s on.
+				await GameHarness.Until(() => GameObject.Find("Portaling Animation(Clone)") == null, 15);
+				return (SceneChunkyMageTower.MageTower == first, game.player.currentLocation.x == first.X && game.player.currentLocation.y == first.Y, Faults());
+			});
+			Assert.Empty(r.Item3);
+			Assert.Equal((true, true), (r.Item1, r.Item2));
+		}
+
 		// The experimentation window (the console's ExperimentationPanel.Show): its Experiment button fades the screen out,
 		// the stamina is spent and four weeks pass, and the summary shows the result; its Continue fades the screen back in.
 		[Fact]
@@ -484,7 +525,8 @@ namespace Archmage.Tests
 		}
 
 		// The console's Dungeon.Generate on a seeded random: a new lair of the race within five hexes of the player,
-		// generated, travelled into and its first room entered.
+		// generated, travelled into and its first room entered; every prop of the human race, whose rooms every dungeon
+		// draws, ships (a room drawn with one missing logs error 539).
 		[Fact]
 		public void TheConsoleGeneratesADungeonAndEntersIt()
 		{
@@ -495,8 +537,10 @@ namespace Archmage.Tests
 				var before = game.world.lairs.ToList();
 				await GenerateGoblinLair("lair");
 				Lair lair = game.world.lairs.Except(before).Single();
-				return (lair.race.type, lair.DistanceTo(start), Dungeons.CurrentDungeon == lair.dungeon, lair.dungeon.currentCard?.roomType);
+				return (lair.race.type, lair.DistanceTo(start), Dungeons.CurrentDungeon == lair.dungeon, lair.dungeon.currentCard?.roomType,
+					DungeonRaces.DungeonRaceManager.GetRace(DungeonRaceType.Human).library.Values.SelectMany(l => l).Where(f => f.type == RoomFeatureType.Prop && Resources.Load(f.prefab) == null).Select(f => f.prefab).ToList());
 			});
+			Assert.Empty(r.Item5);
 			Assert.Equal(RaceType.Goblin, r.type);
 			Assert.InRange(r.Item2, 1, 5);
 			Assert.True(r.Item3);
