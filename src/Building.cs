@@ -1176,7 +1176,7 @@ namespace Archmage
                     player.inventory.Add(item.Clone());
                 }
 
-                ItemPurchased?.Invoke(Game.Instance.CurrentNPC, item, (int)service.adjustedCost);
+                ItemPurchased?.Invoke(Game.Instance.CurrentNPC ?? this.Owner, item, (int)service.adjustedCost);
             }
 
             if (this.doBusiness && this.Owner != null)

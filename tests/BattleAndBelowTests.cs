@@ -317,45 +317,82 @@ namespace Archmage.Tests
 			Assert.True(r.Item4);
 		}
 
-		// Two towers of the player's (the Town Center's Tower Request, its dialog declined, and the quest's), each with a Portal
-		// Chamber built from the Conclave's blueprint: the chamber's popup travels to the other tower behind its animation.
+		// Two towers of the player's, each with a Portal Chamber: the chamber's popup travels to the other tower behind its animation.
 		[Fact]
 		public void ThePortalChamberTravelsToTheOtherTower()
 		{
 			Game game = GameHarness.StartNewGame();
 			var r = GameHarness.Run(async () =>
 			{
-				var center = game.player.Hometown.GetBuildingByType<TownCenter>();
-				await ThingsTests.Enter(center);
-				await ThingsTests.OpenServices(center);
-				game.player.inventory.AddGold(TownCenter.MageTowerLandCost * 2, false);
-				await ThingsTests.Choose("Tower Request");
-				await GameHarness.Frames(2);
-				UnityEngine.Object.FindObjectOfType<WindowConfirmDialog>().gameObject.GetChildByCustomTag<Button>("ButtonCancel", true).onClick.Invoke();
-				game.player.GetStats().SetBool("BlueprintPortalRoom", true);
-				async Task BuildChamber(ChunkyMageTower.MageTower tower)
-				{
-					await GameHarness.Until(() => SceneChunkyMageTower.MageTower == tower && LoadingScreenManager.Instance.LoadingProgress >= 1);
-					var hud = ((SceneChunkyMageTower)HUDController.Instance.currentScene).HUD;
-					hud.MenuBuild();
-					game.player.inventory.AddGold(tower.GetNewRoomGoldCost(1, 0));
-					GameHarness.Call(UnityEngine.Object.FindObjectsOfType<ChunkyMageTower.ChunkHelperUnOwned>(true).First(h => h.X == 1 && h.Y == 0), "ButtonOnclicked");
-					await GameHarness.Frames(5);
-					await ChooseRoomType("Portal Chamber");
-					hud.MenuStopBuild();
-				}
-				(ChunkyMageTower.MageTower first, _) = await GoToTower(game);
-				await BuildChamber(first);
-				ChunkyMageTower.MageTower bought = ChunkyMageTower.MageTowers.GetMyTowers().Single(t => t != first);
-				game.GoToMageTower(bought);
-				await BuildChamber(bought);
-				await ChooseRoomAction(first.GetName());
+				ChunkyMageTower.MageTower first = await TwoTowersWithPortalChambers(game);
+				await ChooseRoomAction(first.GetName(), 0);
 				// The animation's copy goes at its end, 10 s on.
 				await GameHarness.Until(() => GameObject.Find("Portaling Animation(Clone)") == null, 15);
 				return (SceneChunkyMageTower.MageTower == first, game.player.currentLocation.x == first.X && game.player.currentLocation.y == first.Y, Faults());
 			});
 			Assert.Empty(r.Item3);
 			Assert.Equal((true, true), (r.Item1, r.Item2));
+		}
+
+		// A Dining Room beside the portal chamber: a meal of the inn by the tower costs the inn's price and 10% for its delivery,
+		// one through the other tower's chamber 20% (Data/Misc/TowerDining); the inn's own dish keeps its wellbeing.
+		[Fact]
+		public void TheTowersDiningRoomChargesTheDeliverySurcharge()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				await TwoTowersWithPortalChambers(game);
+				game.player.GetStats().SetBool("BlueprintDiningRoom", true);
+				var hud = ((SceneChunkyMageTower)HUDController.Instance.currentScene).HUD;
+				hud.MenuBuild();
+				game.player.inventory.AddGold(SceneChunkyMageTower.MageTower.GetNewRoomGoldCost(1, 0), false);
+				GameHarness.Call(UnityEngine.Object.FindObjectsOfType<ChunkyMageTower.ChunkHelperUnOwned>(true).First(h => h.X == 1 && h.Y == 0), "ButtonOnclicked");
+				await GameHarness.Frames(5);
+				await ChooseRoomType("Dining Room");
+				hud.MenuStopBuild();
+				Town home = game.player.Hometown;
+				Inn inn = (Inn)home.GetBuildingOfBuildingType(BuildingType.Inn);
+				inn.RefreshFoodAndDrinkIfNecessary(); // as the room's popup does
+				Food meal = (Food)inn.menuFood[0].makes;
+				string dish = meal.signature ? meal.GetName().Highlight() : meal.GetName();
+				int wellbeing = meal.wellbeing, gold = game.player.inventory.Gold;
+				await ChooseRoomAction(dish + " From " + home.name);
+				int portal = gold - game.player.inventory.Gold;
+				gold = game.player.inventory.Gold;
+				await ChooseRoomAction(dish);
+				return ((portal, gold - game.player.inventory.Gold), ((int)(meal.GetGoldValue() * 1.2f), (int)(meal.GetGoldValue() * 1.1f)), meal.wellbeing - wellbeing, Faults());
+			});
+			Assert.Empty(r.Item4);
+			Assert.Equal(r.Item2, r.Item1);
+			Assert.Equal(0, r.Item3);
+		}
+
+		// Two towers of the player's (the Town Center's Tower Request, its dialog declined, and the quest's), each with its first
+		// room made a Portal Chamber from the Conclave's blueprint; the player is in the bought one. Returns the quest's.
+		private static async Task<ChunkyMageTower.MageTower> TwoTowersWithPortalChambers(Game game)
+		{
+			var center = game.player.Hometown.GetBuildingByType<TownCenter>();
+			await ThingsTests.Enter(center);
+			await ThingsTests.OpenServices(center);
+			game.player.inventory.AddGold(TownCenter.MageTowerLandCost * 2, false);
+			await ThingsTests.Choose("Tower Request");
+			await GameHarness.Frames(2);
+			UnityEngine.Object.FindObjectOfType<WindowConfirmDialog>().gameObject.GetChildByCustomTag<Button>("ButtonCancel", true).onClick.Invoke();
+			game.player.GetStats().SetBool("BlueprintPortalRoom", true);
+			async Task BuildChamber(ChunkyMageTower.MageTower tower)
+			{
+				await GameHarness.Until(() => SceneChunkyMageTower.MageTower == tower && LoadingScreenManager.Instance.LoadingProgress >= 1);
+				var hud = ((SceneChunkyMageTower)HUDController.Instance.currentScene).HUD;
+				hud.MenuBuild();
+				await ChooseRoomType("Portal Chamber", 0);
+				hud.MenuStopBuild();
+			}
+			(ChunkyMageTower.MageTower first, _) = await GoToTower(game);
+			await BuildChamber(first);
+			game.GoToMageTower(ChunkyMageTower.MageTowers.GetMyTowers().Single(t => t != first));
+			await BuildChamber(ChunkyMageTower.MageTowers.GetMyTowers().Single(t => t != first));
+			return first;
 		}
 
 		// The experimentation window (the console's ExperimentationPanel.Show): its Experiment button fades the screen out,
@@ -419,19 +456,19 @@ namespace Archmage.Tests
 			return (tower, (SceneChunkyMageTower)HUDController.Instance.currentScene);
 		}
 
-		// Clicks the icon of the tower's room at (1, 0): its gear in edit mode, the room in play mode.
-		private static async Task ClickRoom()
+		// Clicks the icon of the tower's room at (x, 0): its gear in edit mode, the room in play mode.
+		private static async Task ClickRoom(int x = 1)
 		{
 			await GameHarness.Frames(1);
-			UnityEngine.Object.FindObjectsOfType<ChunkyMageTower.ChunkHelper>().First(h => h.X == 1 && h.Y == 0 && h is not ChunkyMageTower.ChunkHelperUnOwned)
+			UnityEngine.Object.FindObjectsOfType<ChunkyMageTower.ChunkHelper>().First(h => h.X == x && h.Y == 0 && h is not ChunkyMageTower.ChunkHelperUnOwned)
 				.ButtonContainer.GetComponentInChildren<ChunkyMageTower.SelectRoomIcon.MageTowerIconBase>().MainButton.onClick.Invoke();
 			await GameHarness.Frames(2);
 		}
 
 		// The gear's popup: the room type with this title is chosen. Returns the rows shown.
-		private static async Task<List<(string title, bool overlay, bool met)>> ChooseRoomType(string title)
+		private static async Task<List<(string title, bool overlay, bool met)>> ChooseRoomType(string title, int x = 1)
 		{
-			await ClickRoom();
+			await ClickRoom(x);
 			var rows = Rows(UnityEngine.Object.FindObjectOfType<ChunkyMageTower.ChooseRoomPopup.GenericOptionListPopup>());
 			UnityEngine.Object.FindObjectOfType<ChunkyMageTower.ChooseRoomPopup.GenericOptionListPopup>().GetComponentsInChildren<ChunkyMageTower.ChooseRoomPopup.RoomItemRenderer>()
 				.First(i => i.Title.text == title).MainButton.onClick.Invoke();
@@ -440,9 +477,9 @@ namespace Archmage.Tests
 		}
 
 		// The room's popup: the action with this title is chosen. Returns the rows shown.
-		private static async Task<List<(string title, bool overlay, bool met)>> ChooseRoomAction(string title)
+		private static async Task<List<(string title, bool overlay, bool met)>> ChooseRoomAction(string title, int x = 1)
 		{
-			await ClickRoom();
+			await ClickRoom(x);
 			var rows = Rows(UnityEngine.Object.FindObjectOfType<ChunkyMageTower.ChooseRoomPopup.ChooseRoomActionPopup>());
 			UnityEngine.Object.FindObjectOfType<ChunkyMageTower.ChooseRoomPopup.ChooseRoomActionPopup>().GetComponentsInChildren<ChunkyMageTower.ChooseRoomPopup.ChooseRoomActionItemRenderer>()
 				.First(i => i.Title.text == title).MainButton.onClick.Invoke();

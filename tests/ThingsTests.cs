@@ -303,61 +303,6 @@ namespace Archmage.Tests
 			Assert.True(r);
 		}
 
-		// The tower's dining room, chosen at its gear beside a portal chamber, lists the meals of the inn by the tower and, through
-		// the chamber of a tower by another town, those of that town's inn: each at the inn's price plus the delivery
-		// surcharge (Data/Misc/TowerDining: 10% local, 20% by portal) on its row.
-		[Fact]
-		public void TheTowersDiningRoomPricesMealsWithTheirDeliverySurcharge()
-		{
-			var game = GameHarness.StartNewGame();
-			var r = GameHarness.Run(async () =>
-			{
-				game.player.GetStats().SetBool("BlueprintDiningRoom", true);
-				game.player.GetStats().SetBool("BlueprintPortalRoom", true);
-				var home = game.player.Hometown;
-				var far = game.world.towns.First(t => t != home && t.IsBuildingPresent(BuildingType.Inn));
-				// A room's icon clicked: its gear in edit mode (the menu's Build), the room in play mode; in edit mode the type is chosen.
-				async Task Room(int x, string type = null)
-				{
-					await GameHarness.Frames(1);
-					Object.FindObjectsOfType<ChunkyMageTower.ChunkHelper>().First(h => h.X == x && h.Y == 0 && h is not ChunkyMageTower.ChunkHelperUnOwned)
-						.ButtonContainer.GetComponentInChildren<ChunkyMageTower.SelectRoomIcon.MageTowerIconBase>().MainButton.onClick.Invoke();
-					await GameHarness.Frames(2);
-					Object.FindObjectsOfType<ChunkyMageTower.ChooseRoomPopup.RoomItemRenderer>().FirstOrDefault(i => i.Title.text == type)?.MainButton.onClick.Invoke();
-					await GameHarness.Frames(5);
-				}
-				// A tower given at the town's hex (as the tower quest gives one) and visited; its first room made a portal chamber.
-				async Task<SceneChunkyMageTower> Tower(Town town)
-				{
-					var hex = game.world.locationDictionary[new UnityEngine.Vector2Int(town.x, town.y)];
-					new QuestEffectSpawnTower("tower").SpawnTower(hex);
-					game.GoToMageTower(ChunkyMageTower.MageTowers.GetMageTower(hex));
-					await GameHarness.Until(() => HUDController.Instance.currentScene is SceneChunkyMageTower && game.player.currentLocation == hex && LoadingScreenManager.Instance.LoadingProgress >= 1);
-					var scene = (SceneChunkyMageTower)HUDController.Instance.currentScene;
-					scene.HUD.MenuBuild();
-					await Room(0, "Portal Chamber");
-					return scene;
-				}
-				await Tower(far);
-				var scene = await Tower(home);
-				game.player.inventory.AddGold(SceneChunkyMageTower.MageTower.GetNewRoomGoldCost(1, 0), false);
-				Object.FindObjectsOfType<ChunkyMageTower.ChunkHelperUnOwned>(true).First(h => h.X == 1 && h.Y == 0).button.onClick.Invoke();
-				await GameHarness.Frames(5);
-				await Room(1, "Dining Room");
-				scene.HUD.MenuStopBuild();
-				await Room(1);
-				var rows = Object.FindObjectsOfType<ChunkyMageTower.ChooseRoomPopup.ChooseRoomActionItemRenderer>().ToList();
-				Food Meal(Town town) => (Food)((Inn)town.GetBuildingOfBuildingType(BuildingType.Inn)).menuFood[0].makes;
-				var row = (local: rows.First(i => i.Title.text.Contains(Meal(home).GetName()) && !i.Title.text.Contains(" From ")),
-					portal: rows.First(i => i.Title.text.Contains(Meal(far).GetName()) && i.Title.text.EndsWith(" From " + far.name)));
-				// The inn's own price for the meal (its trade menu's Dine In; no economy modifiers shipped) is the meal's value.
-				return (expected: ((int)(Meal(home).GetGoldValue() * 1.1f), (int)(Meal(far).GetGoldValue() * 1.2f)),
-					shown: (int.Parse(row.local.Cost.text.Split(' ')[0]), int.Parse(row.portal.Cost.text.Split(' ')[0])));
-			});
-			Assert.Empty(Errors());
-			Assert.Equal(r.expected, r.shown);
-		}
-
 		[Fact]
 		public void ACompanionSummonedFromTheConsoleJoinsArmed()
 		{

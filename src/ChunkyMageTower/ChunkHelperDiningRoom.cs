@@ -209,6 +209,7 @@ namespace Archmage.ChunkyMageTower {
             inn.RefreshFoodAndDrinkIfNecessary();
             foreach (var recipe in inn.menuFood) {
                 var service = inn.GetDineInService(recipe, out var food);
+                food = (Food)food.Clone();
                 // Positive wellbeing is scaled up and negative wellbeing is scaled closer to zero.
                 // For example, with a 50% boost, 10 becomes 15; with a 50% reduction, -10 becomes
                 // -5.
