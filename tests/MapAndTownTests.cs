@@ -314,12 +314,10 @@ namespace Archmage.Tests
 				Town town = game.player.Hometown;
 				if (!game.Now.IsSunUp()) await Choose(game, "Wait Until Open");
 				await Choose(game, town.walled ? "Enter Town Gate" : "Enter Town");
-				// The household of a townsperson is made when the game first asks for it (its fact); the player meets three.
-				foreach (Character c in town.npcs.Where(c => c.IsAdult).Take(3))
-				{
-					c.Get<Household>(Facts.household);
-					game.player.Meet(c);
-				}
+				// The household of a townsperson is made when the game first asks for it (its fact), in the hometown of its first
+				// member (a spouse may come from another town); the player meets one of three households housed here.
+				foreach (Character c in town.npcs.Where(c => c.IsAdult)) c.Get<Household>(Facts.household);
+				foreach (Household h in town.HouseholdsNonEmpty.Where(h => !(h.home is Street)).Take(3)) game.player.Meet(h.members[0]);
 				town.MenuOptionShowCitizenTableHome();
 				var panel = Object.FindObjectOfType<CitizenListPanel>();
 				bool shown = panel.citizenScrollParentGo.activeSelf;
