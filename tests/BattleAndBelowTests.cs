@@ -377,8 +377,9 @@ namespace Archmage.Tests
 			await ThingsTests.OpenServices(center);
 			game.player.inventory.AddGold(TownCenter.MageTowerLandCost * 2, false);
 			await ThingsTests.Choose("Tower Request");
-			await GameHarness.Frames(2);
-			UnityEngine.Object.FindObjectOfType<WindowConfirmDialog>().gameObject.GetChildByCustomTag<Button>("ButtonCancel", true).onClick.Invoke();
+			WindowConfirmDialog Dialog() => UnityEngine.Object.FindObjectsOfType<WindowConfirmDialog>().FirstOrDefault(d => d.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == "Go to your new Mage Tower now?"));
+			await GameHarness.Until(() => Dialog() != null);
+			Dialog().gameObject.GetChildByCustomTag<Button>("ButtonCancel", true).onClick.Invoke();
 			game.player.GetStats().SetBool("BlueprintPortalRoom", true);
 			async Task BuildChamber(ChunkyMageTower.MageTower tower)
 			{
