@@ -320,10 +320,11 @@ namespace Archmage.Tests
 			return (rival, giver, errors);
 		}
 
-		// Wins the battle that is starting with the player's weapon; the results closed, the player is back on the map.
+		// Wins the battle that is starting (once it is set up) with the player's weapon; the results closed, the player is back
+		// on the map.
 		internal static async Task WinTheBattle()
 		{
-			await GameHarness.Until(() => Combat.SceneCombat.battle?.Enemies.Count > 0);
+			await GameHarness.Until(() => Game.IsInCombat && Combat.SceneCombat.battle?.Enemies.Count > 0);
 			Combat.Battle battle = Combat.SceneCombat.battle;
 			while (!battle.IsCombatFinished())
 			{
@@ -404,7 +405,8 @@ namespace Archmage.Tests
 			return Find();
 		}
 
-		// Runs from the battle on screen with its Run button, the Run check's die thrown at the shipped setting; a failed run
+		// Runs from the battle on screen (once it is set up: the last battle stays in SceneCombat.battle until the next one
+		// replaces it) with its Run button, the Run check's die thrown at the shipped setting; a failed run
 		// spends 2 AP: the player runs again while the AP allows it, else passes the turn and runs in the next. Then the
 		// results are closed, back on the map.
 		internal static async Task RunFromTheBattle()
@@ -416,7 +418,7 @@ namespace Archmage.Tests
 			}
 			for (string result = null; result != "Success!";)
 			{
-				await GameHarness.Until(() => NoCard() && Combat.SceneCombat.battle?.Player?.ap >= 2);
+				await GameHarness.Until(() => NoCard() && Game.IsInCombat && Combat.SceneCombat.battle?.Player?.ap >= 2);
 				int ap = Combat.SceneCombat.battle.Player.ap;
 				Object.FindObjectOfType<UIButtonRun>().OnClickedLeft();
 				await GameHarness.Until(() => Object.FindObjectsOfType<EventCardButton>().Any() && !GameHarness.Get<bool>(EventCardManager.Instance, "isCardAnimating"));

@@ -311,12 +311,17 @@ namespace Archmage.Tests
 			Game game = GameHarness.StartNewGame();
 			var r = GameHarness.Run(async () =>
 			{
-				Town town = game.player.Hometown;
+				// The household of a townsperson is made when the game first asks for it (its fact), in the hometown of its first
+				// member, a spouse's or a parent's, who may live in another town: the player is taken (the console's Map.TeleportTo)
+				// to a town that houses one, and meets one member of three households housed there.
+				foreach (Character c in game.world.towns.SelectMany(t => t.npcs).Where(c => c.IsAdult)) c.Get<Household>(Facts.household);
+				Town town = game.world.towns.First(t => t.HouseholdsNonEmpty.Any(h => !(h.home is Street)));
+				QuantumConsoleProcessor.InvokeCommand($"Map.TeleportTo \"{town.name}\"");
+				await Settle(game);
+				HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration); // a click on the hex the player is on
+				await Settle(game);
 				if (!game.Now.IsSunUp()) await Choose(game, "Wait Until Open");
 				await Choose(game, town.walled ? "Enter Town Gate" : "Enter Town");
-				// The household of a townsperson is made when the game first asks for it (its fact), in the hometown of its first
-				// member (a spouse may come from another town); the player meets one of three households housed here.
-				foreach (Character c in town.npcs.Where(c => c.IsAdult)) c.Get<Household>(Facts.household);
 				foreach (Household h in town.HouseholdsNonEmpty.Where(h => !(h.home is Street)).Take(3)) game.player.Meet(h.members[0]);
 				town.MenuOptionShowCitizenTableHome();
 				var panel = Object.FindObjectOfType<CitizenListPanel>();
