@@ -153,7 +153,7 @@ namespace Archmage.Tests
 					async Task Choose(string name)
 					{
 						MenuSelection row = null;
-						await GameHarness.Until(() => (row = HUDController.Instance.menuManager.selectionList.FirstOrDefault(s => s && s.nameText.text.EndsWith(name))) != null, 20);
+						await GameHarness.Until(() => (row = HUDController.Instance.menuManager.selectionList.FirstOrDefault(s => s && s.nameText.text?.EndsWith(name) == true)) != null, 20); // a row may have no title
 						row.Submit();
 					}
 					await Choose("Explore");
