@@ -22,6 +22,8 @@ namespace Archmage
         public override void Execute(Quest quest)
         {
             var battleTemplate = BattleManager.GetBattleTemplateById(templateGuid);
+            // Leaves the current location before the battle, as VerbAttackRival.ConfirmCombat does.
+            Game.Instance.TravelToParentLocation();
             // The battle runs asynchronously, and its exceptions go to the log instead of being
             // thrown here.
             battleTemplate.CreateAndStartBattle().DLogMultithreadedExceptions();

@@ -342,7 +342,7 @@ namespace Archmage.Tests
 		}
 
 		// Clicks the side menu's row that matches, and waits for any travel it starts.
-		private static async Task Row(Func<MenuOption, bool> which)
+		internal static async Task Row(Func<MenuOption, bool> which)
 		{
 			Object.FindObjectOfType<MenuManager>().OnClick(Menu.menuItems.OfType<MenuOption>().Single(which).id);
 			await GameHarness.Until(() => !Game.Instance.traveling);

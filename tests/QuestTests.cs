@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Archmage.DataStructure;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -55,7 +56,8 @@ namespace Archmage.Tests
 			});
 		}
 
-		// The mayor's scouts: their battle, offered by her alone, run from leaves the quest active; won, her prompt completes it.
+		// The mayor's scouts: their battle, offered by her alone, run from leaves the quest active and unpaid; won, her prompt
+		// completes it. After each battle, back in the town (the battle left her building first), her building's row brings her.
 		[Fact]
 		public void TheScoutsQuestCompletesOnceTheirBattleIsWon()
 		{
@@ -63,23 +65,33 @@ namespace Archmage.Tests
 			GameHarness.Run(async () =>
 			{
 				Town town = game.player.Hometown;
+				async Task BackToTheMayor()
+				{
+					await GameHarness.Until(() => game.player.currentLocation == town && !game.traveling);
+					await CharacterTests.Row(o => o.payload == town.GetBuildingByType<TownCenter>());
+					Assert.Same(town.Mayor, game.CurrentNPC);
+				}
+				bool Offered(string prompt) => WindowConversation.instance.playerOptionsList.GetComponentsInChildren<PlayerConversationOptionUI>(true).Any(o => o.promptText.Contains(prompt));
 				await PeopleTests.TravelTo(town.GetBuildingByType<TownCenter>());
 				await PeopleTests.PersonSelect(town.Mayor);
 				await PeopleTests.Click("You look worried.");
 				await PeopleTests.Click("Leave it to me.");
 				await PeopleTests.PersonSelect(town.Innkeeper);
-				Assert.DoesNotContain(WindowConversation.instance.playerOptionsList.GetComponentsInChildren<PlayerConversationOptionUI>(true),
-					o => o.promptText.Contains("Take me to them."));
+				Assert.False(Offered("Take me to them."));
 				await PeopleTests.PersonSelect(town.Mayor);
+				Assert.False(Offered("The scouts are beaten."));
+				int gold = game.player.inventory.Gold;
 				await PeopleTests.Click("Take me to them.");
 				await CharacterTests.RunFromTheBattle();
+				await BackToTheMayor();
 				Assert.Contains(QuestSystem.Instance.activeQuests, q => q.guid == "quest_goblin_scouts");
+				Assert.Equal(gold, game.player.inventory.Gold);
+				Assert.False(Offered("The scouts are beaten."));
 
-				await PeopleTests.PersonSelect(town.Mayor);
 				await PeopleTests.Click("Take me to them.");
 				await CharacterTests.WinTheBattle();
-				await PeopleTests.PersonSelect(town.Mayor);
-				int gold = game.player.inventory.Gold;
+				await BackToTheMayor();
+				gold = game.player.inventory.Gold;
 				await PeopleTests.Click("The scouts are beaten.");
 				Assert.True(QuestSystem.Instance.IsQuestComplete("quest_goblin_scouts"));
 				Assert.Equal(gold + 25, game.player.inventory.Gold);
