@@ -219,6 +219,7 @@ namespace Archmage.Tests
 					Assert.True(QuestSystem.Instance.IsQuestComplete(QuestSystem.MabrensTowerGuid));
 					Assert.Empty(GameHarness.Errors.Skip(errors));
 					Assert.Empty(Legacy.RivalLegacyManager.GetAllRivalLegacies());
+					Assert.Null(Object.FindObjectOfType<WindowLegacyNotificationPopup>());
 				});
 			}
 			finally { Assert.False(SetToggle<DisableRivalsToggle>(false).disableRivals); }
@@ -226,8 +227,9 @@ namespace Archmage.Tests
 
 		// The rival's battle, started by the tower quest's prompt, won with the player's weapon: the legacy records the rival's
 		// defeat; back in the giver's town (the battle left her building first), her building's row brings her, whose first
-		// prompt is no longer offered and whose second completes the quest; the conversation's Leave and the town's Leave row
-		// reach the hex, and the tower the quest gives there is entered from the hex's menu.
+		// prompt is no longer offered and whose second completes the quest (the rivals popup, opened by the win, lists rows);
+		// the conversation's Leave and the town's Leave row reach the hex, and the tower the quest gives there is entered from
+		// the hex's menu.
 		[Fact]
 		public void TheRivalsBattleWonCompletesTheTowerQuestWhoseTowerIsEnteredFromItsHex()
 		{
@@ -242,6 +244,7 @@ namespace Archmage.Tests
 				Assert.DoesNotContain(WindowConversation.instance.playerOptionsList.GetComponentsInChildren<PlayerConversationOptionUI>(true), o => o.promptText.Contains("I am ready to take the tower"));
 				await PeopleTests.Click("My rival is beaten.");
 				Assert.True(QuestSystem.Instance.IsQuestComplete(QuestSystem.MabrensTowerGuid));
+				Assert.NotEmpty(Object.FindObjectOfType<WindowLegacyNotificationPopup>().GetComponentsInChildren<UIRivalLegacyRow>());
 				await PeopleTests.Click("Leave");
 				await GameHarness.Until(() => game.player.currentLocation == giver.Hometown && !game.traveling);
 				await Row(o => o.title == Tag.Highlight("Leave"));

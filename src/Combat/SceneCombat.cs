@@ -549,7 +549,7 @@ namespace Archmage.Combat {
             // object.
             bool wasRivalKilled = battle.kills.Any(kill => kill.name == "Rival Mage");
 
-            if (wasRivalKilled) {
+            if (wasRivalKilled && RivalLegacyManager.GetAllRivalLegacies().Count > 0) {
                 RivalLegacyManager.UpdateLegacyStats(Game.Instance.Now);
                 WindowLegacyNotificationPopup.Create();
             }
