@@ -28,8 +28,8 @@ namespace Archmage.Host
 		// trailing "#Tag" tags the object (Camera.main finds the camera tagged MainCamera), a trailing "$Tag" gives it that
 		// custom tag (the game's CustomTag: one of several children that the code finds by the tag).
 		// "Owner.field=value" (or "Owner.field.field=value"; a property where no field has the name) is a value the scene sets
-		// (a number or true/false, or JSON of the field's type when it begins with '[' or '{'), or else the path of the prefab
-		// under src/Resources that the field refers to.
+		// (a number or true/false, or JSON of the field's type when it begins with '[' or '{', its "$type" naming a kind of
+		// it), or else the path of the prefab under src/Resources that the field refers to.
 		// "control>Type.Method" (or "control>Type.Method(argument)") wires the control's click or value change (a Button's
 		// onClick, a Toggle's, Slider's or dropdown's onValueChanged) to the method of the scene object holding Type, as a
 		// persistent call; the control is the object that the entry before '>' makes, or the one set in "Owner.field".
@@ -104,7 +104,8 @@ namespace Archmage.Host
 			["Location"] = new[] { "Archmage.SceneSwitcher", "Archmage.SceneSwitcher/Archmage.SceneLocation", "Archmage.SceneSwitcher/Archmage.SceneTown",
 				"Archmage.BirdsEyeView+UnityEngine.RectTransform" },
 			["Dungeon"] = new[] { "@Dungeon/Entrance", "Archmage.SceneDungeon.minimap.DungeonMapElement=Dungeon/DungeonMapElement",
-				"Archmage.SceneDungeon.dungeonMap.DungeonMapElement=Dungeon/DungeonMapElement" },
+				"Archmage.SceneDungeon.dungeonMap.DungeonMapElement=Dungeon/DungeonMapElement",
+				"UnityEngine.Rendering.Volume.profile.components=[{\"$type\":\"HorizonBasedAmbientOcclusion.Universal.HBAO, Stubs\"}]" },
 			["!MageTower"] = new[] { "Archmage.SceneChunkyMageTower", "Archmage.SceneChunkyMageTower.EditLayerPrefab=ChunkyTower/ChunkEditLayer",
 				"Archmage.SceneChunkyMageTower.WallInner=ChunkyTower/TowerBorder", "Archmage.SceneChunkyMageTower.WallOuter=ChunkyTower/TowerBorder",
 				"Archmage.SceneChunkyMageTower.CornerInner=ChunkyTower/TowerBorder", "Archmage.SceneChunkyMageTower.CornerOuter=ChunkyTower/TowerBorder",
@@ -193,7 +194,7 @@ namespace Archmage.Host
 			}
 
 			Type fieldType = f?.FieldType ?? p.PropertyType;
-			object set = value is string text ? text[0] is '[' or '{' ? JsonConvert.DeserializeObject(text, fieldType) : Convert.ChangeType(text, fieldType, System.Globalization.CultureInfo.InvariantCulture)
+			object set = value is string text ? text[0] is '[' or '{' ? JsonConvert.DeserializeObject(text, fieldType, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto }) : Convert.ChangeType(text, fieldType, System.Globalization.CultureInfo.InvariantCulture)
 				: fieldType == typeof(GameObject) ? value : ((GameObject)value).GetComponent(fieldType);
 			if (f != null) f.SetValue(holder, set);
 			else p.SetValue(holder, set);

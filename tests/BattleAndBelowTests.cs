@@ -495,9 +495,9 @@ namespace Archmage.Tests
 				GameHarness.Get<UnityEngine.GameObject>(i, "RequirementsNotMetVisual").activeSelf,
 				GameHarness.Get<object>(i, "source") is { } data && GameHarness.Get<bool>(data, "RequirementsMet"))).ToList();
 
-		// Besides art: the banners' materials, the post-processing profile, the lair's ambience (not shipped); and what the
-		// game logs and skips: patrols the generator finds no room for, tracks to lairs whose dungeon is not made yet.
-		private static readonly string[] DungeonFaults = { "material for banner", "No HBAO found", "location audio", "No room to place patrols",
+		// Besides art: the banners' materials, the lair's ambience (not shipped); and what the game logs and skips: patrols
+		// the generator finds no room for, tracks to lairs whose dungeon is not made yet.
+		private static readonly string[] DungeonFaults = { "material for banner", "location audio", "No room to place patrols",
 			"Tracks not searchable" };
 
 		// The dungeon's scene is up and its loading done; it is unloaded again.
@@ -583,6 +583,30 @@ namespace Archmage.Tests
 			Assert.InRange(r.Item2, 1, 5);
 			Assert.True(r.Item3);
 			Assert.Equal(RoomTypeDungeon.Entrance, r.Item4);
+		}
+
+		// In a dungeon, the in-game menu's Video tab: its Ambient Occlusion toggle, switched off and on again, switches the HBAO
+		// override of the dungeon's post-processing volume with it; neither the entry nor the toggle logs error 76 (no HBAO).
+		[Fact]
+		public void TheVideoTabsAmbientOcclusionToggleSwitchesTheDungeonsHBAO()
+		{
+			GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				await GenerateGoblinLair("lair");
+				HUDController.Instance.currentScene.GetChildByCustomTag<UnityEngine.Rendering.Volume>("PostProcessing").profile.TryGet(out HorizonBasedAmbientOcclusion.Universal.HBAO hbao);
+				HUDController.Instance.GetChildByCustomTag<Button>("ButtonGameMenu").onClick.Invoke();
+				WindowSettings.instance.GetChildByCustomTag<Button>("ButtonVideo").onClick.Invoke();
+				Toggle toggle = WindowSettings.instance.ambientOcclusionToggle;
+				bool shown = toggle.gameObject.activeInHierarchy;
+				toggle.isOn = false;
+				bool? off = hbao?.active;
+				toggle.isOn = true;
+				WindowSettings.instance.GetChildByCustomTag<Button>("ButtonCancel").onClick.Invoke();
+				return (shown, off, hbao?.active, Faults().Where(e => !DungeonFaults.Any(e.Contains)).ToList());
+			});
+			Assert.Empty(r.Item4);
+			Assert.Equal((true, false, true), (r.shown, r.off, r.Item3));
 		}
 
 		// A goblin lair from the console walked as the player walks it: a torch used (Item.Use) lights its dark rooms; the

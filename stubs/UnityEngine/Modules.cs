@@ -2,6 +2,7 @@
 // post-processing, Analytics). Value holders and no-ops.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Audio
 {
@@ -60,11 +61,13 @@ namespace UnityEngine.Rendering
 
 	public sealed class VolumeProfile : ScriptableObject
 	{
-		// The profile holds no overrides headless.
+		// The overrides the profile is given (a scene's volume holds them in its profile).
+		public List<VolumeComponent> components = new();
+
 		public bool TryGet<T>(out T component) where T : VolumeComponent
 		{
-			component = null;
-			return false;
+			component = components.OfType<T>().FirstOrDefault();
+			return component != null;
 		}
 	}
 
