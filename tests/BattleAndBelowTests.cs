@@ -104,6 +104,33 @@ namespace Archmage.Tests
 			Assert.True(r.Item6);
 		}
 
+		// A trap's counter-spell learned in play (issue 48: no school's rank offered one): the console's Storm XP ranks the
+		// school up, whose popup offers Weather Ward; once confirmed, a flame trap sprung in a dungeon offers its Quick Cast,
+		// which avoids the trap.
+		[Fact]
+		public void ASchoolsRankTeachesATrapsCounterSpell()
+		{
+			GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Player.AddStatExp Storm 100");
+				await GameHarness.Frames(2);
+				var popup = UnityEngine.Object.FindObjectOfType<WindowSpellUnlockedNotificationPopup>();
+				var offered = popup.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
+				GameHarness.Get<Button>(popup, "confirmSelection").onClick.Invoke();
+				await GenerateGoblinLair("a");
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.SpringTrap Undetected Mechanical FlameTrap");
+				await GameHarness.Until(() => ui.encounterMenu.selectionList.Any(), 10);
+				ui.encounterMenu.selectionList.Single(o => o.nameText.text.EndsWith("Quick Cast Weather Ward")).Submit();
+				await GameHarness.Frames(2);
+				return (offered, GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "titleText").text, Faults().Where(e => !DungeonFaults.Any(e.Contains)).ToList());
+			});
+			Assert.Empty(r.Item3);
+			Assert.Contains("Weather Ward", r.offered);
+			Assert.Equal("Avoided!", r.Item2);
+		}
+
 		// The engine's pointer messages on a grid cell: the cursor over it, then a click.
 		internal static void ClickSpot(GridSpot spot)
 		{
