@@ -358,7 +358,12 @@ namespace Archmage.Tests
 		[Fact]
 		public void SettingsFromTheTitleScreenAreWrittenToTheSettingsFile()
 		{
-			string kept = File.ReadAllText(Files.Settings);
+			// The file is written on the first save of the settings, which an earlier test may not have made.
+			string kept = GameHarness.Do(() =>
+			{
+				if (!File.Exists(Files.Settings)) ApplicationMaster.Instance.Settings.Save();
+				return File.ReadAllText(Files.Settings);
+			});
 			try
 			{
 				var (open, closed, tabs) = GameHarness.Run(async () =>
