@@ -328,7 +328,7 @@ namespace Archmage
                 // For example, a value of -12 stores 0 and takes 12 off Wellbeing.
                 if (_stamina < 0)
                 {
-                    Wellbeing -= _stamina;
+                    Wellbeing += _stamina;
                     _stamina = 0;
                 }
 

@@ -355,6 +355,7 @@ namespace Archmage.Tests
 				Inn inn = (Inn)home.GetBuildingOfBuildingType(BuildingType.Inn);
 				inn.RefreshFoodAndDrinkIfNecessary(); // as the room's popup does
 				Food meal = (Food)inn.menuFood[0].makes;
+				meal.baseValue = 20; // every shipped dish costs 6, whose 10% is lost to rounding
 				string dish = meal.signature ? meal.GetName().Highlight() : meal.GetName();
 				int wellbeing = meal.wellbeing, gold = game.player.inventory.Gold;
 				await ChooseRoomAction(dish + " From " + home.name);

@@ -177,7 +177,7 @@ namespace Archmage.Tests
 				Town town = game.player.Hometown;
 				Street street = town.GetBuildingByType<Street>();
 				Character folk = null;
-				for (int hour = 0; hour < 24 && (folk = town.npcs.FirstOrDefault(c => c.currentLocation == street)) == null; hour++)
+				for (int hour = 0; hour < 24 && (folk = town.npcs.FirstOrDefault(c => c.currentLocation == street && street.GetAllPeopleHere().Count(p => p.FullName == c.FullName) == 1)) == null; hour++)
 					game.PassHours(1);
 				Assert.NotNull(folk);
 				Assert.True(game.Now.IsSunUp());

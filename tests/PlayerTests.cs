@@ -242,6 +242,28 @@ namespace Archmage.Tests
 			Assert.Equal((0f, GameOverReason.Dead), (r.Item4, r.Item5));
 		}
 
+		// An experiment (its window's Experiment button) at 20 stamina costs 80: the 60 overspent comes off wellbeing.
+		[Fact]
+		public void StaminaSpentBelowZeroLowersWellbeingByTheOverspend()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand($"Player.AdjustStamina {20 - game.player.Stamina}");
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Player.Wellbeing.Set 90");
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("ExperimentationPanel.Show");
+				await GameHarness.Frames(1);
+				(int, float)? spent = null;
+				float wellbeing = game.player.Wellbeing;
+				game.player.StaminaChanged += stamina => spent ??= (stamina, game.player.Wellbeing);
+				UnityEngine.Object.FindObjectOfType<ExperimentationUI>().gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Experiment Button").onClick.Invoke();
+				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<ExperimentationSummaryUI>() != null, 30);
+				UnityEngine.Object.FindObjectOfType<ExperimentationSummaryUI>().gameObject.GetChildByCustomTag<UnityEngine.UI.Button>("Continue Button").onClick.Invoke();
+				return (spent, wellbeing);
+			});
+			Assert.Equal((0, r.wellbeing - 60), r.spent);
+		}
+
 		[Fact]
 		public void AnnouncementsFileIsParsedIntoBlocksAndFilteredByDate()
 		{
