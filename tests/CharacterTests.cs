@@ -167,6 +167,43 @@ namespace Archmage.Tests
 			});
 		}
 
+		// A character made on the quick path knows spells (a Hermit's Ice study unlocks Freeze and Frost Bolt): on the magic tab
+		// (the HUD's character sheet button, then the tab's button) a spell's button, hovered, shows the spell's tooltip, and in a
+		// battle begun from the console the HUD's button of one of the character's buffs (a school upgrade) its own, with no
+		// error logged by the hovers.
+		[Fact]
+		public void ALearnedSpellsAndABuffsButtonsShowTheirTooltips()
+		{
+			OnTheQuickPath(async game =>
+			{
+				await CreateCharacter("Boy!", "Tobin", "Marsh", "Hermit");
+				GameHarness.Get<Button>(Object.FindObjectOfType<CharacterCreationSummaryWindow>(), "closeButton").onClick.Invoke();
+				if (CharacterSheet.IsOpen()) HUDController.Instance.GetChildByCustomTag<Button>("ButtonCharacterSheet").onClick.Invoke();
+				HUDController.Instance.GetChildByCustomTag<Button>("ButtonCharacterSheet").onClick.Invoke();
+				await GameHarness.Frames(2);
+				Object.FindObjectOfType<CharacterSheet>().gameObject.GetChildByCustomTag<Button>("ButtonTabMagic").onClick.Invoke();
+				await GameHarness.Frames(2);
+				int errors = GameHarness.Errors.Count;
+				async Task<List<string>> Hover(BaseUIElement button)
+				{
+					button.OnPointerEnter(new PointerEventData(EventSystem.current));
+					await GameHarness.Frames(2);
+					var text = Object.FindObjectsOfType<TooltipBase>().SelectMany(t => t.GetComponentsInChildren<TMP_Text>()).Select(t => t.text).ToList();
+					button.OnPointerExit(new PointerEventData(EventSystem.current));
+					await GameHarness.Frames(1);
+					return text;
+				}
+				var spell = Object.FindObjectsOfType<Combat.UnlockedSpellButton>().Single(b => GameHarness.Get<TMP_Text>(b, "spellNameText").text == "Frost Bolt");
+				Assert.Equal(new List<string> { "Deals ice damage." }, await Hover(spell));
+				HUDController.Instance.GetChildByCustomTag<Button>("ButtonCharacterSheet").onClick.Invoke();
+				QuantumConsoleProcessor.InvokeCommand("Combat.SpawnBattle Wolf easy default");
+				await GameHarness.Until(() => Combat.SceneCombat.battle?.turnsTaken == 1 && Object.FindObjectsOfType<ActiveBuffButton>().Any());
+				var buff = Object.FindObjectsOfType<ActiveBuffButton>().Single(b => b.buff.template?.Id == "IceUpgrade_IceResistance");
+				Assert.Equal(new List<string> { "You shrug off ice magic more easily." }, await Hover(buff));
+				Assert.Empty(GameHarness.Errors.Skip(errors));
+			});
+		}
+
 		// A rival made in play: the tower quest, started as character creation ends, has the player take on the creation's
 		// rival (its prompt to the quest giver starts the rival's battle, run from with the dice forced from the console);
 		// then a month passed from the pass-time panel: the rivals' legacies update and the HUD's popup ranks the rival and the
