@@ -223,6 +223,8 @@ namespace Archmage.Tests
 				await Settle(game);
 				QuantumConsoleProcessor.InvokeCommand("Player.TravelToParentLocation");
 				await Settle(game);
+				// A travel encounter met on the map (its roll as the map's icons stop) is ended from the console, back on the map.
+				if (HUDController.Instance.encounterManagerUI.CurrentEncounter != null) QuantumConsoleProcessor.InvokeCommand("Encounter.End");
 				Location hex = game.player.currentLocation;
 				Assert.Same(hex.GetTopLevelLocation(), hex);
 				Assert.Equal(SceneSetup.HexMap, game.sceneSetup);
