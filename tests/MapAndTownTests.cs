@@ -553,8 +553,8 @@ namespace Archmage.Tests
 			});
 		}
 
-		// Weather over some days: the first storm forms, storms drift with the wind (also over an hour's walk to the next
-		// hex), the front changes.
+		// Weather over some days: the first storm forms (a 66 in 100 chance each day passed, so up to 20 days are given),
+		// storms drift with the wind (also over an hour's walk to the next hex), the front changes.
 		[Fact]
 		public void StormsFormAndDriftAndFrontsChange()
 		{
@@ -563,7 +563,7 @@ namespace Archmage.Tests
 			{
 				World w = game.world;
 				Assert.Empty(w.storms);
-				for (int i = 0; i < 5 && w.storms.Count == 0; i++)
+				for (int i = 0; i < 20 && w.storms.Count == 0; i++)
 					game.PassDays(1);
 				Assert.NotEmpty(w.storms);
 				Storm storm = w.storms[0];
