@@ -140,9 +140,9 @@ namespace Archmage.Tests
 			Game game = GameHarness.StartNewGame();
 			var r = GameHarness.Run(async () =>
 			{
-				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
 				Lair lair = game.world.lairs.OrderBy(l => l.DistanceTo(game.player.currentLocation)).First();
-				await PeopleTests.WalkToAndOpenTheHexMenu(game, ui, lair.ParentLocation);
+				await PeopleTests.WalkToAndOpenTheHexMenu(game, HUDController.Instance.encounterManagerUI, lair.ParentLocation);
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI; // a battle on the way loads a new HUD
 				var rolls = new List<int>();
 				Action<RealDie, int> onResult = (_, value) => rolls.Add(value);
 				Messenger<RealDie, int>.AddListener(Events.DieResult, onResult);
