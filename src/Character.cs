@@ -1260,7 +1260,6 @@ namespace Archmage
                 return;
             }
             Buff injury = Buffs.GetRandomOfCategory(BuffCategory.MinorInjury);
-            if (injury == null) return; // no buff template ships in the category
             injury.source = source;
             AddBuff(injury);
         }

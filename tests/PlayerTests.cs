@@ -264,6 +264,22 @@ namespace Archmage.Tests
 			Assert.Equal((0, r.wellbeing - 60), r.spent);
 		}
 
+		// An injury (the console's, as an inn fight, a fall while exploring or a failed dodge gives one) is a buff template of
+		// the minor injuries' category, with its source.
+		[Fact]
+		public void AnInjuryGivesThePlayerAMinorInjury()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Do(() =>
+			{
+				int errors = GameHarness.Errors.Count;
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Player.Injure");
+				return (game.player.buffs.buffs.Where(b => b.template?.Categories.Contains("MinorInjury") == true).Select(b => b.source).ToList(), GameHarness.Errors.Skip(errors).ToList());
+			});
+			Assert.Equal(new[] { "Test" }, r.Item1);
+			Assert.Empty(r.Item2);
+		}
+
 		[Fact]
 		public void AnnouncementsFileIsParsedIntoBlocksAndFilteredByDate()
 		{
