@@ -140,9 +140,9 @@ namespace Archmage.Tests
 			Game game = GameHarness.StartNewGame();
 			var r = GameHarness.Run(async () =>
 			{
-				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
 				Lair lair = game.world.lairs.OrderBy(l => l.DistanceTo(game.player.currentLocation)).First();
-				await PeopleTests.WalkToAndOpenTheHexMenu(game, ui, lair.ParentLocation);
+				await PeopleTests.WalkToAndOpenTheHexMenu(game, HUDController.Instance.encounterManagerUI, lair.ParentLocation);
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI; // a battle on the way loads a new HUD
 				var rolls = new List<int>();
 				Action<RealDie, int> onResult = (_, value) => rolls.Add(value);
 				Messenger<RealDie, int>.AddListener(Events.DieResult, onResult);
@@ -262,6 +262,22 @@ namespace Archmage.Tests
 				return (spent, wellbeing);
 			});
 			Assert.Equal((0, r.wellbeing - 60), r.spent);
+		}
+
+		// An injury (the console's, as an inn fight, a fall while exploring or a failed dodge gives one) is a buff template of
+		// the minor injuries' category, with its source.
+		[Fact]
+		public void AnInjuryGivesThePlayerAMinorInjury()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Do(() =>
+			{
+				int errors = GameHarness.Errors.Count;
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Player.Injure");
+				return (game.player.buffs.buffs.Where(b => b.template?.Categories.Contains("MinorInjury") == true).Select(b => b.source).ToList(), GameHarness.Errors.Skip(errors).ToList());
+			});
+			Assert.Equal(new[] { "Test" }, r.Item1);
+			Assert.Empty(r.Item2);
 		}
 
 		[Fact]
