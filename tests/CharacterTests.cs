@@ -473,7 +473,8 @@ namespace Archmage.Tests
 			}
 			await GameHarness.Until(() => NoCard() && Object.FindObjectOfType<CombatResultsUI>() != null);
 			Object.FindObjectOfType<CombatResultsUI>().gameObject.GetChildByCustomTag<Button>("Close").onClick.Invoke();
-			await GameHarness.Until(() => Combat.SceneCombat.instance == null && HUDController.Instance.currentScene != null);
+			// Leaving the battle travels back to the place a frame after its scene is up (Game.FinishLeaveBattle).
+			await BattleAndBelowTests.BackOnTheMap();
 		}
 	}
 }
