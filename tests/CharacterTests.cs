@@ -169,8 +169,8 @@ namespace Archmage.Tests
 
 		// A character made on the quick path knows spells (a Hermit's Ice study unlocks Freeze and Frost Bolt): on the magic tab
 		// (the HUD's character sheet button, then the tab's button) a spell's button, hovered, shows the spell's tooltip, and in a
-		// battle begun from the console the HUD's button of one of the character's buffs (a school upgrade) its own, with no
-		// error logged by the hovers.
+		// battle begun from the console the HUD's buttons of the character's buffs (a school upgrade, and an injury from the
+		// console) their own, with no error logged by the hovers.
 		[Fact]
 		public void ALearnedSpellsAndABuffsButtonsShowTheirTooltips()
 		{
@@ -196,10 +196,13 @@ namespace Archmage.Tests
 				var spell = Object.FindObjectsOfType<Combat.UnlockedSpellButton>().Single(b => GameHarness.Get<TMP_Text>(b, "spellNameText").text == "Frost Bolt");
 				Assert.Equal(new List<string> { "Deals ice damage." }, await Hover(spell));
 				HUDController.Instance.GetChildByCustomTag<Button>("ButtonCharacterSheet").onClick.Invoke();
+				QuantumConsoleProcessor.InvokeCommand("Player.Injure");
 				QuantumConsoleProcessor.InvokeCommand("Combat.SpawnBattle Wolf easy default");
 				await GameHarness.Until(() => Combat.SceneCombat.battle?.turnsTaken == 1 && Object.FindObjectsOfType<ActiveBuffButton>().Any());
 				var buff = Object.FindObjectsOfType<ActiveBuffButton>().Single(b => b.buff.template?.Id == "IceUpgrade_IceResistance");
 				Assert.Equal(new List<string> { "You shrug off ice magic more easily." }, await Hover(buff));
+				var injury = Object.FindObjectsOfType<ActiveBuffButton>().Single(b => b.buff.template?.Id == "MinorInjury");
+				Assert.Equal(new List<string> { "A bruise and a few scrapes. They will heal in time." }, await Hover(injury));
 				Assert.Empty(GameHarness.Errors.Skip(errors));
 			});
 		}

@@ -66,7 +66,7 @@ namespace Archmage.Tests
 					Assert.Equal("You cannot go to that location right now.", NoticeShown());
 
 					Town other = game.world.towns.Where(t => t != p.Hometown).OrderBy(t => t.DistanceTo(p.currentLocation)).First();
-					await PeopleTests.WalkToAndOpenTheHexMenu(game, HUDController.Instance.encounterManagerUI, other);
+					await PeopleTests.WalkToAndOpenTheHexMenu(game, other);
 					Assert.True(p.currentLocation.IsSameHex(other));
 				}
 				finally { QuantumConsoleProcessor.InvokeCommand("Game.DisableForcedDiceValue"); }

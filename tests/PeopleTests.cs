@@ -113,7 +113,7 @@ namespace Archmage.Tests
 				await GameHarness.Until(() => game.player.currentLocation == town && !game.traveling);
 				await TravelTo(town.ParentLocation);
 				Location field = game.world.locations.Where(l => l.CanExplore && !l.IsSameHex(town)).OrderBy(l => l.DistanceTo(town)).First();
-				await WalkToAndOpenTheHexMenu(game, HUDController.Instance.encounterManagerUI, field);
+				await WalkToAndOpenTheHexMenu(game, field);
 				await Choose("Explore");
 				await TravelTo(town.GetBuildingByType<Inn>());
 				await PersonSelect(town.Innkeeper);
@@ -160,7 +160,7 @@ namespace Archmage.Tests
 			GameHarness.Run(async () =>
 			{
 				Location hill = game.world.locations.Single(l => l.resources.Any(r => r is MetalVein));
-				await WalkToAndOpenTheHexMenu(game, HUDController.Instance.encounterManagerUI, hill);
+				await WalkToAndOpenTheHexMenu(game, hill);
 				await Choose("Explore");
 				Assert.Contains(hill.resources, r => r is MetalVein);
 			});
@@ -318,7 +318,6 @@ namespace Archmage.Tests
 			GameHarness.Run(async () =>
 			{
 				Player p = game.player;
-				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
 				Location shore = game.world.locations.Where(l => l.ParentLocation == null && l.baseEnvironment == BaseEnvironments.Bog && !l.isTown && l.GetRuinsAtLocation() == null)
 					.OrderBy(l => l.DistanceTo(p.currentLocation)).First();
 				QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue 20");
@@ -328,7 +327,8 @@ namespace Archmage.Tests
 				QuantumConsoleProcessor.InvokeCommand("Player.Stat.Set Survival 100");
 				try
 				{
-					await WalkToAndOpenTheHexMenu(game, ui, shore);
+					await WalkToAndOpenTheHexMenu(game, shore);
+					EncounterManagerUI ui = HUDController.Instance.encounterManagerUI; // a battle on the way loads a new HUD
 					await Choose("Explore");
 					string fish = shore.resources.OfType<Fishery>().First(f => f.creates.knownSkillRequired <= shore.ExploredAmount).creates.GetName();
 					foreach (int die in new[] { 1, 20 })
@@ -355,12 +355,12 @@ namespace Archmage.Tests
 			Game game = GameHarness.StartNewGame();
 			GameHarness.Run(async () =>
 			{
-				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
 				Lair lair = game.world.lairs.OrderBy(l => l.DistanceTo(game.player.currentLocation)).First();
 				QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue 20");
 				try
 				{
-					await WalkToAndOpenTheHexMenu(game, ui, lair.ParentLocation);
+					await WalkToAndOpenTheHexMenu(game, lair.ParentLocation);
+					EncounterManagerUI ui = HUDController.Instance.encounterManagerUI; // a battle on the way loads a new HUD
 					await Choose("Explore");
 					Assert.Empty(GameHarness.Errors);
 					await Choose(lair.dungeon.name);
@@ -378,14 +378,15 @@ namespace Archmage.Tests
 		}
 
 		// Walks over the hex map hex by hex (any encounter on the way run from), then opens the menu of the hex reached.
-		internal static async Task WalkToAndOpenTheHexMenu(Game game, EncounterManagerUI ui, Location hex)
+		internal static async Task WalkToAndOpenTheHexMenu(Game game, Location hex)
 		{
 			for (int i = 0; i < 40 && !game.player.currentLocation.IsSameHex(hex); i++)
 			{
 				game.GUIMoveToLocation(hex);
 				await GameHarness.Until(() => !game.traveling && !game.areMapInstancesMoving);
 				await GameHarness.Frames(2);
-				if (await PlayToTheEnd(ui, "Run", "Leave")) await CharacterTests.RunFromTheBattle(); // a failed Run leaves only Fight
+				// read afresh each step, as the game does: a battle on the way loads a new HUD; a failed Run leaves only Fight
+				if (await PlayToTheEnd(HUDController.Instance.encounterManagerUI, "Run", "Leave")) await CharacterTests.RunFromTheBattle();
 			}
 			HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration); // a click on the hex the player is on
 			await GameHarness.Until(() => !game.traveling && LoadingScreenManager.Instance.LoadingProgress >= 1);

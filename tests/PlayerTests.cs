@@ -141,7 +141,7 @@ namespace Archmage.Tests
 			var r = GameHarness.Run(async () =>
 			{
 				Lair lair = game.world.lairs.OrderBy(l => l.DistanceTo(game.player.currentLocation)).First();
-				await PeopleTests.WalkToAndOpenTheHexMenu(game, HUDController.Instance.encounterManagerUI, lair.ParentLocation);
+				await PeopleTests.WalkToAndOpenTheHexMenu(game, lair.ParentLocation);
 				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI; // a battle on the way loads a new HUD
 				var rolls = new List<int>();
 				Action<RealDie, int> onResult = (_, value) => rolls.Add(value);
