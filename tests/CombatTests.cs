@@ -71,6 +71,33 @@ namespace Archmage.Tests
 			Assert.Equal(3 * 2 + 1, r.ara);
 		}
 
+		// A patrol met from the console (Encounter.GenerateEncounter), its Stealth check passed (the dice forced from the
+		// console) and then ambushed: the battle begins with the Ambusher buff's button on the HUD and two AP more than Fight's
+		// battle starts with (the shipped starting AP), with no error logged.
+		[Fact]
+		public void AnAmbushedPatrolsBattleStartsWithTheAmbushersExtraAP()
+		{
+			GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Game.ForceDiceValue 20");
+				try
+				{
+					QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Encounter.GenerateEncounter");
+					await GameHarness.Frames(2);
+					Assert.IsType<EncounterPatrol>(HUDController.Instance.encounterManagerUI.CurrentEncounter);
+					await PeopleTests.PlayToTheEnd(HUDController.Instance.encounterManagerUI, "Stealth", "Ambush");
+				}
+				finally { QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Game.DisableForcedDiceValue"); }
+				await GameHarness.Until(() => SceneCombat.battle?.turnsTaken == 1 && SceneCombat.instance != null && UnityEngine.Object.FindObjectsOfType<ActiveBuffButton>().Any());
+				return (SceneCombat.battle.Player.ap, UnityEngine.Object.FindObjectsOfType<ActiveBuffButton>().Select(b => b.buff.name).ToList(),
+					GameHarness.Errors.Where(e => !e.Contains("Sprite Not Found") && !e.Contains("Couldn't find sprite")).ToList());
+			});
+			Assert.Empty(r.Item3);
+			Assert.Contains("Ambusher", r.Item2);
+			Assert.Equal(APData.instance.startingAP + 2, r.ap);
+		}
+
 		// An enemy given a buff (the console's Combat.AddBuffToEnemy, its renderer playing the buff's display) shows the buff's
 		// status icon in its info; hovering the icon shows the buff's tooltip, hovering the enemy its own.
 		[Fact]
