@@ -107,12 +107,13 @@ namespace Archmage.Tests
 				await Click("I'll find it.");
 				Quest satchel = QuestSystem.Instance.activeQuests.Single(q => q.guid == "quest_lost_satchel");
 				Assert.Equal("Search the field", satchel.CurrentPhase.name);
-				// Its completion is offered once the field is explored (the hex menu's Explore), and answered.
+				// Its completion is offered once the field is explored (the hex menu's Explore), and answered. The field is
+				// the quickest to reach by the world's travel weights: a far one may not leave the way back within its days.
 				Assert.DoesNotContain(Options(), o => Prompt(o).StartsWith("I found your satchel."));
 				await Click("Leave");
 				await GameHarness.Until(() => game.player.currentLocation == town && !game.traveling);
 				await TravelTo(town.ParentLocation);
-				Location field = game.world.locations.Where(l => l.CanExplore && !l.IsSameHex(town)).OrderBy(l => l.DistanceTo(town)).First();
+				Location field = game.world.locations.Where(l => l.CanExplore && !l.IsSameHex(town)).OrderBy(l => game.world.CalculateWeightOfPath(town, l)).First();
 				await WalkToAndOpenTheHexMenu(game, field);
 				await Choose("Explore");
 				await TravelTo(town.GetBuildingByType<Inn>());
