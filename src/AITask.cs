@@ -422,9 +422,11 @@ namespace Archmage
 
         public override string ToString()
         {
-            var hours = (completeAt - Game.Instance.Now).InPartialHours;
             if (completeAt != null)
+            {
+                var hours = (completeAt - Game.Instance.Now).InPartialHours;
                 return $"{name} -> {hours} hours remaining";
+            }
 
             return $"{name} -> {waitHours} hours";
         }
@@ -498,9 +500,14 @@ namespace Archmage
 
         public override void OnStart()
         {
-            // Until OnStart runs, completeAt is null, so base IsComplete already reports true and
-            // ProcessTasks can discard the task before it heals.
+            // Until OnStart runs, completeAt is null; IsComplete also requires 'started' so
+            // ProcessTasks does not discard the task before it heals.
             SetCompleteTime(waitHours);
+        }
+
+        public override bool IsComplete()
+        {
+            return started && base.IsComplete();
         }
 
         public override void OnEndTask()
