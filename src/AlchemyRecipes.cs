@@ -181,7 +181,7 @@ namespace Archmage
     {
         public RecipeMinotaursMane()
         {
-            this.name = "Small Beer";
+            this.name = "Minotaur's Mane";
             this.type = typeof(Drink);
             this.requiredFacilities = Facilities.Fire;
             this.makes = new DrinkMinotaursMane();
