@@ -109,7 +109,7 @@ namespace Archmage
         /// </summary>
         private void AllZonesOff()
         {
-            uint color = 0xFFFFFFFF;
+            uint color = 0x00000000;
             lightFX.LFX_Reset();
             lightFX.LFX_Light(LFX_Position.All, color);
         }
