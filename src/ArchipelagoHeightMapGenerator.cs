@@ -44,7 +44,7 @@ namespace Archmage
             
             foreach (var keyValuePair in world)
             {
-                keyValuePair.Value.height = GenerateNoiseAtPoint(keyValuePair.Key.x, keyValuePair.Key.y, noiseGeneratorSettings);
+                keyValuePair.Value.height = GenerateNoiseAtPoint(keyValuePair.Key.x + (int)xOffset, keyValuePair.Key.y + (int)yOffset, noiseGeneratorSettings);
                 // Shapes the raw noise by the tile's position within the map, using a trig product
                 // distance.
                 keyValuePair.Value.height = NoiseUtility.RedistributeElevation(keyValuePair.Key.x, keyValuePair.Key.y, settings.height, settings.width, keyValuePair.Value.height,
