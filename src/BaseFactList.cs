@@ -40,7 +40,7 @@ namespace Archmage {
 		public List<T> GetSome(IFactable source, int count) {
 			var ans = new List<T>();
 			int total = GetTotal(source);
-			var existing = GetExisting(source);
+			var existing = new List<T>(GetExisting(source));
 
 			if(existing.Count > total)
 				DLogger.Error(ErrorCode.ValidationFailure, $"We generated more facts for {source.id} than originally intended.", ProcessTag.Archmage);
@@ -210,10 +210,9 @@ namespace Archmage {
 				return;
 			}
 
-			listData[source.id].Remove(element);
-			// The count drops even when the element was not in the list, so it can go below the
-			// real size.
-			listCounts[source.id]--;
+			// The count drops only when the element was in the list, so it keeps in step with it.
+			if(listData[source.id].Remove(element))
+				listCounts[source.id]--;
 		}
 
 		public virtual void RemoveAll(IFactable source, Predicate<T> query) {
