@@ -17,7 +17,7 @@ namespace Archmage
         {
             // (2, 3) Ground
             int x = utility.ParseIntSafely(gameObject.name.Substring(1, 1));
-            int y = utility.ParseIntSafely(gameObject.name.Substring(3, 1));
+            int y = utility.ParseIntSafely(gameObject.name.Substring(4, 1));
 
             CellLocation = new Vector3(x, y, onGroundLevel ? 0 : 1);
             // Renaming makes the name reflect the level, so running Initialize again still reads
