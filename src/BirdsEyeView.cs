@@ -154,6 +154,9 @@ namespace Archmage
         /// </summary>
         private void LoadBackGround()
         {
+            GroundTopImage.gameObject.SetActive(true);
+            GroundRightImage.gameObject.SetActive(true);
+            GroundLeftImage.gameObject.SetActive(true);
             var isSpecial = BGSpecialCase();
 
             if (!isSpecial)
@@ -168,7 +171,7 @@ namespace Archmage
                         TreelineGo.SetActive(true);
 
                 Location mapLocation = Game.Instance.world.GetMapLocation(location);
-                GroundMainImage.sprite = SpriteCache.GetImage(mapLocation.GetSprite());
+                GroundMainImage.sprite = SpriteCache.GetImage((mapLocation ?? location).GetSprite());
                 GetNeighborBGImage(GroundTopImage, HexDirection.NorthWest, BackgroundImageType.Top);
                 GetNeighborBGImage(GroundLeftImage, HexDirection.West, BackgroundImageType.Side);
                 GetNeighborBGImage(GroundRightImage, HexDirection.East, BackgroundImageType.Side);
@@ -219,6 +222,7 @@ namespace Archmage
                 GroundTopImage.sprite = SpriteCache.GetImage(location.GetBackgroundTopSprite());
                 GroundRightImage.sprite = SpriteCache.GetImage(location.GetBackgroundSideSprite());
                 GroundLeftImage.sprite = SpriteCache.GetImage(location.GetBackgroundSideSprite());
+                GroundTopImage.color = GroundRightImage.color = GroundLeftImage.color = Color.white;
                 TreelineGo.SetActive(false);
                 return true;
             }
@@ -228,7 +232,8 @@ namespace Archmage
             {
                 GroundMainImage.sprite = SpriteCache.GetImage(location.GetSprite());
                 GroundMainImage.GetComponent<_2dxFX_Liquid>().enabled = true;
-                // Neighbour images facing water are hidden, and nothing here shows them again.
+                // Neighbour images facing water are hidden; LoadBackGround shows them again on the
+                // next load.
                 if (IsWaterBorder(HexDirection.NorthWest)) GroundTopImage.gameObject.SetActive(false);
                 if (IsWaterBorder(HexDirection.East)) GroundRightImage.gameObject.SetActive(false);
                 if (IsWaterBorder(HexDirection.West)) GroundLeftImage.gameObject.SetActive(false);
@@ -254,7 +259,7 @@ namespace Archmage
 
         /// <summary>
         /// A missing neighbour makes the image fully transparent instead of leaving an old sprite.
-        /// The color is not reset when a neighbour exists.
+        /// The color is reset to opaque when a neighbour exists.
         /// </summary>
         private void GetNeighborBGImage(Image image, HexDirection hexDirection, BackgroundImageType imageType)
         {
@@ -264,6 +269,8 @@ namespace Archmage
                 image.color = Color.clear;
                 return;
             }
+
+            image.color = Color.white;
 
             if (imageType == BackgroundImageType.Side)
                 image.sprite = SpriteCache.GetImage(locationNeighbor.GetBackgroundSideSprite());
