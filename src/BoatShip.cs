@@ -149,6 +149,8 @@ namespace Archmage {
       if (currentLocation != null) {
         UpdateLocation(null);
       }
+      shipBought = null;
+      nextCrewPayment = null;
       
       LoggerEx.Log("You don't have enough to pay your ship crews, so they took the " + Tag.Gold(playerGold) + " that you had, and stole your ship!");
     }
@@ -280,8 +282,8 @@ namespace Archmage {
         return;
       }
 
-      // While travelling, the trip to the healer is queued for when travel ends. The handler is
-      // added and never removed.
+      // While travelling, the trip to the healer is queued for when travel ends. Game clears the
+      // handler once that travel finishes.
       if (Game.Instance.traveling) {
         Game.OnTravelFinished += () => Game.Instance.TravelTo(healer, false);
       } else {
