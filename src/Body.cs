@@ -87,8 +87,9 @@ namespace Archmage
 
 			public override ISaveable Extract()
 			{
-				// postHandledDescription is saved in the row but not copied back here.
+				// postHandledDescription is saved in the row and copied back here.
 				Body loadedItem = new Body();
+				loadedItem.postHandledDescription = postHandledDescription;
 				SetBaseItem(loadedItem);
 				return loadedItem;
 			}
