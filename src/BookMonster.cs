@@ -50,13 +50,13 @@ namespace Archmage
 
 		public override string GetTypeDescription()
 		{
-            // Assumes monster was set; a null monster would throw here.
-            return string.Format("{0} Lore +{1}% Damage", monster.name.Capitalize(), this.effect);
+            // A null monster leaves the race name empty.
+            return string.Format("{0} Lore +{1}% Damage", monster?.name.Capitalize(), this.effect);
 		}
 
 		public override string GetFeatureDescription()
 		{
-            return string.Format("{0} Damage +{1}%", monster.name.Capitalize(), this.effect);
+            return string.Format("{0} Damage +{1}%", monster?.name.Capitalize(), this.effect);
         }
 		public override string TypeAsText() => "Monster Lore";
 
