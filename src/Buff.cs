@@ -390,7 +390,7 @@ namespace Archmage
 			{
 				runNext = Game.Instance.Now;
 				if(durationType == DurationType.Time)
-					runNext.AddHours(processCycle);
+					runNext = runNext.AddMinutes((ulong)processCycle);
 			}
 			StartEffect();
 		}
@@ -835,7 +835,7 @@ namespace Archmage
 				if (sourceSaveable != null)
 					source = (ulong)(sourceSaveable?.CreateDataRow() ?? 0);
 				else
-					sourceSimpleObject = source;
+					sourceSimpleObject = buff.source;
 				
 				buffManager = (ulong)(buff.buffManager?.CreateDataRow() ?? 0);
 
