@@ -60,15 +60,15 @@ namespace Archmage
         public void TransferBuffsTo(BuffManager to)
         {
             
-            foreach (Buff buff in buffs)
+            foreach (Buff buff in buffs.ToList())
             {
                 buff.target = null;
-                to.AddBuff(buff,false);
+                if (to.AddBuff(buff, false, true)) buffs.Remove(buff);
             }
 
             foreach (BuffType buffType in immunities) { to.AddBuffImmunity(buffType); }
-            // Removal here disposes the buffs; they have already been added to the other manager,
-            // so this relies on the new owner's hold on them.
+            // Buffs taken by the other manager are already out of this list; removal here disposes
+            // only the buffs it refused.
             RemoveAllBuffs();
             immunities.Clear();
         }
@@ -715,7 +715,7 @@ namespace Archmage
 
         public List<Buff> GetAllCurableBuffs()
         {
-            return buffs.Where(x => (x.template.RemovalMethods?.Contains("Heal") ?? false)).ToList();
+            return buffs.Where(x => (x.template?.RemovalMethods?.Contains("Heal") ?? false)).ToList();
         }
 
         public void ReceiveMinorInjury() {
