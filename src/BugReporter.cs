@@ -113,7 +113,7 @@ namespace Archmage
 			// added.
 			foreach (var task in tasks)
 			{
-				await task;
+				await Task.WhenAny(task);
 				if (task.IsFaulted)
 				{
 					DLogger.Error(355, $"Failed to process the stream for one of the files to uploaded to the server. " +
