@@ -1436,7 +1436,7 @@ namespace Archmage
 
         public async Task ShowGenericSellableMenu()
         {
-            HUDController.Instance.SetUpWindowTrade(this.Owner?.Job.data.isAbleToBuy ?? false, this.showMarketFilters);
+            HUDController.Instance.SetUpWindowTrade(this.Owner?.Job?.data.isAbleToBuy ?? false, this.showMarketFilters);
 
             if (tradeWindow == null)
             {
@@ -1883,7 +1883,7 @@ namespace Archmage
             // The producing building is resolved once and then kept on the source for later calls.
             source.building ??= GetSourceBuilding(source);
 
-            return source.building.ProduceItems(utility.random);
+            return source.building?.ProduceItems(utility.random) ?? new List<Item>();
         }
 
         private Building GetSourceBuilding(TradeSource source)
@@ -2288,7 +2288,7 @@ namespace Archmage
             var row = new AbstractBuildingDataRow();
 
             GameSaveSystem.SaveRow(row, this);
-            row.SetBaseLocation(this);
+            row.SetBaseLocationRow(this);
 
             return row.id;
         }
