@@ -16,6 +16,11 @@ namespace Archmage
                 Messenger<bool>.AddListener(Events.ShopCanProceed, ShopCanProceed);
             }
 
+            void OnDestroy()
+            {
+                Messenger<bool>.RemoveListener(Events.ShopCanProceed, ShopCanProceed);
+            }
+
             //Activates and deactivates the trade button
             public void ShopCanProceed(bool proceed)
             {
