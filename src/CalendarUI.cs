@@ -267,7 +267,10 @@ namespace Archmage
 			{
 				var date = new WorldDate( iconDate );
 
-				CreateDayIcon(date);
+				if( date.Hour == 0 )
+				{
+					CreateDayIcon(date);
+				}
 
 				CreateSeasonBackground( date );
 
