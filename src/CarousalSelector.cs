@@ -67,6 +67,7 @@ namespace Archmage
 			// Starts on the first page; with dragAmount at zero, OnSwipeComplete only records the
 			// current position.
 			pageCount = 0;
+			dragAmount = 0;
 			OnSwipeComplete();
 			side = "left";
 		}
@@ -279,6 +280,12 @@ namespace Archmage
 					{
 						lerptimer = 0;
 						lerpPage = ( wide + spaceBetweenProfileImages ) * introImages.Length - 1;
+						return;
+					}
+
+					if( side == "left" && pageCount == introImages.Length - 1 )
+					{
+						lerptimer = 0;
 						return;
 					}
 
