@@ -312,6 +312,12 @@ namespace Archmage
                     this.character.hasShownDeadPortraitAnimation = true;
                 }
             }
+            else
+            {
+                this.playableDirector.Stop();
+                this.playableDirector.gameObject.SetActive(false);
+                this.deceasedIndicatorGO.gameObject.SetActive(false);
+            }
         }
 
         /// <summary>

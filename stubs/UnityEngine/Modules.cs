@@ -41,6 +41,7 @@ namespace UnityEngine.Playables
 		public double duration { get; set; }
 		public void Play() { }
 		public void Pause() { }
+		public void Stop() { }
 		public void Evaluate() { }
 	}
 }
