@@ -173,6 +173,7 @@ namespace Archmage
             wealthButton.onClick.AddListener(SetTabWealth);
             questButton.onClick.AddListener(SetTabQuest);
             relationshipsButton.onClick.AddListener(SetTabRelationship);
+            followersButton.onClick.AddListener(SetTabFollowers);
             magicButton.onClick.AddListener(SetTabMagic);
             notesButton.onClick.AddListener(SetTabNotes);
             knowledgeButton.onClick.AddListener(SetTabKnowledge);
@@ -181,7 +182,6 @@ namespace Archmage
 
         public void OnEnable()
         {
-            Messenger<Inventory[]>.RemoveListener(Events.UpdateInventory, HandleInventoryChange);
             // Every keystroke is copied straight into Game.Instance.playerNotes. There is no
             // separate save step for the notes tab.
             this.notesText.onValueChanged.AddListener(this.RecordNotes);
@@ -207,6 +207,11 @@ namespace Archmage
                 Game.Instance.player.HungerHasChanged -= this.OnHungerChanged;
                 Game.Instance.player.OnChangeEquipment -= UpdateCoreTabSkills;
             }
+        }
+
+        private void OnDestroy()
+        {
+            Messenger<Inventory[]>.RemoveListener(Events.UpdateInventory, HandleInventoryChange);
         }
 
         private void HandleInventoryChange(Inventory[] inventories)
@@ -480,7 +485,7 @@ namespace Archmage
         {
             ImageNameValueUI imageNameValueUI = null;
             
-            foreach (ImageNameValueUI ui in parentGo.GetComponentsInChildren<ImageNameValueUI>())
+            foreach (ImageNameValueUI ui in parentGo.GetComponentsInChildren<ImageNameValueUI>(true))
             {
                 if (ui.Text1.text == name)
                 {

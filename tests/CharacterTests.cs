@@ -167,6 +167,24 @@ namespace Archmage.Tests
 			});
 		}
 
+		// The character sheet opened from the HUD: its Followers tab button, clicked, shows the followers' panel.
+		[Fact]
+		public void TheCharacterSheetsFollowersButtonShowsItsTab()
+		{
+			GameHarness.StartNewGame();
+			bool shown = GameHarness.Run(async () =>
+			{
+				if (CharacterSheet.IsOpen()) HUDController.Instance.GetChildByCustomTag<Button>("ButtonCharacterSheet").onClick.Invoke();
+				HUDController.Instance.GetChildByCustomTag<Button>("ButtonCharacterSheet").onClick.Invoke();
+				await GameHarness.Frames(2);
+				CharacterSheet sheet = Object.FindObjectOfType<CharacterSheet>();
+				sheet.gameObject.GetChildByCustomTag<Button>("ButtonTabFollowers").onClick.Invoke();
+				await GameHarness.Frames(2);
+				return sheet.FollowersGo.activeSelf;
+			});
+			Assert.True(shown);
+		}
+
 		// A character made on the quick path knows spells (a Hermit's Ice study unlocks Freeze and Frost Bolt): on the magic tab
 		// (the HUD's character sheet button, then the tab's button) a spell's button, hovered, shows the spell's tooltip, and in a
 		// battle begun from the console the HUD's buttons of the character's buffs (a school upgrade, and an injury from the
