@@ -100,13 +100,12 @@ namespace Archmage.ChunkyMageTower
 
             foreach (var option in iconsForRoom)
             {
-                // return, not continue: the first icon that is hidden in this mode stops all icons
-                // after it.
+                // Icons hidden in this mode are skipped; later icons still spawn.
                 if (mode == MageTowerMode.PlayMode && !option.ViewInPlayMode)
-                    return;
+                    continue;
 
                 if (mode == MageTowerMode.EditMode && !option.ViewInEditMode)
-                    return;
+                    continue;
 
                 // Icons with null or empty paths spawn nothing.
                 if (option.Icon != "" && option.Icon != null)
