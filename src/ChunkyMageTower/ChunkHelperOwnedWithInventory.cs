@@ -49,8 +49,10 @@ namespace Archmage.ChunkyMageTower
                 
                 displaySlot.icon.sprite = GetIconForDisplaySlot(displaySlot, item);
                 displaySlot.UpdateTooltip(item?.GetDescription() ?? String.Empty);
-                // Handlers are added on every setup and never removed here, so a second setup on
-                // the same slots would fire each handler twice.
+                // Handlers are removed before being added on every setup, so a second setup on
+                // the same slots keeps a single handler each.
+                displaySlot.OnClick -= DisplaySlotSelected;
+                displaySlot.OnItemSelected -= ItemSelectedForDisplay;
                 displaySlot.OnClick += DisplaySlotSelected;
                 displaySlot.OnItemSelected += ItemSelectedForDisplay;
             }
