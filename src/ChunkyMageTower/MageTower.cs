@@ -139,6 +139,10 @@ namespace Archmage.ChunkyMageTower
         public void AddVisited(int x, int y)
         {
             TowerGridVisited visited = new TowerGridVisited(x, y);
+            if (TowerGridSlots == null)
+            {
+                TowerGridSlots = new List<TowerGridVisited>();
+            }
             // Duplicates are not checked, so one cell can be added twice.
             TowerGridSlots.Add(visited);
         }
