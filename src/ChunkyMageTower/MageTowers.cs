@@ -104,9 +104,10 @@ namespace Archmage.ChunkyMageTower
             if (gameObjectResource3 == null)
             {
                 Debug.LogError("Could not get mage tower room or grid of id:" + typeId);
+                return null;
             }
             
-            // The result is cached even when it is null. Ids found in neither table are stored
+            // The result is cached only when it was loaded. Ids found in neither table are stored
             // among the room types.
             roomTypes.Add(typeId, gameObjectResource3);
             return gameObjectResource3;
