@@ -10,8 +10,8 @@ namespace Code.Utility
         public string SingletonId;
         
         /// <summary>
-        /// A destroyed object compares equal to null in Unity, so its id is taken over; otherwise a
-        /// live copy exists and this one is deactivated.
+        /// A destroyed object compares equal to null in Unity, so its id is taken over; otherwise, if a
+        /// different live copy exists, this one is deactivated.
         /// </summary>
         void OnEnable()
         {
@@ -21,7 +21,7 @@ namespace Code.Utility
                 {
                     singletons[SingletonId] = targetObject;
                 }
-                else
+                else if (obj != targetObject)
                 {
                     targetObject.SetActive(false);
                 }
