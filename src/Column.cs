@@ -52,11 +52,8 @@ namespace Archmage
                 for (var x = 0; x < fullVertical; x++)
                 {
                     var grouping = (Column)CreateNewInstanceFrom(random);
-                    // Each row puts columns only along the two side walls, half a spacing in. The
-                    // inner x loop places the same two positions fullVertical times.
-                    grouping.PlaceColumn(random, room, collumnGrainx/2, collumnGrainy + (collumnGrainy * y));
-                    grouping = (Column)CreateNewInstanceFrom(random);
-                    grouping.PlaceColumn(random, room, (int)room.width - (collumnGrainx/2), collumnGrainy + (collumnGrainy * y));
+                    // Each row puts a column every spacing along x, starting half a spacing in.
+                    grouping.PlaceColumn(random, room, collumnGrainx/2 + (collumnGrainx * x), collumnGrainy + (collumnGrainy * y));
                 }
             }
         }

@@ -43,6 +43,26 @@ namespace Archmage.Tests
 			Assert.All(levels.SelectMany(l => l), c => Assert.True(c.model));
 		}
 
+		// A room larger than 10 by 10 that draws columns puts them in a grid: a row holds a column every spacing along its
+		// width, not only the two by the side walls.
+		[Fact]
+		public void ALargeRoomsColumnsStandInAGrid()
+		{
+			GameHarness.EnsureStartupData();
+			var rows = GameHarness.Do(() =>
+			{
+				NewGame();
+				var lair = new Lair { name = "Test Lair" };
+				Lair.CreateNewDungeon(utility.NewRandom("lair"), lair);
+				lair.dungeon.GenerateDataWithoutEntering();
+				return lair.dungeon.dungeonLevels.SelectMany(l => l.cards).Select(c => c.dungeonRoomModel)
+					.Where(m => m.hasWallColumns && m.width * m.length > 10 * 10)
+					.SelectMany(m => m.roomFeatures.OfType<Column>().GroupBy(f => f.z).Select(g => g.Select(f => f.x).Distinct().Count())).ToList();
+			});
+			Assert.Empty(DataErrors());
+			Assert.Contains(rows, count => count > 2);
+		}
+
 		[Fact]
 		public void DungeonMapKeepsRoomsApartAndPutsEveryUnlockerOnTheStartSideOfItsDoor()
 		{
