@@ -246,20 +246,20 @@ namespace Archmage.Combat
                 environmentTeam.Add(battleObject);
 
                 // Environment objects and corpses added mid-battle also get a turn queued at once
-                // in the current order. During StartBattle turnOrder is still null, so this path
-                // must not run for environment objects or corpses during setup.
-                turnOrder.AddEvent(new TurnStarted(battleObject));
-                turnOrder.AddTurnFor(battleObject);
-                turnOrder.AddEvent(new TurnEnded(battleObject));
+                // in the current order. During StartBattle turnOrder is still null, so nothing is
+                // queued then; the first round takes the environment team from its generator.
+                turnOrder?.AddEvent(new TurnStarted(battleObject));
+                turnOrder?.AddTurnFor(battleObject);
+                turnOrder?.AddEvent(new TurnEnded(battleObject));
             }
 
             // A corpse gets its own queued turn. An environment object that is also a corpse gets
             // two.
             if (battleObject.IsCorpse())
             {
-                turnOrder.AddEvent(new TurnStarted(battleObject));
-                turnOrder.AddTurnFor(battleObject);
-                turnOrder.AddEvent(new TurnEnded(battleObject));
+                turnOrder?.AddEvent(new TurnStarted(battleObject));
+                turnOrder?.AddTurnFor(battleObject);
+                turnOrder?.AddEvent(new TurnEnded(battleObject));
             }
         }
 
