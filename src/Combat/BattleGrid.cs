@@ -329,14 +329,14 @@ namespace Archmage.Combat
         {
             var bestRoutes = new Dictionary<Vector3Int, BattleGrid.Route>();
             var frontier = new Queue<(Vector3Int current, Vector3Int parent)>();
+            GridMovement movementData = new GridMovement();
+            movementData.maxDistance = range;
 
-            foreach (Vector3Int adjacent in GetAdjacent(origin.position))
+            foreach (Vector3Int adjacent in GetAdjacent(origin.position).Where(x => this.spots[x].IsPassable(traveler, movementData)))
             {
                 frontier.Enqueue((adjacent, origin.position));
             }
             bestRoutes.Add(origin.position, new BattleGrid.Route(origin.position));
-            GridMovement movementData = new GridMovement();
-            movementData.maxDistance = range;
 
             // Capped at 1000 iterations so a revisiting frontier cannot loop without end.
             utility.While(() => frontier.Count > 0, () =>
@@ -372,8 +372,7 @@ namespace Archmage.Combat
                     return utility.LoopState.CONTINUE;
                 }
 
-                // Only passable spots are expanded; the origin's first ring is enqueued without a
-                // passability check.
+                // Only passable spots are expanded, as with the origin's first ring.
                 foreach (Vector3Int target in GetAdjacent(currentPosition).Select(x => this.spots[x]).Where(x => x.IsPassable(traveler, movementData)).Select(x => x.position))
                 {
                     // Skips spots already on this route to avoid walking in circles.
