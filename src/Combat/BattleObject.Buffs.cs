@@ -232,13 +232,14 @@ namespace Archmage.Combat
         }
 
         /// <summary>
-        /// The same turn-end record is dispatched once for each buff currently held.
+        /// The turn-end record is dispatched once when at least one buff is held.
         /// </summary>
         public async Task ProcessTurnEnd(TurnEndedRecord record, string contextDescription)
         {
             foreach (BattleBuff _ in buffs)
             {
                 await record.Dispatch();
+                break;
             }            
         }
 
