@@ -33,7 +33,7 @@ namespace Archmage.Combat
             // Neighbours are looked up once at construction, so a neighbour not yet created when
             // this spot is built stays null here.
             this.spotInFront = grid.GetSpotAtPosition(position - Vector3Int.up);
-            this.spotBehind = grid.GetSpotAtPosition(position - Vector3Int.back);
+            this.spotBehind = grid.GetSpotAtPosition(position + Vector3Int.up);
             this.spotLeft = grid.GetSpotAtPosition(position + Vector3Int.left);
             this.spotRight = grid.GetSpotAtPosition(position + Vector3Int.right);
         }
@@ -124,10 +124,10 @@ namespace Archmage.Combat
 
         public bool IsFurtherFromFront(GridSpot startingPoint)
         {
-            // This spot's distance is read from distanceToBack while the other spot's comes from
-            // distanceToFront.
+            // Both distances are read from distanceToBack; a smaller one means further from the
+            // front.
             int ourDistance = grid.distanceToBack.Get(this.position);
-            int otherDistance = grid.distanceToFront.Get(startingPoint.position);
+            int otherDistance = grid.distanceToBack.Get(startingPoint.position);
             if (ourDistance < 0)
             {
                 return false;
