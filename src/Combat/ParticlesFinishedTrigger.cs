@@ -23,6 +23,7 @@ namespace Archmage.Combat
         {
             if(!particleGenerator.IsAlive())
             {
+                enabled = false;
                 OnParticlesFinished?.Invoke();
                 Destroy(rootGameObject);
             }
