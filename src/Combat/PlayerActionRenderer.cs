@@ -58,7 +58,7 @@ namespace Archmage.Combat
             {
                 // Takes the first death at the same spot; if none exists, the result is null.
                 var skeletonDied = records.OfType<BattleObjectDied>().Where(x => x.spot == record.spot).FirstOrDefault();
-                skeletonDied.Tie(record);
+                skeletonDied?.Tie(record);
             }
         }
 
