@@ -159,6 +159,7 @@ namespace Archmage.Combat
         /// </summary>
         private void Destroy()
         {
+            OnVFXFinished.RemoveListener(Destroy);
             OnVFXFinished.Invoke();
             OnProjectileCollidedTarget = null;
             CollisionVFXPrefab = null;
