@@ -54,8 +54,7 @@ namespace Archmage.Combat.UI
         BattleObject playerBattleObject;
 
         /// <summary>
-        /// Only called from Create, which may reuse an existing window, so every call adds button
-        /// and event listeners again.
+        /// Only called from Create, which may reuse an existing window.
         /// </summary>
         private void Initialize(Game game, Player player, BattleObject playerBattleObject)
         {
@@ -86,16 +85,24 @@ namespace Archmage.Combat.UI
             UpdateWorldDateDisplay(game.Now);
             UpdateGoldDisplay(new PayloadNumberData(player.inventory.Gold));
 
-            // Button listeners are not removed in RemoveListeners, so reactivating the window
-            // stacks another handler on each button.
+            // Button listeners are not removed in RemoveListeners, so each is removed here before
+            // it is added again.
+            characterButton.onClick.RemoveListener(ToggleTabCore);
             characterButton.onClick.AddListener(ToggleTabCore);
+            magicButton.onClick.RemoveListener(ToggleTabMagic);
             magicButton.onClick.AddListener(ToggleTabMagic);
+            questButton.onClick.RemoveListener(ToggleTabQuest);
             questButton.onClick.AddListener(ToggleTabQuest);
+            relationshipButton.onClick.RemoveListener(ToggleTabRelationship);
             relationshipButton.onClick.AddListener(ToggleTabRelationship);
+            timeButton.onClick.RemoveListener(OnClickTimeButton);
             timeButton.onClick.AddListener(OnClickTimeButton);
+            menuButton.onClick.RemoveListener(OnClickMenuButton);
             menuButton.onClick.AddListener(OnClickMenuButton);
             // The spellbook button opens the same Magic tab as the magic button.
+            spellbookButton.onClick.RemoveListener(ToggleTabMagic);
             spellbookButton.onClick.AddListener(ToggleTabMagic);
+            inventoryButton.onClick.RemoveListener(InventorySystemWindow.ToggleInventory);
             inventoryButton.onClick.AddListener(InventorySystemWindow.ToggleInventory);
 
             buffSidebar.UpdateActiveBuffs();
@@ -371,9 +378,11 @@ namespace Archmage.Combat.UI
         /// </summary>
         public static void Create(Transform parentTransform, Game game, Player player, BattleObject playerBattleObject)
         {
-            var window = GameObject.FindObjectOfType<WindowGameHUDBattle>();
+            var window = GameObject.FindObjectOfType<WindowGameHUDBattle>(true);
             if (window != null)
             {
+                if (window.isActiveAndEnabled && window.game != null)
+                    window.RemoveListeners();
                 window.gameObject.SetActive(true);
             }
             else
