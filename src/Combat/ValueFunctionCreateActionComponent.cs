@@ -24,9 +24,9 @@ namespace Archmage.Combat
 			contract.AddText("Create an ActionComponent with abilities ");
 			contract.AddRequirement<List<string>>("MaxHP");
 			contract.AddText(" and behavior ");
-			contract.AddRequirement<List<string>>("Behavior");
+			contract.AddRequirement<string>("Behavior");
 			contract.AddText(".");
-			contract.deliverType = typeof(HealthComponentTemplate);
+			contract.deliverType = typeof(ActionComponentTemplate);
 		}
 
 		//The GetValue function is where we execute the value function and return its result.
