@@ -38,7 +38,7 @@ namespace Archmage.Combat
 			// Prerequisites follow the three fixed inputs: a count of 2 reads vars[3] and vars[4].
 			for (var i = 3; i < prerequisiteCount + 3; i++)
 			{
-				prerequisites.Add(await Extract<EvaluateValue>(vars, i, context));
+				prerequisites.Add(await ExtractEvaluate<EvaluateValue>(vars, i, context));
 			}
 
 			return new StatModifier
