@@ -41,7 +41,7 @@ namespace Archmage.Combat
 			// Prerequisites start at index 4: a count of 1 reads only vars[4].
 			for (var i = 4; i < prerequisiteCount + 4; i++)
 			{
-				prerequisites.Add(await Extract<EvaluateValue>(vars, i, context));
+				prerequisites.Add(await ExtractEvaluate<EvaluateValue>(vars, i, context));
 			}
 
 			return new WeightedStatModifier(new StatModifier()
