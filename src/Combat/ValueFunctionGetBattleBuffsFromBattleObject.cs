@@ -21,7 +21,7 @@ namespace Archmage.Combat
 			contract.AddRequirement<BattleObject>("BattleObject");
 			contract.AddText(".");
 
-			contract.deliverType = typeof(IList<>);
+			contract.deliverType = typeof(IList<BattleBuff>);
 		}
 
 		public override async Task<object> GetValue(List<Evaluate> vars, Context context)
