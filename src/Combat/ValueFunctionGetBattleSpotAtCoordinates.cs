@@ -21,6 +21,8 @@ namespace Archmage.Combat
 			contract.AddRequirement<int>("X");
 			contract.AddText(", ");
 			contract.AddRequirement<int>("Y");
+			contract.AddText(" in ");
+			contract.AddRequirement<Battle>("Battle");
 			contract.AddText(".");
 
 			contract.deliverType = typeof(GridSpot);
@@ -28,10 +30,10 @@ namespace Archmage.Combat
 
 		public override async Task<object> GetValue(List<Evaluate> vars, Context context)
 		{
-			Battle battle = await this.Extract<Battle>(vars, 0, context);
+			Battle battle = await this.Extract<Battle>(vars, 2, context);
 			
-			int x = await this.Extract<int>(vars, 1, context);
-			int y = await this.Extract<int>(vars, 2, context);
+			int x = await this.Extract<int>(vars, 0, context);
+			int y = await this.Extract<int>(vars, 1, context);
 			
 			// The lookup is delegated to the battle's GetGridSpot.
 			return battle.GetGridSpot(x, y);
