@@ -25,11 +25,12 @@ namespace Archmage {
         }
 
         /// <summary>
-        /// Entries left from an earlier enable are destroyed, but the entries list is not cleared
+        /// Entries left from an earlier enable are destroyed, and the entries list is cleared
         /// here.
         /// </summary>
         void OnEnable() {
             textContainer.DestroyAllChildren();
+            entries.Clear();
             Messenger<string>.AddListener(Events.BattleLog, DisplayText);
         }
         void OnDisable() {
