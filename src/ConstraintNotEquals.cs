@@ -4,8 +4,7 @@ using Defiance;
 namespace Archmage
 {
 	/// <summary>
-	/// Field must differ from the value; Apply still writes the value itself, which makes this
-	/// check fail.
+	/// Field must differ from the value; Apply clears the field when it holds that value.
 	/// </summary>
 	public class ConstraintNotEquals : Constraint
 	{
@@ -14,7 +13,8 @@ namespace Archmage
 		public override void Apply(QuestContext context, List<Constraint> modifications)
 		{
 			var value = expectedNode.Get(context);
-			context.Set(fieldName, value);
+			if (value != null && value.Equals(context.Get(fieldName)))
+				context.Set(fieldName, null);
 		}
 
 		public override bool IsAcceptable(QuestContext context)
