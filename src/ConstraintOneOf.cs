@@ -40,7 +40,7 @@ namespace Archmage
 			var pieces = text.Split(",");
 			foreach (var piece in pieces)
 			{
-				var option = ConstraintParser.ExtractValueFrom(piece);
+				var option = ConstraintParser.ExtractValueFrom(piece.Trim());
 				if (option != null)
 				{
 					options.Add(option);
