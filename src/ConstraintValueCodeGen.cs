@@ -23,9 +23,9 @@ namespace Archmage
 		{
 			var myValue = context.Get(localField);
 			var otherValue = context.Get(field);
-			// Reference equality on objects, so boxed numbers that are equal still compare
-			// unequal.
-			return myValue == otherValue;
+			// Value equality on objects, so boxed numbers that are equal compare
+			// equal.
+			return object.Equals(myValue, otherValue);
 		}
 
 		public override string ToString()
