@@ -38,9 +38,9 @@ namespace Archmage
 
 		public override bool IsEqualTo(string field, QuestContext context)
 		{
-			var myValue = context.Get(localField);
-			var otherValue = context.Get(field);
-			// Reference equality on boxed objects, as in ConstraintValueCodeGen.
+			var myValue = context.GetFloat(localField);
+			var otherValue = context.GetFloat(field);
+			// Compares the numeric values of both fields.
 			return myValue == otherValue;
 		}
 
