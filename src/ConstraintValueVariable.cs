@@ -11,8 +11,8 @@ namespace Archmage
 		{
 			var expectedValue = context.quest.GetVariable<T>(variableName);
 			var value = context.Get(field);
-			// Throws when the field resolves to null.
-			return value.Equals(expectedValue);
+			// False when the field resolves to null.
+			return value != null && value.Equals(expectedValue);
 		}
 
 		public override object Get(QuestContext context)
