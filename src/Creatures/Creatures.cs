@@ -110,7 +110,7 @@ namespace Archmage.Creatures
                     {
                         foreach (var addPrefixTemplate in currentPrefix.AddOtherPrefixes)
                         {
-                            var newPrefix = GetRandomPrefixAtLevel(addPrefixTemplate.Level);
+                            var newPrefix = GetRandomPrefixAtLevel(addPrefixTemplate.Level, allCreaturePrefixIds);
                             if (newPrefix == null)
                             {
                                 DLogger.Error(880,
@@ -158,6 +158,17 @@ namespace Archmage.Creatures
             if(relevantPrefixes == null)
                 return null;
             
+            return relevantPrefixes.ChooseOne();
+        }
+
+        private static CreaturePrefixTemplate GetRandomPrefixAtLevel(int level, List<string> allowedIds)
+        {
+            var relevantPrefixes = creaturePrefixTemplatesById.Values
+                .Where(x => x.Level == level && allowedIds.Contains(x.Id)).ToList();
+
+            if (relevantPrefixes.Count == 0)
+                return null;
+
             return relevantPrefixes.ChooseOne();
         }
 
