@@ -26,7 +26,7 @@ namespace Archmage
         public override ulong CreateDataRow()
         {
             if (GameSaveSystem.visitedObjects.ContainsKey(this)) return GameSaveSystem.visitedObjects[this];
-            var row = new DataRow();
+            var row = new CupboardDataRow();
             GameSaveSystem.SaveRow(row, this);
             row.SetDungeonRoomFeatureRow(this);
             return row.id;
