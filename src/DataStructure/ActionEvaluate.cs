@@ -89,6 +89,11 @@ namespace Archmage.DataStructure
 
         public override async Task<Type> GetRefType(Context context)
         {
+            if (funcRef == null)
+            {
+                ConnectToAction();
+            }
+
             return await funcRef.GetRealType(args, context);
         }
 

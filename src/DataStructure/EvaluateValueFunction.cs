@@ -109,6 +109,10 @@ namespace Archmage.DataStructure
         }
         
         public override async Task<Type> GetRefType(Context context) {
+            if (funcRef == null) {
+                ConnectToValueFunction();
+            }
+
             return await funcRef.GetRealType(this.args, context);
         }
         
