@@ -87,8 +87,8 @@ namespace Archmage.DataStructure
                 if (englishCode is EnglishCodeRequirement englishCodeRequirement)
                 {
                     // The requirement count is the argument index. A requirement with a fixed
-                    // position matches when its position equals the current count.
-                    if (englishCodeRequirement.position == requirementCount || ( englishCodeRequirement.position == -1 && requirementCount == index))
+                    // position matches when its position equals the requested index.
+                    if (englishCodeRequirement.position == index || ( englishCodeRequirement.position == -1 && requirementCount == index))
                     {
                         return englishCodeRequirement.t;
                     }
@@ -109,7 +109,7 @@ namespace Archmage.DataStructure
             {
                 if (englishCode is EnglishCodeRequirement englishCodeRequirement)
                 {
-                    if (englishCodeRequirement.position == requirementCount || (englishCodeRequirement.position == -1 && requirementCount == index))
+                    if (englishCodeRequirement.position == index || (englishCodeRequirement.position == -1 && requirementCount == index))
                     {
                         return englishCodeRequirement.supportsDefault;
                     }
