@@ -147,7 +147,7 @@ namespace Archmage.DataStructure
             
             for (int i = 0; i < evaluate.args.Count; i++) {
                 var arg = evaluate.args[i];
-                arg.Copy();
+                arg = arg.Copy();
                 
                 
                 argsListCopy.Add(arg);
