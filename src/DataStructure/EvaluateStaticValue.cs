@@ -72,7 +72,12 @@ namespace Archmage.DataStructure
         public override void SerializeInternal(JObject jObject) {
             // A null value round-trips as the text "null", which ValueParser turns back into null;
             // a literal string "null" therefore cannot be stored.
-            jObject.Add("staticValue", value?.ToString() ?? "null");
+            var staticText = value?.ToString() ?? "null";
+            if (value is float && int.TryParse(staticText, out _)) {
+                // Keep a decimal point so a whole-number float is read back as a float.
+                staticText += ".0";
+            }
+            jObject.Add("staticValue", staticText);
         }
 
         public override string ToString() {
