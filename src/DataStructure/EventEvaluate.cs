@@ -101,6 +101,9 @@ namespace Archmage.DataStructure
         
         public override void SerializeInternal(JObject jObject) {
             jObject.Add("event", this.funcRef.GetTypeName());
+            if (this.listenOn != null) {
+                jObject.Add("listenOn", this.listenOn);
+            }
         }
 
     }
