@@ -225,6 +225,15 @@ namespace Archmage.DataStructure
             if (ignoreSequencing)
                 triggerJson.Add("ignoreTriggerOrder", ignoreSequencing);
 
+            var events = new List<JObject>();
+            
+            foreach(var eventEval in this.events)
+            {
+                events.Add(eventEval.Serialize());
+            }
+            
+            triggerJson.Add("events", JToken.FromObject(events));
+
             var conditions = new List<JObject>();
             
             foreach(var condition in this.conditions)
