@@ -84,7 +84,7 @@ namespace Archmage.DataStructure
                 {
                     throw DLogger.DLog(new Exception("It appears you forgot to await a Get<Type> call for a variable inside of a VECA, because we got a Task returning the expected value instead of the value returned by a Task. Error: Can not convert EvaluateValue from type \"" + value.GetType().FullName + "\" to \"" + typeof(T).FullName + "\""));
                 }
-                DLogger.Error("Can not convert EvaluateValue from type \"" + value.GetType().FullName + "\" to \"" + typeof(T).FullName + "\"", ErrorSeverity.High, new ProcessTag[] { ProcessTag.DataStructure });
+                DLogger.Error("Can not convert EvaluateValue from type \"" + (value == null ? "null" : value.GetType().FullName) + "\" to \"" + typeof(T).FullName + "\"", ErrorSeverity.High, new ProcessTag[] { ProcessTag.DataStructure });
                 // A failed conversion is logged, not thrown; callers receive default(T), such as 0
                 // or null.
                 return default(T);
