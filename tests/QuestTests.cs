@@ -106,7 +106,7 @@ namespace Archmage.Tests
 		[InlineData("{valueFunction:'GetFloatDividedByFloat',args:[{staticValue:'7.0'},{staticValue:'2.0'}]}", 3.5f)]
 		[InlineData("{valueFunction:'IsIntGreaterThanOrEqualToInt',args:[{staticValue:'3'},{staticValue:'3'}]}", true)]
 		[InlineData("{valueFunction:'AreAllTrue',args:[{staticValue:'2'},{staticValue:'true'},{staticValue:'false'}]}", false)]
-		[InlineData("{valueFunction:'StringFormat',args:[{staticValue:'2'},{staticValue:'{1} hits {2}'},{staticValue:'A'},{staticValue:'B'}]}", "A hits B")]
+		[InlineData("{valueFunction:'StringFormat',args:[{staticValue:'{1} hits {2}'},{staticValue:'2'},{staticValue:'A'},{staticValue:'B'}]}", "A hits B")]
 		[InlineData("{valueFunction:'Switch',args:[{staticValue:'b'},{staticValue:'2'},{staticValue:'a'},{staticValue:'1'},{staticValue:'b'},{staticValue:'2'}]}", 2)]
 		[InlineData("{valueFunction:'MultiplyInts',args:[{staticValue:'3'},{staticValue:'2'},{staticValue:'3'},{valueFunction:'Ceiling',args:[{staticValue:'1.2'}]}]}", 12)]
 		public void ValueFunctionsParsedFromJsonDoWhatTheirNamesSay(string json, object expected)

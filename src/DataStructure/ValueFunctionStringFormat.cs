@@ -33,8 +33,8 @@ namespace Archmage.DataStructure
 
 		public override async Task<object> GetValue(List<Evaluate> vars, Context context)
 		{
-			var num = await Extract<int>(vars, 0, context);
-			var template = await Extract<string>(vars, 1, context);
+			var num = await Extract<int>(vars, 1, context);
+			var template = await Extract<string>(vars, 0, context);
 			// {0} is only warned about, not rejected. It will format as the empty padding string.
 			if (template.Contains("{0}"))
 			{
