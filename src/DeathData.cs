@@ -24,7 +24,7 @@ namespace Archmage {
 				dataRow.reason = this.reason;
 				// A zero id stands for a null reference.
 				dataRow.date = (ulong) ((date != null) ? date.CreateDataRow() : 0);
-				dataRow.location = (ulong) ((date != null) ? date.CreateDataRow() : 0);
+				dataRow.location = (ulong) ((location != null) ? location.CreateDataRow() : 0);
 				return dataRow.id;
 			}
 		}
