@@ -88,8 +88,8 @@ namespace Defiance
             float height = corners[1].y - corners[0].y;
 
             // calculate position in world space.
-            float posX = corners[0].x + (corners[3].x / 2);
-            float posY = corners[0].y + (corners[1].y / 2);
+            float posX = corners[0].x + (width / 2);
+            float posY = corners[0].y + (height / 2);
 
             // new values for the rect.
             Vector2 newSizeDelta = new Vector2(width, height);
@@ -149,7 +149,7 @@ namespace Defiance
 
             // Elements already outside the layout need no placeholder, and the tween is returned
             // unchanged.
-            if (target.GetComponent<LayoutElement>().ignoreLayout) return t;
+            if (target == null || target.GetComponent<LayoutElement>() == null || target.GetComponent<LayoutElement>().ignoreLayout) return t;
 
             // The placeholder is created now but parented only when the tween starts. This means a
             // tween that never starts leaves it at the scene root.
