@@ -108,7 +108,7 @@ namespace Defiance{
             while(text.Contains("D"))
             {
                 //Start by looking for [p]d3
-                var diePattern = @"\[(.*)\]D([0-9]+)";
+                var diePattern = @"\[([^\[\]]*)\]D([0-9]+)";
                 var dieMatch = Regex.Match(text, diePattern);
 
                 //Set the variables so it works in default mode
@@ -216,10 +216,6 @@ namespace Defiance{
             if(Minus.Matches(source, depth))
                 return new Minus(source, token);
 
-            //Checking for power
-            if(Power.Matches(source, depth))
-                return new Power(source, token);
-
             //Checking for multiplication
             if(Multiply.Matches(source, depth))
                 return new Multiply(source, token);
@@ -231,6 +227,10 @@ namespace Defiance{
             //Modulo checking
             if(Modulo.Matches(source, depth))
                 return new Modulo(source, token);
+
+            //Checking for power
+            if(Power.Matches(source, depth))
+                return new Power(source, token);
 
             //Checking for negative numbers
             if(NegativeSign.Matches(source, depth))
@@ -525,7 +525,11 @@ namespace Defiance{
             public override float Evaluate(Mode mode, Dictionary<string, float> values)
             {
                 var moreSource = source.Substring(1);
-                return -1 * Get(moreSource, root).Evaluate(mode, values);
+                var previousTable = parserSymbolTable;
+                parserSymbolTable = symbolTable;
+                var operand = Get(moreSource, root);
+                parserSymbolTable = previousTable;
+                return -1 * operand.Evaluate(mode, values);
             }
         }
 
@@ -566,17 +570,31 @@ namespace Defiance{
 
             public OperatorNode(string source, Token root, char symbol) : base(source, root)
             {
-                left = Get(source.Split(new char[]{symbol}, 2).First(), root);
-                right = Get(source.Split(new char[]{symbol}, 2).Last(), root);
+                var index = SplitIndex(source, symbol, 0);
+                left = Get(source.Substring(0, index), root);
+                right = Get(source.Substring(index + 1), root);
+            }
+
+            private static int SplitIndex(string text, char symbol, int depth)
+            {
+                if(symbol == '^')
+                    return text.IndexOf(symbol);
+
+                for(int i = text.LastIndexOf(symbol); i >= 0; i = i > 0 ? text.LastIndexOf(symbol, i - 1) : -1)
+                {
+                    if(Get(text.Substring(0, i), null, depth) != null && Get(text.Substring(i + 1), null, depth) != null)
+                        return i;
+                }
+                return text.IndexOf(symbol);
             }
 
             public static bool MatchesOperator(string text, char symbol, int depth)
             {
                 if(text.Contains(symbol))
                 {
-                    var parts = text.Split(new char[]{symbol}, 2);
-                    var left = Get(parts.First(), null, depth);
-                    var right = Get(parts.Last(), null, depth);
+                    var index = SplitIndex(text, symbol, depth);
+                    var left = Get(text.Substring(0, index), null, depth);
+                    var right = Get(text.Substring(index + 1), null, depth);
                     return left != null && right != null;
                 }
                 return false;
