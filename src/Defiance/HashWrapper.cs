@@ -35,5 +35,11 @@ namespace Defiance {
             return node.CustomGetHashCode();
         }
 
+        public override bool Equals(object obj)
+        {
+            HashWrapper<T> other = obj as HashWrapper<T>;
+            return other != null && node.CustomEquals(other.node);
+        }
+
     }
 }
