@@ -244,6 +244,11 @@ namespace Defiance.TextGen
                 return false;
             }
 
+            if (!IsDataMatchingTags(new List<object>(), template, "[detail"))
+            {
+                return false;
+            }
+
             // Each variant of each verb is checked on its own. If one variant has adverbs and
             // another has none, no template passes both checks and the valid list comes back
             // empty.
