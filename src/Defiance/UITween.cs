@@ -20,8 +20,6 @@ namespace Defiance
         public Ease fadeEase;
         public CanvasGroup fadeGroup;
 
-        TaskCompletionSource<bool> animationTcs;
-
         private void Start()
         {
             if (playOnStart)
@@ -48,18 +46,12 @@ namespace Defiance
                     fadeGroup.DOFade(1.0f, fadeTime).SetEase(fadeEase));
             }
             
-            // A new completion source each call; replaying before the last tween ends leaves the
-            // earlier await waiting.
-            animationTcs = new TaskCompletionSource<bool>();
-            tween.OnComplete(OnAnimationComplete);
+            // A new completion source each call; each tween completes its own source, so replaying
+            // before the last tween ends still lets the earlier await finish.
+            TaskCompletionSource<bool> tcs = new TaskCompletionSource<bool>();
+            tween.OnComplete(() => tcs.TrySetResult(true));
             tween.Play();
-            await animationTcs.Task;
-        }
-
-        void OnAnimationComplete()
-        {
-            // SetResult throws if this source already has a result.
-            animationTcs.SetResult(true);
+            await tcs.Task;
         }
     }
 }
