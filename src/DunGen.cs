@@ -112,9 +112,9 @@ namespace Archmage
                 materialPalette = dungeon.materialPalette;
             }
 
-            // Reads card.dungeonLevel and card.dungeon, so card must not be null when this line
-            // runs.
-            SquirrelNoise5.RandomSquirrelNoise noise = new SquirrelNoise5.RandomSquirrelNoise($"card:{card.dungeonLevel} {card.dungeon.name}-{card.x}:{card.y}{(attemptNumber > 0 ? $" attempt {attemptNumber}" : "")}");
+            // Reads card.dungeonLevel and card.dungeon when a card is given; without one those
+            // parts of the seed are left empty.
+            SquirrelNoise5.RandomSquirrelNoise noise = new SquirrelNoise5.RandomSquirrelNoise($"card:{card?.dungeonLevel} {card?.dungeon.name}-{card?.x}:{card?.y}{(attemptNumber > 0 ? $" attempt {attemptNumber}" : "")}");
             room.CreateRoom(noise, roomType, race, raceForDecoration, card);
             room.matCeiling = materialPalette.GetCeilingMaterial(roomType.type);
             room.matWall = materialPalette.GetWallMaterial(roomType.type);
