@@ -384,11 +384,12 @@ namespace Archmage
          // generation already sees this dungeon.
          Dungeons.CurrentDungeon = this;
 
+         bool freshlyGenerated = !alreadyGenerated;
          if (!alreadyGenerated)
          {
             GenerateRooms();
          }
-         if (!alreadyEntered)
+         if (!alreadyEntered || totalRooms == 0)
          {
             EnterFirstTime();
          }
@@ -404,9 +405,12 @@ namespace Archmage
 
          CleanUpPotentialProblems(random);
 
-         // Saved lit rooms, explored rooms, doors and levers are reapplied on every visit because
-         // the rooms themselves are rebuilt rather than stored.
-         AfterProcGenChanges();
+         // Saved lit rooms, explored rooms, doors and levers are reapplied only when the rooms
+         // were just rebuilt, because the rooms themselves are rebuilt rather than stored.
+         if (freshlyGenerated)
+         {
+            AfterProcGenChanges();
+         }
 
          var dungeonName = lair.GetType();
          int levels = dungeonLevels.Count;
@@ -427,14 +431,13 @@ namespace Archmage
 
       public void EnterDungeonDirectly(int _x, int _y, int _level)
       {
+         // Unlike OnPlayerVisitInternal, this skips EnterFirstTime, so no hostages are added and
+         // the room totals are not computed.
          if (!alreadyGenerated)
          {
             GenerateRooms();
+            AfterProcGenChanges();
          }
-
-         // Unlike OnPlayerVisitInternal, this skips EnterFirstTime, so no hostages are added and
-         // the room totals are not computed.
-         AfterProcGenChanges();
 
          currentCard = GetCardAtPosition(_x, _y, _level);
          currentCard.Explore();
