@@ -111,16 +111,16 @@ namespace Archmage
             // Make sure there is at least one dead end in the dungeon. If there is none, add a dead end room next to a random room
             if (rooms.Where(x => !x.start && x.GetDoors().Count == 1).Count() < 1)
             {
-                // A room with fewer than 4 doors always has at least one free wall, so
+                // Only rooms with a free wall facing an empty cell are chosen, so
                 // availableWalls below is never empty.
-                RoomDD deadEndableRoom = rooms.Where(x => x.start == false && x.GetDoors().Count() < 4).ChooseOne(random);
-                if (deadEndableRoom != null) // this should never actually be null because that would mean all rooms have 3 or 4 doors, meaning we have no 2-door rooms to overwrite, which means we have no rooms entirely...
+                RoomDD deadEndableRoom = rooms.Where(x => x.start == false && x.GetDoors().Count() < 4 && new[] { WallFacing.North, WallFacing.South, WallFacing.East, WallFacing.West }.Any(w => x.RoomNextTo(w) == null)).ChooseOne(random);
+                if (deadEndableRoom != null) // null when no room has a free wall facing an empty cell
                 {
                     List<WallFacing> availableWalls = new List<WallFacing>();
-                    if (deadEndableRoom.doorNorth == null) availableWalls.Add(WallFacing.North);
-                    if (deadEndableRoom.doorSouth == null) availableWalls.Add(WallFacing.South);
-                    if (deadEndableRoom.doorEast == null) availableWalls.Add(WallFacing.East);
-                    if (deadEndableRoom.doorWest == null) availableWalls.Add(WallFacing.West);
+                    if (deadEndableRoom.doorNorth == null && deadEndableRoom.RoomNextTo(WallFacing.North) == null) availableWalls.Add(WallFacing.North);
+                    if (deadEndableRoom.doorSouth == null && deadEndableRoom.RoomNextTo(WallFacing.South) == null) availableWalls.Add(WallFacing.South);
+                    if (deadEndableRoom.doorEast == null && deadEndableRoom.RoomNextTo(WallFacing.East) == null) availableWalls.Add(WallFacing.East);
+                    if (deadEndableRoom.doorWest == null && deadEndableRoom.RoomNextTo(WallFacing.West) == null) availableWalls.Add(WallFacing.West);
 
                     WallFacing directionSelected = availableWalls.ChooseOne(random);
                     DoorDD newDeadEndDoor = deadEndableRoom.AddDoor(directionSelected);
