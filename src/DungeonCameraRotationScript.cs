@@ -56,10 +56,12 @@ namespace Archmage
                 if (Input.GetKey(Keys.RotateLeft))
                 {
                     transform.Rotate(0, -1.5f, 0);
+                    _mouseAbsolute.x -= 1.5f;
                 }
                 if (Input.GetKey(Keys.RotateRight))
                 {
                     transform.Rotate(0, 1.5f, 0);
+                    _mouseAbsolute.x += 1.5f;
                 }
             }
 
