@@ -38,10 +38,9 @@ namespace Archmage
 			DataRow data = new DataRow();
 			GameSaveSystem.SaveRow(data, this);
 			data.SetBaseItemRow(this);
-			// This saves the current dungeon's id rather than the map's own dungeon; with no
-			// current dungeon it saves 0.
-			if (Dungeons.CurrentDungeon != null)
-				data.dungeonId = Dungeons.CurrentDungeon.id;
+			// This saves the id of the map's own dungeon.
+			if (dungeon != null)
+				data.dungeonId = dungeon.id;
 			return data.id;
 		}
 
