@@ -141,14 +141,14 @@ namespace Archmage
             // main map.
             if (card.GetExplored() | dungeonMapUsed && !isMainMap)
             {
-                // The minimap only shows stair icons; an empty mark is turned into an entrance
+                // The minimap only shows stair icons; an entrance mark is turned into an entrance
                 // icon here.
-                if(GetRoomMark(card) == MarkType.Empty || GetRoomMark(card) == MarkType.Exit)
+                if(GetRoomMark(card) == MarkType.Entrance || GetRoomMark(card) == MarkType.Exit)
                 {
                     MarkType mark = GetRoomMark(card);
                     if (mark == MarkType.Exit)
                         mark = MarkType.ExitMiniMap;
-                    else if (mark == MarkType.Empty)
+                    else if (mark == MarkType.Entrance)
                         mark = MarkType.EntranceMiniMap;
                     element.MarkRoom(mark);
                 }

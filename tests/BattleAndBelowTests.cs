@@ -613,6 +613,22 @@ namespace Archmage.Tests
 			Assert.Equal(RoomTypeDungeon.Entrance, r.Item4);
 		}
 
+		// On entering a dungeon the minimap marks its entrance, the room the player stands in, with the entrance's stairs, and
+		// no other room with them.
+		[Fact]
+		public void TheMinimapMarksOnlyTheEntranceWithItsStairs()
+		{
+			GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				await GenerateGoblinLair("lair");
+				var minimap = GameHarness.Get<DungeonMinimap>(HUDController.Instance.currentScene, "minimap");
+				return GameHarness.Get<List<GameObject>>(minimap, "mapElementList").Select(e => e.GetComponent<DungeonMinimapElementScript>())
+					.Where(e => e.interestingPoint.enabled && e.interestingPoint.sprite?.name == "stairsupMini").Select(e => e.transform.localPosition).ToList();
+			});
+			Assert.Equal(new[] { Vector3.zero }, r);
+		}
+
 		// In a dungeon, the in-game menu's Video tab: its Ambient Occlusion toggle, switched off and on again, switches the HBAO
 		// override of the dungeon's post-processing volume with it; neither the entry nor the toggle logs error 76 (no HBAO).
 		[Fact]
