@@ -55,6 +55,10 @@ namespace Archmage.DynamicDialogue
                 template.ProcessReplacements();
             }
             var template_ = templates.ChooseOne();
+            if (template_ == null)
+            {
+                return string.Empty;
+            }
             var line = FillTemplateText(template_);
             return line;
         }
