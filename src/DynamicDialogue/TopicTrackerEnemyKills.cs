@@ -57,6 +57,7 @@ namespace Archmage.DynamicDialogue
         {
             var data = JsonUtility.FromJson<TopicTrackerEnemyKills>(
                 GameSaveSystems.ResourceLoader.GetFileContents("Data/DynamicDialogue/EnemyKillsTracker"));
+            BattleObject.OnBattleObjectDied -= data.ProcessDied;
             daysTimeframe = data.daysTimeframe;
             threshold = data.threshold;
         }

@@ -48,6 +48,7 @@ namespace Archmage.DynamicDialogue
         {
             var data = JsonUtility.FromJson<TopicTrackerExploration>(
                 GameSaveSystems.ResourceLoader.GetFileContents("Data/DynamicDialogue/ExplorationTracker"));
+            Location.locationKnownSet -= data.ProcessLocationKnown;
             daysTimeframe = data.daysTimeframe;
             hexesExploredThreshold = data.hexesExploredThreshold;
         }

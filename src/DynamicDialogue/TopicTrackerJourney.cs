@@ -57,6 +57,7 @@ namespace Archmage.DynamicDialogue
 		public override void LoadDesignData() 
 		{
 			var testTracker = JsonUtility.FromJson<TopicTrackerJourney>(ResourceLoader.GetFileContents("Data/DynamicDialogue/JourneyTracker"));
+			Town.OnTownVisited -= testTracker.ProcessTownVisited;
 
 			hexDistance = testTracker.hexDistance;
 		}

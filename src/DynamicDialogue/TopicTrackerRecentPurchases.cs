@@ -143,6 +143,7 @@ namespace Archmage.DynamicDialogue
         {
             var json = ResourceLoader.GetFileContents("Data/DynamicDialogue/RecentPurchasesTracker", false);
             var data = JsonUtility.FromJson<TopicTrackerRecentPurchases>(json);
+            Building.ItemPurchased -= data.ProcessNPCPurchase;
             this.smallThreshold = data.smallThreshold;
             this.largeThreshold = data.largeThreshold;
         }
