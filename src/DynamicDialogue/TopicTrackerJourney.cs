@@ -70,9 +70,9 @@ namespace Archmage.DynamicDialogue
 			{
 				lastTownPosition = town.Position;
 			}
-			else if (lastTownPosition.x != recentTownPosition.x && lastTownPosition.y != recentTownPosition.y)
+			else if (lastTownPosition != recentTownPosition)
 			{
-				if (town.Position.x != recentTownPosition.x && town.Position.y != recentTownPosition.y)
+				if (town.Position != recentTownPosition)
 				{
 					lastTownPosition = recentTownPosition;
 				}
