@@ -117,7 +117,7 @@ namespace Archmage.DynamicDialogue
 
 		public override bool IsValidForDialogueLine(string topic)
 		{
-			if (Game.Instance == null)
+			if (Game.Instance == null || Game.Instance.CurrentNPC == null)
 			{
 				return false;
 			}
@@ -192,7 +192,7 @@ namespace Archmage.DynamicDialogue
 		/// </summary>
 		public override void NotifyTopicSelected(string topic)
 		{
-			if (Game.Instance == null)
+			if (Game.Instance == null || Game.Instance.CurrentNPC == null)
 			{
 				return;
 			}

@@ -74,10 +74,9 @@ namespace Archmage.DynamicDialogue
 
         public override bool IsValidForDialogueLine(string topic)
         {
-            // Assumes IsTopicValid already passed, since neither Game.Instance nor CurrentNPC is
-            // null-checked here.
+            // Game.Instance is not null-checked here; no current NPC allows no line.
             Character npc = Game.Instance.CurrentNPC;
-            if (!data.characterPurchaseData.ContainsKey(npc.characterId))
+            if (npc == null || !data.characterPurchaseData.ContainsKey(npc.characterId))
             {
                 return false;
             }
