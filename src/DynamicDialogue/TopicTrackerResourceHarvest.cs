@@ -67,6 +67,7 @@ namespace Archmage.DynamicDialogue
         {
             var json = ResourceLoader.GetFileContents("Data/DynamicDialogue/ResourceHarvestTracker", false);
             var data = JsonUtility.FromJson<TopicTrackerResourceHarvest>(json);
+            Harvest.resourceHarvested -= data.ProcessResourcesHarvested;
             this.daysTimeframe = data.daysTimeframe;
             this.resourceCount = data.resourceCount;
         }
