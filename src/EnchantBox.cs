@@ -407,6 +407,11 @@ namespace Archmage
                 var gem = GetInputById(ids.enchantmentImbuedGems[x]);
                 if (x < buffs.Count)
                 {
+                    if (gem.value != null)
+                    {
+                        Game.Instance.player.inventory.Add(gem.value as Item);
+                        gem.value = null;
+                    }
                     spell.value = buffs[x];
                     spell.logic.UpdateImage(buffs[x].icon);
                     UpdateEnchantmentOptions(ids.enchantmentSpells[x]);
