@@ -67,8 +67,6 @@ namespace Archmage
 
 			Game.Instance.player.ActionPoints = maxActionPoints;
 			Messenger<bool>.Broadcast(Events.ShowActionPoints, true);
-			// This assignment overwrites the value set above with player.maxActionPoints.
-			Game.Instance.player.ActionPoints = Game.Instance.player.maxActionPoints;
 			InventorySystemWindow.RefreshShowingInventories();
 		}
 

@@ -613,6 +613,27 @@ namespace Archmage.Tests
 			Assert.Equal(RoomTypeDungeon.Entrance, r.Item4);
 		}
 
+		// A trap sprung in a dungeon (the console's Dungeon.SpringTrap) allows, as its text tells, half the player's action
+		// points and a tenth of their Perception, not the player's full maximum.
+		[Fact]
+		public void ATrapAllowsHalfThePointsAndATenthOfPerception()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				await GenerateGoblinLair("lair");
+				int allowed = System.Math.Min(game.player.maxActionPoints, game.player.ActionPoints / 2 + (int)(game.player.GetTotalStatValue(Stat.Perception) / 10f));
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Dungeon.SpringTrap Undetected Mechanical DartTrap");
+				await GameHarness.Until(() => ui.encounterMenu.selectionList.Any(), 10);
+				return (allowed, game.player.ActionPoints, GameHarness.Get<TMPro.TextMeshProUGUI>(ui, "encounterDescription").text,
+					Faults().Where(e => !DungeonFaults.Any(e.Contains)).ToList());
+			});
+			Assert.Empty(r.Item4);
+			Assert.Equal(r.allowed, r.ActionPoints);
+			Assert.Contains($"allows the use of {r.allowed} Action Points", r.Item3);
+		}
+
 		// On entering a dungeon the minimap marks its entrance, the room the player stands in, with the entrance's stairs, and
 		// no other room with them.
 		[Fact]
