@@ -227,17 +227,21 @@ namespace Archmage
 			}
 			else if (playerGambler.totalScore == TargetScore)
 			{
-				Stand();
+				playerGambler.state = Gambler.State.STANDING;
+				playerGambler.lastAction = "Stand";
 			}
 			else
 			{
 				text += "You roll " + amountThrown;
 
 
-				EncounterMenu.MenuAdd("Throw 1 more die (" + Tag.Gold(ante) + ")", Throw, 1);
-				EncounterMenu.MenuAdd("Throw 2 more die (" + Tag.Gold(ante) + ")", Throw, 2);
-				EncounterMenu.MenuAdd("Throw 3 more die (" + Tag.Gold(ante) + ")", Throw, 3);
-				EncounterMenu.MenuAdd("Throw 4 more die (" + Tag.Gold(ante) + ")", Throw, 4);
+				if (playerGambler.inventory.Gold >= ante)
+				{
+					EncounterMenu.MenuAdd("Throw 1 more die (" + Tag.Gold(ante) + ")", Throw, 1);
+					EncounterMenu.MenuAdd("Throw 2 more die (" + Tag.Gold(ante) + ")", Throw, 2);
+					EncounterMenu.MenuAdd("Throw 3 more die (" + Tag.Gold(ante) + ")", Throw, 3);
+					EncounterMenu.MenuAdd("Throw 4 more die (" + Tag.Gold(ante) + ")", Throw, 4);
+				}
 				EncounterMenu.MenuAdd("Stand at " + playerGambler.totalScore + ".", Stand);
 			}
 
