@@ -191,10 +191,11 @@ namespace Archmage
 
 			if (Game.Instance.player.followers.Count > 0)
 			{
-				// Every [X] gets the same randomly chosen follower's name, but only followers[0]
+				// Every [X] gets the same randomly chosen follower's name, and that follower
 				// records the relationship change.
-				newText = newText.Replace("[X]", utility.ChooseOne(Game.Instance.player.followers).FirstName);
-				Game.Instance.player.followers[0].Interact(MemoryType.Hunting, "Hunting", Game.Instance.player, successPassThroughTime);
+				var follower = utility.ChooseOne(Game.Instance.player.followers);
+				newText = newText.Replace("[X]", follower.FirstName);
+				follower.Interact(MemoryType.Hunting, "Hunting", Game.Instance.player, successPassThroughTime);
 				newText += $"\nRelationship {Tag.GoodBadNumber(successPassThroughTime)}";
 
 			}
