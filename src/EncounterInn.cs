@@ -54,7 +54,7 @@ namespace Archmage
 
 			choices.Add(new EncounterChoice("CANCEL", "Continue...", true));
 
-			// Shows a Strength check card, but Fight scores the result with Survival.
+			// Shows a Strength check card, and Fight scores the result with Strength.
 			EventCardManager.CardSkillCheck(Stat.Strength, difficulty, Fight);
 		}
 			
@@ -126,7 +126,7 @@ namespace Archmage
 
 		void Fight(int d20Value)
 		{
-			var skillTestResult = Game.Instance.player.SkillCheck(Stat.Survival, difficulty, 0, d20Value, false);
+			var skillTestResult = Game.Instance.player.SkillCheck(Stat.Strength, difficulty, 0, d20Value, false);
 			string newText = "";
 			var icon = "skillup";
 			var title = "Success!";
@@ -149,7 +149,7 @@ namespace Archmage
 			{
 				skillTestResult.total += 20;
 				newText += "  " + utility.ChooseOne(good);
-				Game.Instance.player.AdjustStat(Stat.Survival, 1);
+				Game.Instance.player.AdjustStat(Stat.Strength, 1);
 			}
 
 			if (skillTestResult.testResult == TestResult.Fail)
