@@ -92,6 +92,11 @@ namespace Archmage
 
 
 
+            if (choice.id == "JOIN" || choice.id == "IGNORE")
+            {
+                choices.Add (new EncounterChoice ("LEAVE", "Leave", false, "", 0, null, null));
+            }
+
             if(choice.id == "LEAVE")
             {
                 text = string.Format("You leave.  You wander the streets for a while to clear your head. ",new object[]{});
@@ -150,6 +155,7 @@ namespace Archmage
                 text += string.Format("  You offend them by trying to join in on what was clearly a private conversation.",new object[]{});
                 d20Value = -utility.RandomRange (10, 20);
             }
+            choices.Add(new EncounterChoice("NEXT", "Continue...", true, Leave, null));
         }
 
         /// <summary>
