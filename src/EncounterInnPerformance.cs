@@ -244,15 +244,15 @@ namespace Archmage
             if (audienceApproval > 0)
             {
                 sb.AppendFormat(string.Format("\nThe innkeeper has a smile on {0} face as he pays you {1}. {2} had a good night.",
-                    npc.his, 0, npc.He), Tag.Gold(payment));
+                    npc.his, "{0}", npc.He), Tag.Gold(payment));
                 Game.Instance.player.inventory.AddGold(payment, true);
             }
             else
             {
-                // The payment is negated only for display, so the player sees a positive amount
-                // owed.
+                // The payment is negated for display and spending, so the player sees and pays a
+                // positive amount owed.
                 sb.AppendFormat("\nThe innkeeper is angry and yells, \"You drove away customers! You were so bad DRUNK people left. DRUNKS can you believe it!\nYou owe me {0} for lost sales.\"", Tag.Gold(-payment));
-                Game.Instance.SpendPockets(payment, new SpendDetails() { reason = SpendReason.InnPerformance, item = new SpendItemInnPerformance() { inn = inn, type = SpendItemInnPerformance.DealType.PoorPerformancePayback } }, false, true);
+                Game.Instance.SpendPockets(-payment, new SpendDetails() { reason = SpendReason.InnPerformance, item = new SpendItemInnPerformance() { inn = inn, type = SpendItemInnPerformance.DealType.PoorPerformancePayback } }, false, true);
                 // The ban and insult memory need the total approval to be at or below the
                 // critical-fail penalty, -30 by default, not just one critical fail.
                 if (audienceApproval <= scoreCritFailPenalty)
