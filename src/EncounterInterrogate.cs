@@ -82,6 +82,8 @@ namespace Archmage
             EncounterMenu.SetTopMenu(StartMenu);
             // The top menu is set to StartMenu, so each return to it rerolls the prisoner's
             // reaction text.
+            if (!character.Has<bool>(Facts.interrogated).AndIs(true))
+                EncounterMenu.MenuAdd("Interrogate", InterrogateTooltip(), Interrogate, true);
             EncounterMenu.MenuAdd("Release", "Allow the prisoner to go free.", Release, true);
             EncounterMenu.MenuAdd("End", EndEncounter);
             UpdateText(text);

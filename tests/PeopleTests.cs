@@ -273,6 +273,25 @@ namespace Archmage.Tests
 			});
 		}
 
+		// A prisoner in the pack, used as the player uses an item, shows its interrogation, whose Interrogate option (issue 60:
+		// it was never offered) rolls the check and marks the prisoner interrogated.
+		[Fact]
+		public void APrisonerIsInterrogated()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				EncounterManagerUI ui = HUDController.Instance.encounterManagerUI;
+				var prisoner = new Prisoner(utility.random, Character.GeneratePlaceholderNPC(utility.random));
+				game.player.inventory.Add(prisoner);
+				prisoner.Use();
+				await GameHarness.Frames(2);
+				Assert.IsType<EncounterInterrogate>(ui.CurrentEncounter);
+				await PlayToTheEnd(ui, "Interrogate");
+				Assert.True(prisoner.character.Get(Facts.interrogated));
+			});
+		}
+
 		// The console's patrol (Encounter.GenerateEncounter) of a random lair's race approaches with that race's battle plan
 		// (its family and a terrain) and its choices; run from, with the dice forced from the console, it is left behind.
 		// It comes until every race with lairs in the world has come.
