@@ -137,11 +137,14 @@ namespace Archmage
         /// </summary>
         protected void StartEncounter(EncounterRunner encounterRunner) {
             HideImage();
-            // A runner that fails to Begin is dropped and the window stays hidden, but the next
-            // queued runner is not started here.
+            // A runner that fails to Begin is dropped and the window stays hidden, and the next
+            // queued runner is started in its place.
             if (!encounterRunner.Begin()) {
                 DLogger.Log($"Encounter {encounterRunner} could not Begin. Removing from Encounter list.", ProcessTags.UI);
                 encounterRunners.Remove(encounterRunner);
+                if (encounterRunners.Count > 0) {
+                    StartEncounter(encounterRunners.First());
+                }
                 return;
             }
             Show();
