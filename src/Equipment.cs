@@ -472,14 +472,19 @@ namespace Archmage
             }
 
             /// <summary>
-            /// The template is reapplied on load, which rerolls the gold value and rebuilds the
-            /// name, icon and triggers from the template.
+            /// The template is reapplied on load, which rerolls the gold value (it is not saved) and
+            /// rebuilds the icon and triggers; the saved name and generic term are kept.
             /// </summary>
             protected override void SetBaseItem(Item item)
             {
                 base.SetBaseItem (item);
 
-                (item as Archmage.Armor).SetTemplate(templateID).Wait();
+                var armor = item as Archmage.Armor;
+                var savedName = armor.name;
+                var savedGenericTerm = armor.genericTerm;
+                armor.SetTemplate(templateID).Wait();
+                armor.name = savedName;
+                armor.genericTerm = savedGenericTerm;
             }
 
             public override void SetBaseItemRow(Item item)
@@ -490,8 +495,8 @@ namespace Archmage
 
                 this.buffModifiersAppliedWhenEquiped.ToID(armor.buffModifiersAppliedWhenEquiped);
 
-                // Only the template guid is saved; everything derived from it is rebuilt by
-                // SetTemplate on load.
+                // Only the template guid is saved; the gold value, icon and triggers derived from
+                // it are rebuilt by SetTemplate on load.
                 this.templateID = armor.armorTemplate.Guid();
             }
         }
