@@ -113,9 +113,15 @@ namespace Archmage
 		
 			if( equipment.slot == Slot.Weapon ) {
 				EquipWeapon(equipment);
+				if( !IsEquipped( equipment ) ) {
+					return;
+				}
 			}
 			else if( equipment.slot == Slot.Offhand ) {
 				EquipWeapon(equipment, true);
+				if( !IsEquipped( equipment ) ) {
+					return;
+				}
 			}
 			else if( equipment.slot == Slot.Ring ) {
 				if( equipmentStore["RightRing"] == null ) {
@@ -123,6 +129,9 @@ namespace Archmage
 				}
 				else if( equipmentStore["LeftRing"] == null ) {
 					equipmentStore["LeftRing"] = equipment;
+				}
+				else {
+					return;
 				}
 			}
 			else if( equipment.slot == Slot.Head ) {
@@ -168,7 +177,7 @@ namespace Archmage
 				equipmentStore[OffhandSlot] = item;
 			}
 			else {
-				if( equipmentStore[PrimarySlot] != null ) {
+				if( !isOffhand && equipmentStore[PrimarySlot] != null ) {
 					Unequip( equipmentStore[PrimarySlot] );
 				}
 				if( IsTwoHanded( equipmentStore[OffhandSlot])) {

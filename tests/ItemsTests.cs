@@ -232,6 +232,34 @@ namespace Archmage.Tests
 			Assert.DoesNotContain(first, equipped);
 		}
 
+		// Two rings fill both ring slots: a third one equipped finds no finger, so it is not worn and its bonus is not granted
+		// (issue 60: the bonus was granted all the same).
+		[Fact]
+		public void AThirdRingIsNotWornAndGrantsNoBonus()
+		{
+			GameHarness.EnsureStartupData();
+			var (worn, third, granted) = GameHarness.Do(() =>
+			{
+				var game = NewGame();
+				var rings = new List<Armor>();
+				for (int i = 0; i < 3; i++)
+				{
+					var ring = new Armor();
+					ring.SetTemplate("Ring_Starter").Wait();
+					game.player.EquipmentManager.equipmentInventory.Add(ring);
+					rings.Add(ring);
+				}
+				var bonus = new Buff { name = "Third ring's bonus", durationType = DurationType.None, showIcon = false };
+				rings[2].buffModifiersAppliedWhenEquiped.Add(bonus);
+				foreach (var ring in rings)
+					game.player.Equip(ring);
+				return (game.player.EquipmentManager.EquipmentList(), rings[2], game.player.GetStats().GetBuffManager().ActiveBuffs.Contains(bonus));
+			});
+			Assert.Equal(2, worn.Count(e => e.slot == Slot.Ring));
+			Assert.DoesNotContain(third, worn);
+			Assert.False(granted);
+		}
+
 		[Fact]
 		public void AHoveredItemsTooltipShowsItsDescription()
 		{
