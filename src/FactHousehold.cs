@@ -30,7 +30,7 @@ namespace Archmage
                     .Where(x => x.IsAlive);
                 // Any living parent or sibling at home turns this into the parental household;
                 // only when the character is alone does it switch to spouse and children.
-                if (householdOccupants.Count > 1)
+                if (householdOccupants.Count <= 1)
                 {
                     // Despite the name, false here moves to the spouse-and-children branch below.
                     atHome = false;
