@@ -15,8 +15,8 @@ namespace Archmage
 
         public string GenerateSampleValue(Random random, IFactable source)
         {
-            // Casts to string, but Generate returns a LastKnownData object.
-            return (string)Generate(random, source);
+            // Generate returns a LastKnownData object, so convert it to text.
+            return Generate(random, source)?.ToString();
         }
     }
 }
