@@ -18,8 +18,8 @@ namespace Archmage
         }
         protected override bool EvaluateSelf()
         {
-            // Also false when the list is empty, since FirstOrDefault then gives default.
-            return Value != null;
+            // Also false when the list is empty.
+            return previous.Values.Any() && Value != null;
         }
         protected override FactNode GetPrevious()
         {
