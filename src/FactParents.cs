@@ -26,9 +26,9 @@ namespace Archmage
                 // someone who has had kids always has two parents generated
                 return 2;
             }
-            // A failed roll gives two parents, so two parents is the likelier outcome at this
+            // A successful roll gives two parents, so one parent is the likelier outcome at this
             // chance.
-            if (chanceToHaveTwoParents.Roll(random) == false)
+            if (chanceToHaveTwoParents.Roll(random) == true)
             {
                 return 2;
             }
