@@ -121,7 +121,8 @@ namespace Archmage
             await FadeIn(loadingBlackCover, FADE_DURATION).DLogMultithreadedExceptions();
 
             //Set everything up here.
-            loadingBackgroundImage.sprite = backgroundImages[loadingType].ChooseOne();       //Image to randomly show
+            if (backgroundImages.TryGetValue(loadingType, out List<Sprite> typeBackgrounds))
+                loadingBackgroundImage.sprite = typeBackgrounds.ChooseOne();       //Image to randomly show
             UpdateLoadingText("Loading");
             UpdateProgressBar(0f);   //Location of progress bar
 
