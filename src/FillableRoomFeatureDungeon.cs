@@ -164,7 +164,7 @@ namespace Archmage {
                 regions[region].TweakObject(child);
             }
             float thisYRot = this.worldTransform.rotation.y;
-            if (thisYRot < 90f || thisYRot > -90f) {
+            if (UnityEngine.Mathf.Abs(UnityEngine.Mathf.Sin(thisYRot * UnityEngine.Mathf.Deg2Rad)) > UnityEngine.Mathf.Abs(UnityEngine.Mathf.Cos(thisYRot * UnityEngine.Mathf.Deg2Rad))) {
                 int tempx = child.sizex;
                 child.sizex = child.sizez;
                 child.sizez = tempx;
