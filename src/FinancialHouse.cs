@@ -410,8 +410,8 @@ namespace Archmage
             if(!debt.isExtendible) { return; }
             NPCMenuOptionData giveExtensionData = new NPCMenuOptionData();
             giveExtensionData.icon = "Administration";
-            giveExtensionData.name = "Give " + debt.to.FullName + " an Extension";
-            giveExtensionData.description = $"Give {debt.to.NameEx} an extension on their loan for {loanExtensionMonthDuration} months. They have had {debt.extensions} extensions so far. They currently owe {debt.CurrentAmountOwed}g to be repaid by {debt.nextProcessDate}.";
+            giveExtensionData.name = "Give " + debt.from.FullName + " an Extension";
+            giveExtensionData.description = $"Give {debt.from.NameEx} an extension on their loan for {loanExtensionMonthDuration} months. They have had {debt.extensions} extensions so far. They currently owe {debt.CurrentAmountOwed}g to be repaid by {debt.nextProcessDate}.";
             giveExtensionData.filter = NPCMenuFilter.Administration;
             giveExtensionData.action = (serviceTemplate) =>
             {
