@@ -8,8 +8,8 @@ namespace Archmage {
     public float fishweight;
 
     /// <summary>
-    /// During a load, species is not yet filled, so Initialize is deferred. Extract calls it later,
-    /// when species is still null, which falls back to the default icon.
+    /// During a load, species is not yet filled, so Initialize is deferred. Extract calls it while
+    /// species is still null, and FillReference again once species is filled, for its icon.
     /// </summary>
     public Fish() {
       name = $"Fish";
@@ -83,6 +83,7 @@ namespace Archmage {
       base.FillReference(row);
       DataRow data = row as DataRow;
       species = GameSaveSystem.GetById(data.speciesId) as FishSpecies;
+      Initialize();
     }
 
     public class DataRow : FoodDataRow {
