@@ -104,7 +104,7 @@ namespace Archmage {
 			//east wall
 			for (int i = 1; i < this.length + 1; i++) {
 				for (int k = 0; k < this.height; k++) {
-					roomspace[new DV3(i, this.width + 1, k)] = new EmptyWallBlock();
+					roomspace[new DV3(i, this.width - 1, k)] = new EmptyWallBlock();
 				}
 			}
 
@@ -197,7 +197,7 @@ namespace Archmage {
 			//Any placement is a success if the RoomFeature is a Phantom (i.e. it only matters for finding path to exit, it doesn't actually need to be considered in placement calcs)
 			if (rf.isPhantom) {
 				if (rf.isPhantomButHonorsReservedSpace) {
-					if (spotRB.roomFeatures.Exists(existingRF=>existingRF.name == "Reserved" && existingRF.symbol == 'r')) {
+					if (spotRB != null && spotRB.roomFeatures.Exists(existingRF=>existingRF.name == "Reserved" && existingRF.symbol == 'r')) {
 						reason = "Failed: Phantom placement overlaps Reserved Space";					
 						return false;
 					}
@@ -463,14 +463,10 @@ namespace Archmage {
 		}
 
 		Tuple<float, float> ComputeNeededSpace(RoomFeatureDungeon rf, WallFacing facing) {
-			// North-wall features run along x; West and East features run along z, so the
-			// along-wall and depth sizes swap.
+			// North-wall features run along x; West and East features run along z; on every
+			// wall the along-wall size comes from Extents.z and the depth from Extents.x.
 			float space = 2 * rf.Extents.z;
 			float otherSpace = 2 * rf.Extents.x;
-			if (facing == WallFacing.North) {
-				space = 2 * rf.Extents.x;
-				otherSpace = 2 * rf.Extents.z;
-			}
 			return new Tuple<float, float>(space, otherSpace);
 		}
 
@@ -585,8 +581,7 @@ namespace Archmage {
 				//North wall
 				PartitionBlock block = wallPartitions[WallFacing.North].Find(p => p.Contains(x));
 				if (block != null) {
-					// North cuts use Extents.z even though the span along that wall is measured
-					// with Extents.x elsewhere.
+					// North cuts use Extents.z, the span along that wall.
 					List<PartitionBlock> newBlocks = block.Split(x - rf.Extents.z, x + rf.Extents.z);
 					wallPartitions[WallFacing.North].Remove(block);
 					wallPartitions[WallFacing.North].AddRange(newBlocks);
