@@ -181,7 +181,7 @@ namespace Archmage {
         public static Recipe GetByID(string name) {
             // Searches the cache directly, so it can only find anything once AllRecipes has run.
             // Otherwise it finds nothing, and no match returns null.
-            return allRecipes.Where (x => x.name == name).FirstOrDefault ();
+            return allRecipes?.Where (x => x.name == name).FirstOrDefault ();
         }
 		public static List<Recipe> BasicRecipes()
 		{
