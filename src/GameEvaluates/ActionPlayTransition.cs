@@ -34,13 +34,19 @@ namespace Archmage.GameEvaluates
             // This waits until the transition is fully in, so the nested action's changes stay
             // hidden from the player.
             var transition = await TransitionManager.StartTransition(transitionName);
-            if (actionEvaluate != null)
+            try
             {
-                await actionEvaluate.Execute(triggerContext);
+                if (actionEvaluate != null)
+                {
+                    await actionEvaluate.Execute(triggerContext);
+                }
             }
-            // Transitioning out only after the nested action completes keeps those changes covered
-            // until they are done.
-            await transition.TransitionOut();
+            finally
+            {
+                // Transitioning out only after the nested action completes keeps those changes covered
+                // until they are done.
+                await transition.TransitionOut();
+            }
         }
 
         public override string GetTypeName()
