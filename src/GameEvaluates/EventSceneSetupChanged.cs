@@ -35,7 +35,7 @@ namespace Archmage.GameEvaluates
 
         public override string GetTypeName()
         {
-            return "OnPassTime";
+            return "OnSceneSetupChanged";
         }
     }
 }
