@@ -46,6 +46,10 @@ namespace Archmage
         public List<T> GetAllActiveInstances()
         {
             List<T> activeInstances = new List<T>();
+            if (instances == null)
+            {
+                return activeInstances;
+            }
             for (int i = 0; i < instances.Count; i++)
             {
                 if (instances[i].gameObject.activeSelf)
@@ -58,6 +62,10 @@ namespace Archmage
 
         public void DeactivateAll()
         {
+            if (instances == null)
+            {
+                return;
+            }
             foreach (T t in instances)
             {
                 t.gameObject.SetActive(false);
