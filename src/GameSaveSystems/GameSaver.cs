@@ -33,6 +33,7 @@ namespace Archmage.GameSaveSystems
 
         GameSaveHeader header;
         private Dictionary<ulong, Defiance.SaveSystem.BaseDataRow> rowsCopy;
+        private bool legacySaveFailed;
 
         public static GameSaver Save(LoadActionQueue queue, Game _game, string _savePath, string _saveFolder)
         {
@@ -213,6 +214,7 @@ namespace Archmage.GameSaveSystems
             catch (Exception e)
             {
                 Defiance.DLogger.Error(415, e.ToString(), Defiance.ProcessTag.FileIO);
+                legacySaveFailed = true;
                 isSaveSystemRunning = false;
                 saveTaskCompletionSource.SetResult(true);
             }
@@ -318,13 +320,37 @@ namespace Archmage.GameSaveSystems
             // The slot path is savePath + saveFolder with no separator added, so saveFolder must
             // start with one, as tempSaveFolder does.
             var fullSavePath = savePath + saveFolder;
+            if (legacySaveFailed)
+            {
+                return;
+            }
+            var oldSavePath = fullSavePath + "_Old";
             if (Directory.Exists(fullSavePath))
             {
-                // Directory.Move fails if the destination exists, so the old slot is deleted
-                // first; between the delete and the move neither copy is in the slot.
-                Directory.Delete(fullSavePath, true);
+                // Directory.Move fails if the destination exists, so the old slot is moved aside
+                // first and removed only once the new one is in place.
+                if (Directory.Exists(oldSavePath))
+                {
+                    Directory.Delete(oldSavePath, true);
+                }
+                Directory.Move(fullSavePath, oldSavePath);
             }
-            Directory.Move(savePath + tempSaveFolder, fullSavePath);
+            try
+            {
+                Directory.Move(savePath + tempSaveFolder, fullSavePath);
+            }
+            catch
+            {
+                if (Directory.Exists(oldSavePath))
+                {
+                    Directory.Move(oldSavePath, fullSavePath);
+                }
+                throw;
+            }
+            if (Directory.Exists(oldSavePath))
+            {
+                Directory.Delete(oldSavePath, true);
+            }
 
 
 
