@@ -177,12 +177,12 @@ public class GreatPerson : ISimulatable
         }
         // Ordered ascending by importance and then by date, so the earliest record with the lowest
         // importance value is the one returned.
-        return History.Where(x => x.historicalRecord != null).OrderBy(x => x.historicalRecord.importance).ThenBy(x => x.historicalRecord.Date).FirstOrDefault().historicalRecord.quickSummary;
+        return History.Where(x => x.historicalRecord != null).OrderBy(x => x.historicalRecord.importance).ThenBy(x => x.historicalRecord.Date).FirstOrDefault()?.historicalRecord.quickSummary ?? "";
     }
 
     public string GetDeathDescription()
     {
-        return History.OfType<DeathEvent>().FirstOrDefault().historicalRecord.quickSummary;
+        return History.OfType<DeathEvent>().FirstOrDefault()?.historicalRecord.quickSummary ?? "";
     }
 
     public override string ToString()
