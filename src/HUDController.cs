@@ -259,6 +259,21 @@ namespace Archmage
             // disabling and re-enabling the HUD never doubles a handler.
             Messenger.RemoveListener(Events.RefreshDarkenedBackground, RefreshDarkenedHUD);
 
+            // Death handlers and the creature list are rebuilt by OnEnable from the player's
+            // current creatures.
+            var owner = Game.Instance?.player;
+            if (owner != null)
+            {
+                foreach (var creature in owner.GetCreatures())
+                {
+                    creature.OnDie -= OnCreatureDie;
+                }
+            }
+            if (windowCreatureList != null)
+            {
+                Destroy(windowCreatureList.gameObject);
+            }
+
             // Player events are removed by the same instance methods that were added, so each
             // event holds at most one copy of each handler.
             RemovePlayerListeners();
@@ -1101,8 +1116,8 @@ namespace Archmage
             {
                 return;
             }
-            // If A is fully opaque, the old image is copied to B and faded out over the new A;
-            // otherwise A itself fades in from transparent.
+            // If A is fully opaque or is being cleared, the old image is copied to B and faded out
+            // over the new A; otherwise A itself fades in from transparent.
             bool	fadeBPastA	= backgroundA.color.a >= 1;
             Sprite	oldSprite	= backgroundA.sprite;
             Color	oldColor	= backgroundA.color;
@@ -1114,10 +1129,11 @@ namespace Archmage
             {
                 // A null name clears A; when A was opaque, the old image on B then fades away to
                 // nothing.
+                backgroundA.DOKill();
                 backgroundA.color = Color.clear;
                 backgroundA.sprite = null;
             }
-            if (!fadeBPastA)
+            if (!fadeBPastA && imageName != null)
             {
                 backgroundA.color = new Color(1,1,1,0);
                 backgroundA.DOFade(1, Constants.ScreenFadeDuration);

@@ -418,6 +418,27 @@ namespace Archmage.Tests
 			Assert.True(r.flash);
 		}
 
+		// A background cleared while it is still fading in (a building's, left at once) fades away: the HUD's first background
+		// image ends with no sprite and transparent, not an opaque blank panel over the screen.
+		[Fact]
+		public void ABackgroundClearedWhileFadingInLeavesNoPanel()
+		{
+			Play();
+			var r = GameHarness.Run(async () =>
+			{
+				var backgroundA = HUDController.Instance.GetChildByCustomTag<UnityEngine.UI.Image>("BackgroundA", true);
+				HUDController.Instance.SetBackground(null);
+				await GameHarness.Frames(3);
+				HUDController.Instance.SetBackground("Textures/scene/Weaver");
+				HUDController.Instance.SetBackground(null);
+				await GameHarness.Frames(3);
+				return (backgroundA.sprite == null, backgroundA.color.a);
+			});
+			Assert.Empty(Errors());
+			Assert.True(r.Item1);
+			Assert.Equal(0f, r.a);
+		}
+
 		[Fact]
 		public void ASkillBookAndARecipeBookReadFromTheReadingListTeachTheirSkillAndRecipe()
 		{
