@@ -109,7 +109,7 @@ namespace Archmage
             generationStrategy = strategy;
             if (excludeBaseEnvironments != null)
             {
-                this.excludeBaseEnvironments = new List<BaseEnvironments>();
+                this.excludeBaseEnvironments = new List<BaseEnvironments>(excludeBaseEnvironments);
             }
             heightMapGenerator = new SingleIslandHeightMapGenerator(this);
             environmentGenerator = new TemperateEnvironmentGenerator(this);
