@@ -351,7 +351,7 @@ namespace Archmage
 
             if (oldData != null)
             {
-                // When a move should not animate, the object keeps its previous position.
+                // When a move should not animate, the object is placed at its new position directly.
                 var isInNewLocation = !(oldData.location == mapIconData.location);
 
                 if (Game.Instance.updateWorldIcons && isInNewLocation)
@@ -364,6 +364,10 @@ namespace Archmage
                     // lead.
                     float delay = instance is Player ? 0 : .2f;
                     this.currentAnimationSequence.Insert(delay, mapIconData.gameobject.transform.DOMove(endPosition, 1f));
+                }
+                else if (isInNewLocation)
+                {
+                    mapIconData.gameobject.transform.position = GetMapPosition(mapIconData);
                 }
             }
         }
