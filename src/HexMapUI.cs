@@ -84,6 +84,7 @@ namespace Archmage
         private const float CameraPanTime = 1f;                             // the amount of time it takes to pan camera to a new location
         private List<MapTownName> townNamesLoaded = new List<MapTownName>();// pool of names of towns
         private List<Region> regionNamesLoaded = new List<Region>();        // pool of names of regions
+        private List<GameObject> regionNameObjectsLoaded = new List<GameObject>(); // label objects of loaded region names
         private Dictionary<Location, GameObject> perHexDebugTextLoaded = new Dictionary<Location, GameObject>();
         private Location previousPlayerLocation;                            // used to determine if travel path redraw is needed
         private Location underMouseLocationNew;                             // tile that is currently under the cursor
@@ -252,10 +253,17 @@ namespace Archmage
             TryInitialize();
             mapCanvas.SetActive(false);
             iconManager.RemoveAllIcons();
-            // These pools only drop their references; the label objects themselves are not
+            // These pools drop their references and the label objects themselves are
             // destroyed here.
+            foreach (var townName in townNamesLoaded)
+                Destroy(townName.gameObject);
             townNamesLoaded.Clear();
+            foreach (var regionNameObject in regionNameObjectsLoaded)
+                Destroy(regionNameObject);
+            regionNameObjectsLoaded.Clear();
             regionNamesLoaded.Clear();
+            foreach (var debugTextObject in perHexDebugTextLoaded.Values)
+                Destroy(debugTextObject);
             perHexDebugTextLoaded.Clear();
             locationToolTip.OnPointerExit();
         }
@@ -863,6 +871,7 @@ namespace Archmage
             regionName.gameObject.transform.position = Get3dPositionOfLocationHexLayer(region.locations.First(), HexMapLayer.DynamicMapIcons);
             regionName.SetUp(region);
             regionNamesLoaded.Add(region);
+            regionNameObjectsLoaded.Add(regionName.gameObject);
         }
 
         private void RemoveTownText(Location location)

@@ -134,6 +134,30 @@ namespace Archmage.Tests
 			Assert.Equal(r.Item3.x, r.Item2.x, 3);
 		}
 
+		// The hex map hidden for the hex's own view and shown again, twice, with the home town visited: its name is drawn anew
+		// each time, once.
+		[Fact]
+		public void TheMapsTownNameIsDrawnOnceAfterTheMapIsHiddenAndShown()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				async Task<int> HideAndShow()
+				{
+					HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration);
+					await Settle(game);
+					HUDController.Instance.ChangeSceneSetup(SceneSetup.HexMap);
+					await Settle(game);
+					return Object.FindObjectsOfType<MapTownName>().Count(n => n.town == game.player.Hometown);
+				}
+				await Settle(game);
+				game.player.Hometown.visited = true;
+				return (await HideAndShow(), await HideAndShow(), game.sceneSetup);
+			});
+			Assert.Equal(SceneSetup.HexMap, r.sceneSetup);
+			Assert.Equal((1, 1), (r.Item1, r.Item2));
+		}
+
 		// A destroyed town (the console's Town.Destroy) leaves ruins: explored, their menu's search shows its summary
 		// (ShowTownLootSummary from Location), and its Continue hides it with all its parts; with
 		// the cost in hand "Build Town" opens the founding window (ShowNewTownWindow from TownRuins), both hidden until then,
