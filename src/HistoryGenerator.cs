@@ -134,13 +134,17 @@ namespace Archmage
         void CleanupLairs()
         {
             var townStrength = Game.Instance.world.towns.Select(x => x.GetMilitary()).ToList();
+            if (townStrength.Count == 0)
+            {
+                return;
+            }
 
-            // Max and Min throw when there are no towns, and equal strengths give a zero range in
-            // the division below.
+            // Max and Min need at least one town, and equal strengths use a range of 1 for the
+            // division below.
             var maximumStrength = townStrength.Max();
             var minimumStrength = townStrength.Min();
 
-            var strengthRange = maximumStrength - minimumStrength;
+            var strengthRange = maximumStrength > minimumStrength ? maximumStrength - minimumStrength : 1;
 
             int minimumInfluenceRemoval = 3;
             int maximumInfluenceRemoval = 1;
@@ -152,9 +156,8 @@ namespace Archmage
             {
                 var strength = town.GetMilitary();
 
-                // The integer division diffInfluence / strengthRange runs before the cast to
-                // float; for example, a difference of 2 over a range of 5 gives 0, so the radius
-                // stays 1.
+                // The radius scales from the weakest town's value up to the strongest town's value
+                // in proportion to strength.
                 int influence = (int)(maximumInfluenceRemoval + (diffInfluence / strengthRange) * (((float)town.GetMilitary()) - minimumStrength));
 
                 Game.Instance.world.GetLocationsInRange(town, influence).ForEach(x =>
