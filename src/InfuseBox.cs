@@ -17,7 +17,7 @@ namespace Archmage
 		protected override void  OnBeforeClose ()
 		{
 			UIInputData input = GetInputById(ids.gemItem);
-			if (input != null)
+			if (input != null && input.value != null)
 			{
                 Game.Instance.player.inventory.Add(input.value as Item, true);
 
