@@ -636,12 +636,13 @@ namespace Archmage
             foreach (Recipe r in menuFood)
             {
                 Food f = (Food) r.makes;
+                string foodName = f.GetName();
                 if (f.signature)
                 {
-                    // This appends "++" to the food's actual name, so every call adds it again.
-                    f.name += "++";
+                    // Signature dishes are marked with "++" in this output only.
+                    foodName += "++";
                 }
-                output += $"\n\t\t{f.GetName()} {f.nourishment} {f.GetGoldValue()}g {r.Ingredients()}";
+                output += $"\n\t\t{foodName} {f.nourishment} {f.GetGoldValue()}g {r.Ingredients()}";
             }
 
             output += "\n\tDrink Menu";
