@@ -111,7 +111,7 @@ namespace Archmage
 		private void Calculate()
 		{
 			// calculate the bonuses
-			scholarshipBonus = baseProgressPerDay * Game.Instance.player.GetTotalStatValue(Stat.Scholarship) / 100f;
+			scholarshipBonus = Game.Instance.player.GetTotalStatValue(Stat.Scholarship) / 100f;
 			
 			// Library and school bonuses are always zero here, so only Scholarship changes the
 			// rate.
