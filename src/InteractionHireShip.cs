@@ -119,6 +119,11 @@ namespace Archmage
 				SystemConversation.SetPrimaryConversationText("You don't have enough room in your party.");
 				return;
 			}
+			if (!Game.Instance.world.locationDictionary[player.currentLocation.Position].GetAdjacentWaterHexes().Any(hex => hex.boat == null))
+			{
+				SystemConversation.SetPrimaryConversationText("There is no free water nearby to bring the ship in.");
+				return;
+			}
 
 			// The price level resets only after payment, so a failed purchase keeps the haggled
 			// price.
@@ -149,8 +154,8 @@ namespace Archmage
 			BoatShip ship = (Game.Instance.CurrentNPC.Job as JobShipCaptain).ship;
 			Location spawn = Game.Instance.world.locationDictionary[Game.Instance.player.currentLocation.Position].GetAdjacentWaterHexes().Where(hex => hex.boat == null).FirstOrDefault();
 			
-			// When no adjacent water hex is free, the ship is not placed, even though the gold has
-			// already been spent.
+			// When no adjacent water hex is free, the ship is not placed; Buy checks this before
+			// any gold is spent.
 			if (spawn == null) return;
 			
 			ship.UpdateLocation(spawn);
