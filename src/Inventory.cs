@@ -99,7 +99,7 @@ namespace Archmage
 			// slots are removed below, so occupied slots can leave a remainder that is still over
 			// capacity.
 			int slotsNeeded = NumberOfSlots - inventorySlots.Count;
-			int slotsExcessAmount = Math.Abs(slotsNeeded);
+			int slotsExcessAmount = Math.Max(0, -slotsNeeded);
 
 			//if we have too few slots, add new ones equal to the missing amount
 			if (slotsNeeded > 0)
@@ -1061,11 +1061,10 @@ namespace Archmage
 		public void MoveByTag(Inventory targetInventory, ItemTag category)
 		{
 			List<Item> items = GetItemsWithTag(category);
-			// Items are added to the target before they are removed from here. Add rejects an
-			// instance that is already in an inventory only when it is the same inventory, so each
-			// item is briefly held by both.
-			targetInventory.Add(items);
+			// Items are removed from here before they are added to the target, so the target's
+			// context is the one each item keeps.
 			RemoveAllWithTag(category);
+			targetInventory.Add(items);
 		}
 
 		public void MoveAllItemsAndGold(Inventory targetInventory)
