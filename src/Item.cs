@@ -76,6 +76,8 @@ namespace Archmage
 
         public DataStructure.Context ownerContext;
 
+        private NewItemTemplate triggersTemplate;
+
         public Item() // Default constructor for item
         {
             Items.AddItem(this);
@@ -145,10 +147,10 @@ namespace Archmage
 
                 item = CreateByNewTemplateId(id, type);
             // This is reached when there is no new-style template for the id; a bare instance of
-            // the resolved type is made with the default template.
+            // the resolved type, or a plain Item if none was resolved, is made with the default template.
             if (item == null)
             {
-                item = Activator.CreateInstance(type) as Item;
+                item = Activator.CreateInstance(type ?? typeof(Item)) as Item;
                 item.template = Items.DefaultTemplate;
             }
                 
@@ -273,10 +275,14 @@ namespace Archmage
                 baseFoodstuffs = newItemTemplate.GetInstanceValueOrDefault("baseFoodstuff", 0, ownerContext);
                 removeOnBroken = newItemTemplate.GetInstanceValueOrDefault("removeOnBroken", true, ownerContext);
                 material = newItemTemplate.GetInstanceValueOrDefault("material", "Other", ownerContext).ToEnum<Material>();
-                // Triggers are registered on the owner context, and Dispose releases them. Each
-                // call adds them again.
+                // Triggers are registered on the owner context, and Dispose releases them. They
+                // are added once per template.
                 ownerContext.Set<ValueFunctionMyTemplate>(newItemTemplate).Wait();
-                TriggerManager.AddTriggersTo(newItemTemplate.triggers, ownerContext);
+                if (triggersTemplate != newItemTemplate)
+                {
+                    triggersTemplate = newItemTemplate;
+                    TriggerManager.AddTriggersTo(newItemTemplate.triggers, ownerContext);
+                }
             }
         }
 
@@ -397,9 +403,9 @@ namespace Archmage
             if(lifetimeHours == 0) return 999;
             WorldDate expiresDate = new WorldDate(createdDate);
             expiresDate.AddHours(lifetimeHours);
-            // The sign follows now minus expiry. For example, 10 hours after creation with a 24
-            // hour lifetime gives -14.
-            return (Game.Instance.Now - expiresDate).InPartialHours;
+            // The sign follows expiry minus now. For example, 10 hours after creation with a 24
+            // hour lifetime gives 14.
+            return (expiresDate - Game.Instance.Now).InPartialHours;
         }
 
         public virtual bool IsUsable()
@@ -534,6 +540,7 @@ namespace Archmage
         public void Dispose()
         {
             TriggerManager.Dispose(this.ownerContext);
+            triggersTemplate = null;
             Items.RemoveItem(this);
         }
 
