@@ -105,7 +105,10 @@ namespace Archmage
                 if (utility.d100() <= this.Chance)
                 {
                     var creature = pack.CreateItems();
-                    results.Add(creature.ChooseOne());
+                    if (creature.Count > 0)
+                    {
+                        results.Add(creature.ChooseOne());
+                    }
                 }
             }
 
