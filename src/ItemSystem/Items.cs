@@ -112,9 +112,8 @@ namespace Archmage.ItemSystem
             {
                 if (item.newItemTemplate != null)
                 {
-                    var templateId = item.newItemTemplate?.id;
-                    // newItemTemplate is looked up by id here, while the registry is keyed by
-                    // guid.
+                    var templateId = item.newItemTemplate?.guid;
+                    // newItemTemplate is looked up by guid here, matching the registry's key.
                     if (templateId != null)
                         item.newItemTemplate = TryGetNewItemTemplate(templateId);
                 }
