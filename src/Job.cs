@@ -570,7 +570,7 @@ namespace Archmage
         public JobSkillTierDesignData GetNextSkillTierData()
         {
             int skillTier = GetCurrentSkillTierLevel();
-            return GetSkillTierData(skillTier);
+            return GetSkillTierData(skillTier + 1);
         }
 
         public JobSkillTierDesignData GetSkillTierData(int skillTier)
