@@ -33,9 +33,10 @@ namespace Archmage {
 			quantity = Math.Min(quantity, availableFish.Count);
 			for (int i = 0; i < quantity; i++) {
 				Character self = Character;
-				// Picks from the list gathered before the loop, which is not updated as items are
-				// taken, so the same id can be chosen twice.
+				// Picks from the list gathered before the loop; each chosen fish is dropped from
+				// that list so the same id is not chosen twice.
 				string acquireId = utility.ChooseOne(availableFish).id;
+				availableFish.Remove(availableFish.First(f => f.id == acquireId));
 				Item item = location.inventory.TakeItem(acquireId);
 				// Caught fish are stamped with the worker as creator and the workplace town as
 				// origin.
