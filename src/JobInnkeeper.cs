@@ -21,7 +21,7 @@ namespace Archmage
             Inn inn = this.workplace as Inn;
             List<Recipe> recipes = Food.AllRecipes();
 
-            for (int i = 0; i < recipes.Count; i++)
+            while (recipes.Count > 0)
             {
                 // Take draws a recipe out of the list, so the same recipe is not added twice in
                 // one pass.
