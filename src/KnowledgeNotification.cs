@@ -72,9 +72,9 @@ namespace Archmage
                 // notification was last year, event is this year
                 if (now.IsMonthAndDayPast(notification.notificationDate) && now.IsMonthAndDayPast(notification.eventDate))
                 {
-                    // A reminder sent in the window's first year has dateNotified one year ahead
-                    // of now's year here, so this window counts as already notified.
-                    if (notification.dateNotified == null || notification.dateNotified.Year - 1 != now.Year)
+                    // A reminder sent in the window's first year has dateNotified one year behind
+                    // now's year here, so this window counts as already notified.
+                    if (notification.dateNotified == null || notification.dateNotified.Year + 1 != now.Year)
                     {
                         notification.dateNotified = new WorldDate(now);
                         // Notification date goes to last year and the event to this year, so one
