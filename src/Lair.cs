@@ -374,8 +374,8 @@ namespace Archmage
             /// <summary>
             /// With a dungeon, patrols and positions are collected from the cards on its levels,
             /// and each position is stored as "x:y:level". Without a dungeon, the patrols list is
-            /// saved and the positions are copied from the loaded oldData. That path reads
-            /// lair.oldData, which is set only by FillReference.
+            /// saved and the positions are copied from the loaded oldData, or from the lair's own
+            /// patrolPositions when nothing was loaded. lair.oldData is set only by FillReference.
             /// </summary>
             public override void SetBaseLocationRow(Location location)
             {
@@ -409,7 +409,7 @@ namespace Archmage
                         patrolIds.Add(patrol.CreateDataRow());
                     }
 
-                    patrolPositions = lair.oldData.patrolPositions;
+                    patrolPositions = lair.oldData?.patrolPositions ?? lair.patrolPositions;
                 }
 
                 // A missing race is saved as 0 and a missing dungeon as -1.
