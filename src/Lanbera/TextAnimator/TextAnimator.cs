@@ -397,8 +397,8 @@ namespace Lanbera.TextAnimator
                 else // basic character parser
                 {
                     // A backslash makes the next character literal. A backslash at the very end
-                    // would read past the input.
-                    if (input[i] == '\\') //Allow the user to input special characters, like quotation marks ("\", which seems like a common escape key, is what is escaped, but it does NOT appear onscreen).
+                    // is shown as it is.
+                    if (input[i] == '\\' && i + 1 < c) //Allow the user to input special characters, like quotation marks ("\", which seems like a common escape key, is what is escaped, but it does NOT appear onscreen).
                         i++;
 
                     inputNormalString.Append(input[i]);
