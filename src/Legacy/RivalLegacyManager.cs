@@ -184,7 +184,8 @@ namespace Archmage.Legacy
                 }
 
                 instances++;
-                CalculateLegacyStatValueChanges(newTime, previousUpdateTime);
+                WorldDate periodEnd = Instance.nextUpdateTime <= newTime ? new WorldDate(Instance.nextUpdateTime) : newTime;
+                CalculateLegacyStatValueChanges(periodEnd, previousUpdateTime);
             }
 
             if (instances > 0)
