@@ -30,7 +30,7 @@ namespace Archmage
                                      "This normal looking lever is remarkable in only one regard: it does nothing."};
                     clickDescription = Defiance.utility.Choose(popupOptions);
                 }
-                else
+                else if (clicked)
                 {
                     sceneDungeon.dungeon.Search(this);
                 }
