@@ -3571,6 +3571,7 @@ public class Location : ISimulatable, IFactable, ISaveable, ITextGenContext, Sch
                 // This relies on currentClaim, so it is set only on claimed land.
                 building.town = currentClaim.townOfOrigin;
                 building.SetPlayerOwnership(true);
+                Game.Instance.player.inventory.AddGold(-building.buildingCost);
                 building.OnBuilt();
                 this.Add(Facts.buildings, building);
             }
@@ -4271,6 +4272,7 @@ public class Location : ISimulatable, IFactable, ISaveable, ITextGenContext, Sch
             GameSaveSystemExtensions.ToID(visualFeatureDataIDs, location.visualFeatureData);
             GameSaveSystemExtensions.ToID(mapEffectsIDs, location.mapEffects);
             GameSaveSystemExtensions.ToID(resourcesIDs, location.resources);
+            GameSaveSystemExtensions.ToID(questItemsIDs, location.questItems);
             GameSaveSystemExtensions.ToID(cacheRegionsIDs, location.cacheRegions);
             GameSaveSystemExtensions.ToID(newcomersIDs, location.newcomers);
             GameSaveSystemExtensions.ToID(locationDecorationsIDs, location.locationDecorations);

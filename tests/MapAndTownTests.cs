@@ -158,6 +158,33 @@ namespace Archmage.Tests
 			Assert.Equal((1, 1), (r.Item1, r.Item2));
 		}
 
+		// A town's land claim (its town hall sells one) used on a hex beside the town ("Claim Land" in the hex's menu) lets the
+		// player build there ("Build a Building"): the building chosen stands on the hex and costs its gold.
+		[Fact]
+		public void ABuildingOnClaimedLandCostsItsGold()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				Location hex = game.player.currentLocation.GetTopLevelLocation().GetNeighbors().First(l => !l.IsWaterTile && l.GetTownAtLocation() == null);
+				game.GUIMoveToLocation(hex);
+				await Settle(game);
+				game.player.inventory.Add(new HexLandClaim(game.player.Hometown));
+				game.player.inventory.AddGold(10000);
+				HUDController.Instance.ChangeSceneSetup(SceneSetup.HexExploration);
+				await Settle(game);
+				await Choose(game, "Claim Land");
+				await Choose(game, "Build a Building");
+				MenuOption build = Menu.menuItems.OfType<MenuOption>().First(o => o.payload is Building b && b.buildingCost > 0 && o.active);
+				var building = (Building)build.payload;
+				int gold = game.player.inventory.Gold;
+				await Choose(game, build.title);
+				return (gold - game.player.inventory.Gold, building.buildingCost, hex.Buildings.Contains(building));
+			});
+			Assert.Equal(r.Item2, r.Item1);
+			Assert.True(r.Item3);
+		}
+
 		// A destroyed town (the console's Town.Destroy) leaves ruins: explored, their menu's search shows its summary
 		// (ShowTownLootSummary from Location), and its Continue hides it with all its parts; with
 		// the cost in hand "Build Town" opens the founding window (ShowNewTownWindow from TownRuins), both hidden until then,
