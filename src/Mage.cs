@@ -32,7 +32,7 @@ namespace Archmage
             {
                 // A mage whose death date has already passed has an age counted up to that death.
                 // A mage still alive gets 0 and falls in the lowest power band.
-                age = now.Year - deathDate.Year;
+                age = deathDate.Year - birthDate.Year;
                 FactExtensions.Set(this, Facts.deathData, new DeathData
                 {
                     date = deathDate,
