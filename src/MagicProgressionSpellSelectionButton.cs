@@ -59,7 +59,7 @@ public class MagicProgressionSpellSelectionButton : BaseUIElement {
     }
 
     public void SetScale(float newScale) {
-        this.transform.localScale.Set(newScale, newScale, newScale);
+        this.transform.localScale = new Vector3(newScale, newScale, newScale);
     }
 
     /// <summary>
