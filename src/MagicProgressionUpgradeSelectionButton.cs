@@ -54,8 +54,10 @@ public class MagicProgressionUpgradeSelectionButton : BaseUIElement
 
     upgradeName.text = upgradeUnlockData.name;
 
-    // buffTemplate is dereferenced here even though the icon step allowed it to be null, so a
-    // missing template throws at this point.
+    // buffTemplate is dereferenced below, so a missing template ends initialization here.
+    if (buffTemplate == null)
+      return;
+
     var context = Game.Instance.player.GetOwnerContext().CreateChildContext(buffTemplate.Id);
     // Wait blocks until the template is stored on the child context, so the tooltip below can
     // evaluate against it.
@@ -73,7 +75,7 @@ public class MagicProgressionUpgradeSelectionButton : BaseUIElement
 
   public void SetScale(float newScale)
   {
-    this.transform.localScale.Set(newScale, newScale, newScale);
+    this.transform.localScale = new Vector3(newScale, newScale, newScale);
   }
 
   public static MagicProgressionUpgradeSelectionButton Create(Transform transform, SchoolUpgradeStatus unlockData, Action<SchoolUpgradeStatus> OnSelections, string school, bool canClick)
