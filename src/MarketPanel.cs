@@ -84,8 +84,8 @@ public class MarketPanel : MonoBehaviour
     }
     void ShowMarketTable() {
         marketTableAnimator.SetBool("show", true);
-        // Reactivating after setting "show" means a Show within half a second of a Hide is still
-        // switched off by the pending Invoke.
+        // A Show within half a second of a Hide cancels the pending deactivation.
+        CancelInvoke("DisableMarketTable");
         TableScrollParentGo.gameObject.SetActive(true);
     }
 
