@@ -26,13 +26,15 @@ namespace Archmage
 
         public uint GetCumulativePlayDurationSeconds()
         {
-            // Adds the elapsed time to the base, but the base does not change, so each read only
-            // covers the time since the previous read. The cast truncates fractions of a second.
-            var totalDuration = CumulativePlayDurationAtStartOfGameSession + (uint)(DateTime.Now - startedMeasuringAt).TotalSeconds;
+            // Adds the whole seconds elapsed to the base and folds them into it, so each read
+            // continues from the previous total. The cast truncates fractions of a second.
+            var elapsedSeconds = (uint)(DateTime.Now - startedMeasuringAt).TotalSeconds;
+            var totalDuration = CumulativePlayDurationAtStartOfGameSession + elapsedSeconds;
+            CumulativePlayDurationAtStartOfGameSession = totalDuration;
 
-            // Resetting the start here means that each reading drops the time already counted
-            // since the base was last updated.
-            startedMeasuringAt = DateTime.Now;
+            // Advancing the start by the counted seconds keeps the uncounted fraction for the
+            // next reading.
+            startedMeasuringAt = startedMeasuringAt.AddSeconds(elapsedSeconds);
 
             return totalDuration;
         }
