@@ -136,7 +136,7 @@ namespace Archmage
 				// these dictionaries mid-loop.
 				foreach (KeyValuePair<KeyCode, MenuOption> kvp in subShortcutManager.ToList())
 				{
-					if (Input.GetKeyUp(kvp.Key))
+					if (Input.GetKeyUp(kvp.Key) && kvp.Value.active)
 					{
 						var menuOption = kvp.Value;
 						menuOption.method(menuOption.payload);
@@ -147,7 +147,7 @@ namespace Archmage
 			{
 				foreach (KeyValuePair<KeyCode, MenuOption> kvp in shortcutManager.ToList())
 				{
-					if (Input.GetKeyUp(kvp.Key))
+					if (Input.GetKeyUp(kvp.Key) && kvp.Value.active)
 					{
 						var menuOption = kvp.Value;
 						menuOption.method(menuOption.payload);
@@ -363,9 +363,10 @@ namespace Archmage
 			isInputAvailable = false;
 			Invoke("EnableInput", .25f);
 
-			// Assumes the event system has a selected object; the gamepad path keeps one selected
+			// The event system may have no selected object; the gamepad path keeps one selected
 			// by calling Select after each link.
-			MenuSelection thisMenuSelection = EventSystem.current.currentSelectedGameObject.GetComponent<MenuSelection>();
+			GameObject selectedGo = EventSystem.current.currentSelectedGameObject;
+			MenuSelection thisMenuSelection = selectedGo ? selectedGo.GetComponent<MenuSelection>() : null;
 			if (thisMenuSelection)
 			{
 				if (direction == -1)
@@ -392,12 +393,12 @@ namespace Archmage
 				{
 					subSelectionList[0].Select();
 				}
-				else
+				else if (selectionList.Count > 0)
 				{
 					selectionList[0].Select();
 				}
 			}
-			else
+			else if (selectionList.Count > 0)
 			{
 				selectionList[0].Select();
 			}
