@@ -224,7 +224,7 @@ namespace Archmage
 			Color menuSelectedTextColor = new Color32(232, 200, 149, 255);
 			// Uses the prefab's current text color as the normal color, so this must run before
 			// the text color changes.
-			if (menuManager != null && menuManager.GetSelectedColorFromPrefab)
+			if (menuManager != null && menuManager.GetSelectedColorFromPrefab && nameText != null)
 			{
 				menuSelectedTextColor = nameText.color;
 			}
