@@ -96,10 +96,9 @@ namespace Archmage
             MessengerMode mode)
         {
             MessengerInternal.OnBroadcasting(eventType, mode);
-            // There is no null check here, unlike the Action overload; a null list makes Select
-            // throw ArgumentNullException.
+            // A null list is read as empty, like the Action overload, so this returns quietly.
             foreach (TReturn callback in
-                MessengerInternal.GetInvocationList<Func<TReturn>>(eventType)
+                (MessengerInternal.GetInvocationList<Func<TReturn>>(eventType) ?? new Func<TReturn>[0])
                     .Select(del => del())
                     .Cast<TReturn>())
             {
@@ -164,7 +163,7 @@ namespace Archmage
         {
             MessengerInternal.OnBroadcasting(eventType, mode);
             foreach (TReturn callback in
-                MessengerInternal.GetInvocationList<Func<T, TReturn>>(eventType)
+                (MessengerInternal.GetInvocationList<Func<T, TReturn>>(eventType) ?? new Func<T, TReturn>[0])
                     .Select(del => del(arg1))
                     .Cast<TReturn>())
             {
@@ -227,7 +226,7 @@ namespace Archmage
         {
             MessengerInternal.OnBroadcasting(eventType, mode);
             foreach (TReturn callback in
-                MessengerInternal.GetInvocationList<Func<T, U, TReturn>>(eventType)
+                (MessengerInternal.GetInvocationList<Func<T, U, TReturn>>(eventType) ?? new Func<T, U, TReturn>[0])
                     .Select(del => del(arg1, arg2))
                     .Cast<TReturn>())
             {
@@ -298,7 +297,7 @@ namespace Archmage
         {
             MessengerInternal.OnBroadcasting(eventType, mode);
             foreach (TReturn callback in
-                MessengerInternal.GetInvocationList<Func<T, U, V, TReturn>>(eventType)
+                (MessengerInternal.GetInvocationList<Func<T, U, V, TReturn>>(eventType) ?? new Func<T, U, V, TReturn>[0])
                     .Select(del => del(arg1, arg2, arg3))
                     .Cast<TReturn>())
             {
