@@ -59,6 +59,7 @@ public abstract class MilestoneRecurring : Milestone
             // Occurrences are filtered to the requested range, because CreateOccurrences may
             // return dates that fall outside it.
             occurrences.AddRange(CreateOccurrences(last, next).Where(x => x.date.Between(start, end)).ToList());
+            last = new WorldDate(next);
             next.AddDays(DaysBetweenOccurrences);
             return utility.LoopState.Continue;
         }
