@@ -78,6 +78,7 @@ namespace Archmage
             {
                 // A quantity of 5 shows as "x5".
                 itemQuantityAvailable.text = string.Format("x{0}", optionData.quantity);
+                itemQuantityAvailable.gameObject.SetActive(true);
             }
 
             if (string.IsNullOrWhiteSpace(optionData.icon))
@@ -87,6 +88,7 @@ namespace Archmage
             else
             {
                 itemIcon.sprite = SpriteCache.GetImage("Textures/icons/" + optionData.icon);
+                itemIcon.gameObject.SetActive(true);
             }
 
             // Zero or negative prices hide the whole price area, so free offers show no price or
@@ -97,9 +99,13 @@ namespace Archmage
                 // "N0" groups thousands with no decimals, so 12345 shows as "12,345" in the
                 // current culture.
                 price.text = p.ToString("N0") + " " + Tag.IconGold();
+                price.gameObject.SetActive(true);
 
                 if (menuData.displayMarketAdjustments)
                 {
+                    marketAdjustment.gameObject.SetActive(true);
+                    adjustmentIcon.gameObject.SetActive(true);
+                    priceTooltip.enabled = true;
                     SetMarketAdjustments(optionData);
                     var desc = GetPricingDiscount(optionData);
                     priceTooltip.tooltipData = new ToolTipData(desc);
