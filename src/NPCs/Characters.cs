@@ -70,6 +70,8 @@ namespace Archmage.NPCs
             instance.characters.Clear();
             instance.charactersById.Clear();
             instance.highestCharacterId = -1;
+            instance.sortedCharacters = null;
+            instance.lastSortedCount = 0;
         }
 
         public static List<Character> GetByFullName(string fullName)
@@ -115,9 +117,9 @@ namespace Archmage.NPCs
         /// </summary>
         public static List<Character> GetAllKnownCharactersSorted()
         {
-            // The cached copy is taken once, so characters added later never enter it even though
-            // the count check re-sorts.
-            if (instance.sortedCharacters == null)
+            // The cached copy is rebuilt whenever the registry has grown, so characters added later
+            // enter it before the count check re-sorts.
+            if (instance.sortedCharacters == null || instance.characters.Count > instance.lastSortedCount)
             {
                 instance.sortedCharacters = new List<Character>(instance.characters);
             }
