@@ -58,9 +58,10 @@ namespace Archmage
             this.Init();
             this.target = _target;
             this.source = _source;
-            // This overwrites the expiration set in Init, so even a buff created in battle lasts
-            // processCycle hours.
-            this.SetExpiration((float)this.processCycle);
+            // Outside battle this restates the processCycle-hour expiration set in Init; in battle
+            // the three-turn expiration from Init is kept.
+            if (Game.Instance.sceneSetup != SceneSetup.InsideBattle)
+                this.SetExpiration((float)this.processCycle);
             this.durationType = DurationType.Time;
             _target.Wellbeing = _target.Wellbeing + this.strength;
         }
