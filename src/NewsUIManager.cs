@@ -44,11 +44,11 @@ namespace Archmage
 
 			for (int i = 0; i < newsList.Count; i++)
 			{
-				// Each entry is cast to Quest; a non-quest entry becomes null, and the hideLog
-				// check on the next line would then throw.
+				// Each entry is cast to Quest; a non-quest entry becomes null and skips the hideLog
+				// check on the next line.
 				Quest quest = newsList[i] as Quest;
 
-				if (quest.CurrentPhase.hideLog) continue;
+				if (quest != null && quest.CurrentPhase.hideLog) continue;
 
 				NewsItemDetail itemDetail = (Instantiate(Resources.Load("ui/newsbutton"), newsListPanel.transform) as GameObject)
 					.GetComponent<NewsItemDetail>();
