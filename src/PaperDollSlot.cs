@@ -137,8 +137,10 @@ namespace Archmage
                 var itemDropDown = itemDropdownGo.GetComponent<PaperDollDropDown>();
                 itemDropDown.AddContainerElements(relevantItemSlots);
 
-                // Handlers are added on every opening and never removed, so repeated openings
+                // Handlers are removed before being added, so repeated openings do not
                 // stack subscriptions.
+                itemDropDown.OnConfirm -= UpdateEquipment;
+                itemDropDown.OnRemove -= RemoveEquipment;
                 itemDropDown.OnConfirm += UpdateEquipment;
                 itemDropDown.OnRemove += RemoveEquipment;
             }
