@@ -289,7 +289,7 @@ namespace Archmage
                 if (character.HasSpouse().AndIs(other))
                     return "my spouse";
             }
-            return character.FirstName;
+            return other.FirstName;
 
         }
         public void CleanRecentMemory()
