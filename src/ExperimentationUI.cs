@@ -186,9 +186,13 @@ namespace Archmage {
                 testData.school          = this.schoolSelection;
 
                 if (testData.successful) {
+                    ActivityUnlockedSpellData learnedSpell = null;
                     if (utility.d100() <= Constants.experimentationSpellChance) {
                         var expController = Game.Instance.player.statExp.GetExpController(Game.GetStatFromSchool(testData.school.GetSchool()));
-                        var learnedSpell = Spells.GetPlayerMagicProgressionManager().UnlockRandomSpellFoprSchool(testData.school.GetSchool().ToString(), expController.GetLevel());
+                        learnedSpell = Spells.GetPlayerMagicProgressionManager().UnlockRandomSpellFoprSchool(testData.school.GetSchool().ToString(), expController.GetLevel());
+                    }
+                    // With no locked spell left for the school and level, the success gives experience instead.
+                    if (learnedSpell != null) {
                         var spellTemplate = Spells.GetSpellTemplate(learnedSpell.spellGuid);
                         testData.successMessage = $"Learned Spell {Tag.SchoolOpen(testData.school.GetSchool())}{Tag.School(testData.school.GetSchool())} {spellTemplate.GetName()}{Tag.SchoolClose(testData.school.GetSchool())}!";
                     } else {

@@ -71,6 +71,7 @@ namespace Archmage
                     // AddActivityLockedSpell skips guids already present. A spell listed in
                     // several unlock sets keeps the school, level and weighting from the first set
                     // that lists it.
+                    if (unlockedSpellsGuids.Contains(spell.spellGuid)) continue;
                     AddActivityLockedSpell(unlockSet.unlockSpellSchool, unlockSet.unlockLevelRequisite, spell.spellGuid, spell.activityUnlockWeighting);
                 }
             }
@@ -380,6 +381,7 @@ namespace Archmage
         public ActivityUnlockedSpellData UnlockRandomSpellFoprSchool(string spellSchool, int levelRequisite)
         {
             var spellData = GetRandomActivityLockedSpell(spellSchool, levelRequisite);
+            if (spellData == null) return null;
             lockedSpells.Remove(spellData.spellGuid);
             unlockedSpellsGuids.Add(spellData.spellGuid);
             Spells.OnPlayerSpellsUpdated();

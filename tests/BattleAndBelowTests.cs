@@ -449,6 +449,30 @@ namespace Archmage.Tests
 			Assert.Contains("Experimentation", r.shown);
 		}
 
+		// An experiment whose rolls succeed and would teach a spell, in a school with no spell left to learn (Arcane: the
+		// shipped activity spells are Fire's), still ends on its summary, with the school's experience instead.
+		[Fact]
+		public void AnExperimentThatFindsNoSpellToLearnEndsOnItsSummary()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("ExperimentationPanel.Show");
+				await GameHarness.Frames(1);
+				var window = UnityEngine.Object.FindObjectOfType<ExperimentationUI>().gameObject;
+				window.GetChildByCustomTag<Toggle>("Arcane Toggle").isOn = true;
+				// A seed whose first two rolls, once the screen has faded out, are a success and a spell.
+				game.screenFadeManager.fadedOutCallback += () => QFSW.QC.QuantumConsoleProcessor.InvokeCommand("System.SetRandomSeed experiment336");
+				window.GetChildByCustomTag<Button>("Experiment Button").onClick.Invoke();
+				await GameHarness.Until(() => UnityEngine.Object.FindObjectOfType<ExperimentationSummaryUI>() != null, 30);
+				var summary = UnityEngine.Object.FindObjectOfType<ExperimentationSummaryUI>().gameObject;
+				return (summary.GetChildByCustomTag<TMPro.TMP_Text>("Completion Text").text, summary.GetChildByCustomTag<TMPro.TMP_Text>("Result Text").text, Faults());
+			});
+			Assert.Empty(r.Item3);
+			Assert.Equal("Arcane Experimentation Successful!", r.Item1);
+			Assert.EndsWith("XP!", r.Item2);
+		}
+
 		// A spell's castbox in battle (its button in the sidebar): the pointer over the box shows the spell's info box.
 		[Fact]
 		public void ASpellsCastboxShowsItsInfoOnHover()
