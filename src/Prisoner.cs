@@ -58,9 +58,8 @@ namespace Archmage
             }
             catch (Exception e)
             {
-                // This logging reads character.Race again, so it can throw again if that is what
-                // failed.
-                Debug.Log(string.Format("ERROR: Null reference processing prisoner in the inventory.\nName:{0}\n{1}\\{2}\\{3}\n{4}\n{5}\n{6}\n{7}\n\nError: {8}", GetName(), character, character.Race, character.Race.name, character.Get(Facts.interrogated), GetHelpText(), GetGoldValue(), GetFlavorText(), e.ToString()));
+                // This logging reads character.Race again, guarding against a missing character or race.
+                Debug.Log(string.Format("ERROR: Null reference processing prisoner in the inventory.\nName:{0}\n{1}\\{2}\\{3}\n{4}\n{5}\n{6}\n{7}\n\nError: {8}", GetName(), character, character?.Race, character?.Race?.name, character?.Get(Facts.interrogated), GetHelpText(), GetGoldValue(), GetFlavorText(), e.ToString()));
                 itemSpecificText = Tag.Bad("Error getting description");
             }
         }
