@@ -168,7 +168,8 @@ namespace Archmage.Tests
 		}
 
 		// The street's People menu lists the townsfolk who stand there by their timeline (townsfolk go out into the street
-		// by day), not the player; chosen, one of them talks.
+		// by day), not the player; chosen, one of them talks. Two townsfolk may share a name (a small town's only street
+		// walkers were two of one name), so the one who talks is the one the menu's row of that name holds.
 		[Fact]
 		public void TheStreetsPeopleMenuListsTheTownsfolkThere()
 		{
@@ -178,7 +179,7 @@ namespace Archmage.Tests
 				Town town = game.player.Hometown;
 				Street street = town.GetBuildingByType<Street>();
 				Character folk = null;
-				for (int hour = 0; hour < 24 && (folk = town.npcs.FirstOrDefault(c => c.currentLocation == street && street.GetAllPeopleHere().Count(p => p.FullName == c.FullName) == 1)) == null; hour++)
+				for (int hour = 0; hour < 24 && (folk = town.npcs.FirstOrDefault(c => c.currentLocation == street && street.GetAllPeopleHere().Contains(c))) == null; hour++)
 					game.PassHours(1);
 				Assert.NotNull(folk);
 				Assert.True(game.Now.IsSunUp());
@@ -187,7 +188,8 @@ namespace Archmage.Tests
 				Assert.DoesNotContain(Menu.menuItems.OfType<MenuOption>(), o => o.command == "PEOPLESELECT" && o.payload == game.player);
 				await Choose(folk.FullName);
 				await GameHarness.Frames(2);
-				Assert.Equal(folk, game.CurrentNPC);
+				Assert.Equal(folk.FullName, game.CurrentNPC?.FullName);
+				Assert.Equal(street, game.CurrentNPC.currentLocation);
 				Assert.False(string.IsNullOrWhiteSpace(Said()));
 				Assert.DoesNotContain(GameHarness.Errors, e => e.Contains("Exception"));
 			});
