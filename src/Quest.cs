@@ -156,9 +156,8 @@ namespace Archmage
 
 			foreach (var questAddendum in availableQuestAddendums)
 			{
-				// CurrentPhase is dereferenced without a null check here, so this loop needs a
-				// resolvable phase whenever addendums exist.
-				if (questAddendum.associatedQuestPhases.Contains(CurrentPhase.name))
+				// Addendums are matched only when the current phase resolves.
+				if (CurrentPhase != null && questAddendum.associatedQuestPhases.Contains(CurrentPhase.name))
 				{
 					sb.AppendLine();
 				}
