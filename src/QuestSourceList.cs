@@ -63,7 +63,7 @@ namespace Archmage
             var sortedSources = this.activeSources.OfType<QuestSourceSpecific>().OrderByDescending(source => source.priority).ToList();
 
             // Remove
-            for (int i = sortedSources.Count - 1; i > this.maxSources; i--)
+            for (int i = sortedSources.Count - 1; i >= this.maxSources; i--)
             {
                 this.activeSources.Remove(sortedSources[i]); // Remove from the list of active sources.
             }

@@ -166,6 +166,26 @@ namespace Archmage.Tests
 			});
 		}
 
+		// A month's trim keeps maxSources lair sources, those of the highest priority.
+		[Fact]
+		public void AMonthsTrimKeepsMaxSourcesOfTheHighestPriority()
+		{
+			int[] kept = GameHarness.Do(() =>
+			{
+				NewGame();
+				var list = new QuestSourceList { maxSources = 2 };
+				foreach (int priority in new[] { 1, 3, 2 })
+				{
+					var source = (QuestSourceSpecific) QuestSource.Create(QuestSourceType.NearbyBanditLair);
+					source.priority = priority;
+					list.ProposeSource(source);
+				}
+				list.ProcessMonthly();
+				return list.activeSources.Cast<QuestSourceSpecific>().Select(s => s.priority).ToArray();
+			});
+			Assert.Equal(new[] { 3, 2 }, kept);
+		}
+
 		[Fact]
 		public void ShippedEncountersAreIndexedByTypeTerrainAndTag()
 		{
