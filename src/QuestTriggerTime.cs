@@ -46,8 +46,11 @@ namespace Archmage
                 case TriggerType.OnEnterSubLocation:
                 {
                     // The milestone is kept so that OnPhaseFinish can remove it again; entering
-                    // the sublocation a second time replaces the field without removing the
-                    // earlier milestone.
+                    // the sublocation a second time removes the earlier milestone first.
+                    if (milestone != null)
+                    {
+                        Game.Instance.player.RemoveMilestone(milestone);
+                    }
                     milestone = new MilestoneQuestTrigger(hour, minute, quest, this);
                     Game.Instance.player.AddMilestone(milestone);
                     break;
