@@ -69,6 +69,7 @@ namespace Archmage
         {
             QuestVariableFactory factory = Clone();
             factory.modifications = modifications;
+            factory.modificationTemplates = modificationTemplates;
             factory.variableName = name;
 
             return factory;
