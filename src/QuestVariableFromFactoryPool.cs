@@ -32,6 +32,8 @@ namespace Archmage
 
         public override object CreateInternal(Quest quest)
         {
+            failedRequirements.Clear();
+
             List<object> itemPool = factoryPool.GeneratePool();
 
             // Remove already used objects from the pool.
@@ -252,7 +254,9 @@ namespace Archmage
             {
                 modificationTemplates = modificationTemplates,
                 requirementTemplates = requirementTemplates,
-                requirements = requirements,
+                requirements = new List<Constraint>(requirements),
+                queuedRequirements = new List<Constraint>(queuedRequirements),
+                canGenerate = canGenerate,
                 factoryPool = factoryPool
             };
         }
