@@ -101,11 +101,11 @@ namespace Archmage {
 
         public override string GetPrisonerHandlingDescription(Character c) {
             var description = "TODO: ADD DESCRIPTION";
-            // This is a d100 roll, and rolls under 10 give the kindly-treated text. Tokens
+            // This is a d100 roll; rolls from 5 to 9 give the kindly-treated text and rolls under 5 the wounded text. Tokens
             // inserted by each branch are resolved before the shared pronoun replacements below.
             var result      = utility.d100();
             
-            if (result < 10) {
+            if (result >= 5 && result < 10) {
                 description = @"The [captors] had been unusually kind to [him/her]. [He/She] was bound, but [more-or-less untouched]. Were the [captors] [softening]?";
                 // Order matters here. This line inserts [qualifier] and [unharmed], which the next
                 // two lines then fill.
