@@ -24,7 +24,7 @@ namespace Archmage
             this.raceLethalityModifier = 0;
             // While a save is loading, species is not yet set, so the name step is skipped. The
             // names come from the saved row instead.
-            if (ApplicationMaster.isLoading)
+            if (ApplicationMaster.isLoading || this.species == null)
                 return;
             this.namePlural = this.species.name + " fish";
             this.name = this.species.name + " fish";
