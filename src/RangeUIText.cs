@@ -34,13 +34,13 @@ namespace Archmage
         }
 
         /// <summary>
-        /// A value is good only when positive values are good and the value is at least 0; with
-        /// isPositiveGood false every value is coloured bad. For example, with isPositiveGood true,
+        /// A value is good when positive values are good and the value is at least 0, or when
+        /// isPositiveGood is false and the value is at most 0. For example, with isPositiveGood true,
         /// -25 is bad and 0 is good.
         /// </summary>
         private static string GetValueGoodBad(float value, bool isPositiveGood)
         {
-            bool isGood = isPositiveGood && (value >= 0);
+            bool isGood = isPositiveGood ? (value >= 0) : (value <= 0);
             return Tag.GoodBad(value.ToString(), isGood);
         }
     }
