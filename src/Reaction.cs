@@ -104,7 +104,7 @@ public abstract class Reaction : Defiance.SaveSystem.ISaveable
 		{ "following", payload => (payload as Character)?.following },
 		{ "fullName", payload => (payload as Character)?.FullName },
 		{ "genderByAge", payload => (payload as Character)?.GenderByAge },
-		{ "handed", payload => (payload as Character).Get<bool>(Facts.handedness) ? "right" : "left" },
+		{ "handed", payload => payload is Character c ? (c.Get<bool>(Facts.handedness) ? "right" : "left") : null },
 		{ "hometown", payload => (payload as Character)?.Hometown },
 		{ "job", payload => (payload as Character)?.Get<Job>(Facts.job) },
 		{ "lastName", payload => (payload as Character)?.LastName},
