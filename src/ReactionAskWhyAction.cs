@@ -9,6 +9,7 @@ namespace Archmage
     public class ReactionAskWhyAction : Reaction
     {
         public TestResult result;
+        private int difficulty;
 
         public override string GetDescription()
         {
@@ -19,12 +20,13 @@ namespace Archmage
         public override void OnDo()
         {
             base.OnDo();
+            difficulty = GetDifficulty();
 
             // The player resolves the check through an event card. A non-player rolls a d20
             // straight away.
             if (character == Game.Instance.player)
             {
-                EventCardManager.CardSkillCheck(Stat.Persuasion, GetDifficulty(), Complete);
+                EventCardManager.CardSkillCheck(Stat.Persuasion, difficulty, Complete);
             }
             else
             {
@@ -47,7 +49,7 @@ namespace Archmage
         private void Complete(int roll)
         {
             var modifier = CalculateModifier();
-            var testResult = character.SkillCheck(Stat.Persuasion, GetDifficulty(), modifier, roll);
+            var testResult = character.SkillCheck(Stat.Persuasion, difficulty, modifier, roll);
 
             var wellBeing = 0;
             result = testResult.testResult;
