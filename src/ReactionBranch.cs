@@ -303,7 +303,7 @@ namespace Archmage
                 // Input 0 matches the reaction itself, input 1 what it replied to, and so on back
                 // through the chain. If the chain runs out, a stays null, so the match counts as
                 // false.
-                if (i > 0) a = a.reactionTo;
+                if (i > 0) a = a?.reactionTo;
 
                 // A match that equals not fails the rule: a required input that is absent, or an
                 // excluded input that is present.
