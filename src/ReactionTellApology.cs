@@ -9,6 +9,7 @@ namespace Archmage
     public class ReactionTellApology : Reaction
     {
         public TestResult result;
+        int difficulty;
         
         public override string GetDescription()
         {
@@ -21,11 +22,12 @@ namespace Archmage
         public override void OnDo()
         {
             base.OnDo();
+            difficulty = GetDifficulty();
             if (character == Game.Instance.player)
             {
                 // The player resolves the check through an event card, which calls Complete with
                 // the roll later; the card result is shown only for the player.
-                EventCardManager.CardSkillCheck(Stat.Persuasion, GetDifficulty(), Complete);
+                EventCardManager.CardSkillCheck(Stat.Persuasion, difficulty, Complete);
             }
             else
             {
@@ -36,8 +38,8 @@ namespace Archmage
         }
         
         /// <summary>
-        /// The difficulty is rerolled on every call, so the value shown on the card and the one
-        /// used in Complete can differ.
+        /// The difficulty is rerolled on every call, so OnDo rolls it once and keeps it for the
+        /// card and for Complete.
         /// </summary>
         int GetDifficulty()
         {
@@ -54,7 +56,7 @@ namespace Archmage
         void Complete(int roll)
         {
             int mod = CalculateModifier();
-            var skillTest = character.SkillCheck(Stat.Persuasion, GetDifficulty(), mod, roll, false);
+            var skillTest = character.SkillCheck(Stat.Persuasion, difficulty, mod, roll, false);
 
             int memoryStrengthModifier = 0;
             int interactionStrengthModifier = 0;
