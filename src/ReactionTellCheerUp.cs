@@ -8,6 +8,7 @@ namespace Archmage
     public class ReactionTellCheerUp : Reaction
     {
         public TestResult result;
+        int difficulty;
         
         public override string GetDescription()
         {
@@ -17,10 +18,11 @@ namespace Archmage
         public override void OnDo()
         {
             base.OnDo();
+            difficulty = GetDifficulty();
             if (character == Game.Instance.player)
             {
                 // The player's check resolves asynchronously through the card callback.
-                EventCardManager.CardSkillCheck(Stat.Perception, GetDifficulty(), Complete);
+                EventCardManager.CardSkillCheck(Stat.Perception, difficulty, Complete);
             }
             else
             {
@@ -44,7 +46,7 @@ namespace Archmage
         void Complete(int roll)
         {
             int mod = CalculateModifier();
-            var skillTest = character.SkillCheck(Stat.Perception, GetDifficulty(), mod, roll, false);
+            var skillTest = character.SkillCheck(Stat.Perception, difficulty, mod, roll, false);
 
             int memoryStrengthModifier = 0;
             int interactionStrengthModifier = 0;
