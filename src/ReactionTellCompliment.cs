@@ -9,6 +9,7 @@ namespace Archmage
     public class ReactionTellCompliment : Reaction
     {
         public TestResult result;
+        int? difficulty;
         
         public override string GetDescription()
         {
@@ -18,9 +19,10 @@ namespace Archmage
         public override void OnDo()
         {
             base.OnDo();
+            difficulty = GetDifficulty();
             if (character == Game.Instance.player)
             {
-                EventCardManager.CardSkillCheck(Stat.Persuasion, GetDifficulty(), Complete);
+                EventCardManager.CardSkillCheck(Stat.Persuasion, difficulty.Value, Complete);
             }
             else
             {
@@ -53,8 +55,8 @@ namespace Archmage
         public override ReactionEffects CalculateReactionEffects(int roll, Stat stat)
         {
             int mod = CalculateModifier();
-            // A fresh d10 difficulty is rolled here, independent of the one shown on the card.
-            SkillTestResult skillTestResult = character.SkillCheck(stat, GetDifficulty(), mod, roll, false);
+            // Uses the difficulty rolled in OnDo (the one shown on the card), or a fresh d10 if none was rolled.
+            SkillTestResult skillTestResult = character.SkillCheck(stat, difficulty ?? GetDifficulty(), mod, roll, false);
 
             int memoryStrengthModifier = 0;
             int interactionStrengthModifier = 0;
