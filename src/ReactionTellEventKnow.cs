@@ -22,8 +22,7 @@ namespace Archmage
             calendarEvent = (reactionTo as ReactionAskEventKnow)?.calendarEvent ?? character.Hometown.calendar.events.Choose();
 
             tagsTopic.Add("calendarEvent", payload => { return calendarEvent; });
-            // The "description" tag picks a line per event type, but it returns the event itself,
-            // not the chosen line.
+            // The "description" tag picks a line per event type and returns the chosen line.
             tagsTopic.Add("description", payload =>
             {
                 // Throws if calendarEvent is null, which can happen if the asked reaction carried
@@ -37,7 +36,7 @@ namespace Archmage
                             "I was hiding in my house the whole time.", 
                             "I was hiding in my house the whole time.", 
                         }.Choose();
-                        break;
+                        return dialogue;
                     case CalendarEventDescriptionTemp.FamousVisitor:
                         var dialogue2 = new List<string>() 
                         {
@@ -45,7 +44,7 @@ namespace Archmage
                             "I was hiding in my house the whole time.", 
                             "I was hiding in my house the whole time.", 
                         }.Choose();
-                        break;  
+                        return dialogue2;
                     case CalendarEventDescriptionTemp.Fire:
                         var dialogue3 = new List<string>() 
                         {
@@ -53,7 +52,7 @@ namespace Archmage
                             "I was hiding in my house the whole time.", 
                             "I was hiding in my house the whole time.", 
                         }.Choose();
-                        break;
+                        return dialogue3;
                     case CalendarEventDescriptionTemp.Infestation:
                         var dialogue4 = new List<string>() 
                         {
@@ -61,7 +60,7 @@ namespace Archmage
                             "I was hiding in my house the whole time.", 
                             "I was hiding in my house the whole time.", 
                         }.Choose();
-                        break;  
+                        return dialogue4;
                     case CalendarEventDescriptionTemp.GrandFeast:
                         var dialogue5 = new List<string>() 
                         {
@@ -69,7 +68,7 @@ namespace Archmage
                             "I was hiding in my house the whole time.", 
                             "I was hiding in my house the whole time.", 
                         }.Choose();
-                        break; 
+                        return dialogue5;
                     case CalendarEventDescriptionTemp.FoodShortage:
                         var dialogue6 = new List<string>() 
                         {
@@ -77,7 +76,7 @@ namespace Archmage
                             "I was hiding in my house the whole time.", 
                             "I was hiding in my house the whole time.", 
                         }.Choose();
-                        break;   
+                        return dialogue6;
                     case CalendarEventDescriptionTemp.MagicExperimentAmok:
                         var dialogue7 = new List<string>() 
                         {
@@ -85,14 +84,14 @@ namespace Archmage
                             "I was hiding in my house the whole time.", 
                             "I was hiding in my house the whole time.", 
                         }.Choose();
-                        break;
+                        return dialogue7;
                     // Event types not listed above use this single generic line.
                     default:
                         var dialogue8 = new List<string>() 
                         {
                             "Yes! That was crazy.", 
                         }.Choose();
-                        break;
+                        return dialogue8;
                 }
 
                 return calendarEvent;
