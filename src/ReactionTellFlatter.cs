@@ -9,6 +9,7 @@ namespace Archmage
     public class ReactionTellFlatter : Reaction
     {
         public TestResult result;
+        int? rolledDifficulty;
         
         public override string GetDescription()
         {
@@ -20,7 +21,8 @@ namespace Archmage
             base.OnDo();
             if (character == Game.Instance.player)
             {
-                EventCardManager.CardSkillCheck(Stat.Persuasion, GetDifficulty(), Complete);
+                rolledDifficulty = GetDifficulty();
+                EventCardManager.CardSkillCheck(Stat.Persuasion, rolledDifficulty.Value, Complete);
                 // The deception shift applies only to the player, and it happens when the check
                 // starts, whatever the result.
                 character.soul.Affect(Ethic.Deception, SoulEffect.MediumIncrease);
@@ -48,6 +50,7 @@ namespace Archmage
         void Complete(int roll)
         {
             var reactionEffects = CalculateReactionEffects(roll, Stat.Persuasion);
+            rolledDifficulty = null;
             ApplyReactionEffects(reactionEffects);
             
             if (character == Game.Instance.player)
@@ -59,7 +62,7 @@ namespace Archmage
         public override ReactionEffects CalculateReactionEffects(int roll, Stat stat)
         {
             int mod = CalculateModifier();
-            SkillTestResult skillTestResult = character.SkillCheck(stat, GetDifficulty(), mod, roll, false);
+            SkillTestResult skillTestResult = character.SkillCheck(stat, rolledDifficulty ?? GetDifficulty(), mod, roll, false);
 
             int memoryStrengthModifier = 0;
             int interactionStrengthModifier = 0;
