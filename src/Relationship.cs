@@ -433,27 +433,27 @@ namespace Archmage
     }
     public static RelationshipState GetState(float strength)
     {
-      // The bands below have integer edges, so a fractional strength that falls in a gap between
-      // them, such as -0.5 or 24.5, drops through to the Ambivalent fallback at the end.
+      // The bands below are compared against the edge constants, leaving no gap between them, so a
+      // fractional strength such as -0.5 or 24.5 falls into the band it lies in.
       if (strength <= LoatheMax())
         return RelationshipState.Loathe;
-      else if (strength.Between(HateMin(), HateMax()))
+      else if (strength <= HateMax())
         return RelationshipState.Hate;
-      else if (strength.Between(DespiseMin(), DespiseMax()))
+      else if (strength <= DespiseMax())
         return RelationshipState.Despise;
-      else if (strength.Between(DisapproveMin(), DisapproveMax()))
+      else if (strength <= DisapproveMax())
         return RelationshipState.Disapprove;
-      else if (strength.Between(AmbivalentMin(), AmbivalentMax()))
+      else if (strength < IndifferentMin())
         return RelationshipState.Ambivalent;
-      else if (strength.Between(IndifferentMin(), IndifferentMax()))
+      else if (strength < AcquaintanceMin())
         return RelationshipState.NoOpinion;
-      else if (strength.Between(AcquaintanceMin(), AcquaintanceMax()))
+      else if (strength < CasualFriendMin())
         return RelationshipState.Acquaintance;
-      else if (strength.Between(CasualFriendMin(), CasualFriendMax()))
+      else if (strength < GoodFriendMin())
         return RelationshipState.CasualFriend;
-      else if (strength.Between(GoodFriendMin(), GoodFriendMax()))
+      else if (strength < CloseFriendMin())
         return RelationshipState.GoodFriend;
-      else if (strength.Between(CloseFriendMin(), CloseFriendMax()))
+      else if (strength < BestFriendMin())
         return RelationshipState.CloseFriend;
       else if (strength >= BestFriendMin())
         return RelationshipState.BestFriend;

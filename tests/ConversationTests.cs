@@ -133,6 +133,22 @@ namespace Archmage.Tests
 			Assert.False(open);
 			Assert.Empty(GameHarness.Errors);
 		}
+
+		// Gains scaled by percentages (Character.UpdateRelationship) leave fractions: a casual friend half a point short of
+		// good friend is still a casual friend, so the gift (for casual friends and better) is among the verbs offered.
+		[Fact]
+		public void AFriendBetweenTwoWholeBandEdgesIsStillOfferedTheGift()
+		{
+			Game game = GameHarness.StartNewGame();
+			var offered = GameHarness.Do(() =>
+			{
+				Character friend = game.player.Hometown.Innkeeper;
+				friend.Meet(game.player);
+				friend.RelationshipWithPlayer().strength = Relationship.GoodFriend - 0.5f;
+				return friend.GetCharacterVerbs().Select(v => v.Verb).ToArray();
+			});
+			Assert.Contains(Character.Verb.Gift, offered);
+		}
 	}
 
 	// The player in battle: the battle unit built from the character (BattleObject.CreatePlayer) has the character's
