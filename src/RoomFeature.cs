@@ -71,7 +71,7 @@ namespace Archmage
                 // finds it in visitedObjects.
                 GameSaveSystem.SaveRow(data, this);
 
-                data.itemID = item.CreateDataRow();
+                if (item != null) data.itemID = item.CreateDataRow();
                 data.hasBeenSearched = hasBeenSearched;
                 data.isLocked = isLocked;
                 data.trapped = trapped;
