@@ -667,6 +667,7 @@ namespace Archmage
         {
             // MaxValue marks a feature that reaches the ceiling. It becomes the room height less
             // half a unit, and chimneys taller than the room are capped to the same value.
+            _extents = _extents.Clone();
             if (Extents.y == float.MaxValue)
             {
                 Extents.y = room.height - 0.5f;
