@@ -37,9 +37,15 @@ namespace Archmage
 			Renderer[] renderers = go.GetComponentsInChildren<Renderer>();
 			if (renderers.Length != 0) {
 				Bounds bounds = renderers[0].bounds;
+				bool seeded = false;
 				foreach (Renderer renderer in renderers) {
 					if (renderer.bounds.extents != Vector3.zero) {
-						bounds.Encapsulate(renderer.bounds);
+						if (!seeded) {
+							bounds = renderer.bounds;
+							seeded = true;
+						} else {
+							bounds.Encapsulate(renderer.bounds);
+						}
 					}
 				}
 				return new DV3(bounds.extents);
