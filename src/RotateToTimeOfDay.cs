@@ -17,11 +17,15 @@ namespace Archmage
 			SetPositionWithoutAnimation();
 		}
 
+		void OnEnable()
+		{
+			// The listener is added in OnEnable and removed in OnDisable, so re-enabling the object
+			// registers it again.
+			Messenger<float>.AddListener(Events.PassHours, StartRotating);
+		}
+
 		void Awake()
 		{
-			// The listener is added in Awake but removed in OnDisable, so re-enabling the object
-			// does not register it again.
-			Messenger<float>.AddListener(Events.PassHours, StartRotating);
 
 			var moons = GetComponentsInChildren<UIMoon>(true).ToList();
 			
