@@ -429,9 +429,13 @@ namespace Archmage
 
                             ulong factId = facts[i];
                             
-                            // Assumes every memory fact id still exists. A fact already deleted
-                            // through "lastSeen" above and also listed here would not be found.
-                            JObject fact = GetInstanceById(objectData, factId);
+                            // A fact already deleted through "lastSeen" above may also be listed
+                            // here. It is not found, so its id is dropped from the list.
+                            if (!objectData.TryGetValue(factId, out JObject fact))
+                            {
+                                facts.RemoveAt(i);
+                                continue;
+                            }
 
                             ulong whoToId = GetValueFrom<ulong>(fact, "whoTo");
                             if (characterIdsToRemove.Contains(whoToId))
