@@ -104,8 +104,8 @@ namespace Archmage
             if (jObject.ContainsKey(key))
             {
                 List<T> idList = GetValueOrDefaultFrom(jObject, key, new List<T>());
-                // List.Remove is passed the whole list as a single item.
-                idList.Remove(valuesToRemove);
+                // Every entry that appears in valuesToRemove is dropped from the list.
+                idList.RemoveAll(value => valuesToRemove.Contains(value));
                 jObject[key] = new JArray(idList);
             }
         }
