@@ -60,6 +60,8 @@ namespace Archmage
 		{
 			// The fade-out effect starts now and stops when the primary fade-out finishes; the
 			// main effect runs only during the hold.
+			this.fadeOutEffect?.StopEffect();
+			fadeEffect?.StopEffect();
 			fadeOutEffect?.StartEffect();
 			this.fadeOutEffect = fadeOutEffect;
 			fadeEffect = mainEffect;
