@@ -175,8 +175,8 @@ namespace Archmage
         }
 
         /// <summary>
-        /// The death and zone tags go on the new event, but the floaty text is set on this event's
-        /// record; the two share that record only if one existed before the call.
+        /// The death and zone tags and the floaty text go on the new event; a record that existed
+        /// before the call is shared with this event, so its floaty text changes as well.
         /// </summary>
         private SimEvent MakeDeathEvent(bool diedInsideTown)
         {
@@ -185,7 +185,7 @@ namespace Archmage
             var deathEvent = new DeathEvent(this);
             deathEvent.AddTags("death");
             deathEvent.AddTags(zone);
-            this.AddFloatyText("[name] died.");
+            deathEvent.AddFloatyText("[name] died.");
             return deathEvent;
         }
 
