@@ -178,6 +178,7 @@ public class SkillTestResult
         if (roll == 1)
         {
             tier = TestResult.Fail1;
+            return;
         }
 
         if (roll == 20)
