@@ -116,7 +116,10 @@ namespace Archmage
         public void EnterFrayPlayer(Player player)
         {
             AutoResolve();
-            Game.Instance.RunEncounter(new EncounterPatrol(victor));
+            if (victor != null)
+            {
+                Game.Instance.RunEncounter(new EncounterPatrol(victor));
+            }
         }
 
         public void EnterFray(ITraveler traveler)
@@ -164,8 +167,11 @@ namespace Archmage
         public void AutoResolve()
         {
             ResolveSkirmish();
-            victor.traveler.TravelTo(ParentLocation);
-            victor.traveler.AddTask(new TravelTo(victor.lair));
+            if (victor != null)
+            {
+                victor.traveler.TravelTo(ParentLocation);
+                victor.traveler.AddTask(new TravelTo(victor.lair));
+            }
             Cleanup();
         }
 
@@ -173,9 +179,9 @@ namespace Archmage
         {
             System.Random r = Defiance.utility.random;
 
-            // From 0 to npcs.Count of the characters die, and the survivors flee to a random
-            // neighboring hex of ParentLocation.
-            List<Character> shouldDie = npcs.ChooseMultiple(r, Defiance.utility.RandomRange(0, npcs.Count));
+            // With a victor, from 0 to npcs.Count of the characters die; without one, none do.
+            // The survivors flee to a random neighboring hex of ParentLocation.
+            List<Character> shouldDie = victor == null ? new List<Character>() : npcs.ChooseMultiple(r, Defiance.utility.RandomRange(0, npcs.Count));
             List<Character> shouldLive = npcs.Except(shouldDie).ToList();
 
             foreach (Character death in shouldDie)
@@ -201,7 +207,10 @@ namespace Archmage
                 }
             }
 
-            victor.isWeakened = true;
+            if (victor != null)
+            {
+                victor.isWeakened = true;
+            }
 
             ResolveNPCs();
         }
