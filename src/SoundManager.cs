@@ -265,7 +265,13 @@ namespace Archmage
                 // The entry is removed on the captured synchronization context, so the dictionary
                 // is only touched from the calling thread. This call must run where such a context
                 // exists.
-                task = soundAwaiter.Await().ContinueWith((_) => instance.cancellableSoundClips.Remove(soundName),
+                task = soundAwaiter.Await().ContinueWith((_) =>
+                    {
+                        if (instance.cancellableSoundClips.TryGetValue(soundName, out SoundAwaiter current) && ReferenceEquals(current, soundAwaiter))
+                        {
+                            instance.cancellableSoundClips.Remove(soundName);
+                        }
+                    },
                     TaskScheduler.FromCurrentSynchronizationContext());
             }
 
