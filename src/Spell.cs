@@ -543,7 +543,8 @@ namespace Archmage
 
 		protected void StealthCheck()
 		{
-			// Without a stealth attempt, stealthSuccess keeps whatever value it already had.
+			// Without a stealth attempt, stealthSuccess is reset to false.
+			stealthSuccess = false;
 			if (!attemptingStealth)
 				return;
 
