@@ -69,13 +69,21 @@ namespace Archmage
 
             // Water is skipped and tiles already found are skipped, so no location is counted
             // twice, even where paths cycle.
-            var neighbors = origin.GetNeighbors().Where(x => x.baseEnvironment != BaseEnvironments.BodyOfWater).Where(l => !connectedLocations.Contains(l)).ToList();
+            // Locations are expanded ring by ring, so each is first reached by its shortest path.
+            var frontier = new List<Location> { origin };
+            for (int step = 0; step < range; step++)
+            {
+                var next = new List<Location>();
+                foreach (var current in frontier)
+                {
+                    var neighbors = current.GetNeighbors().Where(x => x.baseEnvironment != BaseEnvironments.BodyOfWater).Where(l => !connectedLocations.Contains(l)).ToList();
 
-            // Neighbours are added before the recursion, so deeper calls will not add them again.
-            connectedLocations.AddRange(neighbors);
-
-            foreach (var neighbor in neighbors)
-                GetConnectedLocationsInRange(neighbor, (range - 1), connectedLocations);
+                    // Neighbours are added before the next ring is expanded, so they will not be added again.
+                    connectedLocations.AddRange(neighbors);
+                    next.AddRange(neighbors);
+                }
+                frontier = next;
+            }
         }
     }
 }

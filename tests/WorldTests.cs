@@ -76,6 +76,24 @@ namespace Archmage.Tests
 			});
 		}
 
+		// The hometown's island check (StartingTownLocator) counts each land hex by its shortest land path: every land
+		// neighbour of what nine steps reach is reached in ten.
+		[Fact]
+		public void TheIslandCheckReachesEveryLandHexWithinItsSteps()
+		{
+			GameHarness.EnsureStartupData();
+			GameHarness.Run(async () =>
+			{
+				World w = (await GenerateSmallWorld("1234")).world;
+				Assert.All(w.towns, town =>
+				{
+					var ten = StartingTownLocator.GetConnectedLocationsInRange(town, 10);
+					Assert.All(StartingTownLocator.GetConnectedLocationsInRange(town, 9).SelectMany(l => l.GetNeighbors()).Where(l => !l.IsWaterTile),
+						l => Assert.Contains(l, ten));
+				});
+			});
+		}
+
 		[Fact]
 		public void TheSameSeedGivesTheSameWorldAndAnotherSeedAnotherWorld()
 		{
