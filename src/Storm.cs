@@ -64,6 +64,11 @@ namespace Archmage
             row.locationID = location?.CreateDataRow() ?? 0;
             row.lastMovedID = lastMoved?.CreateDataRow() ?? 0;
             row.createdID = created?.CreateDataRow() ?? 0;
+            row.diameter = diameter;
+            row.duration = duration;
+            row.worldPositionX = worldPosition.x;
+            row.worldPositionY = worldPosition.y;
+            row.worldPositionZ = worldPosition.z;
             return row.id;
         }
 

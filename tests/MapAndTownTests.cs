@@ -25,6 +25,18 @@ namespace Archmage.Tests
 			await GameHarness.Frames(2);
 		}
 
+		// The game menu's Save, then the title screen's Continue: the saved game, loaded.
+		private static async Task<Game> SaveAndContinue()
+		{
+			HUDController.Instance.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonGameMenu").onClick.Invoke();
+			WindowSettings.instance.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonSave").onClick.Invoke();
+			await GameHarness.Until(() => !ApplicationMaster.isSaving);
+			WindowSettings.instance.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonCancel").onClick.Invoke();
+			TitleScreen title = await GameHarness.OpenTitleScreen();
+			GameHarness.Get<UnityEngine.UI.Button>(title, "buttonContinue").onClick.Invoke();
+			return await GameHarness.InPlay(300);
+		}
+
 		private static string NoticeShown() => GameHarness.Get<TMPro.TextMeshProUGUI>(Object.FindObjectOfType<WindowNotificationPanel>(), "notificationText").text;
 
 		// The hex map's click handler: a neighbouring hex (the time its path takes passes), a water hex refused with its
@@ -232,13 +244,7 @@ namespace Archmage.Tests
 				closed &= founding.GetComponentsInChildren<CustomTag>().Length == 0;
 				var errors = GameHarness.Errors.ToList();
 
-				HUDController.Instance.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonGameMenu").onClick.Invoke();
-				WindowSettings.instance.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonSave").onClick.Invoke();
-				await GameHarness.Until(() => !ApplicationMaster.isSaving);
-				WindowSettings.instance.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonCancel").onClick.Invoke();
-				TitleScreen title = await GameHarness.OpenTitleScreen();
-				GameHarness.Get<UnityEngine.UI.Button>(title, "buttonContinue").onClick.Invoke();
-				Game loaded = await GameHarness.InPlay(300);
+				Game loaded = await SaveAndContinue();
 				TownRuins back = loaded.world.townRuinsDictionary[ruins.Position];
 				return (searched, shown, opened, GameHarness.Get<string>(ruins, "newTownName"), canBuild, options > 1 && chosen,
 					(ruins.name, ruins.GetLootOpportunities()), (back.name, back.GetLootOpportunities(), GameHarness.Get<string>(back, "newTownName")), hidden, closed, errors, bandits);
@@ -632,6 +638,24 @@ namespace Archmage.Tests
 				var temperatures = Enumerable.Range(0, 30).Select(_ => { game.PassDays(1); return here.GetAdjustedTemperature(); }).ToList();
 				Assert.True(temperatures.Distinct().Count() > 1, string.Join(",", temperatures));
 			});
+		}
+
+		// The storms, saved and continued from the title screen, come back with their size, duration and place, none of
+		// them due to blow out.
+		[Fact]
+		public void StormsAreSavedAndContinuedWithTheirSizeAndPlace()
+		{
+			Game game = GameHarness.StartNewGame();
+			var (saved, loaded) = GameHarness.Run(async () =>
+			{
+				for (int i = 0; i < 20 && game.world.storms.Count == 0; i++)
+					game.PassDays(1);
+				var saved = game.world.storms.Select(s => (s.diameter, s.duration, s.worldPosition)).ToList();
+				Game loaded = await SaveAndContinue();
+				return (saved, loaded.world.storms.Where(s => !s.ShouldExpire()).Select(s => (s.diameter, s.duration, s.worldPosition)).ToList());
+			}, 400);
+			Assert.NotEmpty(saved);
+			Assert.Equal(saved, loaded);
 		}
 
 		// Hunger: a player below the hungry threshold gets the Hungry buff, which drains wellbeing; at 0 the Starving one,
