@@ -30,7 +30,7 @@ namespace Archmage
             // picked.
             var allTypes = typeof(T).Assembly.GetTypes().Except(exclusions).ToList();
             var subclasses = allTypes.Where(delegate(Type type) {
-                return type.IsSubclassOf(typeof(T));
+                return type.IsSubclassOf(typeof(T)) && !type.IsAbstract;
             }).ToList();
             Type subclass = utility.ChooseOne(subclasses);
 
