@@ -148,6 +148,8 @@ namespace Archmage
             params ITextGenContext[] contexts)
         {
             var answers = GeneratePromptResponseCandidatesText(type, question, category, subject, contexts);
+            if (answers is null)
+                return;
             var choice = ChooseAndPrepareAnswer(answers, subject, contexts);
 
             // The repeat check runs before this answer is recorded; recording first would make
@@ -214,8 +216,8 @@ namespace Archmage
             {
                 DLogger.Error(857, $"No answer could be found for {subject} for DataType.{type} and Question.{question} and Category.{category}.",
                     ErrorSeverity.UserImpacting, ProcessTag.SubjectNoun);
-                // Returns null rather than an empty sequence; ChooseAndPrepareAnswer is then given
-                // null.
+                // Returns null rather than an empty sequence; GeneratePromptResponse then skips the
+                // answer.
                 return null;
             }
 
