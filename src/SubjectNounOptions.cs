@@ -662,7 +662,7 @@ namespace Archmage
             public WorldDate when;
             public ulong answerHash;
             
-            public NPCSubjectsAnsweredData(string subject, Question question, WorldDate time, ITextGenContext answer) : this(subject, question, time, new List<ITextGenContext>{answer})
+            public NPCSubjectsAnsweredData(string subject, Question question, WorldDate time, ITextGenContext answer) : this(subject, question, time, answer is null ? new List<ITextGenContext>() : new List<ITextGenContext>{answer})
             {
             }
 

@@ -40,7 +40,7 @@ namespace Archmage
 
             // An NPC with no current location is treated as being in their hometown.
             Location currentLocation = currentNPC.currentLocation ?? currentNPC.Hometown;
-            Location targetLocation = GetTargetLocation(targetNPC);
+            Location targetLocation = targetNPC != null ? GetTargetLocation(targetNPC) : null;
 
             List<ITextGenContext> contexts = new List<ITextGenContext>();
             // Only non-null entries are added, so the context list may be empty when the target
@@ -252,6 +252,8 @@ namespace Archmage
         /// </summary>
         private Category GetAnswerType(Character currentNPC, Character targetNPC, Location currentLocation, Location targetLocation)
         {
+            // A target that cannot be resolved is one the NPC does not know about.
+            if (targetNPC == null) return Category.DoNotKnow;
             if (targetNPC == currentNPC) return Category.AnswerSelf;
             // Both locations null also counts as the same room.
             if (currentLocation == targetLocation) return Category.AnswerSameRoom;
