@@ -29,13 +29,13 @@ namespace Archmage
         }
 
         /// <summary>
-        /// The text list is registered under Details while its content is the where-is answers.
+        /// The text list is registered under WhereIs and its content is the where-is answers.
         /// </summary>
         protected override List<(Question, IEnumerable<string>)> GetQuestionsAndResponsesText()
         {
             return new List<(Question, IEnumerable<string>)>
             {
-                (Question.Details, WhereIsServiceText())
+                (Question.WhereIs, WhereIsServiceText())
             };
         }
 
