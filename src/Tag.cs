@@ -316,12 +316,12 @@ namespace Archmage
 
 		public static string StatOpen(Stat s)
 		{
-			return $"<color={statColors[s]}>";
+			return $"<color={statColorStrings[s]}>";
 		}
 
 		public static string StatClose(Stat s)
 		{
-			return CloseStyle();
+			return "</color>";
 		}
 
 		public static string StatSkillRequirement(Stat s, int needed)
@@ -354,7 +354,7 @@ namespace Archmage
 
 		public static string SchoolClose(School s)
 		{
-			return CloseStyle();
+			return "</color>";
 		}
 
 		public static string IconWeight()
