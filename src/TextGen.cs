@@ -82,7 +82,7 @@ namespace Archmage
                 if (replacementTextSource == null)
                 {
                     var taggedWithSource = tokenName.Split(':', 2, System.StringSplitOptions.RemoveEmptyEntries);
-                    if (taggedWithSource.Length > 1)
+                    if (taggedWithSource.Length > 1 && originalToken == null)
                     {
                        (children.First(node => node is TextNode) as TextNode).text = taggedWithSource[0];
                        replacementTextSource = taggedWithSource[1];
@@ -326,7 +326,7 @@ namespace Archmage
                 
                 object current = source;
 
-                for (int i = 0, j = subTokens.Count; i < j; i++)
+                for (int i = 0, j = subTokens.Count - 1; i < j; i++)
                 {
                     // Always reads the first remaining segment and removes it only after the value
                     // is kept. Breaking on a string leaves current at the owner of that string.
