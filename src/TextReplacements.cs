@@ -102,9 +102,12 @@ namespace Archmage
 				if(source == null)
                 {
 					var file = UnityUtility.LoadResourceInEditor<TextGenFile>(filePath);
-					// After logging a missing file, the next line dereferences it anyway and
-					// throws.
-					if (file == null) DLogger.Error(753, $"Couldn't find file {filePath} in parsed files.", ProcessTag.ContentPipeline);
+					// After logging a missing file, no replacement is returned.
+					if (file == null)
+					{
+						DLogger.Error(753, $"Couldn't find file {filePath} in parsed files.", ProcessTag.ContentPipeline);
+						return null;
+					}
 					// Only global replacements are searched; local ones are never found by token
 					// here.
 					source = file.replacements.Where(x => x.Token == token).FirstOrDefault();
@@ -117,11 +120,11 @@ namespace Archmage
         public override string Token => token;
 		public override string GetReplacementText()
 		{
-			return Source.GetReplacementText();
+			return Source?.GetReplacementText() ?? base.GetDefault();
 		}
 		public override string GetDefault()
 		{
-			return Source.GetDefault();
+			return Source?.GetDefault() ?? base.GetDefault();
 		}
 	}
 }
