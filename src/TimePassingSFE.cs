@@ -50,7 +50,7 @@ namespace Archmage
 			// Starts from the current volume, so a fade that cuts off another begins where the
 			// last one stopped.
 			float originalVolume = MasterAudio.PlaylistMasterVolume;
-			for (float timeLeft = fadeTime; timeLeft > 0; timeLeft -= Time.unscaledDeltaTime)
+			for (float timeLeft = fadeTime; timeLeft > 0; timeLeft -= 0.1f)
 			{
 				MasterAudio.PlaylistMasterVolume = Mathf.SmoothStep(originalVolume,targetVolume,1 - (timeLeft / fadeTime));
 				// Volume changes in 0.1 second real-time steps, so a 1.5 s fade takes about 15
