@@ -115,7 +115,13 @@ namespace Archmage.TimelineSystem
                 return null;
             }
 
-            var timeline = GetTimelinesByJob(character.Job).ChooseOne(r, character.characterId, 1);
+            var timelines = GetTimelinesByJob(character.Job);
+            if (timelines.Count == 0)
+            {
+                return null;
+            }
+
+            var timeline = timelines.ChooseOne(r, character.characterId, 1);
             var node = timeline.GetNode(r, character, time);
             // Uses the workplace's town if there is one, else the hometown.
             var town = character.Job.workplace?.town ?? character.Hometown;
