@@ -103,8 +103,8 @@ namespace Archmage
 
         /// <summary>
         /// Places the tooltip to the right of the mouse and below it, then clamps it inside the
-        /// reference area. Near the right edge it flips to the left of the mouse. This assumes a
-        /// CanvasScaler is present.
+        /// reference area. Near the right edge it flips to the left of the mouse. Without a
+        /// CanvasScaler the screen size is used as the reference area.
         /// </summary>
         void SetPosition()
         {
@@ -114,18 +114,19 @@ namespace Archmage
 
             Vector2 v = ScreenToActual(Input.mousePosition);
             Vector2 v2 = ScreenToActual(Input.mousePosition, offset.x, -height + offset.y);
-            float num = scaler.referenceResolution.x - width;
+            Vector2 refRes = scaler != null ? scaler.referenceResolution : new Vector2(Screen.width, Screen.height);
+            float num = refRes.x - width;
             if (v2.x < 0f)
             {
                 v2.x = 0f;
             }
-            if (v2.x + width > scaler.referenceResolution.x)
+            if (v2.x + width > refRes.x)
             {
                 v2.x = num;
             }
-            if (v2.y + height > scaler.referenceResolution.y)
+            if (v2.y + height > refRes.y)
             {
-                v2.y = scaler.referenceResolution.y - height;
+                v2.y = refRes.y - height;
             }
             if (v2.y < 0f)
             {

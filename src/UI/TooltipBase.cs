@@ -148,16 +148,17 @@ namespace Archmage.UI
 			// For example, a target at (500, 400) with height 200 gives (600, 200).
 			Vector2 anchoredPosition = targetPosition + new Vector2(offset.x, -height + offset.y);
 
-			float maxWidth = scaler.referenceResolution.x - width;
+			Vector2 referenceResolution = scaler != null ? scaler.referenceResolution : new Vector2(Screen.width, Screen.height);
+			float maxWidth = referenceResolution.x - width;
 
-			if (anchoredPosition.x + width > scaler.referenceResolution.x)
+			if (anchoredPosition.x + width > referenceResolution.x)
 				anchoredPosition.x = maxWidth;
 			if (anchoredPosition.x < 0)
 				anchoredPosition.x = 0;
 			if (anchoredPosition.y < 0)
 				anchoredPosition.y = 0;
-			if (anchoredPosition.y + height > scaler.referenceResolution.y)
-				anchoredPosition.y = scaler.referenceResolution.y - height;
+			if (anchoredPosition.y + height > referenceResolution.y)
+				anchoredPosition.y = referenceResolution.y - height;
 			// Near the right edge the tooltip flips to the left side of the target. With reference
 			// width 1920, tooltip width 400 and target x 1600, x becomes 1100.
 			if (targetPosition.x >= maxWidth) // Our target position overlaps with us, so force below
