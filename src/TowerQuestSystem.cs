@@ -89,6 +89,10 @@ namespace Archmage
         {
             // get our npc
             Building building = town.GetBuildingOfBuildingType(BuildingType.Conclave);
+            if (building == null)
+            {
+                return false;
+            }
             // Positions are filled first so that the building has an Owner to act as quest-giver.
             building.FillPositions();
             Character npc = building.Owner;
