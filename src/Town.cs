@@ -1631,21 +1631,27 @@ namespace Archmage
             // outcome only on a roll of 11 or less.
             if (roll <= chance + eventMod + defenderBonus)
             {
-                // GetRandomPersonByAge returns null when no NPC is 16 or older; this line then
-                // dereferences that result.
+                // GetRandomPersonByAge returns null when no NPC is 16 or older; nobody is hurt
+                // then.
                 lostCharacter1 = GetRandomPersonByAge(16);
-                lostCharacter1.TakeDamage(new Damage(utility.RandomRange(1, (int)lostCharacter1.GetTotalStatValue(Stat.MaxHP) - 1),
-                    new List<DamageType> { DamageType.Physical }), description);
-                somethingHappened = true;
+                if (lostCharacter1 != null)
+                {
+                    lostCharacter1.TakeDamage(new Damage(utility.RandomRange(1, (int)lostCharacter1.GetTotalStatValue(Stat.MaxHP) - 1),
+                        new List<DamageType> { DamageType.Physical }), description);
+                    somethingHappened = true;
+                }
             }
             
             roll = utility.d20();
             if (roll <= chance + eventMod + defenderBonus)
             {
                 lostCharacter2 = GetRandomPersonByAge(16);
-                lostCharacter2.TakeDamage(new Damage(lostCharacter2.GetTotalStatValue(Stat.MaxHP),
-                    new List<DamageType> { DamageType.Physical }), description);
-                somethingHappened = true;
+                if (lostCharacter2 != null)
+                {
+                    lostCharacter2.TakeDamage(new Damage(lostCharacter2.GetTotalStatValue(Stat.MaxHP),
+                        new List<DamageType> { DamageType.Physical }), description);
+                    somethingHappened = true;
+                }
             }
 
             if (patrol.lair.race.takesPrisoners)
@@ -1654,10 +1660,13 @@ namespace Archmage
                 if (roll <= chance + eventMod + defenderBonus)
                 {
                     lostCharacter3 = GetRandomPersonByAge(16);
-                    lostCharacter3.Missing(Game.Instance.Now);
-                    lostCharacter3.BecomePrisoner(patrol.lair);
+                    if (lostCharacter3 != null)
+                    {
+                        lostCharacter3.Missing(Game.Instance.Now);
+                        lostCharacter3.BecomePrisoner(patrol.lair);
 
-                    somethingHappened = true;
+                        somethingHappened = true;
+                    }
                 }
             }
 
@@ -1682,7 +1691,7 @@ namespace Archmage
             }                
             
             roll = utility.d20();
-            if (roll <= chance + eventMod + defenderBonus)
+            if (roll <= chance + eventMod + defenderBonus && Mayor != null)
             {
                 var mayorInv = Mayor.Get<Job>(Facts.job).workplace.inventory;
                 
@@ -1978,7 +1987,6 @@ namespace Archmage
             hex.mapEffects.Clear();
             features.Clear();
             resources.Clear();
-            questItems.Clear();
             rollingMoistureModifiers.Clear();
             staticMoistureModifiers.Clear();
             rollingTemperatureModifiers.Clear();
@@ -2087,6 +2095,7 @@ namespace Archmage
             ruins.inventory.Add(new Wood(), wood, true);
             ruins.inventory.Add(new Stone(), stone, true);
             ruins.AddKeyItems(questItems);
+            questItems.Clear();
 
             World.locations.Add(ruins);
             World.townRuins.Add(ruins);
