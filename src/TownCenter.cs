@@ -111,7 +111,7 @@ namespace Archmage
         public void UnderThreat()
         {
             //during war time, the city is under threat, changes its needs to weapons, potions, and armor
-            name = "threat";
+            name = "Town Center";
 
             if (!needs.Contains(ItemTag.Armor))
             {
@@ -135,7 +135,7 @@ namespace Archmage
         /// </summary>
         public void NoThreat()
         {
-            name = "no threat";
+            name = "Town Center";
             needs.Remove(ItemTag.Armor);
             needs.Remove(ItemTag.Weapon);
             needs.Remove(ItemTag.Potion);
@@ -566,7 +566,7 @@ namespace Archmage
         {
             Player.Log(string.Format("Player has requested to build a building {0} in town", building.GetType()));
 
-            if (!CanBuildBuilding(building))
+            if (!CanBuildBuilding(building) || Game.Instance.player.inventory.Gold < cost)
             {
                 SystemConversation.SetPrimaryConversationText("You don't have enough money to build that.");
                 return;
