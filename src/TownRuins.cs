@@ -96,15 +96,15 @@ namespace Archmage
             if (roll <= lootChance)
             {
                 lootData.gold = utility.RandomRange(Constants.townRuinsMinGoldFind, Constants.townRuinsMaxGoldFind);
-                for (int i = 0; i < keyItems.Count; i++)
+                for (int i = 0, keyItemCount = keyItems.Count; i < keyItemCount; i++)
                 {
                     int itemRoll = utility.d100();
                     // Each key item gets its own roll against the same percentile, so several
                     // items can come out of one search.
                     if (itemRoll <= keyItemPercentileTargetRange)
                     {
-                        // Take removes from keyItems while the loop index moves on, so a taken
-                        // item shifts the next one into the slot already passed.
+                        // Take removes from keyItems; the loop runs over the count taken before
+                        // the loop, so every key item still gets its roll.
                         Item takenItem = keyItems.Take();
                         lootData.items.Add(takenItem);
                     }
