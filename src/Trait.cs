@@ -23,9 +23,7 @@ namespace Archmage
 			Init();
 
 			// While a save is loading, the caches are not built here. A trait constructed during a
-			// load reaches ProcessReaction or GetDialogueForReaction with no cache entry, unless
-			// another instance of the same type has already filled it. Those methods index the
-			// dictionaries directly, so the missing entry throws.
+			// load has its caches built on first use by ProcessReaction or GetDialogueForReaction.
 			if (ApplicationMaster.isLoading) return;
 			SetupCaches();
 		}
@@ -150,6 +148,7 @@ namespace Archmage
 		/// per type, this manager is shared by every character that uses that instance.
 		/// </summary>
 		public BuffManager buffManager = new BuffManager();
+		bool buffsSetup;
 		
 		[DesignUnsupported]
 		public List<Type> traitsComplementing = new List<Type>();
@@ -227,6 +226,7 @@ namespace Archmage
 		public void ProcessReaction(Reaction action, Character character)
 		{
 			Type type = GetType();
+			SetupCaches();
 			foreach (ReactionBranch branch in cacheReactionTrees[type])
 			{
 				if( branch.TryProcess(action, character, this) )
@@ -242,6 +242,7 @@ namespace Archmage
 			// Options are tested in list order and the first valid one supplies the line, so
 			// specific options must come before the catch-all ones of the same reaction type.
 			// Returns null when nothing matches.
+			SetupCaches();
 			foreach( var branch in cacheDialogueOptions[GetType()] )
 			{
 				// The shared cached option object is changed in place for the speaking character
@@ -455,7 +456,7 @@ namespace Archmage
 					.LimitReactionsTo( 3 ).LogWhenProcessed("Player is friend")
 					,
 				
-				Trait.ListenTo( Tell.Greet ).If( (Character me, Character other)=>{ return me!=Game.Instance.player && (other.GetRelationship(me)?.IsEnemy ?? false);} ).IfNoRecent( Tell.Greet )
+				Trait.ListenTo( Tell.Greet ).If( (Character me, Character other)=>{ return me==Game.Instance.player && (other.GetRelationship(me)?.IsEnemy ?? false);} ).IfNoRecent( Tell.Greet )
 					//Player is enemy
 					.AndReactBy(Do.GiveGift).WithOdds( 20 ).InterestMin( 1 )
 					.AndReactBy( Tell.Compliment ).WithOdds( 100 ).InterestMin( 1 )
@@ -1025,11 +1026,13 @@ namespace Archmage
 		}
 
 		/// <summary>
-		/// Adds the stat buff when a save is loaded. Because the instance is shared, each load that
-		/// resolves to the same trait adds one more buff to its manager.
+		/// Adds the stat buff when a save is loaded. Because the instance is shared, the buff is
+		/// added only the first time a load resolves to this trait.
 		/// </summary>
 		public virtual void FillReference(BaseDataRow row)
 		{
+			if (buffsSetup) return;
+			buffsSetup = true;
 			SetupBuffs();
 		}
 		
