@@ -55,6 +55,8 @@ namespace Archmage
             if (questItem == null)
                 Generate();
             GenerateVault(Game.Instance.player.currentLocation);
+            if (vault == null)
+                return;
 
             var npc = Character.GeneratePlaceholderNPC(random);
             vault.name = Dungeon.GenerateName(random, npc.LastName);
@@ -97,6 +99,8 @@ namespace Archmage
         {
             if (vault == null)
                 vault = CreateVault(origin);
+            if (vault == null)
+                return;
             vault.dungeon.AddTreasure(questItem);
         }
 
