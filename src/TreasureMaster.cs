@@ -90,9 +90,9 @@ namespace Archmage {
         }
         public static List<Reward> GetLargeReward( System.Random random) {
             List<Reward> result = new List<Reward>();
-            // The chosen reward object belongs to the shared table, so replacing its item also
-            // changes the table entry for later picks.
-            Reward reward = utility.ChooseOne(random, largeTable);
+            // The chosen table entry is copied, so the shared table is never changed by a pick.
+            Reward picked = utility.ChooseOne(random, largeTable);
+            Reward reward = new Reward(picked.item, 1);
             if (reward.item is Weapon) {
                 reward.item = Weapon.CreateWeaponRandom(random, utility.RandomRange(random, 1, 50));
             }
@@ -102,8 +102,14 @@ namespace Archmage {
             if (reward.item is Book) {
                 reward.item = Book.BookFactory(random);
             }
+            if (reward.item == picked.item) {
+                reward.item = Fresh(picked.item);
+            }
             result.Add(reward);
             return result;
+        }
+        private static T Fresh<T>(T item) {
+            return (T)System.Activator.CreateInstance(item.GetType());
         }
         public static List<Reward> GetTrinket() {
             // Trinket weight is drawn from these values using the shared random source.

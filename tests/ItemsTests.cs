@@ -232,6 +232,23 @@ namespace Archmage.Tests
 			Assert.DoesNotContain(first, equipped);
 		}
 
+		// Two large rewards that draw the same entry of the treasure table (as two NPCs' gifts may) are each their own: the
+		// second neither replaces the first one's item nor hands over the same item again.
+		[Fact]
+		public void TwoLargeRewardsFromTheSameEntryAreEachTheirOwn()
+		{
+			GameHarness.EnsureStartupData();
+			var (first, firstItem, second) = GameHarness.Do(() =>
+			{
+				NewGame();
+				var reward = TreasureMaster.GetLargeReward(new Random(7))[0];
+				return (reward, reward.item, TreasureMaster.GetLargeReward(new Random(7))[0]);
+			});
+			Assert.Same(firstItem, first.item);
+			Assert.NotSame(first.item, second.item);
+			Assert.Equal(first.item.GetType(), second.item.GetType());
+		}
+
 		// Two rings fill both ring slots: a third one equipped finds no finger, so it is not worn and its bonus is not granted
 		// (issue 60: the bonus was granted all the same).
 		[Fact]
