@@ -181,7 +181,7 @@ namespace Archmage {
 
             // Every button whose label matches runs its action with the card payload, then the
             // card hides.
-            foreach (Tuple<string, Action<object>> button in buttonData) {
+            foreach (Tuple<string, Action<object>> button in buttonData ?? new List<Tuple<string, Action<object>>>()) {
                 if (button.Item1 == buttonValue) {
                     button.Item2?.Invoke(currentEventCardData.payload);
                 }
@@ -277,6 +277,7 @@ namespace Archmage {
                 FocusGameobject.SetActive(false);
             }
             interactionBlockerImage.enabled = false;
+            currentEventCardData = null;
         }
         /// <summary>
         /// Marks the current tutorial step done before hiding.
