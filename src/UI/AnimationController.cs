@@ -46,11 +46,14 @@ namespace Archmage.UI
         }
 
         /// <summary>
-        /// An Enable with no earlier Disable wraps the unsigned counter round and leaves the
-        /// controller disabled.
+        /// An Enable with no earlier Disable has no effect.
         /// </summary>
         public void Enable()
         {
+            if (timesDisabled == 0)
+            {
+                return;
+            }
             --timesDisabled;
             if (IsEnabled())
             {
