@@ -19,8 +19,8 @@ namespace Archmage.UI
 		}
 
 		public static CastboxBlockSubStat Create(Transform parentTransform, string text) {
-			// The instance is parented to WindowContainer.Get(), not to parentTransform.
-			CastboxBlockSubStat instance = ResourceLoader.GetPrefabInstance<CastboxBlockSubStat>(WindowContainer.Get(), "UI/Windows/WindowCastbox/SpellStatSubText");
+			// The instance is parented to parentTransform.
+			CastboxBlockSubStat instance = ResourceLoader.GetPrefabInstance<CastboxBlockSubStat>(parentTransform, "UI/Windows/WindowCastbox/SpellStatSubText");
 			instance.Initialize(text);
 			return instance;
 		}
