@@ -49,9 +49,16 @@ namespace Archmage.UI
 			// Blocks
 			powerLevel = spell.GetPowerLevel();
 			UpdatePowerLevel();
-			// The subscription is kept for the life of the spell, and this shown code never
-			// removes it.
+			// The subscription is removed when this tooltip is destroyed.
 			spell.PowerLevelChange += UpdatePowerLevel;
+		}
+
+		private void OnDestroy()
+		{
+			if (spell != null)
+			{
+				spell.PowerLevelChange -= UpdatePowerLevel;
+			}
 		}
 
 		private void UpdatePowerLevel()
