@@ -71,7 +71,7 @@ namespace Archmage.UI
 
             bounces = 0;
 
-            timeCreated = Time.realtimeSinceStartup;
+            timeCreated = Time.unscaledTime;
 
             startPosition = initSettings.position;
 
@@ -163,7 +163,7 @@ namespace Archmage.UI
                 yPosition = transform.position.y + ySpeed * Time.deltaTime;
             }
             var xPosition = transform.position.x + xSpeed * Time.deltaTime;
-            transform.position = new Vector3(xPosition, yPosition);
+            transform.position = new Vector3(xPosition, yPosition, transform.position.z);
 		}
     }
 
