@@ -17,6 +17,10 @@ namespace Archmage.UI
 		{
 			// Real wait = scaled wait / timeScale. At timeScale 2, 1000 ms waits 500 ms. Waits
 			// that round to zero or below return at once.
+			while (milliseconds > 0 && Time.timeScale == 0f)
+			{
+				await Task.Yield();
+			}
 			milliseconds = (int) (milliseconds / Time.timeScale);
 			if (milliseconds > 0)
 			{
