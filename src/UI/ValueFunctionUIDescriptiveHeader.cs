@@ -26,7 +26,7 @@ namespace Archmage.UI
             contract.AddRequirement<EvaluateValue> ("EvaluateValue", -1, -1, true);
             contract.AddText (".");
 
-            contract.deliverType = typeof (UITextData);
+            contract.deliverType = typeof (UIDescriptiveHeaderData);
         }
 
         /// <summary>
