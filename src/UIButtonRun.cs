@@ -78,8 +78,8 @@ namespace Archmage
         public async void PlayerStartFlee()
         {
             
-            // Player actions are disabled before any early exit; the AP-failure path and Cancel
-            // turn them back on.
+            // Player actions are disabled before any early exit; the early exits and Cancel turn
+            // them back on.
             UI.UIElementManager.DisableAllWithTag(UIElementTag.PlayerAction);
             Player.Log($"Player clicks the run button.");
 
@@ -88,6 +88,7 @@ namespace Archmage
             if (EventCardManager.IsCardActive)
             {
                 Game.Instance.Notice("Wrap up the existing card event before trying to flee again.");
+                UIElementManager.EnableAllWithTag(UIElementTag.PlayerAction);
                 return;
             }
             //On Failed

@@ -145,6 +145,14 @@ namespace Archmage.Tests
 		internal static Task PlayersTurn() => GameHarness.Until(() => SceneCombat.battle?.Player != null && SceneCombat.instance != null
 			&& (SceneCombat.battle.IsCombatFinished() || SceneCombat.battle.Player.ap > 0 && AtPlayersTurn(SceneCombat.battle) && !GameHarness.Get<bool>(SceneCombat.instance, "isRunningPlayerActions")), 60);
 
+		// The wolves on the open field, an easy battle that the game starts with a plan (Game.SpawnBattle), at the player's turn.
+		static async Task WolvesOnTheOpenField(Game game)
+		{
+			_ = game.SpawnBattle(new BattlePlan { family = BattleFamily.Create("family_wolves"), difficulty = BattleDifficulties.GetTemplate("easy"), terrain = BattleTerrain.Create("default") });
+			await GameHarness.Until(() => SceneCombat.battle?.terrain?.guid == "default" && SceneCombat.battle.Enemies.Count > 0);
+			await PlayersTurn();
+		}
+
 		// The turn order (made as the battle's setup ends) has the player's turn's end next: it stopped at the player's turn,
 		// which waits for the player.
 		private static bool AtPlayersTurn(Battle battle) => battle.turnOrder != null && GameHarness.Get<Queue<TurnEvent>>(battle.turnOrder, "entries").TryPeek(out TurnEvent next)
@@ -1025,15 +1033,30 @@ namespace Archmage.Tests
 			Game game = GameHarness.StartNewGame();
 			string notice = GameHarness.Run(async () =>
 			{
-				var plan = new BattlePlan { family = BattleFamily.Create("family_wolves"), difficulty = BattleDifficulties.GetTemplate("easy"), terrain = BattleTerrain.Create("default") };
-				_ = game.SpawnBattle(plan);
-				await GameHarness.Until(() => SceneCombat.battle?.terrain?.guid == "default" && SceneCombat.battle.Enemies.Count > 0);
-				await PlayersTurn();
+				await WolvesOnTheOpenField(game);
 				SceneCombat.battle.Player.ap = 1;
 				UnityEngine.Object.FindObjectOfType<UIButtonRun>().OnClickedLeft();
 				return GameHarness.Get<TMPro.TextMeshProUGUI>(UnityEngine.Object.FindObjectOfType<WindowNotificationPanel>(), "notificationText").text;
 			});
 			Assert.Equal("2 AP required to run away.", notice);
+		}
+
+		// The run button clicked while a card is up: the player is told to wrap the card up, and keeps the player's actions
+		// (the Pass Turn button stays on).
+		[Fact]
+		public void RunningAwayWhileACardIsUpKeepsThePlayersActions()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				await WolvesOnTheOpenField(game);
+				_ = EventCardManager.QueueEventCard(new EventCardData("A Card", Stat.Run.ToString(), "", EventCardAction.None));
+				await GameHarness.Until(() => EventCardManager.IsCardActive);
+				UnityEngine.Object.FindObjectOfType<UIButtonRun>().OnClickedLeft();
+				return (GameHarness.Get<TMPro.TextMeshProUGUI>(UnityEngine.Object.FindObjectOfType<WindowNotificationPanel>(), "notificationText").text,
+					UnityEngine.Object.FindObjectOfType<UIButtonPassTurn>().IsEnabled);
+			});
+			Assert.Equal(("Wrap up the existing card event before trying to flee again.", true), r);
 		}
 
 		// A battle the game starts with a plan (Game.SpawnBattle), the wolves on the open field: with the player's last
@@ -1045,10 +1068,7 @@ namespace Archmage.Tests
 			Game game = GameHarness.StartNewGame();
 			var r = GameHarness.Run(async () =>
 			{
-				var plan = new BattlePlan { family = BattleFamily.Create("family_wolves"), difficulty = BattleDifficulties.GetTemplate("easy"), terrain = BattleTerrain.Create("default") };
-				_ = game.SpawnBattle(plan);
-				await GameHarness.Until(() => SceneCombat.battle?.terrain?.guid == "default" && SceneCombat.battle.Enemies.Count > 0);
-				await PlayersTurn();
+				await WolvesOnTheOpenField(game);
 				Battle battle = SceneCombat.battle;
 				battle.Player.Get<HealthComponent>().hp = 1;
 				List<string> enemies = battle.Enemies.Select(e => e.template.GetGuid()).Distinct().ToList();
