@@ -131,6 +131,13 @@ public class UIInput : MonoBehaviour, IDropHandler, IPointerEnterHandler, IPoint
     }
 
     public float GetFillBar() {
+        Image[] imageUIs = GetComponentsInChildren<Image>(true);
+        foreach (var filledUI in imageUIs) {
+            if (filledUI.type == Image.Type.Filled) {
+                return filledUI.fillAmount;
+            }
+        }
+
         Image imageUI = GetComponentInChildren<Image>(true);
         if (imageUI == null) {
             return 0;
