@@ -32,7 +32,7 @@ public class UIRivalLegacyRow : MonoBehaviour {
             DeceasedIndicator.SetActive(true);
         }
         characterPortraitImage.ConnectToCharacter(character);
-        // Subscribes to renames; nothing here unsubscribes, so the character keeps a reference to
+        // Subscribes to renames; OnDestroy unsubscribes, so the character does not keep a reference to
         // this row after it is destroyed.
         character.OnNameUpdated += UpdateCharacterName;
         UpdateCharacterName();
@@ -45,6 +45,12 @@ public class UIRivalLegacyRow : MonoBehaviour {
 
     public void UpdateCharacterName() {
         textCharacterName.text = character.FullName;
+    }
+
+    private void OnDestroy() {
+        if (character != null) {
+            character.OnNameUpdated -= UpdateCharacterName;
+        }
     }
 
     public static UIRivalLegacyRow Create(Transform transformParent, LegacyPayload legacyPayload, int standing) {
