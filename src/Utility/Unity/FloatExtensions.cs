@@ -17,6 +17,10 @@ namespace Archmage.Utility.Unity
         public async static Task AwaitTimescaledMilliseconds( this int milliseconds )
         {
             // Scaled by Time.timeScale: 1000 ms at timeScale 2 waits 500 ms.
+            while ( milliseconds > 0 && Time.timeScale == 0f )
+            {
+                await Task.Yield();
+            }
             milliseconds = (int)( milliseconds / Time.timeScale );
 
             //do not wait if time < 0
