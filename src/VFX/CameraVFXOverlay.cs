@@ -38,10 +38,15 @@ namespace Archmage.VFX
 
         /// <summary>
         /// Divides by Time.timeScale so the lifetime follows game time: 500 ms at timeScale 0.5
-        /// waits 1000 ms. A timeScale of 0 makes the division infinite before the int cast.
+        /// waits 1000 ms. While timeScale is 0 the timer waits for the game to resume first.
         /// </summary>
         private async Task StartDestroyTimer()
         {
+            while (Time.timeScale <= 0f)
+            {
+                await Task.Yield();
+            }
+
             await Task.Delay((int)(destroyInMilliseconds / Time.timeScale));
 
             Dispose();
