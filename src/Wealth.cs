@@ -18,15 +18,15 @@ namespace Archmage
 
 		public void ProcessTime(int hours, WealthLevel incomeLevel)
 		{
-			// Hours stop counting while the level matches income. They are reset only by SetLevel,
-			// so hours gathered earlier carry over.
+			// Hours stop counting while the level matches income. They are reset by SetLevel and
+			// after each step, so hours gathered earlier carry over otherwise.
 			if (level == incomeLevel) return;
 			hoursAtLevel += hours;
 			if (hoursAtLevel >= wealthChangeInterval)
 			{
-				// hoursAtLevel is not reset after a step. Once past the interval, every later call
-				// with a different income moves the level by one more step.
+				// hoursAtLevel is reset after a step, so the next step waits another full interval.
 				UpdateLevel(incomeLevel);
+				hoursAtLevel = 0;
 			}
 		}
 
