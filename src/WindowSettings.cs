@@ -186,6 +186,8 @@ namespace Archmage
             screenShake.isOn = ApplicationMaster.Instance.Settings.doScreenShake;
             altKeyDungeonHighlightSearchables.isOn = ApplicationMaster.Instance.Settings.altKeyDungeonHighlightSearchables;
             altKeyDungeonMouseLook.isOn = ApplicationMaster.Instance.Settings.altKeyDungeonMouseLook;
+            verboseLog.isOn = ApplicationMaster.Instance.Settings.verboseLog;
+            menuShortcuts.isOn = ApplicationMaster.Instance.Settings.useMenuShortcuts;
         }
 
         void ApplySettings()
