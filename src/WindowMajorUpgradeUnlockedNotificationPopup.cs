@@ -82,13 +82,10 @@ namespace Archmage {
     public void SelectionChanged(SchoolUpgradeStatus selectedUpgrade) {
       currentSelectedUpgrade = selectedUpgrade;
       confirmSelection.interactable = true;
-      // Scales only the newly chosen button to 1.1; scales of earlier choices are never reset
-      // here.
+      // Scales the newly chosen button to 1.1 and the others back to 1.
       foreach (var upgradeKvp in upgradeSelectionButtons) {
         var (upgradeData, buttonComponent) = upgradeKvp;
-        if (upgradeData == currentSelectedUpgrade) {
-          buttonComponent.SetScale(1.1f);
-        }
+        buttonComponent.SetScale(upgradeData == currentSelectedUpgrade ? 1.1f : 1f);
       }
     }
 

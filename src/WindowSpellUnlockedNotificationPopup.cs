@@ -95,9 +95,12 @@ namespace Archmage
             {
                 if (spell == currentSelectedSpell)
                 {
-                    // Only the chosen button is scaled up; earlier selections are not scaled back,
-                    // so they keep the 1.1 size.
+                    // Only the chosen button is scaled up; the others are scaled back to normal.
                     button.SetScale(1.1f);
+                }
+                else
+                {
+                    button.SetScale(1f);
                 }
             }
         }
