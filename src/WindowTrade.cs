@@ -438,6 +438,8 @@ namespace Archmage
 
                 if(data.quantity.HasValue)
                     deal.itemAmountsInCart[data.id] += quantity;
+                else
+                    quantity = 0;
             }
             else
             {
@@ -512,6 +514,7 @@ namespace Archmage
             if (deal.itemAmountsInCart[tradeData.id] == 0)
             {
                 Destroy(tradeItem.gameObject);
+                itemsInCart.Remove(tradeItem);
                 deal.itemAmountsInCart.Remove(tradeData.id);
                 deal.itemBasePricesInCart.Remove(tradeData.id);
             }

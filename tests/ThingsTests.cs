@@ -221,6 +221,47 @@ namespace Archmage.Tests
 			Assert.Equal(((true, true, (int?)1, false, true), false, true), r);
 		}
 
+		// A ware taken out of the market's cart while another (trail rations put in stock) stays there, then chosen twice
+		// again: the cart holds two of it and its new row shows them.
+		[Fact]
+		public void AWareTakenOutOfTheCartAndChosenAgainCountsOnItsNewRow()
+		{
+			var game = Play();
+			var r = GameHarness.Run(async () =>
+			{
+				var market = game.player.Hometown.GetBuildingByType<Marketplace>();
+				await Enter(market);
+				Item ware = market.inventory.GetAllItemTags(false).Where(t => t != ItemTag.Equipment).SelectMany(t => market.inventory.GetItemAggregatesWithTag(t, false)).First().item;
+				Item rations = new TrailRations();
+				market.inventory.Add(ware, 2, false);
+				market.inventory.Add(rations, 1, false);
+				await OpenServices(market);
+				game.player.inventory.AddGold(1000, false);
+				var trade = HUDController.Instance.GetWindowTrade();
+				async Task ChooseOne(Item item)
+				{
+					await Choose(item.GetName());
+					await GameHarness.Frames(1);
+					if (Object.FindObjectOfType<Archmage.UI.SliderTransfer>() is { } slider)
+					{
+						GameHarness.Get<UnityEngine.UI.Slider>(slider, "slider").value = 1;
+						slider.confirmButton.onClick.Invoke();
+						await GameHarness.Frames(2);
+					}
+				}
+				TradeCartItem Row() => trade.GetComponentsInChildren<TradeCartItem>().Single(i => i.Data?.id == ware.id);
+				await ChooseOne(ware);
+				await ChooseOne(rations);
+				Row().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+				await GameHarness.Frames(1);
+				await ChooseOne(ware);
+				await ChooseOne(ware);
+				return (inCart: trade.deal.itemAmountsInCart[ware.id], shown: Row().Quantity);
+			});
+			Assert.Empty(Errors());
+			Assert.Equal((2, 2), r);
+		}
+
 		[Fact]
 		public void AMountBoughtAtTheAnimalTraderIsMountedThroughThePrompt()
 		{
