@@ -627,11 +627,15 @@ namespace Archmage
         public void RemoveLair(Lair l)
         {
             this.lairs.Remove(l);
+            if (l != null && this.lairDictionary.TryGetValue(new Vector2Int(l.x, l.y), out var existing) && existing == l)
+            {
+                this.lairDictionary.Remove(new Vector2Int(l.x, l.y));
+            }
         }
 
         /// <summary>
         /// Falls back to the global lair list for lairs missing from lairDictionary. RemoveLair
-        /// does not clear the dictionary entry, so a removed lair can still be found by position.
+        /// also clears the dictionary entry for the removed lair.
         /// </summary>
         public Lair GetLair(int x, int y)
         {

@@ -76,6 +76,23 @@ namespace Archmage.Tests
 			});
 		}
 
+		// A destroyed lair (Lair.ForceDestroy, World.RemoveLair) leaves its hex: no lair is found there, and a new one is made on it.
+		[Fact]
+		public void ADestroyedLairLeavesItsHexForANewLair()
+		{
+			GameHarness.EnsureStartupData();
+			GameHarness.Run(async () =>
+			{
+				World w = (await GenerateSmallWorld("1234")).world;
+				Lair old = w.lairs.First();
+				Location hex = old.ParentLocation;
+				old.ForceDestroy();
+				Assert.Empty(w.GetLairsWithinXHexes(hex, 0));
+				Lair lair = w.CreateLair(utility.NewRandom("lair"), hex, old.race);
+				Assert.Same(lair, w.GetLair(hex.x, hex.y));
+			});
+		}
+
 		// The hometown's island check (StartingTownLocator) counts each land hex by its shortest land path: every land
 		// neighbour of what nine steps reach is reached in ten.
 		[Fact]
