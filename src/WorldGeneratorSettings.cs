@@ -228,8 +228,14 @@ namespace Archmage
             // this object finds it in visitedObjects instead of recursing.
             GameSaveSystem.SaveRow(data, this);
 
-            // Only these plain fields are written; the ulong reference fields of the row are not
-            // set in this method.
+            // The plain fields are copied and the referenced settings objects are saved as row ids.
+            data.hexMapGeneratorSettings = this.hexMapGeneratorSettings.CreateDataRow();
+            data.startingYearSettings = this.startingYearSettings.CreateDataRow();
+            data.resourceSettings = this.resourceSettings.CreateDataRow();
+            data.temperatureSettings = this.temperatureSettings.CreateDataRow();
+            data.nobleHouseSettings = this.nobleHouseSettings.CreateDataRow();
+            foreach (var raceSettings in this.monsterRaceSettings)
+                data.monsterRaceSettings.Add(raceSettings.CreateDataRow());
             data.seed = this.seed;
             data.worldName = this.worldName;
             data.spellSettings = this.spellSettings;
@@ -249,6 +255,7 @@ namespace Archmage
         public virtual void FillReference(BaseDataRow row)
         {
             var data = row as WorldGeneratorSettings.DataRow;
+            monsterRaceSettings.Clear();
             monsterRaceSettings.ToReferencedObject(data.monsterRaceSettings);
             hexMapGeneratorSettings = GameSaveSystem.GetById(data.hexMapGeneratorSettings) as HexMapGeneratorSettings;
             startingYearSettings = GameSaveSystem.GetById(data.startingYearSettings) as StartingWorldDateSettings;
