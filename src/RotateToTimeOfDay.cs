@@ -26,7 +26,6 @@ namespace Archmage
 
 		void Awake()
 		{
-
 			var moons = GetComponentsInChildren<UIMoon>(true).ToList();
 			
 			// Moons are numbered in child order, inactive ones included.

@@ -627,9 +627,15 @@ namespace Archmage
         public void RemoveLair(Lair l)
         {
             this.lairs.Remove(l);
-            if (l != null && this.lairDictionary.TryGetValue(new Vector2Int(l.x, l.y), out var existing) && existing == l)
+            // Null is passed for hexes that hold no lair; there is no entry to clear then.
+            if (l == null)
             {
-                this.lairDictionary.Remove(new Vector2Int(l.x, l.y));
+                return;
+            }
+            var key = new Vector2Int(l.x, l.y);
+            if (this.lairDictionary.TryGetValue(key, out var existing) && existing == l)
+            {
+                this.lairDictionary.Remove(key);
             }
         }
 
