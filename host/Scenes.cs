@@ -20,7 +20,7 @@ namespace Archmage.Host
 			+ "\"yOffsetGround\":-40,\"bounciness\":0.4,\"friction\":0.8,\"maxBounces\":2,\"pulseScaleIncrease\":0.3,\"pulseDuration\":0.2";
 		private const string FloatingTextTemplates = "[{\"guid\":\"floatingtext-player\"," + FloatingTextLooks + "},{\"guid\":\"floatingtext-enemy\"," + FloatingTextLooks + "}]";
 
-		// Which of the game's components each scene holds, as the code finds them (boot chain: shared/gaps/boot-and-jobs.md).
+		// Which of the game's components each scene holds, as the code finds them.
 		// "Type" is an object of its own ("Type+Type" one with both); "Owner/Type" a child of the object holding Owner
 		// (found with GetComponentInChildren); "Owner.field/Type" such a child set into Owner's field (a GameObject, or a
 		// component found through it); a leading "~" leaves the object inactive (a window the game opens later); "@path" is

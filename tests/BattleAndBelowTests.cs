@@ -104,7 +104,7 @@ namespace Archmage.Tests
 			Assert.True(r.Item6);
 		}
 
-		// A trap's counter-spell learned in play (issue 48: no school's rank offered one): the console's Storm XP ranks the
+		// A trap's counter-spell learned in play: the console's Storm XP ranks the
 		// school up, whose popup offers Weather Ward; once confirmed, a flame trap sprung in a dungeon offers its Quick Cast,
 		// which avoids the trap.
 		[Fact]
@@ -710,7 +710,7 @@ namespace Archmage.Tests
 		// keyboard's move (MoveWithDoorsOnClick) goes through the entrance's door into the next room; a trap sprung there
 		// (the console's Dungeon.SpringTrap) shows its encounter, whose dodge fails on the skill-check card and hurts; a trapped
 		// searchable's click (RoomFeatureDungeon.OnClick), its trap detected, opens the disarm encounter with its spell's option
-		// named (issue 42: the spells had no template); the way back to the entrance, and up from there (Shift+Up) takes the
+		// named; the way back to the entrance, and up from there (Shift+Up) takes the
 		// player out, back to the map, with no error.
 		[Fact]
 		public void ADungeonIsWalkedRoomToRoomThroughATrapAndLeft()
@@ -934,8 +934,7 @@ namespace Archmage.Tests
 		}
 
 		// A goblin lair from the console, whose second level the console's Dungeon.GoDownALevel reaches (the first level's
-		// stairway lies behind a locked door), after an ambush on the first level won (issue 38: the stairs then logged that
-		// the maps' and the room's objects were inactive): the stairway up's click (RoomFeatureDungeon.OnClick, on the scene
+		// stairway lies behind a locked door), after an ambush on the first level won: the stairway up's click (RoomFeatureDungeon.OnClick, on the scene
 		// the HUD holds) climbs back to the entrance, and Shift+Up there leaves the dungeon, back to the map, with no error.
 		[Fact]
 		public void ADungeonLevelIsClimbedAndTheDungeonLeftFromItsEntrance()

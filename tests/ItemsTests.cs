@@ -249,8 +249,7 @@ namespace Archmage.Tests
 			Assert.Equal(first.item.GetType(), second.item.GetType());
 		}
 
-		// Two rings fill both ring slots: a third one equipped finds no finger, so it is not worn and its bonus is not granted
-		// (issue 60: the bonus was granted all the same).
+		// Two rings fill both ring slots: a third one equipped finds no finger, so it is not worn and its bonus is not granted.
 		[Fact]
 		public void AThirdRingIsNotWornAndGrantsNoBonus()
 		{

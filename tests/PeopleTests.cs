@@ -275,8 +275,8 @@ namespace Archmage.Tests
 			});
 		}
 
-		// A prisoner in the pack, used as the player uses an item, shows its interrogation, whose Interrogate option (issue 60:
-		// it was never offered) rolls the check and marks the prisoner interrogated.
+		// A prisoner in the pack, used as the player uses an item, shows its interrogation, whose Interrogate option
+		// rolls the check and marks the prisoner interrogated.
 		[Fact]
 		public void APrisonerIsInterrogated()
 		{
