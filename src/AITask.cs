@@ -150,13 +150,13 @@ namespace Archmage
 
             public virtual void SetBaseTaskRow(AITask task)
             {
-                me = (ulong)(task.me?.CreateDataRow() ?? 0);
-                patrol = (ulong)(task.patrol?.CreateDataRow() ?? 0);
-                traveler = (ulong)(task.traveler?.CreateDataRow() ?? 0);
-                startAt = (ulong)(task.startAt?.CreateDataRow() ?? 0);
-                completeAt = (ulong)(task.completeAt?.CreateDataRow() ?? 0);
-                target = (ulong)(task.target?.CreateDataRow() ?? 0);
-                targetPerson = (ulong)(task.targetPerson?.CreateDataRow() ?? 0);
+                me = task.me?.CreateDataRow() ?? 0;
+                patrol = task.patrol?.CreateDataRow() ?? 0;
+                traveler = task.traveler?.CreateDataRow() ?? 0;
+                startAt = task.startAt?.CreateDataRow() ?? 0;
+                completeAt = task.completeAt?.CreateDataRow() ?? 0;
+                target = task.target?.CreateDataRow() ?? 0;
+                targetPerson = task.targetPerson?.CreateDataRow() ?? 0;
                 started = task.started;
             }
 
@@ -298,7 +298,7 @@ namespace Archmage
                 base.SetBaseTaskRow(task);
 
                 var t = task as Follow;
-                chasee = (ulong)(t.chasee?.CreateDataRow() ?? 0);
+                chasee = t.chasee?.CreateDataRow() ?? 0;
 
                 canEnterTowns = t.canEnterTowns;
                 tetherDistance = t.tetherDistance;
@@ -381,7 +381,7 @@ namespace Archmage
                 base.SetBaseTaskRow(task);
 
                 var t = task as TaskAttackTown;
-                town = (ulong)(t.town?.CreateDataRow() ?? 0);
+                town = t.town?.CreateDataRow() ?? 0;
             }
         }
         #endregion

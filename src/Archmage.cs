@@ -408,8 +408,8 @@ namespace Archmage
             row.parentFlowsID.ToID(parentFlows);
 
             // A missing location is saved as id 0.
-            row.currentLocation = (ulong)(currentLocation?.CreateDataRow() ?? 0);
-            row.childFlowLocation = (ulong)(childFlowLocation?.CreateDataRow() ?? 0);
+            row.currentLocation = currentLocation?.CreateDataRow() ?? 0;
+            row.childFlowLocation = childFlowLocation?.CreateDataRow() ?? 0;
             row.flowID = flowID;
             row.flowIndex = flowIndex;
             row.isFlowSource = isFlowSource;

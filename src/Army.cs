@@ -170,14 +170,14 @@ namespace Archmage
         {
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
             {
-                return (ulong)GameSaveSystem.visitedObjects[this];
+                return GameSaveSystem.visitedObjects[this];
             }
 
             DataRow row = new DataRow();
             GameSaveSystem.SaveRow(row, this);
             // A town is saved through its own row, and the army stores only the id, with 0 meaning
             // no town.
-            row.townID = (ulong)(town?.CreateDataRow()??0);
+            row.townID = town?.CreateDataRow()??0;
             row.attack = attack;
             row.defense = defense;
             row.size = size;

@@ -205,7 +205,7 @@ namespace Archmage {
 					dataKeys.Add(dataKey);
 					if (fact.data[dataKey] is ISaveable saveItem) {
 						valueIsReference.Add(true);
-						dataValues.Add((ulong) ((saveItem != null) ? saveItem.CreateDataRow() : 0));
+						dataValues.Add((saveItem != null) ? saveItem.CreateDataRow() : 0);
 					}
 					else {
 						valueIsReference.Add(false);

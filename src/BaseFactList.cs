@@ -317,7 +317,7 @@ namespace Archmage {
 						for (int j = 0; j < baseFactListData.Count; j++) {
 							if (baseFactListData[j] is ISaveable saveItem) {
 								bools.Add(true);
-								listDataValue.Add((ulong) ((saveItem != null) ? saveItem.CreateDataRow() : 0));
+								listDataValue.Add((saveItem != null) ? saveItem.CreateDataRow() : 0);
 							}
 							else {
 								bools.Add(false);

@@ -143,7 +143,7 @@ namespace Archmage
 
                 Boat boat = (Boat)item;
                 // A boat with no location saves id 0.
-                currentLocationId = (ulong)(boat.currentLocation?.CreateDataRow() ?? 0);
+                currentLocationId = boat.currentLocation?.CreateDataRow() ?? 0;
             }
         }
         

@@ -46,7 +46,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         BottleBeer bottleBeer = new BottleBeer();
-        SetBaseItem((Item)bottleBeer);
+        SetBaseItem(bottleBeer);
         return bottleBeer;
       }
     }

@@ -45,7 +45,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         BottleFineWine bottleFineWine = new BottleFineWine();
-        SetBaseItem((Item)bottleFineWine);
+        SetBaseItem(bottleFineWine);
         return bottleFineWine;
       }
     }

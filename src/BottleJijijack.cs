@@ -44,7 +44,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         BottleJijijack bottleJijijack = new BottleJijijack();
-        SetBaseItem((Item)bottleJijijack);
+        SetBaseItem(bottleJijijack);
         return bottleJijijack;
       }
     }

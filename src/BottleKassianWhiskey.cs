@@ -44,7 +44,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         BottleKassianWhiskey bottleKassianWhiskey = new BottleKassianWhiskey();
-        SetBaseItem((Item)bottleKassianWhiskey);
+        SetBaseItem(bottleKassianWhiskey);
         return bottleKassianWhiskey;
       }
     }

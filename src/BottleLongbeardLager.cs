@@ -45,7 +45,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         BottleLongbeardLager bottleLongbeardLager = new BottleLongbeardLager();
-        SetBaseItem((Item)bottleLongbeardLager);
+        SetBaseItem(bottleLongbeardLager);
         return bottleLongbeardLager;
       }
     }

@@ -45,7 +45,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         BottleMead bottleMead = new BottleMead();
-        SetBaseItem((Item)bottleMead);
+        SetBaseItem(bottleMead);
         return bottleMead;
       }
     }

@@ -45,7 +45,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         BottleMinotaursMane bottleMinotaursMane = new BottleMinotaursMane();
-        SetBaseItem((Item)bottleMinotaursMane);
+        SetBaseItem(bottleMinotaursMane);
         return bottleMinotaursMane;
       }
     }

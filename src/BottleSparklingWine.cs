@@ -44,7 +44,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         BottleSparklingWine bottleSparklingWine = new BottleSparklingWine();
-        SetBaseItem((Item)bottleSparklingWine);
+        SetBaseItem(bottleSparklingWine);
         return bottleSparklingWine;
       }
     }

@@ -43,7 +43,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         BottleSpicedWine bottleSpicedWine = new BottleSpicedWine();
-        SetBaseItem((Item)bottleSpicedWine);
+        SetBaseItem(bottleSpicedWine);
         return bottleSpicedWine;
       }
     }

@@ -59,7 +59,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         BottleSpirit bottleSpirit = new BottleSpirit();
-        SetBaseItem((Item)bottleSpirit);
+        SetBaseItem(bottleSpirit);
         return bottleSpirit;
       }
     }

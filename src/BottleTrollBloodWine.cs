@@ -44,7 +44,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         BottleTrollBloodwine bottleTrollBloodwine = new BottleTrollBloodwine();
-        SetBaseItem((Item)bottleTrollBloodwine);
+        SetBaseItem(bottleTrollBloodwine);
         return bottleTrollBloodwine;
       }
     }

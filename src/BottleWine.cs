@@ -62,7 +62,7 @@ namespace Archmage {
       /// </summary>
       public override ISaveable Extract() {
         BottleWine bottleWine = new BottleWine();
-        SetBaseItem((Item)bottleWine);
+        SetBaseItem(bottleWine);
         return bottleWine;
       }
     }

@@ -819,25 +819,25 @@ namespace Archmage
 				showIcon = buff.showIcon;
 				
 				// Id 0 marks a missing reference.
-				creationDate = (ulong)(buff.creationDate?.CreateDataRow() ?? 0);
-				expirationDate = (ulong)(buff.expirationDate?.CreateDataRow() ?? 0);
-				runNext = (ulong)(buff.runNext?.CreateDataRow() ?? 0);
-				target = (ulong)(buff.target?.CreateDataRow() ?? 0);
+				creationDate = buff.creationDate?.CreateDataRow() ?? 0;
+				expirationDate = buff.expirationDate?.CreateDataRow() ?? 0;
+				runNext = buff.runNext?.CreateDataRow() ?? 0;
+				target = buff.target?.CreateDataRow() ?? 0;
 
 				buffTypes = new List<ulong>();
 				if (buff.buffTypes != null)
 					foreach (BuffData bytes in buff.buffTypes)
 					{
-						buffTypes.Add((ulong)(bytes?.CreateDataRow() ?? 0));
+						buffTypes.Add(bytes?.CreateDataRow() ?? 0);
 					}
 				
 				ISaveable sourceSaveable = buff.source as ISaveable;
 				if (sourceSaveable != null)
-					source = (ulong)(sourceSaveable?.CreateDataRow() ?? 0);
+					source = sourceSaveable?.CreateDataRow() ?? 0;
 				else
 					sourceSimpleObject = buff.source;
 				
-				buffManager = (ulong)(buff.buffManager?.CreateDataRow() ?? 0);
+				buffManager = buff.buffManager?.CreateDataRow() ?? 0;
 
 				skillAdjustmentKeys = buff.skillAdjustments.Keys.ToList();
 				skillAdjustmentValues = new List<float>();

@@ -53,8 +53,8 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             BuffSailingInspiration.DataRow dataRow = new BuffSailingInspiration.DataRow();
-            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)dataRow, (object)this);
-            dataRow.SetBaseBuffRow((Buff)this);
+            GameSaveSystem.SaveRow(dataRow, this);
+            dataRow.SetBaseBuffRow(this);
             return dataRow.id;
         }
 
@@ -74,7 +74,7 @@ namespace Archmage
             {
                 BuffSailingInspiration sailingInspiration = new BuffSailingInspiration();
                 this.SetBaseBuff(sailingInspiration);
-                return (SaveSystem.ISaveable)sailingInspiration;
+                return sailingInspiration;
             }
         }
     }

@@ -39,8 +39,8 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             BuffSatisfied.DataRow dataRow = new BuffSatisfied.DataRow();
-            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)dataRow, (object)this);
-            dataRow.SetBaseBuffRow((Buff)this);
+            GameSaveSystem.SaveRow(dataRow, this);
+            dataRow.SetBaseBuffRow(this);
             return dataRow.id;
         }
 
@@ -66,7 +66,7 @@ namespace Archmage
             {
                 BuffSatisfied buffSatisfied = new BuffSatisfied();
                 this.SetBaseBuff(buffSatisfied);
-                return (SaveSystem.ISaveable)buffSatisfied;
+                return buffSatisfied;
             }
         }
     }

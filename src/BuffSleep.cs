@@ -38,8 +38,8 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             DataRow dataRow = new DataRow();
-            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)dataRow, this as SaveSystem.ISaveable);
-            dataRow.SetBaseBuffRow((Buff)this);
+            GameSaveSystem.SaveRow(dataRow, this);
+            dataRow.SetBaseBuffRow(this);
             return dataRow.id;
         }
 
@@ -57,7 +57,7 @@ namespace Archmage
                 // SetBaseBuff.
                 BuffSleep buffSleep = new BuffSleep();
                 this.SetBaseBuff(buffSleep);
-                return (SaveSystem.ISaveable)buffSleep;
+                return buffSleep;
             }
         }
     }

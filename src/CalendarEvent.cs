@@ -120,9 +120,9 @@ namespace Archmage
             /// </summary>
             public virtual void SetBaseCalenderEventDataRow(CalendarEvent calendarEvent)
             {
-                dateID = (ulong) (calendarEvent.date?.CreateDataRow() ?? 0);
-                expirationDateID = (ulong) (calendarEvent.expirationDate?.CreateDataRow() ?? 0);
-                locationID = (ulong) (calendarEvent.location?.CreateDataRow() ?? 0);
+                dateID = calendarEvent.date?.CreateDataRow() ?? 0;
+                expirationDateID = calendarEvent.expirationDate?.CreateDataRow() ?? 0;
+                locationID = calendarEvent.location?.CreateDataRow() ?? 0;
                 title = calendarEvent.title;
                 summary = calendarEvent.summary;
                 description = calendarEvent.description;

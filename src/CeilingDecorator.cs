@@ -47,8 +47,8 @@ namespace Archmage
             float midY = room.length / 2f;
             // N beams divide the span into N+1 equal gaps. Example: width 12 with 2 beams puts
             // them at 4 and 8.
-            float horizontal = (float)room.width / (fullHorizontal+1);
-            float vertical = (float)room.length / (fullVertical+1);
+            float horizontal = room.width / (fullHorizontal+1);
+            float vertical = room.length / (fullVertical+1);
 
             // Beams along x sit 0.05 lower so they do not z-fight where they cross the others.
             var cornerFudge = 0.05f;

@@ -137,10 +137,9 @@ namespace Archmage.ChunkyMageTower
             // the transition.
             System.Action bonusActionToCall = () =>
             {
-                // A random amount within the configured range, truncated to int when added to
-                // wellbeing.
+                // A random amount within the configured range.
                 var wellbeingGained = Defiance.utility.RandomRange(data.minPettingWellbeingGain, data.maxPettingWellbeingGain);
-                Game.Instance.player.Wellbeing += (int) wellbeingGained;
+                Game.Instance.player.Wellbeing += wellbeingGained;
 
                 if (data.pettingHandleAnimalIncreaseChance.Roll())
                 {
