@@ -108,8 +108,8 @@ namespace Archmage
 
             // Splits hours into whole days and leftover hours, e.g. 53.5 gives 2 days and 5.5
             // hours.
-            int days = (int)(data.timePassed / 24);
-            float hours = data.timePassed - (days * 24);
+            int days = (int)(data.timePassed / WorldDate.hoursPerDay);
+            float hours = data.timePassed - (days * WorldDate.hoursPerDay);
             timePassedText.text = string.Format("{0} Time Passed: {1} Days, {2:N1} Hours", Tag.IconTime(), days, hours);
 
             // Shows the book's current progress against its total study time, with progress

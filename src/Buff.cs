@@ -234,7 +234,7 @@ namespace Archmage
 				// duration 0 as expired.
 				int minutes = template.Duration;
 				durationType = DurationType.Time;
-				duration = minutes / 60;
+				duration = minutes / WorldDate.hour;
 				expirationDate = Game.Instance.Now.AddMinutes((ulong)minutes);
 				if (duration == 0)
 				{

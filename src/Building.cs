@@ -108,7 +108,7 @@ namespace Archmage
         {
             get
             {
-                return openTime <= 0 && closeTime >= 24;
+                return openTime <= 0 && closeTime >= WorldDate.hoursPerDay;
             }
         }
         [Design]
@@ -1647,7 +1647,7 @@ namespace Archmage
 
             // Equal start and end modulo 24 mean a full day. For example, 0 and 24 both give 0 and
             // show as open all hours.
-            if (this.EarliestStartTime() % 24 == this.LatestEndTime() % 24)
+            if (this.EarliestStartTime() % WorldDate.hoursPerDay == this.LatestEndTime() % WorldDate.hoursPerDay)
             {
                 text += $"Open all hours";
             }

@@ -66,7 +66,7 @@ namespace Archmage
             for (var i = 0; i < hoursPassed; i++)
             {
                 // The hour wraps with % 24, so the target for hour 24 is back at the right edge.
-                var moveDistance = globeWidth * (((lastHour + i + 1) % 24) / 24);
+                var moveDistance = globeWidth * (((lastHour + i + 1) % WorldDate.hoursPerDay) / WorldDate.hoursPerDay);
                 var newPos = new Vector3(globeRight - moveDistance, 0, 0);
                 StartCoroutine(SmoothMove(SunSprite.transform, newPos, perHour, perHour * i));
             }
@@ -78,7 +78,7 @@ namespace Archmage
             var perHour = Constants.mapTravelTime / hoursPassed;
             for (var i = 0; i < hoursPassed; i++)
             {
-                var moveDistance = DayNightWidth * (((lastHour + i + 1) % 24) / 24);
+                var moveDistance = DayNightWidth * (((lastHour + i + 1) % WorldDate.hoursPerDay) / WorldDate.hoursPerDay);
                 var newPos = new Vector3(DayNightRight - moveDistance, 0, 0);
                 StartCoroutine(SmoothMove(DayNightGo.transform, newPos, perHour, perHour * i, true));
             }

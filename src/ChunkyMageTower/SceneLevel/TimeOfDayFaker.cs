@@ -37,7 +37,7 @@ namespace Archmage.ChunkyMageTower.SceneLevel
                 return;
             }
 
-            fakeDay.pureMinutes += 60;
+            fakeDay.pureMinutes += WorldDate.minutesPerHour;
             Debug.Log("Set hour to: " + fakeDay.Hour);
             SceneScript.TowerLocationBackground.SetTime(fakeDay);
             await Task.Delay(DelayTime);
