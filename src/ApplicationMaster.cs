@@ -1156,13 +1156,13 @@ namespace Archmage
 		{
 			var textPros = FindObjectsOfType<TextMeshPro>(true);
 			var textUIs = FindObjectsOfType<TextMeshProUGUI>(true);
-			var mats_1 = new List<UnityEngine.Material>();
+			var materials = new List<UnityEngine.Material>();
 
 			// Compile list of materials detected from UI elements (can't set via bitfield as per Unity API for TMPro)
 			for (int i = 0; i < textUIs.Length; i++)
 			{
 				var element = textUIs[i];
-				mats_1.AddIfDistinct(element.fontSharedMaterial);
+				materials.AddIfDistinct(element.fontSharedMaterial);
 			}
 
 			// Iterate across world elements and warn dev if material is shared between UI
@@ -1170,7 +1170,7 @@ namespace Archmage
 			{
 				var element = textPros[i];
 
-				if (mats_1.Contains(element.fontSharedMaterial))
+				if (materials.Contains(element.fontSharedMaterial))
 				{
 					DLogger.Error(333,
 						$"TextMeshPro element {element.GetHierarchyAsString()} uses same Material Preset ({(element.fontSharedMaterial == null ? "NULL" : element.fontSharedMaterial.name)}) as at least one TextMeshProUGUI element in the scene. Change the element to use a separate Material Preset, or text display may break on screen, resulting in disappearing text.", ErrorSeverity.Development, Tags.TMPro);

@@ -54,8 +54,8 @@ namespace Archmage
 				var templates = new List<BattleLayout>();
 				foreach(string templateString in pair.options)
 				{
-					BattleLayout template2 = BattleLayout.Create(templateString);
-					templates.Add(template2);
+					BattleLayout layout = BattleLayout.Create(templateString);
+					templates.Add(layout);
 				}
 				// Dictionary.Add throws if two layout definitions lead to the same difficulty.
 				layouts.Add(difficulty, templates);

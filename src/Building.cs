@@ -1422,10 +1422,10 @@ namespace Archmage
             // means no buying.
             HUDController.Instance.SetUpWindowTrade(this.Owner?.Job.data.isAbleToBuy ?? false, false);
 
-            NPCMenuHeaderData data2 = new NPCMenuHeaderData();
-            data2.headerText = filter.ToSpacedString();
-            data2.filter = filter;
-            HUDController.Instance.AddTradeHeaderToMenu(data2);
+            NPCMenuHeaderData headerData = new NPCMenuHeaderData();
+            headerData.headerText = filter.ToSpacedString();
+            headerData.filter = filter;
+            HUDController.Instance.AddTradeHeaderToMenu(headerData);
 
             foreach (var aggregate in inventory.GetItemAggregatesOfType(type))
             {
@@ -2300,9 +2300,9 @@ namespace Archmage
             var saveData = row as AbstractBuildingDataRow;
 
             // Rebuilt by appending, so this expects an empty jobs list at load.
-            foreach (ulong row2 in saveData.jobsIDs)
+            foreach (ulong jobId in saveData.jobsIDs)
             {
-                this.jobs.Add(GameSaveSystem.GetById(row2) as Job);
+                this.jobs.Add(GameSaveSystem.GetById(jobId) as Job);
             }
 
             this.town = GameSaveSystem.GetById(saveData.townID) as Town;

@@ -189,14 +189,14 @@ namespace Archmage.ChunkyMageTower {
         private void FinishSleep() {
             // Each value is rolled separately within its configured range, so hours slept, health
             // and wellbeing do not depend on each other.
-            var r1d = utility.RandomRange(data.minSleepHours, data.maxSleepHours);
-            var r2d = utility.RandomRange(data.minSleepHealthRecovery, data.maxSleepHealthRecovery);
-            var r3d = utility.RandomRange(data.minSleepWellbeingBoost, data.maxSleepWellbeingBoost);
+            var hoursSlept = utility.RandomRange(data.minSleepHours, data.maxSleepHours);
+            var healthRecovered = utility.RandomRange(data.minSleepHealthRecovery, data.maxSleepHealthRecovery);
+            var wellbeingBoost = utility.RandomRange(data.minSleepWellbeingBoost, data.maxSleepWellbeingBoost);
 
-            Game.Instance.PassHours(r1d);
-            Game.Instance.player.Heal(r2d);
+            Game.Instance.PassHours(hoursSlept);
+            Game.Instance.player.Heal(healthRecovered);
             Game.Instance.player.Stamina = Game.Instance.player.maxStamina;
-            Game.Instance.player.Wellbeing += r3d;
+            Game.Instance.player.Wellbeing += wellbeingBoost;
 
             Game.Instance.player.RemoveOverexertion();
         }

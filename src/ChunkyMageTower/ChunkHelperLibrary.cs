@@ -77,7 +77,7 @@ namespace Archmage.ChunkyMageTower
             // For example, a minDays of 2 and a maxDays of 5 give "2 - 5 Days".
             string minMax = data.minDays + " - " + data.maxDays + " Days";
             
-            var d1 = new ChooseRoomPopup.ItemRendererData[]
+            var options = new ChooseRoomPopup.ItemRendererData[]
             {
                 new ChooseRoomActionData()
                 {
@@ -132,7 +132,7 @@ namespace Archmage.ChunkyMageTower
             };
             
             // The five schools are listed in the order Arcane, Fire, Earth, Storm, Ice.
-            return new List<ChooseRoomPopup.ItemRendererData> { d1[0], d1[1], d1[2], d1[3], d1[4] };
+            return new List<ChooseRoomPopup.ItemRendererData> { options[0], options[1], options[2], options[3], options[4] };
         }
 
         public override string GetTitle()

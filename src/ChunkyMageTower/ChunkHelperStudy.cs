@@ -45,7 +45,7 @@ namespace Archmage.ChunkyMageTower
             string text = "Read one of your books.";
 
             // There is no time text, because the study time is decided later in the study panel.
-            var action1Data = new ChooseRoomActionData()
+            var studyAction = new ChooseRoomActionData()
             {
                 Chunk = this,
                 Title = "Study",
@@ -61,7 +61,7 @@ namespace Archmage.ChunkyMageTower
 
             return new List<ChooseRoomPopup.ItemRendererData>()
             {
-                action1Data
+                studyAction
             };
         }
 

@@ -95,13 +95,13 @@ namespace Archmage.ChunkyMageTower
                 return gameObjectResource;
             }
             
-            if (gridTypes.TryGetValue(typeId, out GameObject gameObjectResource2))
+            if (gridTypes.TryGetValue(typeId, out GameObject gridResource))
             {
-                return gameObjectResource2;
+                return gridResource;
             }
 
-            GameObject gameObjectResource3 = Resources.Load<GameObject>(typeId);
-            if (gameObjectResource3 == null)
+            GameObject loadedResource = Resources.Load<GameObject>(typeId);
+            if (loadedResource == null)
             {
                 Debug.LogError("Could not get mage tower room or grid of id:" + typeId);
                 return null;
@@ -109,8 +109,8 @@ namespace Archmage.ChunkyMageTower
             
             // The result is cached only when it was loaded. Ids found in neither table are stored
             // among the room types.
-            roomTypes.Add(typeId, gameObjectResource3);
-            return gameObjectResource3;
+            roomTypes.Add(typeId, loadedResource);
+            return loadedResource;
         }
         
         public static void ParseRoomTypesOwned()

@@ -19,20 +19,20 @@ namespace Archmage.ChunkyMageTower.ChooseRoomPopup
         public override void SetData(ItemRendererData data, System.Action<ItemRendererData> OnClick)
         {
             base.SetData(data, OnClick);
-            var data2 = (BuildRoomData)data;
-            Title.text = data2.Title;
-            Description.text = data2.Description;
-            var iconSeek = SpriteCache.GetIcon(data2.Icon);
+            var roomData = (BuildRoomData)data;
+            Title.text = roomData.Title;
+            Description.text = roomData.Description;
+            var iconSeek = SpriteCache.GetIcon(roomData.Icon);
             if (iconSeek != null)
             {
                 Icon.sprite = iconSeek;
             }
 
             // Like the action renderer, only shows the overlay; it never hides it again.
-            if (data2.RequirementsMet == false)
+            if (roomData.RequirementsMet == false)
             {
                 RequirementsNotMetVisual.SetActive(true);
-                RequirementsNotMetText.text = data2.RequirementsNotMetReason;
+                RequirementsNotMetText.text = roomData.RequirementsNotMetReason;
             }
         }
     }
