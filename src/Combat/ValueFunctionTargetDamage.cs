@@ -20,8 +20,7 @@ namespace Archmage.Combat
         public override async Task<object> GetValue(List<Evaluate> vars, Context context)
         {
             // The lookup is keyed by this block's type.
-            Damage value = await context.Get<ValueFunctionTargetDamage, Damage>();
-            return value;
+            return await context.Get<ValueFunctionTargetDamage, Damage>();
         }
 
 
