@@ -109,8 +109,8 @@ namespace Archmage.Combat.UI
         /// </summary>
         private void UpdateBuffs()
         {
-            BuffComponent buffComponent2 = battleObject.Get<BuffComponent>();
-            SetBuffs(buffComponent2);
+            BuffComponent buffComponent = battleObject.Get<BuffComponent>();
+            SetBuffs(buffComponent);
         }
 
         /// <summary>
