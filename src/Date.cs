@@ -180,8 +180,8 @@ namespace Archmage
         /// Subtracts whole years and earlier months from the hour count, leaving the zero-based day
         /// index plus one. The result is always in the range 1 to 30.
         /// </summary>
-        public int Day => (int)(PureHours - (Year * hoursPerYear) - ((Month - 1) * hoursPerMonth)) / hoursPerDay + 1; // Day within the month
-        public int Month => ((int)(PureHours % hoursPerYear) / hoursPerMonth) + 1; //Month within the year
+        public int Day => (PureHours - (Year * hoursPerYear) - ((Month - 1) * hoursPerMonth)) / hoursPerDay + 1; // Day within the month
+        public int Month => ((PureHours % hoursPerYear) / hoursPerMonth) + 1; //Month within the year
         public int Year => PureHours / hoursPerYear; // the year
 
         /// <summary>
@@ -226,10 +226,10 @@ namespace Archmage
             // year. A date before it reads as BC and anything from it onward as AD.
             if(this < turnOfTheCentury)
             {
-                year = Mathf.RoundToInt((float)(turnOfTheCentury - this).InYears);
+                year = Mathf.RoundToInt((turnOfTheCentury - this).InYears);
                 return $"{year} BC";
             }
-            int adjustedYear = Mathf.RoundToInt((float)(this - turnOfTheCentury).InYears);
+            int adjustedYear = Mathf.RoundToInt((this - turnOfTheCentury).InYears);
             return $"{adjustedYear} AD";
         }
 
@@ -324,7 +324,7 @@ namespace Archmage
         {
             // Float is used for the random pick, so very large minute counts lose precision. The
             // picked value is rounded toward whole float steps.
-            return new WorldDate((ulong)utility.RandomRange(random, (float)initial.pureMinutes, (float)final.pureMinutes));
+            return new WorldDate((ulong)utility.RandomRange(random, initial.pureMinutes, final.pureMinutes));
         }
 
         #region State of the Day functions
@@ -676,14 +676,14 @@ namespace Archmage
             int days = (int)(time / hoursPerDay);
             time -= days * hoursPerDay;
             float hours = time;
-            ulong minutes = (ulong)(time * (float)WorldDate.minutesPerHour);
+            ulong minutes = (ulong)(time * WorldDate.minutesPerHour);
             return (years, months, weeks, days, hours, minutes);
         }
 
         public float InverseLerp(WorldDate start, WorldDate end)
         {
             // Returns 0..1, clamped at both ends by Mathf.InverseLerp.
-            return Mathf.InverseLerp((float)start.pureMinutes, (float)end.pureMinutes, (float)pureMinutes);
+            return Mathf.InverseLerp(start.pureMinutes, end.pureMinutes, pureMinutes);
         }
 
         public static int TimeDifferenceInDays(float timeDifferenceInHours)
@@ -1038,7 +1038,7 @@ namespace Archmage
         public static float operator +(WorldDate a, WorldDate b)
         {
             // Sums the raw minute counts as a float, not as a date.
-            return (float)(a.pureMinutes + b.pureMinutes);
+            return a.pureMinutes + b.pureMinutes;
         }
 
         public int CompareTo(object obj)
@@ -1123,8 +1123,8 @@ namespace Archmage
                 // C# remainder keeps the sign, so both parts share the sign. Example: -150 minutes
                 // gives -2 + -0.5 = -2.5 hours.
                 float partialMinutes = InMinutes % (int)WorldDate.minutesPerHour;
-                float partialHour = partialMinutes / (float)WorldDate.minutesPerHour;
-                return (float)(InMinutes / (int)WorldDate.minutesPerHour) + partialHour;
+                float partialHour = partialMinutes / WorldDate.minutesPerHour;
+                return (InMinutes / (int)WorldDate.minutesPerHour) + partialHour;
             }
         }
 

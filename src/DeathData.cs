@@ -23,8 +23,8 @@ namespace Archmage {
 				GameSaveSystem.SaveRow(dataRow, this);
 				dataRow.reason = this.reason;
 				// A zero id stands for a null reference.
-				dataRow.date = (ulong) ((date != null) ? date.CreateDataRow() : 0);
-				dataRow.location = (ulong) ((location != null) ? location.CreateDataRow() : 0);
+				dataRow.date = (date != null) ? date.CreateDataRow() : 0;
+				dataRow.location = (location != null) ? location.CreateDataRow() : 0;
 				return dataRow.id;
 			}
 		}

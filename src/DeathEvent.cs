@@ -47,7 +47,7 @@ namespace Archmage
 
             row.diedInTown = diedInTown;
             // The great person is saved by id and reconnected in FillReference after loading.
-            row.greatPerson = (greatPerson as GreatPerson)?.CreateDataRow() ?? 0;
+            row.greatPerson = greatPerson?.CreateDataRow() ?? 0;
 
             return row.id;
         }

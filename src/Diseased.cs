@@ -52,7 +52,7 @@ namespace Archmage
                 maxDamage = 6
             };
             // Damage is drawn between 1 and 6 from utility.RandomRange.
-            float ammount = (float)utility.RandomRange(parameters.minDamage, parameters.maxDamage);
+            float ammount = utility.RandomRange(parameters.minDamage, parameters.maxDamage);
 
             target.TakeDamage(new Damage(ammount, new List<DamageType>()
             {
@@ -92,8 +92,8 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             Diseased.DataRow dataRow = new Diseased.DataRow();
-            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)dataRow, (object)this);
-            dataRow.SetBaseBuffRow((Buff)this);
+            GameSaveSystem.SaveRow(dataRow, this);
+            dataRow.SetBaseBuffRow(this);
             return dataRow.id;
         }
         public class DataRow : Buff.BuffDataRow
@@ -108,7 +108,7 @@ namespace Archmage
             {
                 Diseased diseased = new Diseased();
                 this.SetBaseBuff(diseased);
-                return (SaveSystem.ISaveable)diseased;
+                return diseased;
             }
         }
     }

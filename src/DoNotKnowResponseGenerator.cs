@@ -121,7 +121,7 @@ namespace Archmage
         private Character FindAnExpertTheyKnow(Character npc, List<JobType> jobTypes)
         {
             return npc.relationships
-                .Where(kvp => (bool)(FactNode)kvp.Key.Has(Facts.job).AndNot(null).And(job => job.JobType.IsOneOf(jobTypes)))
+                .Where(kvp => (bool)kvp.Key.Has(Facts.job).AndNot(null).And(job => job.JobType.IsOneOf(jobTypes)))
                 .OrderBy(kvp => kvp.Value.strength)
                 .Select(kvp => kvp.Key)
                 .FirstOrDefault();

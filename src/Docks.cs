@@ -181,7 +181,7 @@ namespace Archmage
                 var docks = location as Docks;
                 // An absent captain is saved as 0; a present one is saved first, or its existing
                 // id is reused.
-                captainID = (ulong)(docks.captain?.CreateDataRow() ?? 0);
+                captainID = docks.captain?.CreateDataRow() ?? 0;
             }
         }
     }

@@ -169,7 +169,7 @@ namespace Archmage {
 
       public override ISaveable Extract() {
         Drink drink = new Drink();
-        SetBaseItem((Item)drink);
+        SetBaseItem(drink);
         return drink;
       }
 

@@ -45,7 +45,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         DrinkAle drinkAle = new DrinkAle();
-        SetBaseItem((Item)drinkAle);
+        SetBaseItem(drinkAle);
         return drinkAle;
       }
     }

@@ -44,7 +44,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         DrinkBeer drinkBeer = new DrinkBeer();
-        SetBaseItem((Item)drinkBeer);
+        SetBaseItem(drinkBeer);
         return drinkBeer;
       }
     }

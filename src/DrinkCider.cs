@@ -44,7 +44,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         DrinkCider drinkCider = new DrinkCider();
-        SetBaseItem((Item)drinkCider);
+        SetBaseItem(drinkCider);
         return drinkCider;
       }
     }

@@ -52,7 +52,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         DrinkCommonWine drinkCommonWine = new DrinkCommonWine();
-        SetBaseItem((Item)drinkCommonWine);
+        SetBaseItem(drinkCommonWine);
         return drinkCommonWine;
       }
     }

@@ -44,7 +44,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         DrinkFeyKiss drinkFeyKiss = new DrinkFeyKiss();
-        SetBaseItem((Item)drinkFeyKiss);
+        SetBaseItem(drinkFeyKiss);
         return drinkFeyKiss;
       }
     }

@@ -52,7 +52,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         DrinkFineWine drinkFineWine = new DrinkFineWine();
-        SetBaseItem((Item)drinkFineWine);
+        SetBaseItem(drinkFineWine);
         return drinkFineWine;
       }
     }

@@ -44,7 +44,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         DrinkGoldenAle drinkGoldenAle = new DrinkGoldenAle();
-        SetBaseItem((Item)drinkGoldenAle);
+        SetBaseItem(drinkGoldenAle);
         return drinkGoldenAle;
       }
     }

@@ -44,7 +44,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         DrinkJijijack drinkJijijack = new DrinkJijijack();
-        SetBaseItem((Item)drinkJijijack);
+        SetBaseItem(drinkJijijack);
         return drinkJijijack;
       }
     }

@@ -45,7 +45,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         DrinkKassianWhiskey drinkKassianWhiskey = new DrinkKassianWhiskey();
-        SetBaseItem((Item)drinkKassianWhiskey);
+        SetBaseItem(drinkKassianWhiskey);
         return drinkKassianWhiskey;
       }
     }

@@ -45,7 +45,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         DrinkLongbeardLager drinkLongbeardLager = new DrinkLongbeardLager();
-        SetBaseItem((Item)drinkLongbeardLager);
+        SetBaseItem(drinkLongbeardLager);
         return drinkLongbeardLager;
       }
     }

@@ -44,7 +44,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         DrinkMead drinkMead = new DrinkMead();
-        SetBaseItem((Item)drinkMead);
+        SetBaseItem(drinkMead);
         return drinkMead;
       }
     }

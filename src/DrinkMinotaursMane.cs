@@ -45,7 +45,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         DrinkMinotaursMane drinkMinotaursMane = new DrinkMinotaursMane();
-        SetBaseItem((Item)drinkMinotaursMane);
+        SetBaseItem(drinkMinotaursMane);
         return drinkMinotaursMane;
       }
     }

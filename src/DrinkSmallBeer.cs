@@ -44,7 +44,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         DrinkSmallBeer drinkSmallBeer = new DrinkSmallBeer();
-        SetBaseItem((Item)drinkSmallBeer);
+        SetBaseItem(drinkSmallBeer);
         return drinkSmallBeer;
       }
     }

@@ -52,7 +52,7 @@ namespace Archmage{
       /// </summary>
       public override ISaveable Extract() {
         DrinkSparklingWine drinkSparklingWine = new DrinkSparklingWine();
-        SetBaseItem((Item)drinkSparklingWine);
+        SetBaseItem(drinkSparklingWine);
         return drinkSparklingWine;
       }
     }

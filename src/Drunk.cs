@@ -66,8 +66,8 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             Drunk.DataRow dataRow = new Drunk.DataRow();
-            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)dataRow, (object)this);
-            dataRow.SetBaseBuffRow((Buff)this);
+            GameSaveSystem.SaveRow(dataRow, this);
+            dataRow.SetBaseBuffRow(this);
             return dataRow.id;
         }
 
@@ -83,7 +83,7 @@ namespace Archmage
             {
                 Drunk buff = new Drunk();
                 this.SetBaseBuff(buff);
-                return (SaveSystem.ISaveable)buff;
+                return buff;
             }
         }
     }

@@ -617,7 +617,7 @@ namespace Archmage
 
             // The table only has rows for 1 to 7 levels, so more levels would fail the lookup.
             float percentage = dungeonDepthPercentages[levelCount][currentLayer];
-            int patrols = (int)Math.Round((float) totalPatrols * percentage);
+            int patrols = (int)Math.Round(totalPatrols * percentage);
 
             // If it's the bottom layer, place the rest of the patrols here.
             if (currentLayer == levelCount - 1 && currentLayer > 0)
@@ -626,7 +626,7 @@ namespace Archmage
                 for (var i = 0; i < levelCount - 1; i++)
                 {
                     percentage = dungeonDepthPercentages[levelCount][i];
-                    total += (int)Math.Round((float) totalPatrols * percentage);
+                    total += (int)Math.Round(totalPatrols * percentage);
                 }
 
                 patrols = totalPatrols - total;
@@ -634,8 +634,8 @@ namespace Archmage
 
             // The clamp runs after the remainder step, so totals across levels may not add up to
             // the population.
-            int minPatrols = (int) (((float)roomCount) * dungeon.lair.race.minPatrolsPerDungeonRooms);
-            int maxPatrols = (int) (((float)roomCount) * dungeon.lair.race.maxPatrolsPerDungeonRooms);
+            int minPatrols = (int) (roomCount * dungeon.lair.race.minPatrolsPerDungeonRooms);
+            int maxPatrols = (int) (roomCount * dungeon.lair.race.maxPatrolsPerDungeonRooms);
 
             if (patrols < minPatrols)
             {

@@ -240,7 +240,7 @@ namespace Archmage
 
             // The search runs from this room back to other, at most 1000 steps, and locked or
             // stuck doors block it.
-            astar.FindPath((AStarNode)end, (AStarNode)start, new AStarRulesDungeonDelvingPathingRespectLockedDoors(), 1000);
+            astar.FindPath(end, start, new AStarRulesDungeonDelvingPathingRespectLockedDoors(), 1000);
 
             // Solution includes both end rooms, so steps equal its count minus one; a neighbour
             // one door away gives 1.

@@ -140,7 +140,7 @@ namespace Archmage {
 			else {
 				DataRow dataRow = new DataRow();
 				GameSaveSystem.SaveRow(dataRow, this);
-				dataRow.lastBalance = (ulong) ((lastBalance != null) ? lastBalance.CreateDataRow() : 0);
+				dataRow.lastBalance = (lastBalance != null) ? lastBalance.CreateDataRow() : 0;
 				return dataRow.id;
 			}
 		}

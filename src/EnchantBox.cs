@@ -537,7 +537,7 @@ namespace Archmage
                     var option = s.castOptionGroups[x].castOptions[y];
                     var newOptionId = AddGUIChild(settings.gameObject, divEnchantmentOption).GetComponentInChildren<UIInput>().id;
                     var newOption = GetInputById(newOptionId);
-                    newOption.value = option as CastOption;
+                    newOption.value = option;
                     newOption.logic.UpdateImage(option.icon);
                     UpdateGroupChild(newOption.id, settings.value);
                     if (y == 0)

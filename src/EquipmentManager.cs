@@ -290,8 +290,8 @@ namespace Archmage
 			DataRow dataRow = new DataRow();
 			GameSaveSystem.SaveRow( dataRow, this );
 		
-			dataRow.character = (ulong) (character?.CreateDataRow() ?? 0);
-			dataRow.equipmentInventory = (ulong) (equipmentInventory?.CreateDataRow() ?? 0);
+			dataRow.character = character?.CreateDataRow() ?? 0;
+			dataRow.equipmentInventory = equipmentInventory?.CreateDataRow() ?? 0;
 			dataRow.equipmentStoreKey = new List<string>();
 			dataRow.equipmentStoreValue = new List<ulong>();
 			if( equipmentStore != null ) {
@@ -299,7 +299,7 @@ namespace Archmage
 					string key = item.Key;
 					Equipment value = item.Value;
 					dataRow.equipmentStoreKey.Add( key );
-					dataRow.equipmentStoreValue.Add( (ulong) ( value?.CreateDataRow() ?? 0 ) );
+					dataRow.equipmentStoreValue.Add( value?.CreateDataRow() ?? 0 );
 				}
 			}
 			return dataRow.id;

@@ -178,7 +178,7 @@ namespace Archmage
                 return null;
             }
 
-            IFactable source = sourceObjects[id].Item1 as IFactable;
+            IFactable source = sourceObjects[id].Item1;
 
             if (source == null)
             {
@@ -508,56 +508,56 @@ namespace Archmage
 
             // The static fact fields are written through an instance method, so only one Facts row
             // is meant to exist in a save. A null fact is stored as id 0.
-            dataRow.birth = (ulong)(birth?.CreateDataRow() ?? 0);
-            dataRow.gender = (ulong)(gender?.CreateDataRow() ?? 0);
-            dataRow.firstName = (ulong)(firstName?.CreateDataRow() ?? 0);
-            dataRow.familyName = (ulong)(familyName?.CreateDataRow() ?? 0);
-            dataRow.job = (ulong)(job?.CreateDataRow() ?? 0);
-            dataRow.wealth = (ulong)(wealth?.CreateDataRow() ?? 0);
-            dataRow.personality = (ulong)(personality?.CreateDataRow() ?? 0);
-            dataRow.raceType = (ulong)(raceType?.CreateDataRow() ?? 0);
-            dataRow.handedness = (ulong)(handedness?.CreateDataRow() ?? 0);
-            dataRow.wellbeing = (ulong)(wellbeing?.CreateDataRow() ?? 0);
-            dataRow.hometown = (ulong)(hometown?.CreateDataRow() ?? 0);
-            dataRow.secret = (ulong)(secret?.CreateDataRow() ?? 0);
-            dataRow.interests = (ulong)(interests?.CreateDataRow() ?? 0);
-            dataRow.jokes = (ulong)(jokes?.CreateDataRow() ?? 0);
+            dataRow.birth = birth?.CreateDataRow() ?? 0;
+            dataRow.gender = gender?.CreateDataRow() ?? 0;
+            dataRow.firstName = firstName?.CreateDataRow() ?? 0;
+            dataRow.familyName = familyName?.CreateDataRow() ?? 0;
+            dataRow.job = job?.CreateDataRow() ?? 0;
+            dataRow.wealth = wealth?.CreateDataRow() ?? 0;
+            dataRow.personality = personality?.CreateDataRow() ?? 0;
+            dataRow.raceType = raceType?.CreateDataRow() ?? 0;
+            dataRow.handedness = handedness?.CreateDataRow() ?? 0;
+            dataRow.wellbeing = wellbeing?.CreateDataRow() ?? 0;
+            dataRow.hometown = hometown?.CreateDataRow() ?? 0;
+            dataRow.secret = secret?.CreateDataRow() ?? 0;
+            dataRow.interests = interests?.CreateDataRow() ?? 0;
+            dataRow.jokes = jokes?.CreateDataRow() ?? 0;
 
-            dataRow.equipmentManager = (ulong)(equipmentManager?.CreateDataRow() ?? 0);
-            dataRow.adopted = (ulong)(adopted?.CreateDataRow() ?? 0);
-            dataRow.deathData = (ulong)(deathData?.CreateDataRow() ?? 0);
-            dataRow.captor = (ulong)(captor?.CreateDataRow() ?? 0);
+            dataRow.equipmentManager = equipmentManager?.CreateDataRow() ?? 0;
+            dataRow.adopted = adopted?.CreateDataRow() ?? 0;
+            dataRow.deathData = deathData?.CreateDataRow() ?? 0;
+            dataRow.captor = captor?.CreateDataRow() ?? 0;
 
-            dataRow.infertile = (ulong)(infertile?.CreateDataRow() ?? 0);
-            dataRow.menopause = (ulong)(menopause?.CreateDataRow() ?? 0);
-            dataRow.favoriteFood = (ulong)(favoriteFood?.CreateDataRow() ?? 0);
-            dataRow.interrogated = (ulong)(interrogated?.CreateDataRow() ?? 0);
-            dataRow.taughtPlayerSkill = (ulong)(taughtPlayerSkill?.CreateDataRow() ?? 0);
-            dataRow.timeForPlayer = (ulong)(timeForPlayer?.CreateDataRow() ?? 0);
+            dataRow.infertile = infertile?.CreateDataRow() ?? 0;
+            dataRow.menopause = menopause?.CreateDataRow() ?? 0;
+            dataRow.favoriteFood = favoriteFood?.CreateDataRow() ?? 0;
+            dataRow.interrogated = interrogated?.CreateDataRow() ?? 0;
+            dataRow.taughtPlayerSkill = taughtPlayerSkill?.CreateDataRow() ?? 0;
+            dataRow.timeForPlayer = timeForPlayer?.CreateDataRow() ?? 0;
 
-            dataRow.familyOfOrigin = (ulong)(familyOfOrigin?.CreateDataRow() ?? 0);
-            dataRow.familyImmediate = (ulong)(familyImmediate?.CreateDataRow() ?? 0);
+            dataRow.familyOfOrigin = familyOfOrigin?.CreateDataRow() ?? 0;
+            dataRow.familyImmediate = familyImmediate?.CreateDataRow() ?? 0;
 
-            dataRow.household = (ulong)(household?.CreateDataRow() ?? 0);
-            dataRow.outOfSyncFacts = (ulong)(outOfSyncFacts?.CreateDataRow() ?? 0);
-            dataRow.simulatable = (ulong)(simulatable?.CreateDataRow() ?? 0);
-            dataRow.factsLastUpdated = (ulong)(factsLastUpdated?.CreateDataRow() ?? 0);
+            dataRow.household = household?.CreateDataRow() ?? 0;
+            dataRow.outOfSyncFacts = outOfSyncFacts?.CreateDataRow() ?? 0;
+            dataRow.simulatable = simulatable?.CreateDataRow() ?? 0;
+            dataRow.factsLastUpdated = factsLastUpdated?.CreateDataRow() ?? 0;
 
-            dataRow.children = (ulong)(children?.CreateDataRow() ?? 0);
-            dataRow.parents = (ulong)(parents?.CreateDataRow() ?? 0);
-            dataRow.tracks = (ulong)(tracks?.CreateDataRow() ?? 0);
-            dataRow.buildings = (ulong)(buildings?.CreateDataRow() ?? 0);
-            dataRow.locationInventory = (ulong)(locationInventory?.CreateDataRow() ?? 0);
+            dataRow.children = children?.CreateDataRow() ?? 0;
+            dataRow.parents = parents?.CreateDataRow() ?? 0;
+            dataRow.tracks = tracks?.CreateDataRow() ?? 0;
+            dataRow.buildings = buildings?.CreateDataRow() ?? 0;
+            dataRow.locationInventory = locationInventory?.CreateDataRow() ?? 0;
 
-            dataRow.owner = (ulong)(owner?.CreateDataRow() ?? 0);
-            dataRow.jobOpenings = (ulong)(jobOpenings?.CreateDataRow() ?? 0);
-            dataRow.shopInventory = (ulong)(shopInventory?.CreateDataRow() ?? 0);
+            dataRow.owner = owner?.CreateDataRow() ?? 0;
+            dataRow.jobOpenings = jobOpenings?.CreateDataRow() ?? 0;
+            dataRow.shopInventory = shopInventory?.CreateDataRow() ?? 0;
 
-            dataRow.merchant = (ulong)(merchant?.CreateDataRow() ?? 0);
-            dataRow.mayor = (ulong)(mayor?.CreateDataRow() ?? 0);
-            dataRow.innkeeper = (ulong)(innkeeper?.CreateDataRow() ?? 0);
-            dataRow.townStillExists = (ulong)(townStillExists?.CreateDataRow() ?? 0);
-            dataRow.tradeSourceBlock = (ulong)(tradeSourceBlock?.CreateDataRow() ?? 0);
+            dataRow.merchant = merchant?.CreateDataRow() ?? 0;
+            dataRow.mayor = mayor?.CreateDataRow() ?? 0;
+            dataRow.innkeeper = innkeeper?.CreateDataRow() ?? 0;
+            dataRow.townStillExists = townStillExists?.CreateDataRow() ?? 0;
+            dataRow.tradeSourceBlock = tradeSourceBlock?.CreateDataRow() ?? 0;
 
             dataRow.sourceObjectIds = new List<ulong>();
             dataRow.sourceObjectSourceIds = new List<ulong>();
@@ -573,7 +573,7 @@ namespace Archmage
                     // The three lists are parallel: entry i of ids, source row ids and reference
                     // counts describe the same source. FillReference rebuilds the dictionary by
                     // index, so all three must be added to together and kept the same length.
-                    dataRow.sourceObjectSourceIds.Add((ulong)(sourceObjects[key].Item1?.CreateDataRow() ?? 0));
+                    dataRow.sourceObjectSourceIds.Add(sourceObjects[key].Item1?.CreateDataRow() ?? 0);
                     dataRow.sourceObjectReferences.Add(sourceObjects[key].Item2);
                 }
             }

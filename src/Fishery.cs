@@ -63,7 +63,7 @@ namespace Archmage
 			GameSaveSystem.SaveRow(dataRow, this);
 			dataRow.SetBaseResourceRow(this);
 			// A null item is stored as id zero.
-			dataRow.creates = (ulong)(creates?.CreateDataRow() ?? 0);
+			dataRow.creates = creates?.CreateDataRow() ?? 0;
 			return dataRow.id;
 		}
 

@@ -115,9 +115,9 @@ namespace Defiance.TextGen
             new Structure()
             {
                 source = protagonist,
-                nouns = {(object)enemy },
+                nouns = {enemy },
                 verbs = {Verb.Flirt },
-                objects = {(object)pointless },
+                objects = {pointless },
                 sentenceType = SentenceType.Statement,
                 worldDate = new WorldDate(Game.Instance.Now).SubtractHours(1f)
             }));
@@ -125,9 +125,9 @@ namespace Defiance.TextGen
             new Structure()
             {
                 source = protagonist,
-                nouns = { (object)pointless },
+                nouns = { pointless },
                 verbs = {Verb.Lie,Verb.Persuade },
-                objects = { (object)enemy },
+                objects = { enemy },
                 sentenceType = SentenceType.Statement,
                 worldDate = new WorldDate(Game.Instance.Now).SubtractHours(1.0f)
             }));
@@ -137,16 +137,16 @@ namespace Defiance.TextGen
                 new Structure()
                 {
                     source = protagonist,
-                    nouns = { (object)pointless },
+                    nouns = { pointless },
                     verbs = {Verb.Attack },
-                    objects = { (object)enemy },
+                    objects = { enemy },
                     sentenceType = SentenceType.Exclamation,
                     worldDate = new WorldDate(Game.Instance.Now).SubtractHours(1.0f)
                 },
                 new Structure()
                 {
                     source = protagonist,
-                    nouns = { (object)enemy },
+                    nouns = { enemy },
                     verbs = {Verb.Escape },
                     sentenceType = SentenceType.Exclamation,
                     worldDate = new WorldDate(Game.Instance.Now).SubtractHours(1.0f)
@@ -158,9 +158,9 @@ namespace Defiance.TextGen
                 new Structure()
                 {
                     source = protagonist,
-                    nouns = {(object)protagonist },
+                    nouns = {protagonist },
                     verbs = {Verb.See},
-                    objects = { (object)enemy },
+                    objects = { enemy },
                     sentenceType = SentenceType.Statement,
                     worldDate = new WorldDate(Game.Instance.Now).SubtractHours(1f)
                 }
@@ -171,9 +171,9 @@ namespace Defiance.TextGen
                 {
                     // No sentence type is set, so this is a present statement.
                     source = protagonist,
-                    nouns = {(object)enemy },
+                    nouns = {enemy },
                     verbs = {Verb.Tell},
-                    objects = {(object)protagonist },
+                    objects = {protagonist },
                     worldDate = new WorldDate(Game.Instance.Now)
                 }
             }));
