@@ -13,8 +13,7 @@ namespace Archmage
         {
             // Destroy counts the delay in scaled time, so it shortens real time when the game runs faster:
             // 2 s at scale 2 becomes 1 s. A timeScale of zero holds the object until time resumes.
-            float delay = destroyDelayInSeconds;
-            Destroy(this.gameObject, delay);
+            Destroy(this.gameObject, destroyDelayInSeconds);
         }
     }
 }

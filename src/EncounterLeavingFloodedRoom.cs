@@ -41,14 +41,12 @@ namespace Archmage
 
         string CloseToolTip()
         {
-            string retval = "Closing the door behind you will stop the water from flowing into the next room.";
-            return retval;
+            return "Closing the door behind you will stop the water from flowing into the next room.";
         }
 
         string OpenToolTip()
         {
-            string retval = "Leaving the door open behind you will set the water flow into the next room.";
-            return retval;
+            return "Leaving the door open behind you will set the water flow into the next room.";
         }
 
         void CloseDoor(object payload = null)

@@ -52,8 +52,7 @@ namespace Archmage
 		}
 	
 		public List<string> GetSlotTypes() {
-			List<string> keys = equipmentStore.Keys.ToList();
-			return keys;
+			return equipmentStore.Keys.ToList();
 		}
 
 		public List<Equipment> GetEquipmentByTypeName(string name) {

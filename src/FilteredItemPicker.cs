@@ -125,8 +125,7 @@ namespace Archmage
             {
                 return new List<ItemAggregate>();
             }
-            var items = inventory.GetItemAggregatesOfType(type);
-            return items;
+            return inventory.GetItemAggregatesOfType(type);
         }
 
         private void HandleItemPicked(FilteredItemUI itemPicked)

@@ -165,8 +165,7 @@ namespace Archmage
         int GetMaxAmountCharacterCouldBorrow(Character borrower)
         {
             Character moneyLender = GetCurrentWorker();
-            int maxAmount = (int)(borrower.GetNetWorthInGold() * moneyLender.GetFavorTowards(borrower));
-            return maxAmount;
+            return (int)(borrower.GetNetWorthInGold() * moneyLender.GetFavorTowards(borrower));
         }
         /// <summary>
         /// Higher favor lowers the rate: 20 - 7 = 13, snapped to the nearest of 5/10/15/20.

@@ -59,8 +59,7 @@ namespace Archmage.DataStructure
 		{
 			var templateId = await Extract<TemplateWithEvaluates>(vars, 0, context);
 			var key = await Extract<string>(vars, 1, context);
-			var typeTask = templateId.GetEvaluateValue(key).GetRefType(context);
-			return await typeTask;
+			return await templateId.GetEvaluateValue(key).GetRefType(context);
 		}
 
 		public override string GetTypeName() { return "GetTemplateVariable"; }

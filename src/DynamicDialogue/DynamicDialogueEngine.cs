@@ -59,8 +59,7 @@ namespace Archmage.DynamicDialogue
             {
                 return string.Empty;
             }
-            var line = FillTemplateText(template_);
-            return line;
+            return FillTemplateText(template_);
         }
 
         /// <summary>

@@ -45,9 +45,7 @@ namespace Archmage.DynamicDialogue
 			{
 				return false;
 			}
-			var distanceOkay = Game.Instance.world.DistanceInHexs(recentTownPosition, lastTownPosition) >= hexDistance;
-
-			return distanceOkay;
+			return Game.Instance.world.DistanceInHexs(recentTownPosition, lastTownPosition) >= hexDistance;
 		}
 		public override bool IsValidForDialogueLine(string topic)
 		{
