@@ -115,8 +115,8 @@ public class EnvironmentController
 		Feature feature2 = (from x in this.featuresAvailable
 			where x.type == feature
 			select x).FirstOrDefault();
-		// Enum value 0 is allowed to have no feature without logging an error.
-		if (feature2 == null && feature != 0)
+		// None is allowed to have no feature without logging an error.
+		if (feature2 == null && feature != EnvironmentFeatures.None)
 		{
 			DLogger.Error(870, $"Could not find an environment for the following environment feature: {feature}", ErrorSeverity.Critical, ProcessTag.Environment);
 		}
