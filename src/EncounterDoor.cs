@@ -408,16 +408,16 @@ namespace Archmage{
 		{
 			// The held pick's bonus is passed into the skill check alongside the card roll.
 			int tlp = lockpick.bonusLockpickingSkill;
-			SkillTestResult trueStr = Game.Instance.player.SkillCheck(Stat.Stealth, lockDifficulty, tlp, roll, false);
+			SkillTestResult result = Game.Instance.player.SkillCheck(Stat.Stealth, lockDifficulty, tlp, roll, false);
 
 			string label = "Success!";
-			if(trueStr.Fail)
+			if(result.Fail)
 				label = "Fail";
 
-			EventCardData ecd = new EventCardData(label, "stealth", "", EventCardAction.None, null, "", true, trueStr.resultString, trueStr.total.ToString(), trueStr.resultLabels, trueStr.DisplayDifficulty);
+			EventCardData ecd = new EventCardData(label, "stealth", "", EventCardAction.None, null, "", true, result.resultString, result.total.ToString(), result.resultLabels, result.DisplayDifficulty);
 			ecd.onClose = UnlockWithLockPickFinal;
 			// The result travels as the payload to UnlockWithLockPickFinal when the card closes.
-			ecd.payload = trueStr;
+			ecd.payload = result;
 			EventCardManager.QueueEventCard(ecd);
 
 		}

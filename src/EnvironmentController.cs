@@ -74,9 +74,9 @@ public class EnvironmentController
 		{
 			item.FinalSetup();
 		}
-		foreach (KeyValuePair<BaseEnvironments, BaseEnvironmentType> item2 in this.environmentsAvailable)
+		foreach (KeyValuePair<BaseEnvironments, BaseEnvironmentType> entry in this.environmentsAvailable)
 		{
-			item2.Value.FinalSetup();
+			entry.Value.FinalSetup();
 		}
 	}
 
@@ -112,14 +112,14 @@ public class EnvironmentController
 
 	public Feature GetEnvironmentFeatureByType(EnvironmentFeatures feature)
 	{
-		Feature feature2 = (from x in this.featuresAvailable
+		Feature match = (from x in this.featuresAvailable
 			where x.type == feature
 			select x).FirstOrDefault();
 		// None is allowed to have no feature without logging an error.
-		if (feature2 == null && feature != EnvironmentFeatures.None)
+		if (match == null && feature != EnvironmentFeatures.None)
 		{
 			DLogger.Error(870, $"Could not find an environment for the following environment feature: {feature}", ErrorSeverity.Critical, ProcessTag.Environment);
 		}
-		return feature2;
+		return match;
 	}
 }

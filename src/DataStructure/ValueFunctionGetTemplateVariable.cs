@@ -57,9 +57,9 @@ namespace Archmage.DataStructure
 		/// </summary>
 		public override async Task<Type> GetRealType(List<DataStructure.Evaluate> vars, Context context)
 		{
-			var templateId = await Extract<TemplateWithEvaluates>(vars, 0, context);
+			var template = await Extract<TemplateWithEvaluates>(vars, 0, context);
 			var key = await Extract<string>(vars, 1, context);
-			return await templateId.GetEvaluateValue(key).GetRefType(context);
+			return await template.GetEvaluateValue(key).GetRefType(context);
 		}
 
 		public override string GetTypeName() { return "GetTemplateVariable"; }
