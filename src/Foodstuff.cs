@@ -18,7 +18,7 @@ namespace Archmage
     {
       base.UseInternal(random);
       // Every use adds a fresh Nausea buff to the player, whatever random is passed.
-      Nausea nausea = new Nausea((Character) Game.Instance.player, "Eating raw Foodstuff");
+      Nausea nausea = new Nausea(Game.Instance.player, "Eating raw Foodstuff");
       nausea.source = this;
       Game.Instance.player.AddBuff(nausea);
     }
@@ -37,8 +37,8 @@ namespace Archmage
         return GameSaveSystem.visitedObjects[this];
       }
       Foodstuff.DataRow dataRow = new Foodstuff.DataRow();
-      GameSaveSystem.SaveRow((Food.FoodDataRow) dataRow, (Food) this);
-      dataRow.SetBaseItemRow((Item) this);
+      GameSaveSystem.SaveRow(dataRow, this);
+      dataRow.SetBaseItemRow(this);
       return dataRow.id;
     }
 
@@ -54,9 +54,9 @@ namespace Archmage
       {
         Foodstuff foodstuff = new Foodstuff();
         // Base item fields are restored before Init, which builds the display text from them.
-        this.SetBaseItem((Item) foodstuff);
+        this.SetBaseItem(foodstuff);
         foodstuff.Init();
-        return (Defiance.SaveSystem.ISaveable) foodstuff;
+        return foodstuff;
       }
     }
   }

@@ -44,7 +44,7 @@ namespace Archmage
 
         public override string GetAdditionalDescription()
         {
-            return string.Format("Grieving {0} {1}", this.source, TimeUIText.GetAgeInLargestTimeUnit((float)this.duration, false, false, false));
+            return string.Format("Grieving {0} {1}", this.source, TimeUIText.GetAgeInLargestTimeUnit(this.duration, false, false, false));
         }
 
         protected override void ExpireInternal()
@@ -62,8 +62,8 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             Grieving.DataRow dataRow = new Grieving.DataRow();
-            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)dataRow, (object)this);
-            dataRow.SetBaseBuffRow((Buff)this);
+            GameSaveSystem.SaveRow(dataRow, this);
+            dataRow.SetBaseBuffRow(this);
             return dataRow.id;
         }
 
@@ -79,7 +79,7 @@ namespace Archmage
             {
                 Grieving grieving = new Grieving();
                 this.SetBaseBuff(grieving);
-                return (SaveSystem.ISaveable)grieving;
+                return grieving;
             }
         }
     }

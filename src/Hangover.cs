@@ -55,8 +55,8 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             Hangover.DataRow dataRow = new Hangover.DataRow();
-            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)dataRow, (object)this);
-            dataRow.SetBaseBuffRow((Buff)this);
+            GameSaveSystem.SaveRow(dataRow, this);
+            dataRow.SetBaseBuffRow(this);
             return dataRow.id;
         }
 
@@ -72,7 +72,7 @@ namespace Archmage
             {
                 Hangover hangover = new Hangover();
                 this.SetBaseBuff(hangover);
-                return (SaveSystem.ISaveable)hangover;
+                return hangover;
             }
         }
     }

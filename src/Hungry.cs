@@ -71,8 +71,8 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             Hungry.DataRow dataRow = new Hungry.DataRow();
-            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)dataRow, (object)this);
-            dataRow.SetBaseBuffRow((Buff)this);
+            GameSaveSystem.SaveRow(dataRow, this);
+            dataRow.SetBaseBuffRow(this);
             return dataRow.id;
         }
 
@@ -88,7 +88,7 @@ namespace Archmage
             {
                 Hungry hungry = new Hungry();
                 this.SetBaseBuff(hungry);
-                return (SaveSystem.ISaveable)hungry;
+                return hungry;
             }
         }
     }

@@ -40,7 +40,7 @@ namespace Archmage
         {
             this.Init();
             // Zero or negative durations produce a buff with no expiry.
-            if ((double)duration > 0.0)
+            if (duration > 0.0)
             {
                 this.durationType = DurationType.Turns;
                 this.SetExpiration(duration);
@@ -54,8 +54,8 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             Incapacitated.IncapacitatedDataRow incapacitatedDataRow = new Incapacitated.IncapacitatedDataRow();
-            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)incapacitatedDataRow, (object)this);
-            incapacitatedDataRow.SetBaseBuffRow((Buff)this);
+            GameSaveSystem.SaveRow(incapacitatedDataRow, this);
+            incapacitatedDataRow.SetBaseBuffRow(this);
             return incapacitatedDataRow.id;
         }
 
@@ -71,7 +71,7 @@ namespace Archmage
             {
                 Incapacitated incapacitated = new Incapacitated();
                 this.SetBaseBuff(incapacitated);
-                return (SaveSystem.ISaveable)incapacitated;
+                return incapacitated;
             }
         }
     }

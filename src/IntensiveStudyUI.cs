@@ -193,8 +193,8 @@ namespace Archmage
                     // Holds the Scholarship value from before study, not the bonus fraction used
                     // in Calculate.
                     bookData.scholarshipBonus = beforeScholarshipValue;
-                    bookData.libraryBonus = (float) 0;
-                    bookData.schoolBonus = (float) 0;
+                    bookData.libraryBonus = 0;
+                    bookData.schoolBonus = 0;
 
                     // if the book is completely studied, finish it and play the fanfare.
                     if (book.StudyComplete)

@@ -59,8 +59,8 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             Invisible.DataRow dataRow = new Invisible.DataRow();
-            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)dataRow, (object)this);
-            dataRow.SetBaseBuffRow((Buff)this);
+            GameSaveSystem.SaveRow(dataRow, this);
+            dataRow.SetBaseBuffRow(this);
             return dataRow.id;
         }
 
@@ -76,7 +76,7 @@ namespace Archmage
             {
                 Invisible invisible = new Invisible();
                 this.SetBaseBuff(invisible);
-                return (SaveSystem.ISaveable)invisible;
+                return invisible;
             }
         }
     }

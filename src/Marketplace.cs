@@ -316,7 +316,7 @@ namespace Archmage
 							{
 								return false;
 							}
-							int slotsNeeded = (!itemWithId.unique) ? ((int)Math.Ceiling((double)((float)remaining / (float)inventory.maxSlotDepth))) : remaining;
+							int slotsNeeded = (!itemWithId.unique) ? ((int)Math.Ceiling((float)remaining / inventory.maxSlotDepth)) : remaining;
 							if (emptySlots - slotsNeeded < 0)
 							{
 								return false;

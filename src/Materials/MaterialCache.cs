@@ -33,7 +33,7 @@ namespace Archmage.Materials
             Material mat = new Material(shader);
             mat.SetFloat(EffectAmount, value);
             // Alpha is always set to 0 on every material this creates.
-            mat.SetFloat(Alpha, (float)0.0);
+            mat.SetFloat(Alpha, 0f);
 
             return mat;
         }
