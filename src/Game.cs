@@ -110,7 +110,7 @@ namespace Archmage
             // else uses the set value, which defaults to 2.
             get
             {
-                //S47 hardcoded rules:
+                //hardcoded rules:
                 if (Now != null && Now.isNight())
                     { return 1; }
                 if (player.currentLocation != null)
@@ -192,7 +192,7 @@ namespace Archmage
                 }
             }
 
-            //S52: add ruins inventory to list of AccessibleInventories if ruins exist here
+            //add ruins inventory to list of AccessibleInventories if ruins exist here
             TownRuins ruins = player.currentLocation.GetRuinsAtLocation();
             if (ruins != null)
                 { inventories.Add(ruins.inventory); }
@@ -1880,7 +1880,7 @@ Location terrainLocation = toCreate;
         public void AddNotification(Notification notification)
         {
 
-            //S59 added check to disable creation of notification based on saved settings
+            //added check to disable creation of notification based on saved settings
             var settings = notificationSettings.FirstOrDefault(s => s.Category == notification.notificationCategory);
 
             if (settings != null)
@@ -2122,7 +2122,7 @@ Location terrainLocation = toCreate;
                 if (isPassingTime)
                 {
                     travelMinutes = GetTravelMinutesForCharacter(previous, to, player);
-                    //S53: per-trip aggregate animal handling xp accumulated here
+                    //per-trip aggregate animal handling xp accumulated here
                     if (level == SceneSetup.HexMap && player.IsMountedOnCreature()) {
                         // Mounted hex travel gives 1 Handle Animal experience unless both ends
                         // have a road.
