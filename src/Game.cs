@@ -2881,9 +2881,7 @@ Location terrainLocation = toCreate;
 
         public List<Character> PersonsOfInterest()
         {
-            var result = new List<Character>();
-
-            return result;
+            return new List<Character>();
         }
 
         public void DumpState()

@@ -377,8 +377,7 @@ namespace Archmage
             // Icons sit at the hex of the top-level location, so sub-locations share their
             // parent's hex.
             var posit = HUDController.Instance.hexMapUI.Get3dPositionOfLocationHexLayer(mapIconData.location.GetTopLevelLocation(), HexMapLayer.DynamicMapIcons);
-            var offsetPos = posit + mapIconData.offset;
-            return offsetPos;
+            return posit + mapIconData.offset;
         }
 
     }

@@ -488,8 +488,7 @@ namespace Archmage
         private Location GetLocationUnderWorldPosition(Vector3 worldPosition)
         {
             Vector3Int cell = terrain.WorldToCell(new Vector3(worldPosition.x, worldPosition.y));
-            Location location = World.GetLocationAtCoordinates(cell.x, cell.y);
-            return location;
+            return World.GetLocationAtCoordinates(cell.x, cell.y);
         }
 
         #endregion

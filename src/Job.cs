@@ -500,8 +500,7 @@ namespace Archmage
                 return 0;
             }
 
-            int skillLevel = (int)Character.GetRawStatValue(KeySkill);
-            return skillLevel;
+            return (int)Character.GetRawStatValue(KeySkill);
         }
 
         public void AdjustSkillLevel(float amount)

@@ -824,8 +824,7 @@ public class Location : ISimulatable, IFactable, ISaveable, ITextGenContext, Sch
                 return true;
             }
 
-            var followRoadDir = isRoad;
-            return followRoadDir;
+            return isRoad;
         }
 
         return false;
@@ -3268,10 +3267,8 @@ public class Location : ISimulatable, IFactable, ISaveable, ITextGenContext, Sch
     public virtual string GetSprite()
     {
         var terrainName = TerrainSpriteName();
-        var backgroundSprite =
-            GetTerrainBackgroundBySpriteName(spriteNameTerrainMain, BackgroundImageType.Main, terrainName,
+        return GetTerrainBackgroundBySpriteName(spriteNameTerrainMain, BackgroundImageType.Main, terrainName,
                 Game.Instance.Now.Season);
-        return backgroundSprite;
     }
 
     public string GetBackgroundSideSprite()

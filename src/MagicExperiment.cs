@@ -84,8 +84,7 @@ namespace Archmage
             Game.Instance.player.statExp.AddDelay(Game.GetStatFromSchool(school), xpGained); //Delay the XP gain to give players a chance to find crash bugs (prevents popup manager popup from blocking other popups / not running when they should)
             Game.Instance.PassHours(hours);
 
-            string xpText = $"Performed experiments with {formattedSchoolText} for {hours.ToString()} hours and gained {xpGained} {formattedSchoolText} exp.";
-            return xpText;
+            return $"Performed experiments with {formattedSchoolText} for {hours.ToString()} hours and gained {xpGained} {formattedSchoolText} exp.";
         }
         /// <summary>
         /// Spooky scary stuff or helpful stuff from magic experiments.

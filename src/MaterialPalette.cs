@@ -48,8 +48,7 @@ namespace Archmage
         {
             if (options.ContainsKey(type))
             {
-                string result = options[type].ceilingMaterial;
-                return result;
+                return options[type].ceilingMaterial;
             }
             else
             {
@@ -63,8 +62,7 @@ namespace Archmage
         {
             if (options.ContainsKey(type))
             {
-                string result = options[type].wallMaterial;
-                return result;
+                return options[type].wallMaterial;
             }
             else
             {
@@ -76,8 +74,7 @@ namespace Archmage
         {
             if (options.ContainsKey(type))
             {
-                string result = options[type].floorMaterial;
-                return result;
+                return options[type].floorMaterial;
             }
             else 
             {

@@ -180,13 +180,11 @@ namespace Archmage.GameSaveSystems
 				prefabInstanceCache[path] = go;
 			}
 			
-			GameObject temp = UnityEngine.Object.Instantiate(go, parentTransform);
-			return temp.GetComponent<T>(); 
+			return UnityEngine.Object.Instantiate(go, parentTransform).GetComponent<T>(); 
 		}
 		public static GameObject GetPrefab(string path)
 		{
-			GameObject temp = Resources.Load<GameObject>(path);
-			return temp; 
+			return Resources.Load<GameObject>(path); 
 		}
 
 		private static List<string> GetFileDataChildrenOfExtension(FileData fileData, string path, string ext)
