@@ -158,7 +158,7 @@ namespace Archmage
 
                 // The radius scales from the weakest town's value up to the strongest town's value
                 // in proportion to strength.
-                int influence = (int)(maximumInfluenceRemoval + (diffInfluence / strengthRange) * (((float)town.GetMilitary()) - minimumStrength));
+                int influence = (int)(maximumInfluenceRemoval + (diffInfluence / strengthRange) * (town.GetMilitary() - minimumStrength));
 
                 Game.Instance.world.GetLocationsInRange(town, influence).ForEach(x =>
                 {

@@ -14,7 +14,7 @@ namespace Archmage
             description = "Your friend has a present for you.";
             command = "TALK_RECEIVEGIFT";
             completionCommand = "START";
-            relationshipMin = (int)Relationship.GoodFriendMin();
+            relationshipMin = Relationship.GoodFriendMin();
             relationshipMax = 100000;
             successRelationship = 0;
             wellbeingGainSpeaker = 0;

@@ -15,7 +15,7 @@ namespace Archmage
             description = "Ask a question or a favor.";
             command = "REQUEST";
             completionCommand = "REQUEST";
-            relationshipMin = (int)Relationship.AmbivalentMin();
+            relationshipMin = Relationship.AmbivalentMin();
             relationshipMax = 100000;
             duration = 0;
             submenu = true;

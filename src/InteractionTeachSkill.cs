@@ -15,7 +15,7 @@ namespace Archmage
             description = "This person will attempt to teach you their strongest skill, ";
             command = "TALK_TEACHSKILL";
             completionCommand = "TALK";
-            relationshipMin = (int)Relationship.CasualFriendMin();
+            relationshipMin = Relationship.CasualFriendMin();
             relationshipMax = 100000;
             repeatOnceEver = true;
             duration = 4;

@@ -10,7 +10,7 @@ namespace Archmage
             description = "Initiate a romantic action.";
             command = "TALK_RELATIONSHIP";
             completionCommand = "TALK";
-            relationshipMin = (int)Relationship.CasualFriendMin();
+            relationshipMin = Relationship.CasualFriendMin();
             relationshipMax = 100000;
             successRelationship = 0;
             repeatCheck = true;

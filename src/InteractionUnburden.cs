@@ -15,7 +15,7 @@ namespace Archmage
             description = "Share your problems and challenges with a sympathetic ear.";
             command = "TALK_UNBURDEN";
             completionCommand = "TALK";
-            relationshipMin = (int)Relationship.CasualFriendMin();
+            relationshipMin = Relationship.CasualFriendMin();
             relationshipMax = 100000;
             successRelationship = 0;
             wellbeingGainSpeaker = 5;

@@ -2726,7 +2726,7 @@ public class Location : ISimulatable, IFactable, ISaveable, ITextGenContext, Sch
 
     private float GetTempDeltaForCurrentHour()
     {
-        var hour = (float)Game.Instance.Now.Hour;
+        var hour = Game.Instance.Now.Hour;
         var k = 0.2168f;
         var midnightTempReduction = Environment.midnightTempReduction;
         // The value is -midnightTempReduction at hour 0 and about 0 near hour 14.5, since 14.5 ×

@@ -39,7 +39,7 @@ namespace Archmage
             float remainingDuration = duration - timeActive;
             float hoursActiveThisUpdate = Math.Min(time.InPartialHours, remainingDuration);
             // A duration of zero makes this a division by zero.
-            float percentOfTotal = (float)hoursActiveThisUpdate / duration;
+            float percentOfTotal = hoursActiveThisUpdate / duration;
             town.unrest += totalUnrest * percentOfTotal;
             // The base call runs after the share is computed, because the remaining duration is
             // read from timeActive before it advances.
