@@ -1334,7 +1334,7 @@ Location terrainLocation = toCreate;
 
             // The integer division drops the partial hour from the logged text only. For example,
             // 90 minutes logs as 1 hour.
-            Player.Log($"Player passed time: {TimeUIText.GetAgeInLargestTimeUnit((float) (minutesToPass / 60))}.");
+            Player.Log($"Player passed time: {TimeUIText.GetAgeInLargestTimeUnit((float) (minutesToPass / WorldDate.minutesPerHour))}.");
             var now = world.now;
             var lastProcessedTime = new WorldDate(now);
 
@@ -1348,7 +1348,7 @@ Location terrainLocation = toCreate;
             // Iteration cap for the loop below. The loop takes one step per hour boundary crossed,
             // plus one for a partial first hour, plus a margin of 50. For example, 150 minutes
             // gives 2 + 1 + 50 = 53.
-            var safeLimit = (int)(minutesToPass / 60) + 1 + 50;
+            var safeLimit = (int)(minutesToPass / WorldDate.minutesPerHour) + 1 + 50;
             
             // Time advances in steps that never cross more than one hour boundary. This is so
             // every hour, day, week, month and year rollover is processed exactly once, in order.
@@ -1360,7 +1360,7 @@ Location terrainLocation = toCreate;
                 lastProcessedTime.pureMinutes = now.pureMinutes;
                 // Minutes left until the next full hour. For example, pureMinutes 130 gives 130 %
                 // 60 = 10, so the step is at most 50 minutes. Exactly on the hour it is a full 60.
-                var max = 60 - (now.pureMinutes % 60);
+                var max = WorldDate.minutesPerHour - (now.pureMinutes % WorldDate.minutesPerHour);
                 // The last step may be shorter than an hour. This keeps the total exactly equal to
                 // the requested minutes.
                 var amountOfTime = utility.Min(minutesToPass, max);
@@ -2202,7 +2202,7 @@ Location terrainLocation = toCreate;
 
             // Hours become minutes, truncated, and then round down to 30. For example, 1.7 h is
             // 102 min, which becomes 90. 0.3 h is 18 min, which becomes 0 and then 30.
-            ulong travelMinutes = (ulong)(traveltime * 60);  // convert hours to minutes
+            ulong travelMinutes = (ulong)(traveltime * WorldDate.minutesPerHour);  // convert hours to minutes
             if (travelMinutes > 0)
             {
                 travelMinutes = travelMinutes -= travelMinutes % 30; // round down to nearest 30 minutes of travel

@@ -544,7 +544,7 @@ namespace Archmage
             float sunrise = WorldDate.Sunrise;
             // Hours the sun is down, taken across midnight; with sunset 20 and sunrise 6 this is 6
             // + 24 - 20 = 10.
-            float timeOfDarkness = sunrise + 24 - sunset; // this is the total time the sun is down
+            float timeOfDarkness = sunrise + WorldDate.hoursPerDay - sunset; // this is the total time the sun is down
 
             float darkeningAmount;
             // Time is counted from sunset: after noon it is Hour - sunset, in the morning it adds
@@ -553,7 +553,7 @@ namespace Archmage
             // the peak of 0.4.
             if (worldDate.Hour >= sunset || worldDate.Hour <= sunrise)
             {
-                float sunsetTotalTime = 24 - sunset;
+                float sunsetTotalTime = WorldDate.hoursPerDay - sunset;
                 float time;
                 if (worldDate.Hour > 12)
                     time = worldDate.Hour - sunset;

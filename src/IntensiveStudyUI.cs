@@ -166,14 +166,14 @@ namespace Archmage
                     int beforeScholarshipValue = (int)Game.Instance.player.GetTotalStatValue(Stat.Scholarship);
                     // Hours come from the days figure computed at the last slider change, so
                     // Refresh or the slider handler must run before studying.
-                    float hoursToCompleteBook = daysToComplete * 24f;
+                    float hoursToCompleteBook = daysToComplete * WorldDate.hoursPerDay;
                     float hoursPassed = 0;
 
                     // passes full days until there's a less than one day (<24 hour) chunk of time left
-                    while (hoursToCompleteBook - hoursPassed > 24)
+                    while (hoursToCompleteBook - hoursPassed > WorldDate.hoursPerDay)
                     {
-                        Game.Instance.PassHours(24);
-                        hoursPassed += 24;
+                        Game.Instance.PassHours(WorldDate.hoursPerDay);
+                        hoursPassed += WorldDate.hoursPerDay;
                         
                         // every full day, a one in three chance to gain scholarship experience
                         if (utility.d3() == 3)

@@ -86,8 +86,8 @@ namespace Archmage
 		/// </summary>
 		private void CraftPotion(System.Collections.Generic.List<int> diceResults)
 		{
-			// 168 hours is one week, matching the cost shown in the description.
-			Game.Instance.PassHours(168);
+			// One week, matching the cost shown in the description.
+			Game.Instance.PassHours(WorldDate.hoursPerWeek);
 
 			Game.Instance.player.inventory.Remove(typeof(Herbs), 3);
 			LoggerEx.Log("Consumed 3 Herbs");
