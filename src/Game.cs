@@ -3088,10 +3088,10 @@ Location terrainLocation = toCreate;
 
         public async void Save(string folderName = "")
         {
-            await Save2(folderName).DLogMultithreadedExceptions();
+            await SaveAsync(folderName).DLogMultithreadedExceptions();
         }
 
-        private async Task Save2(string folderName = "")
+        private async Task SaveAsync(string folderName = "")
         {
             // An empty or whitespace folder name falls back to the default folder.
             if (string.IsNullOrWhiteSpace(folderName))

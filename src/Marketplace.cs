@@ -126,11 +126,11 @@ namespace Archmage
 					foreach (ItemTag filterTag in tagsByFilter[filter])
 					{
 						List<ItemAggregate> itemAggregatesWithTag = this.inventory.GetItemAggregatesWithTag(filterTag, false);
-						using (List<ItemAggregate>.Enumerator enumerator3 = itemAggregatesWithTag.GetEnumerator())
+						using (List<ItemAggregate>.Enumerator aggregateEnumerator = itemAggregatesWithTag.GetEnumerator())
 						{
-							while (enumerator3.MoveNext())
+							while (aggregateEnumerator.MoveNext())
 							{
-								ItemAggregate aggregate = enumerator3.Current;
+								ItemAggregate aggregate = aggregateEnumerator.Current;
 								this.GenerateTradeItem(aggregate, filterTag, itemsListed);
 							}
 						}
@@ -163,11 +163,11 @@ namespace Archmage
 				while (enumerator.MoveNext())
 				{
 					ItemTag tag = enumerator.Current;
-					using (List<ItemAggregate>.Enumerator enumerator2 = Game.Instance.player.inventory.GetItemAggregatesWithTag(tag, false).GetEnumerator())
+					using (List<ItemAggregate>.Enumerator aggregateEnumerator = Game.Instance.player.inventory.GetItemAggregatesWithTag(tag, false).GetEnumerator())
 					{
-						while (enumerator2.MoveNext())
+						while (aggregateEnumerator.MoveNext())
 						{
-							ItemAggregate aggregate = enumerator2.Current;
+							ItemAggregate aggregate = aggregateEnumerator.Current;
 							Equipment equipment = aggregate.item as Equipment;
 							if (equipment == null || !Game.Instance.player.EquipmentManager.IsEquipped(equipment))
 							{
