@@ -1369,7 +1369,7 @@ namespace Archmage
         public void SetWellbeingUI(float wellbeing)
         {
             // Wellbeing runs from 0 to 100; for example 45 fills the bar to 0.45.
-            wellbeingFillImage.fillAmount = wellbeing/100;
+            wellbeingFillImage.fillAmount = wellbeing/Constants.WellBeingMax;
             wellbeingTxt.text = wellbeing.ToString("N0");
             wellbeingTooltip.helpText = "Wellbeing: " + wellbeing + "/100";
         }
