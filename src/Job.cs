@@ -508,13 +508,13 @@ namespace Archmage
             Character c = Character;
 
             // The amount is truncated toward zero before it is added: 0.9 changes nothing and -1.5
-            // takes off 1. The sum is clamped to 0..100. oldValue is this new clamped value.
-            int oldValue = Math.Clamp(((int)c.GetRawStatValue(KeySkill)) + (int)amount, 0, Constants.GeneralStatMax);
+            // takes off 1. The sum is clamped to 0..100.
+            int newValue = Math.Clamp(((int)c.GetRawStatValue(KeySkill)) + (int)amount, 0, Constants.GeneralStatMax);
 
             // The tier is read before the write, so crossing a tier boundary in either direction
             // regenerates the workplace inventory.
             int oldSkillTier = GetCurrentSkillTierLevel();
-            c.SetStat(KeySkill, oldValue);
+            c.SetStat(KeySkill, newValue);
 
             if (GetCurrentSkillTierLevel() != oldSkillTier)
             {
