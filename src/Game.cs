@@ -2643,9 +2643,8 @@ Location terrainLocation = toCreate;
             // If there is no parent, the estimate is to the top-level map location. This matches
             // where TravelToParentLocation sends the player.
             var destination = currentLocation.ParentLocation ?? currentLocation.GetTopLevelLocation();
-            // The name says hours, but the value is in minutes and is added as minutes.
-            var timeInHours = GetTravelMinutesCommon(currentLocation, destination);
-            return (startTime ?? Now).AddMinutes(timeInHours);
+            var travelMinutes = GetTravelMinutesCommon(currentLocation, destination);
+            return (startTime ?? Now).AddMinutes(travelMinutes);
         }
         #endregion
 

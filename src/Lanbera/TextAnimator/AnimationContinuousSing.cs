@@ -30,10 +30,9 @@ namespace Lanbera.TextAnimator
 			time += deltaTime;
 
 			float multiplierY = data.info.pointSize * boundY;
-			// Despite its name this is a quarter of duration. Sin(t / (duration/4)) has a period
-			// of about 1.57 × duration.
-			float durationHalf = duration * 0.25f;
-			float target = multiplierY * Mathf.Sin(time / durationHalf);
+			// Sin(t / (duration/4)) has a period of about 1.57 × duration.
+			float durationQuarter = duration * 0.25f;
+			float target = multiplierY * Mathf.Sin(time / durationQuarter);
 
 			Vector3[] verticesPrev = new Vector3[4];
 			positionsRelative.CopyTo(verticesPrev, 0);
