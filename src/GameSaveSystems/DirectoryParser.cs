@@ -48,10 +48,10 @@ namespace Archmage.GameSaveSystems
             // The path is relative to a Resources folder and has no extension. If nothing is
             // found, targetFile is null and reading text throws.
             TextAsset targetFile = Resources.Load<TextAsset>(path: resourcePath);
-            var sa = targetFile.text;
+            var text = targetFile.text;
             // The text is copied out first, so the asset can be unloaded before parsing.
             Resources.UnloadAsset(assetToUnload: targetFile);
-            return FileData.Deserialize(jObject: JObject.Parse(json: sa));
+            return FileData.Deserialize(jObject: JObject.Parse(json: text));
         }
 
         /// <summary>
