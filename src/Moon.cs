@@ -97,7 +97,7 @@ namespace Archmage
             DataRow row = new DataRow();
             GameSaveSystem.SaveRow(row, this);
             // A missing date is saved as id 0.
-            row.firstFullMoonID = (ulong)(this.firstFullMoon?.CreateDataRow() ?? 0);
+            row.firstFullMoonID = this.firstFullMoon?.CreateDataRow() ?? 0;
             row.orbitDuration = this.orbitDuration;
             row.schoolBoost = (int)this.schoolBoost;
             return row.id;

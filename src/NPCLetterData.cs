@@ -39,8 +39,8 @@ namespace Archmage
 			GameSaveSystem.SaveRow(row, this);
 
 			// A null reference is stored as id 0.
-			row.characterID = (ulong)(character?.CreateDataRow() ?? 0);
-			row.dateToSendID = (ulong)(dateToSend?.CreateDataRow() ?? 0);
+			row.characterID = character?.CreateDataRow() ?? 0;
+			row.dateToSendID = dateToSend?.CreateDataRow() ?? 0;
             row.gifts.ToID(gifts);
             row.title = title;
 			row.text = text;

@@ -32,8 +32,8 @@ namespace Archmage
             // nested CreateDataRow call runs.
             GameSaveSystem.SaveRow(row, this);
             // A missing date is saved as id 0.
-            row.bornID = (ulong)(born?.CreateDataRow() ?? 0);
-            row.diedID = (ulong)(died?.CreateDataRow() ?? 0);
+            row.bornID = born?.CreateDataRow() ?? 0;
+            row.diedID = died?.CreateDataRow() ?? 0;
             row.name = name;
             row.male = male;
             row.JobName = JobName;

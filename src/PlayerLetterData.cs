@@ -40,10 +40,10 @@ namespace Archmage
 			GameSaveSystem.SaveRow(row, this);
 
 			// A missing reference is saved as id 0.
-			row.inventoryID = (ulong)(inventory?.CreateDataRow() ?? 0);
-			row.knowledgeID = (ulong)(knowledge?.CreateDataRow() ?? 0);
-			row.characterID = (ulong)(character?.CreateDataRow() ?? 0);
-			row.dateSentID = (ulong)(dateSent?.CreateDataRow() ?? 0);
+			row.inventoryID = inventory?.CreateDataRow() ?? 0;
+			row.knowledgeID = knowledge?.CreateDataRow() ?? 0;
+			row.characterID = character?.CreateDataRow() ?? 0;
+			row.dateSentID = dateSent?.CreateDataRow() ?? 0;
 			
             row.title = title;
             row.itemValue = itemValue;

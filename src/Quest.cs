@@ -648,10 +648,10 @@ namespace Archmage
 				currentPhase = quest.currentPhase;
 				questCompleted = quest.questCompleted;
 				// Zero stands for a missing reference.
-				questGiver = (ulong)(quest.questGiver != null ? quest.questGiver.CreateDataRow() : (long)0);
-				source = (ulong)(quest.source != null ? quest.source.CreateDataRow() : (long)0);
-				started = (ulong)(quest.started != null ? quest.started.CreateDataRow() : (long)0);
-				dueDate = (ulong)(quest.dueDate != null ? quest.dueDate.CreateDataRow() : (long)0);
+				questGiver = quest.questGiver != null ? quest.questGiver.CreateDataRow() : 0;
+				source = quest.source != null ? quest.source.CreateDataRow() : 0;
+				started = quest.started != null ? quest.started.CreateDataRow() : 0;
+				dueDate = quest.dueDate != null ? quest.dueDate.CreateDataRow() : 0;
 
 				untriggerableTriggers = quest.untriggerableTriggers;
 				questFlags = quest.questFlags;
@@ -670,7 +670,7 @@ namespace Archmage
 					if (var is ISaveable savedThing)
 					{
 						valueIsReference.Add(true);
-						variableValues.Add((ulong) (savedThing != null ? savedThing.CreateDataRow() : 0L));
+						variableValues.Add(savedThing != null ? savedThing.CreateDataRow() : 0L);
 					}
 					else
 					{

@@ -68,8 +68,8 @@ namespace Archmage
             GameSaveSystem.SaveRow(row, this);
 
             // A missing quest or start date is saved as id 0.
-            row.quest = (ulong)(quest?.CreateDataRow() ?? 0);
-            row.phaseStarted = (ulong)(phaseStarted?.CreateDataRow() ?? 0);
+            row.quest = quest?.CreateDataRow() ?? 0;
+            row.phaseStarted = phaseStarted?.CreateDataRow() ?? 0;
             row.locationVariableName = locationVariableName;
             row.hideLog = hideLog;
 

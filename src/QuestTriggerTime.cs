@@ -119,7 +119,7 @@ namespace Archmage
             dataRow.minute = minute;
             dataRow.location = location;
             // A zero id stands for no milestone.
-            dataRow.milestone = (ulong)(milestone?.CreateDataRow() ?? 0);
+            dataRow.milestone = milestone?.CreateDataRow() ?? 0;
 
             return dataRow.id;
         }

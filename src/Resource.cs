@@ -231,8 +231,8 @@ namespace Archmage
 				known = resource.known;
 				population = resource.population;
 				// Missing references are stored as id zero.
-				location = (ulong)(resource.location?.CreateDataRow() ?? 0);
-				lastProduced = (ulong)(resource.lastProduced?.CreateDataRow() ?? 0);
+				location = resource.location?.CreateDataRow() ?? 0;
+				lastProduced = resource.lastProduced?.CreateDataRow() ?? 0;
 			}
 		}
 	}

@@ -175,8 +175,8 @@ public class Reward : ISaveable
         GameSaveSystem.SaveRow(dataRow, this);
 
         // A missing item or quest item is stored as id 0.
-        dataRow.itemID = (ulong)(item != null ? item.CreateDataRow() : 0);
-        dataRow.questItemID = (ulong)(questItem != null ? questItem.CreateDataRow() : 0);
+        dataRow.itemID = item != null ? item.CreateDataRow() : 0;
+        dataRow.questItemID = questItem != null ? questItem.CreateDataRow() : 0;
         dataRow.gold = gold;
         dataRow.weight = weight;
         dataRow.rangeMin = rangeMin;

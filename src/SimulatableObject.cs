@@ -323,12 +323,12 @@ namespace Archmage
             // The dictionary is shared with the row, not copied.
             dataRow.statBlackboard = StatBlackboard;
 
-            dataRow.source = (ulong)(source?.CreateDataRow() ?? 0u);
+            dataRow.source = source?.CreateDataRow() ?? 0u;
 
             // Backing fields are saved rather than the lazy getters, so dates that were never set
             // stay unset and still default on load.
-            dataRow.lastProcessed = (ulong)(lastProcessed?.CreateDataRow() ?? 0u);
-            dataRow.lastVisited = (ulong)(lastVisited?.CreateDataRow() ?? 0u);
+            dataRow.lastProcessed = lastProcessed?.CreateDataRow() ?? 0u;
+            dataRow.lastVisited = lastVisited?.CreateDataRow() ?? 0u;
 
             GameSaveSystemExtensions.ToID(dataRow.milestones, milestones);
             GameSaveSystemExtensions.ToID(dataRow.history, History);

@@ -277,7 +277,7 @@ public class StatExpManager : ISaveable
         // The row is registered before the character is saved, so a cycle back to this manager
         // finds it in visitedObjects.
         GameSaveSystem.SaveRow(saveRow, this);
-        saveRow.character = (ulong)(character?.CreateDataRow() ?? 0);
+        saveRow.character = character?.CreateDataRow() ?? 0;
         // Values and totals are appended in key order, keeping the three lists index-aligned for
         // Extract.
         saveRow.statExpKeys = statExp.Keys.ToList();
