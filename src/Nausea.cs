@@ -101,8 +101,8 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             Nausea.DataRow dataRow = new Nausea.DataRow();
-            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)dataRow, (object)this);
-            dataRow.SetBaseBuffRow((Buff)this);
+            GameSaveSystem.SaveRow(dataRow, this);
+            dataRow.SetBaseBuffRow(this);
             return dataRow.id;
         }
 
@@ -120,7 +120,7 @@ namespace Archmage
                 this.SetBaseBuff(nausea);
                 // The private constructor skips Init, so only name and icon are restored here.
                 nausea.Setup();
-                return (SaveSystem.ISaveable)nausea;
+                return nausea;
             }
         }
     }

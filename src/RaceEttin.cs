@@ -148,7 +148,7 @@ namespace Archmage
             // The row is registered against this object before the base fields are filled in. A
             // nested save that reaches this race can then find it already recorded.
             GameSaveSystem.SaveRow(dataRow, this);
-            dataRow.SetBaseRaceRow((Race)this);
+            dataRow.SetBaseRaceRow(this);
             return dataRow.id;
         }
 
@@ -170,8 +170,8 @@ namespace Archmage
                 // The parameterless constructor rebuilds the defaults first, and SetBaseRace then
                 // writes the saved base fields over them.
                 RaceEttin race = new RaceEttin();
-                this.SetBaseRace((Race)race);
-                return (ISaveable)race;
+                this.SetBaseRace(race);
+                return race;
             }
         }
     }

@@ -54,7 +54,7 @@ namespace Archmage
                 return GameSaveSystem.visitedObjects[this];
             RaceFish.DataRow dataRow = new RaceFish.DataRow();
             GameSaveSystem.SaveRow(dataRow, this);
-            dataRow.SetBaseRaceRow((Race)this);
+            dataRow.SetBaseRaceRow(this);
             return dataRow.id;
         }
 
@@ -71,8 +71,8 @@ namespace Archmage
                 // Rebuilt through the loading path of the parameterless constructor, which leaves
                 // species and the names to the saved data.
                 RaceFish race = new RaceFish();
-                this.SetBaseRace((Race)race);
-                return (ISaveable)race;
+                this.SetBaseRace(race);
+                return race;
             }
         }
     }

@@ -34,7 +34,7 @@ namespace Archmage
                 return GameSaveSystem.visitedObjects[this];
             RaceFox.DataRow dataRow = new RaceFox.DataRow();
             GameSaveSystem.SaveRow(dataRow, this);
-            dataRow.SetBaseRaceRow((Race)this);
+            dataRow.SetBaseRaceRow(this);
             return dataRow.id;
         }
 
@@ -53,8 +53,8 @@ namespace Archmage
             public override ISaveable Extract()
             {
                 RaceFox race = new RaceFox();
-                this.SetBaseRace((Race)race);
-                return (ISaveable)race;
+                this.SetBaseRace(race);
+                return race;
             }
         }
     }

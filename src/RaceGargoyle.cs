@@ -129,7 +129,7 @@ namespace Archmage
             // Registered before the base fields are filled, so a save that reaches this race again
             // finds it.
             GameSaveSystem.SaveRow(dataRow, this);
-            dataRow.SetBaseRaceRow((Race)this);
+            dataRow.SetBaseRaceRow(this);
             return dataRow.id;
         }
 
@@ -148,8 +148,8 @@ namespace Archmage
                 // The defaults come from the constructor, and the saved base fields overwrite
                 // them.
                 RaceGargoyle race = new RaceGargoyle();
-                this.SetBaseRace((Race)race);
-                return (ISaveable)race;
+                this.SetBaseRace(race);
+                return race;
             }
         }
     }

@@ -318,7 +318,7 @@ namespace Archmage
                 return GameSaveSystem.visitedObjects[this];
             RaceGoblin.DataRow dataRow = new RaceGoblin.DataRow();
             GameSaveSystem.SaveRow(dataRow, this);
-            dataRow.SetBaseRaceRow((Race)this);
+            dataRow.SetBaseRaceRow(this);
             return dataRow.id;
         }
 
@@ -336,8 +336,8 @@ namespace Archmage
                 // The constructor restores slang and habitat, then the saved base fields are
                 // applied.
                 RaceGoblin race = new RaceGoblin();
-                this.SetBaseRace((Race)race);
-                return (ISaveable)race;
+                this.SetBaseRace(race);
+                return race;
             }
         }
     }

@@ -34,7 +34,7 @@ namespace Archmage
                 return GameSaveSystem.visitedObjects[this];
             RaceHare.DataRow dataRow = new RaceHare.DataRow();
             GameSaveSystem.SaveRow(dataRow, this);
-            dataRow.SetBaseRaceRow((Race)this);
+            dataRow.SetBaseRaceRow(this);
             return dataRow.id;
         }
 
@@ -51,8 +51,8 @@ namespace Archmage
                 // Defaults come from the constructor, with the saved base fields applied over
                 // them.
                 RaceHare race = new RaceHare();
-                this.SetBaseRace((Race)race);
-                return (ISaveable)race;
+                this.SetBaseRace(race);
+                return race;
             }
         }
     }

@@ -46,7 +46,7 @@ namespace Archmage
                 return GameSaveSystem.visitedObjects[this];
             RaceHawk.DataRow dataRow = new RaceHawk.DataRow();
             GameSaveSystem.SaveRow(dataRow, this);
-            dataRow.SetBaseRaceRow((Race)this);
+            dataRow.SetBaseRaceRow(this);
             return dataRow.id;
         }
 
@@ -63,8 +63,8 @@ namespace Archmage
             {
                 // The default instance is overwritten by the saved base fields.
                 RaceHawk race = new RaceHawk();
-                this.SetBaseRace((Race)race);
-                return (ISaveable)race;
+                this.SetBaseRace(race);
+                return race;
             }
         }
     }

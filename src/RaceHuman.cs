@@ -65,7 +65,7 @@ namespace Archmage
                 return GameSaveSystem.visitedObjects[this];
             RaceHuman.DataRow dataRow = new RaceHuman.DataRow();
             GameSaveSystem.SaveRow(dataRow, this);
-            dataRow.SetBaseRaceRow((Race)this);
+            dataRow.SetBaseRaceRow(this);
             return dataRow.id;
         }
 
@@ -82,8 +82,8 @@ namespace Archmage
                 // The defaults, including slang, come from the constructor; the saved base fields
                 // then overwrite them.
                 RaceHuman race = new RaceHuman();
-                this.SetBaseRace((Race)race);
-                return (ISaveable)race;
+                this.SetBaseRace(race);
+                return race;
             }
         }
     }

@@ -51,7 +51,7 @@ namespace Archmage
                 return GameSaveSystem.visitedObjects[this];
             RaceScorpion.DataRow dataRow = new RaceScorpion.DataRow();
             GameSaveSystem.SaveRow(dataRow, this);
-            dataRow.SetBaseRaceRow((Race)this);
+            dataRow.SetBaseRaceRow(this);
             return dataRow.id;
         }
 
@@ -68,8 +68,8 @@ namespace Archmage
             {
                 // Rebuilt from the defaults, then the saved base fields are applied.
                 RaceScorpion race = new RaceScorpion();
-                this.SetBaseRace((Race)race);
-                return (ISaveable)race;
+                this.SetBaseRace(race);
+                return race;
             }
         }
     }

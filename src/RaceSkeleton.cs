@@ -208,7 +208,7 @@ namespace Archmage
             // The object is registered before its base fields are written, so a save that comes
             // back to it finds it.
             GameSaveSystem.SaveRow(dataRow, this);
-            dataRow.SetBaseRaceRow((Race)this);
+            dataRow.SetBaseRaceRow(this);
             return dataRow.id;
         }
 
@@ -226,8 +226,8 @@ namespace Archmage
                 // The constructor restores slang and habitat, then the saved base fields are
                 // applied.
                 RaceSkeleton race = new RaceSkeleton();
-                this.SetBaseRace((Race)race);
-                return (ISaveable)race;
+                this.SetBaseRace(race);
+                return race;
             }
         }
     }

@@ -33,7 +33,7 @@ namespace Archmage
                 return GameSaveSystem.visitedObjects[this];
             RaceSlime.DataRow dataRow = new RaceSlime.DataRow();
             GameSaveSystem.SaveRow(dataRow, this);
-            dataRow.SetBaseRaceRow((Race)this);
+            dataRow.SetBaseRaceRow(this);
             return dataRow.id;
         }
 
@@ -50,8 +50,8 @@ namespace Archmage
             {
                 // The defaults are overwritten by the saved base fields.
                 RaceSlime race = new RaceSlime();
-                this.SetBaseRace((Race)race);
-                return (ISaveable)race;
+                this.SetBaseRace(race);
+                return race;
             }
         }
     }

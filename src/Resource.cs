@@ -103,7 +103,7 @@ namespace Archmage
 		public virtual Item Create()
 		{
 			// Clones the template, so harvested items never share state with creates.
-			return (Item)creates.Clone();
+			return creates.Clone();
 		}
 
 		public override string ToString()

@@ -804,7 +804,7 @@ namespace Archmage
             {
                 // Characters are identified in Facts by "instanceID", not by their "$id". A
                 // missing id becomes 0 and would then cull any entry keyed 0.
-                ulong id = GetValueOrDefaultFrom((JObject)character, "instanceID", (ulong)0);
+                ulong id = GetValueOrDefaultFrom(character, "instanceID", (ulong)0);
                 idsToCull.Add(id);
             }
 

@@ -25,9 +25,9 @@ namespace Archmage
 				if(item.Value["$type"].Value<string>().Equals("Archmage.Buff+BuffDataRow, Archmage.Core"))
 				{
                     // Relies on the key and value arrays created by the v1.19 step.
-                    List<int> skillAdjustments_keys = ((JToken)item.Value).SelectToken("skillAdjustmentKeys").Select( x => (int)x).ToList();
-                    List<int> skillPercentageAdjustments_keys = ((JToken)item.Value).SelectToken("skillPercentageAdjustmentKeys").Select( x => (int)x).ToList();
-                    List<int> skillExpAdjustments_keys = ((JToken)item.Value).SelectToken("skillExpAdjustmentKeys").Select( x => (int)x).ToList();
+                    List<int> skillAdjustments_keys = item.Value.SelectToken("skillAdjustmentKeys").Select( x => (int)x).ToList();
+                    List<int> skillPercentageAdjustments_keys = item.Value.SelectToken("skillPercentageAdjustmentKeys").Select( x => (int)x).ToList();
+                    List<int> skillExpAdjustments_keys = item.Value.SelectToken("skillExpAdjustmentKeys").Select( x => (int)x).ToList();
 
                     // Remove adjustments to the ActionPoints Stat
                      if (skillAdjustments_keys.Contains(actionPointStat))
@@ -64,7 +64,7 @@ namespace Archmage
                 {
                     // Relies on the statExpKeys and statExpValues arrays created by the v1.20
                     // step.
-                    List<int> statExp_keys = ((JToken)item.Value).SelectToken("statExpKeys").Select( x => (int)x).ToList();
+                    List<int> statExp_keys = item.Value.SelectToken("statExpKeys").Select( x => (int)x).ToList();
                     
                     // Remove statExp data for the ActionPoints Stat
                     if (statExp_keys.Contains(actionPointStat))

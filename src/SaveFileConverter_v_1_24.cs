@@ -20,7 +20,7 @@ namespace Archmage
                 {
                     // Room type is derived from the display name; any other name maps to
                     // Undefined.
-                    string name = ((JToken)item.Value).SelectToken("name").Value<string>();
+                    string name = item.Value.SelectToken("name").Value<string>();
                     int convertedRoomType = name switch
                     {
                         "Common Room" => (int) InnRoomType.CommonRoom,

@@ -37,7 +37,7 @@ public class ScrollableList : MonoBehaviour
                 j++;
 
             // create a new item, name it, and set the parent
-            GameObject newItem = Instantiate(itemPrefab) as GameObject;
+            GameObject newItem = Instantiate(itemPrefab);
             newItem.name = gameObject.name + " item at (" + i + "," + j + ")";
             newItem.transform.parent = this.gameObject.transform;
 

@@ -72,8 +72,8 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             Starving.DataRow dataRow = new Starving.DataRow();
-            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)dataRow, (object)this);
-            dataRow.SetBaseBuffRow((Buff)this);
+            GameSaveSystem.SaveRow(dataRow, this);
+            dataRow.SetBaseBuffRow(this);
             return dataRow.id;
         }
 
@@ -89,7 +89,7 @@ namespace Archmage
             {
                 Starving starving = new Starving();
                 this.SetBaseBuff(starving);
-                return (SaveSystem.ISaveable)starving;
+                return starving;
             }
         }
     }

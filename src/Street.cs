@@ -32,7 +32,7 @@ namespace Archmage
         public override void BaseSetupScreen()
         {
             // The inventory takes the street's name only when something is in it.
-            if ((bool)(FactNode)HasInventoryWithStuff())
+            if (HasInventoryWithStuff())
                 inventory.name = name;
             ChildSetupScreen();
         }
