@@ -139,7 +139,7 @@ namespace Archmage
 
             // The percent is truncated to an int, so 4.9 shows "4%"; zero and positive count as
             // good.
-            marketAdjustment.text = Tag.GoodBad(((int)percent).ToString() + "%", percent >= 0f) ?? "";
+            marketAdjustment.text = Tag.GoodBad(percent.ToString() + "%", percent >= 0f) ?? "";
             // The icon follows the price comparison, not the sign of the percent; if the prices
             // are equal but the percent is not zero, the previous sprite stays.
             if (percent != 0.0f)

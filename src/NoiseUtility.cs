@@ -15,11 +15,11 @@ namespace Archmage
         public float xScale {
             // The scale is multiplied by currentOctave, which starts at 0, making the scale 0
             // until an octave is set. Example: base 20 at octave 3 gives 60.
-            get { return (float)xBaseScale * currentOctave; }
+            get { return xBaseScale * currentOctave; }
             set { xBaseScale = value; }
         }
         public float yScale {
-            get { return (float)yBaseScale * currentOctave; }
+            get { return yBaseScale * currentOctave; }
             set { yBaseScale = value; }
         }
         public float xOffset = 1;

@@ -17,7 +17,7 @@ namespace Archmage
             title = "TODO: ADD TITLE";
             description = "TODO: ADD DESCRIPTION";
             command = "PEOPLE";
-            relationshipMin = (int)Relationship.AmbivalentMin();
+            relationshipMin = Relationship.AmbivalentMin();
             relationshipMax = 100000;
             successRelationship = 0;
             wellbeingGainSpeaker = 0;

@@ -509,7 +509,7 @@ namespace Archmage
             currentBook.studyProgress += success;
 
             GetStats().AddStatExp(Stat.Scholarship, 1);
-            return (int)success;
+            return success;
         }
 
         public int StudyMin()

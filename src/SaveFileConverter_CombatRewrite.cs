@@ -689,11 +689,11 @@ namespace Archmage
                 // becomes 3.
                 if (itemRarity < 3)
                 {
-                    schoolBook["rarity"] = (int)3;
+                    schoolBook["rarity"] = 3;
                 }
                 if (itemRarity > 4)
                 {
-                    schoolBook["rarity"] = (int)4;
+                    schoolBook["rarity"] = 4;
                 }
             }
 
@@ -733,7 +733,7 @@ namespace Archmage
                     int equipmentCount = GetValueOrDefaultFrom(equipmentMan, "equipmentStoreValue", new List<int>()).Count;
                     for (int i = 0; i < equipmentCount; i++)
                     {
-                        equipmentMan["equipmentStoreValue"][i] = (int)0;
+                        equipmentMan["equipmentStoreValue"][i] = 0;
                     }
                 }
 
@@ -745,7 +745,7 @@ namespace Archmage
             objectData.Remove(currentEquippedWeaponId);
             // Stored as 0, matching the convention used throughout this file that 0 means no
             // reference.
-            player["equippedWeapon"] = (int)0;
+            player["equippedWeapon"] = 0;
         }
         /// <summary>
         /// Drops the player's "tiersKnown" field. If the player is inside a dungeon

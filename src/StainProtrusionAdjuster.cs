@@ -163,7 +163,7 @@ public class StainProtrusionAdjuster : MonoBehaviour
             }
             else
             {
-                horizOffset = (float)(-(float)j) * increment;
+                horizOffset = -(float)j * increment;
                 j++;
             }
             float vertOffset = 0;

@@ -31,7 +31,7 @@ namespace Archmage
 
         protected override void ProcessInternal()
         {
-            if ((double)this.target.Hunger > (double)Constants.StarvingThreshold)
+            if (this.target.Hunger > Constants.StarvingThreshold)
             {
                 this.isCancelled = true;
                 base.ProcessInternal();
@@ -52,7 +52,7 @@ namespace Archmage
         public override bool IsExpired()
         {
             // Ends as soon as food rises above the threshold, even before the next process cycle.
-            if (this.isCancelled || (double)this.target.Hunger > (double)Constants.StarvingThreshold)
+            if (this.isCancelled || this.target.Hunger > Constants.StarvingThreshold)
                 return true;
             return false;
         }
