@@ -163,8 +163,7 @@ namespace Archmage
 				}
 			}
 
-			var toRet = $"{sb}";
-			return toRet;
+			return $"{sb}";
 		}
 
 		public override string ToString()
@@ -380,18 +379,15 @@ namespace Archmage
 			// Special care needs to be given to special variables
 			if (x is QuestVariableFromFactoryPool p1 && y is QuestVariableFromFactoryPool p2)
 			{
-				var x2 = p1;
-				var y2 = p2;
-
 				// Give priority to variables that use QuestVariableFactoryPoolLocation so that
 				// Character pools can find a proper home setting based on the location being 
 				// created here
-				if (x2.factoryPool is QuestVariableFactoryPoolLocation)
+				if (p1.factoryPool is QuestVariableFactoryPoolLocation)
 				{
 					return -1;
 				}
 
-				if (y2.factoryPool is QuestVariableFactoryPoolLocation)
+				if (p2.factoryPool is QuestVariableFactoryPoolLocation)
 				{
 					return 1;
 				}

@@ -25,8 +25,7 @@ namespace Archmage
 			// On a failed lookup Get returns null and the numeric getters return 0, so a missing
 			// field reads as zero.
 			var source = GetSource(query, out string remainingQuery);
-			var result = source?.GetObjectData(remainingQuery);
-			return result ?? null;
+			return source?.GetObjectData(remainingQuery);
 		}
 
 		public int GetInt(string query)

@@ -53,14 +53,11 @@ namespace Archmage
 			text2 += Tag.Field("\nLanguage: " + currentBook.language);
 			lblDescription.text = text2;
 			lblStudy.text = "";
-			TextMeshProUGUI textMeshProUGUI = lblStudy;
 			// lblStudy is cleared first and then built by appending, so each refresh starts from
 			// empty text.
-			textMeshProUGUI.text = textMeshProUGUI.text + string.Format("<style=skill>Scholarship Skill:</style> {0} - {1} units", player.StudyMin(), player.StudyMax());
-			TextMeshProUGUI textMeshProUGUI2 = lblStudy;
-			textMeshProUGUI2.text = textMeshProUGUI2.text + string.Format("\nCost: {0} {1}", Tag.Stamina((int)player.StudyCost()), Tag.Time(Constants.StudyDuration));
-			TextMeshProUGUI textMeshProUGUI3 = lblStudy;
-			textMeshProUGUI3.text = textMeshProUGUI3.text + string.Format("\nWellbeing: <style=good>{0}%</style>", player.Wellbeing);
+			lblStudy.text += string.Format("<style=skill>Scholarship Skill:</style> {0} - {1} units", player.StudyMin(), player.StudyMax());
+			lblStudy.text += string.Format("\nCost: {0} {1}", Tag.Stamina((int)player.StudyCost()), Tag.Time(Constants.StudyDuration));
+			lblStudy.text += string.Format("\nWellbeing: <style=good>{0}%</style>", player.Wellbeing);
 			// StudyPercent is used directly as the fill amount, which Unity's Image treats as a 0
 			// to 1 fraction.
 			progress.fillAmount = currentBook.StudyPercent;
