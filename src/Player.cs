@@ -438,7 +438,7 @@ namespace Archmage
 
             // Keeps the value from before today's drop, so the hunger notice fires only on the day
             // hunger crosses the threshold, not on every hungry day.
-            var shouldAlert = Hunger;
+            var hungerBeforeDrop = Hunger;
             Hunger -= Constants.HungerPerDay;
 
             // Auto-eat runs before the notice check, but the notice compares against the pre-eat
@@ -449,7 +449,7 @@ namespace Archmage
                 AddBuff(new Hungry(this), false);
             if (Hunger <= Constants.StarvingThreshold && !buffs.IsBuffActive(BuffType.Starving))
                 AddBuff(new Starving(this), false);
-            if (Hunger <= Constants.HungerNotificationThreshold && shouldAlert > Constants.HungerNotificationThreshold)
+            if (Hunger <= Constants.HungerNotificationThreshold && hungerBeforeDrop > Constants.HungerNotificationThreshold)
                 Game.Instance.Notice("You are feeling hungry.", true);
         }
 
