@@ -318,9 +318,7 @@ namespace Archmage
             /// </summary>
             public override ISaveable Extract()
             {
-                QuestSource source = new QuestSource();
-
-                return source;
+                return new QuestSource();
             }
 
             public virtual void SetBaseQuestSourceRow(QuestSource questSource)

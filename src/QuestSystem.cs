@@ -213,8 +213,7 @@ namespace Archmage
 
             // Callers always get fresh clones rebuilt from the stored JSON, so changes to a
             // returned quest never touch the cached templates.
-            List<Quest> copies = allQuestTemplates.Select(x => CloneQuest(x)).ToList();
-            return copies;
+            return allQuestTemplates.Select(x => CloneQuest(x)).ToList();
 		}
 
         public static (List<Quest>, List<string>) LoadAllQuestTemplates()

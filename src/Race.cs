@@ -446,21 +446,18 @@ namespace Archmage {
         public int GetOverworldPatrolBudget() {
             // Overworld patrols take 40 to 60 percent of the way from min to max budget. For
             // example, 300 and 1000 at 0.5 give 650.
-            int budget = (int) utility.Lerp((float) this.minLairBudget, (float) this.maxLairBudget, utility.RandomRangePrecision(0.4f, 0.6f, 100));
-            return budget;
+            return (int) utility.Lerp((float) this.minLairBudget, (float) this.maxLairBudget, utility.RandomRangePrecision(0.4f, 0.6f, 100));
         }
         
         public int GetDungeonPatrolBudget() {
             // Dungeon patrols use the 60 to 80 percent band, which sits above overworld and below
             // boss.
-            int budget = (int) utility.Lerp((float) this.minLairBudget, (float) this.maxLairBudget, utility.RandomRangePrecision(0.6f, 0.8f, 100));
-            return budget;
+            return (int) utility.Lerp((float) this.minLairBudget, (float) this.maxLairBudget, utility.RandomRangePrecision(0.6f, 0.8f, 100));
         }
         
         public int GetBossPatrolBudget() {
             // Boss patrols use the top band, 80 to 100 percent, so they can reach maxLairBudget.
-            int budget = (int) utility.Lerp((float) this.minLairBudget, (float) this.maxLairBudget, utility.RandomRangePrecision(0.8f, 1f, 100));
-            return budget;
+            return (int) utility.Lerp((float) this.minLairBudget, (float) this.maxLairBudget, utility.RandomRangePrecision(0.8f, 1f, 100));
         }
 
         public Race ChooseSecondaryRace(System.Random random) {
@@ -513,8 +510,7 @@ namespace Archmage {
         /// <returns></returns>
         public virtual Item MeatType() {
             // Default drop for races that do not override this.
-            var meat = new MeatBear();
-            return meat;
+            return new MeatBear();
         }
         
         #region "Speech and Text"

@@ -146,8 +146,7 @@ namespace Archmage {
         /// Bandits drop human meat instead of the base default.
         /// </summary>
         public override Item MeatType() {
-            var meat = new MeatHuman();
-            return meat;
+            return new MeatHuman();
         }
 
         #region "Serialization"

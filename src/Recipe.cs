@@ -269,8 +269,7 @@ namespace Archmage
 			public override ISaveable Extract()
 			{
 				// Loads back as a bare Recipe; no fields are restored from the row.
-				Recipe recipe = new Recipe();
-				return recipe;
+				return new Recipe();
 			}
 		}
 	}

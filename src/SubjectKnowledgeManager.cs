@@ -413,8 +413,7 @@ namespace Archmage
             {
                 // The fresh manager subscribes to TextGen in its constructor. Its keyword lists
                 // start empty until FillReference runs.
-                var all = new SubjectKnowledgeManager();
-                return all;
+                return new SubjectKnowledgeManager();
             }
         }
 
