@@ -51,7 +51,7 @@ namespace Archmage
             // references and cycles produce one row.
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
             {
-                return (ulong)GameSaveSystem.visitedObjects[this];
+                return GameSaveSystem.visitedObjects[this];
             }
 
             AITaskDataRow row = new AITaskDataRow();
@@ -106,7 +106,7 @@ namespace Archmage
                 var interactTask = task as TaskInteractWithBuilding;
 
                 // A missing building is stored as id 0.
-                building = (ulong)(interactTask.building?.CreateDataRow() ?? 0);
+                building = interactTask.building?.CreateDataRow() ?? 0;
                 timeAvailable = interactTask.timeAvailable;
             }
         }

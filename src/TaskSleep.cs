@@ -27,7 +27,7 @@ namespace Archmage
 
             int maxSleepTime = 8;
             sleepTime = maxSleepTime;
-            if ((FactNode)FactExtensions.Has<Job>(me, Facts.job).AndNot(null).ThenGet(out Job job))
+            if (FactExtensions.Has<Job>(me, Facts.job).AndNot(null).ThenGet(out Job job))
             {
                 // Example: job at 6, now 22 gives 6-1-22 = -17, wrapped to 7 hours. Now 2 gives 3
                 // hours, so 5 hours short of the cap.
@@ -121,7 +121,7 @@ namespace Archmage
             me.currentLocation?.SeeEveryoneHere(me);
 
             //go to work if nessessary
-            if ((FactNode)FactExtensions.Has<Job>(me, Facts.job).AndNot(null).ThenGet(out Job job))
+            if (FactExtensions.Has<Job>(me, Facts.job).AndNot(null).ThenGet(out Job job))
             {
                 // Work is queued only on waking, so a sleep with no job leaves the character idle.
                 job.AddWorkTask();
@@ -133,7 +133,7 @@ namespace Archmage
         {
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
             {
-                return (ulong)GameSaveSystem.visitedObjects[this];
+                return GameSaveSystem.visitedObjects[this];
             }
 
             AITaskDataRow row = new AITaskDataRow();

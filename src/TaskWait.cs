@@ -42,7 +42,7 @@ namespace Archmage
         {
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
             {
-                return (ulong)GameSaveSystem.visitedObjects[this];
+                return GameSaveSystem.visitedObjects[this];
             }
 
             AITaskDataRow row = new AITaskDataRow();

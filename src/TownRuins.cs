@@ -367,7 +367,7 @@ namespace Archmage
             {
                 row.keyItemsIDs.Add(keyItem.CreateDataRow());
             }
-            row.startedBuildingID = (ulong) (startedBuilding?.CreateDataRow()).GetValueOrDefault();
+            row.startedBuildingID = (startedBuilding?.CreateDataRow()).GetValueOrDefault();
             row.lootOpportunities = lootOpportunities;
             row.newTownName = newTownName;
             row.newTownAffiliation = newTownAffiliation;

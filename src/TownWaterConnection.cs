@@ -25,7 +25,7 @@ namespace Archmage
             GameSaveSystem.SaveRow(row, this);
             row.pathID.ToID(this.path);
             // A null town is saved as id 0.
-            row.townID = (ulong) (town?.CreateDataRow()).GetValueOrDefault();
+            row.townID = (town?.CreateDataRow()).GetValueOrDefault();
             return row.id;
         }
 

@@ -250,7 +250,7 @@ namespace Archmage
             GameSaveSystem.SaveRow(dr, this);
 
             // An id of 0 stands for a null lair.
-            dr.LairID = (ulong)(lair?.CreateDataRow() ?? 0);
+            dr.LairID = lair?.CreateDataRow() ?? 0;
             dr.encountered = encountered;
             dr.detected = detected;
             dr.searched = searched;

@@ -172,7 +172,7 @@ namespace Archmage
         {
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
             {
-                return (ulong)GameSaveSystem.visitedObjects[this];
+                return GameSaveSystem.visitedObjects[this];
             }
 
             DataRow row = new DataRow();

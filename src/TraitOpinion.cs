@@ -19,7 +19,7 @@ namespace Archmage
             // never written twice.
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
             {
-                return (ulong)GameSaveSystem.visitedObjects[this];
+                return GameSaveSystem.visitedObjects[this];
             }
 
             DataRow row = new DataRow();

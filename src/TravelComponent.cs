@@ -256,7 +256,7 @@ namespace Archmage
             dr.travelPathIDs.ToID(travelPath);
             dr.tasksIDs.ToID(tasks);
             dr.isSkipped = isSkipped;
-            dr.source = (ulong)(source?.CreateDataRow() ?? 0);
+            dr.source = source?.CreateDataRow() ?? 0;
 
             return dr.id;
         }

@@ -120,7 +120,7 @@ namespace Archmage
         {
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
             {
-                return (ulong)GameSaveSystem.visitedObjects[this];
+                return GameSaveSystem.visitedObjects[this];
             }
 
             AITaskDataRow row = new AITaskDataRow();

@@ -258,8 +258,8 @@ namespace Archmage
             row.kind = kind;
             // A row id of 0 means no vault or no quest item. GetById in FillReference resolves it
             // back to null.
-            row.vaultId = (ulong)(vault?.CreateDataRow() ?? 0);
-            row.questItemId = (ulong)(questItem?.CreateDataRow() ?? 0);
+            row.vaultId = vault?.CreateDataRow() ?? 0;
+            row.questItemId = questItem?.CreateDataRow() ?? 0;
 
             return row.id;
         }

@@ -103,13 +103,13 @@ namespace Archmage
                     }
                 }
             }
-            return (WellbeingBuff)null;
+            return null;
         }
 
         public override void StartEffect()
         {
             // Zero boost means the school variant, so stamina is left untouched.
-            if ((double)this.staminaBoost == 0.0)
+            if (this.staminaBoost == 0.0)
                 return;
             Game.Instance.player.maxStamina = Game.Instance.player.maxStamina + this.staminaBoost;
             Game.Instance.player.Stamina = Game.Instance.player.Stamina;
@@ -117,7 +117,7 @@ namespace Archmage
 
         protected override void ExpireInternal()
         {
-            if ((double)this.staminaBoost == 0.0)
+            if (this.staminaBoost == 0.0)
                 return;
             Game.Instance.player.maxStamina = Game.Instance.player.maxStamina - this.staminaBoost;
             Game.Instance.player.Stamina = Game.Instance.player.Stamina;
@@ -125,7 +125,7 @@ namespace Archmage
 
         public override string GetAdditionalDescription()
         {
-            if ((double)this.staminaBoost == 0.0)
+            if (this.staminaBoost == 0.0)
                 return "";
             return string.Format("\n{0} Stamina", Tag.PlusMinus(staminaBoost, false));
         }
@@ -147,8 +147,8 @@ namespace Archmage
             if (GameSaveSystem.visitedObjects.ContainsKey(this))
                 return GameSaveSystem.visitedObjects[this];
             WellbeingBuff.DataRow dataRow = new WellbeingBuff.DataRow();
-            GameSaveSystem.SaveRow((SaveSystem.BaseDataRow)dataRow, (object)this);
-            dataRow.SetBaseBuffRow((Buff)this);
+            GameSaveSystem.SaveRow(dataRow, this);
+            dataRow.SetBaseBuffRow(this);
             // Only staminaBoost is saved separately; the school adjustment has to come back
             // through the base buff row.
             dataRow.staminaBoost = this.staminaBoost;
@@ -181,7 +181,7 @@ namespace Archmage
                 WellbeingBuff wellbeingBuff = new WellbeingBuff();
                 this.SetBaseBuff(wellbeingBuff);
                 wellbeingBuff.staminaBoost = this.staminaBoost;
-                return (SaveSystem.ISaveable)wellbeingBuff;
+                return wellbeingBuff;
             }
         }
     }

@@ -1648,11 +1648,11 @@ namespace Archmage
             row.name = this.name;
             row.worldSize = this.worldSize;
             row.currentWeatherFront = this.currentWeatherFront;
-            row.lastFrontChangeWorldDateID = (ulong)(this.lastFrontChange?.CreateDataRow() ?? 0);
-            row.lastStormCreatedWorldDateID = (ulong)(this.lastStormCreated?.CreateDataRow() ?? 0);
+            row.lastFrontChangeWorldDateID = this.lastFrontChange?.CreateDataRow() ?? 0;
+            row.lastStormCreatedWorldDateID = this.lastStormCreated?.CreateDataRow() ?? 0;
             row.color = this.color;
-            row.nowWorldDateID = (ulong)(this.now?.CreateDataRow() ?? 0);
-            row.startDateWorldDateID = (ulong)(this.startDate?.CreateDataRow() ?? 0);
+            row.nowWorldDateID = this.now?.CreateDataRow() ?? 0;
+            row.startDateWorldDateID = this.startDate?.CreateDataRow() ?? 0;
 
             foreach (var value in storms)
             {

@@ -34,7 +34,7 @@ namespace Archmage.UnityEvaluates
             Vector3 position = await Extract(args, 1, triggerContext, Vector3.zero);
             // isBlocking defaults to false and is passed to the sound manager, which decides
             // whether the await waits for playback.
-            bool isBlocking = await Extract(args, 2, triggerContext, (bool)false);
+            bool isBlocking = await Extract(args, 2, triggerContext, false);
 
             await SoundManager.PlayCancellableSound(sound, position, isBlocking);
         }

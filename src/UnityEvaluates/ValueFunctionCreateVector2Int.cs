@@ -26,8 +26,8 @@ namespace Archmage.UnityEvaluates
 
         public async override Task<object> GetValue(List<Evaluate> vars, Context context)
         {
-            int x = await Extract(vars, 0, context, (int)0);
-            int y = await Extract(vars, 1, context, (int)0);
+            int x = await Extract(vars, 0, context, 0);
+            int y = await Extract(vars, 1, context, 0);
             return new Vector2Int(x, y);
         }
 

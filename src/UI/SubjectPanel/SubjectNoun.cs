@@ -33,7 +33,7 @@ namespace Archmage.UI.SubjectPanel
          row.subjectCategory = (int) subjectCategory;
          row.subjectId = subjectId;
          // A missing date is stored as row id 0.
-         row.acquired = (ulong) (acquired?.CreateDataRow() ?? 0);
+         row.acquired = acquired?.CreateDataRow() ?? 0;
          
          return row.id;
       }
