@@ -270,8 +270,7 @@ namespace Archmage
         {
             return Game.Instance.world.towns.OrderBy(town =>
             {
-                var array = town.DistanceTo(location);
-                return array;
+                return town.DistanceTo(location);
             }).Take(n).ToList();
         }
 

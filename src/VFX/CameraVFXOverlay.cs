@@ -58,12 +58,9 @@ namespace Archmage.VFX
         /// </summary>
         void Initialize(Camera camera, float speedMultiplier)
         {
-            Transform transform2 = transform;
+            transform.localPosition += OverlayOffset;
 
-            transform2.localPosition += OverlayOffset;
-
-            Vector3 vector = new Vector3(OverlayDefaultScaling.x * camera.aspect, OverlayDefaultScaling.y, OverlayDefaultScaling.z);
-            transform2.localScale = vector;
+            transform.localScale = new Vector3(OverlayDefaultScaling.x * camera.aspect, OverlayDefaultScaling.y, OverlayDefaultScaling.z);
 
             transform.localRotation = OverlayDefaultRotation;
         }

@@ -24,13 +24,12 @@ namespace Archmage.VFX
 
         async Task Initialize(Vector3 origin, Vector3 target)
         {
-            Transform transform2 = transform;
-            transform2.position = origin;
+            transform.position = origin;
             // Faces the target before moving so the effect points along its path.
-            transform2.LookAt(target);
+            transform.LookAt(target);
 
             float travelTime = Vector3.Distance(origin, target) / speed;
-            await transform2.DOMove(target, travelTime).AsyncWaitForCompletion();
+            await transform.DOMove(target, travelTime).AsyncWaitForCompletion();
 
             // The impact is spawned only after the move completes, at the exact target point.
             if (impactPrefab)
