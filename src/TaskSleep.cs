@@ -36,7 +36,7 @@ namespace Archmage
 
             if(sleepTime< 0)
             {
-                sleepTime += 24;
+                sleepTime += WorldDate.hoursPerDay;
             }
             if(sleepTime>maxSleepTime)
             {

@@ -229,14 +229,14 @@ namespace Archmage
 
             // Anything not on a whole hour is rounded up to the next hour, so 61 minutes shows as
             // "2 hrs" and the leftover minutes are then always 0.
-            ulong mod = 60;
+            ulong mod = WorldDate.minutesPerHour;
             if (totalMinutes % mod != 0)
             {
                 ulong closest60 = mod - totalMinutes % mod;
                 totalMinutes += closest60;
             }
-            ulong hours = totalMinutes / 60;
-            ulong minutesLeftOver = totalMinutes % 60;
+            ulong hours = totalMinutes / WorldDate.minutesPerHour;
+            ulong minutesLeftOver = totalMinutes % WorldDate.minutesPerHour;
 
             hourString = "";
             if (hours > 0)

@@ -46,16 +46,16 @@ namespace Archmage.TimelineSystem
                 Example: Days is 15 Days, but our starting point will be tuesday.
                 so days 3 - 17 will look like the first week. days 18 - 33 will look the second week.
                 */
-                if (totalDays >= 7)
+                if (totalDays >= WorldDate.daysPerWeek)
                 {
                     // get how many complete weeks are in this timeline.
-                    var totalWeeks = totalDays / 7;
+                    var totalWeeks = totalDays / WorldDate.daysPerWeek;
 
                     // get the repeat number. so for totalWeeks = 2, our options will be 0 (we don't want one) or 1. 
                     int repeat = random.Random(totalWeeks - 1, character.characterId, 2);
 
                     // Get the number of days from a seeded repeat in weeks.
-                    randomStart += repeat * 7;
+                    randomStart += repeat * WorldDate.daysPerWeek;
                 }
             }
             else
