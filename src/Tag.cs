@@ -326,10 +326,10 @@ namespace Archmage
 
 		public static string StatSkillRequirement(Stat s, int needed)
 		{
-			int num = (int)Game.Instance.player.GetTotalStatValue(s);
+			int playerTotal = (int)Game.Instance.player.GetTotalStatValue(s);
 			// The player's current total is shown in the good colour when it meets or exceeds the
 			// requirement, for example 5 against 5, and in the bad colour otherwise.
-			return string.Format("{0} {1} {2} ({3})", Field("Requires:"), (s == Archmage.Stat.HandleAnimal) ? "Animal Handling" : s.ToSpacedString(), needed, (num - needed >= 0) ? Good(num) : Bad(num));
+			return string.Format("{0} {1} {2} ({3})", Field("Requires:"), (s == Archmage.Stat.HandleAnimal) ? "Animal Handling" : s.ToSpacedString(), needed, (playerTotal - needed >= 0) ? Good(playerTotal) : Bad(playerTotal));
 		}
 
 		/// <summary>

@@ -112,31 +112,31 @@ namespace Archmage
             var width = transform.GetComponent<RectTransform>().sizeDelta[0];
             var height = transform.GetComponent<RectTransform>().sizeDelta[1];
 
-            Vector2 v = ScreenToActual(Input.mousePosition);
-            Vector2 v2 = ScreenToActual(Input.mousePosition, offset.x, -height + offset.y);
+            Vector2 mousePosition = ScreenToActual(Input.mousePosition);
+            Vector2 position = ScreenToActual(Input.mousePosition, offset.x, -height + offset.y);
             Vector2 refRes = scaler != null ? scaler.referenceResolution : new Vector2(Screen.width, Screen.height);
-            float num = refRes.x - width;
-            if (v2.x < 0f)
+            float maxX = refRes.x - width;
+            if (position.x < 0f)
             {
-                v2.x = 0f;
+                position.x = 0f;
             }
-            if (v2.x + width > refRes.x)
+            if (position.x + width > refRes.x)
             {
-                v2.x = num;
+                position.x = maxX;
             }
-            if (v2.y + height > refRes.y)
+            if (position.y + height > refRes.y)
             {
-                v2.y = refRes.y - height;
+                position.y = refRes.y - height;
             }
-            if (v2.y < 0f)
+            if (position.y < 0f)
             {
-                v2.y = 0f;
+                position.y = 0f;
             }
-            if (v.x >= num)
+            if (mousePosition.x >= maxX)
             {
-                v2.x = v.x - width - offset.x;
+                position.x = mousePosition.x - width - offset.x;
             }
-            rectTransform.anchoredPosition = v2;
+            rectTransform.anchoredPosition = position;
         }
 
         /// <summary>

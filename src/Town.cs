@@ -1887,31 +1887,31 @@ namespace Archmage
 
         private int[][] GetNumberOfGuards()
         {
-            int[][] num;
+            int[][] guards;
 
             switch (size)
             {
                 case TownSize.Village:
-                    num = Constants.villageDefenders;
+                    guards = Constants.villageDefenders;
                     break;
                 case TownSize.SmallTown:
-                    num = Constants.smallTownDefenders;
+                    guards = Constants.smallTownDefenders;
                     break;
                 case TownSize.LargeTown:
-                    num = Constants.largeTownDefenders;
+                    guards = Constants.largeTownDefenders;
                     break;
                 case TownSize.SmallCity:
-                    num = Constants.smallCityDefenders;
+                    guards = Constants.smallCityDefenders;
                     break;
                 case TownSize.LargeCity:
-                    num = Constants.largeCityDefenders;
+                    guards = Constants.largeCityDefenders;
                     break;
                 default:
-                    num = Constants.villageDefenders;
+                    guards = Constants.villageDefenders;
                     break;
             }
 
-            return num;
+            return guards;
         }
 
         #endregion

@@ -25,13 +25,13 @@ namespace Archmage
 
         public override async Task<object> GetValue(System.Collections.Generic.List<Evaluate> vars, Context context)
         {
-            var coordinate = await Extract<String>(vars, 0, context, null);
+            var statName = await Extract<String>(vars, 0, context, null);
             var stats = await Extract<StatsManager>(vars, 1, context, null);
 
-            Stat tmp;
-            // The TryParse result is ignored. An unknown name leaves tmp at default(Stat).
-            Enum.TryParse<Stat>(coordinate, out tmp);
-            return (int)stats.GetTotalStatValue(tmp);
+            Stat stat;
+            // The TryParse result is ignored. An unknown name leaves stat at default(Stat).
+            Enum.TryParse<Stat>(statName, out stat);
+            return (int)stats.GetTotalStatValue(stat);
         }
 
         public override string GetTypeName()

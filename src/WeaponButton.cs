@@ -121,8 +121,8 @@ public class WeaponButton : UIButton
         }
         else
         {
-            var nullContext = Game.Instance.player.GetOwnerContext();
-            Setup(null, nullContext);
+            var playerContext = Game.Instance.player.GetOwnerContext();
+            Setup(null, playerContext);
         }
     }
 

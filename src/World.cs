@@ -1706,49 +1706,49 @@ namespace Archmage
         /// </summary>
         public virtual void FillReference(BaseDataRow row)
         {
-            DataRow d1 = (DataRow)row;
+            DataRow data = (DataRow)row;
 
-            this.lastFrontChange = GameSaveSystem.GetById(d1.lastFrontChangeWorldDateID) as WorldDate;
-            this.lastStormCreated = GameSaveSystem.GetById(d1.lastStormCreatedWorldDateID) as WorldDate;
-            this.now = GameSaveSystem.GetById(d1.nowWorldDateID) as WorldDate;
-            this.startDate = GameSaveSystem.GetById(d1.startDateWorldDateID) as WorldDate;
+            this.lastFrontChange = GameSaveSystem.GetById(data.lastFrontChangeWorldDateID) as WorldDate;
+            this.lastStormCreated = GameSaveSystem.GetById(data.lastStormCreatedWorldDateID) as WorldDate;
+            this.now = GameSaveSystem.GetById(data.nowWorldDateID) as WorldDate;
+            this.startDate = GameSaveSystem.GetById(data.startDateWorldDateID) as WorldDate;
 
-            foreach (var value in d1.stormsIDs)
+            foreach (var value in data.stormsIDs)
             {
                 this.storms.Add(GameSaveSystem.GetById(value) as Storm);
             }
 
-            foreach (var value in d1.locationsIDs)
+            foreach (var value in data.locationsIDs)
             {
                 this.locations.Add(GameSaveSystem.GetById(value) as Location);
             }
 
-            foreach (var value in d1.townsIDs)
+            foreach (var value in data.townsIDs)
             {
                 this.towns.Add(GameSaveSystem.GetById(value) as Town);
             }
 
-            foreach (var value in d1.townRuinsIDs)
+            foreach (var value in data.townRuinsIDs)
             {
                 this.townRuins.Add(GameSaveSystem.GetById(value) as TownRuins);
             }
 
-            foreach (var value in d1.lairsIDs)
+            foreach (var value in data.lairsIDs)
             {
                 this.lairs.Add(GameSaveSystem.GetById(value) as Lair);
             }
 
-            foreach (var value in d1.moonsIDs)
+            foreach (var value in data.moonsIDs)
             {
                 this.moons.Add(GameSaveSystem.GetById(value) as Moon);
             }
 
-            foreach (var value in d1.regionsIDs)
+            foreach (var value in data.regionsIDs)
             {
                 this.regions.Add(GameSaveSystem.GetById(value) as Region);
             }
 
-            foreach (var race in d1.monsterRacesIDs)
+            foreach (var race in data.monsterRacesIDs)
             {
                 this.races.Add((RaceType)race.Key, GameSaveSystem.GetById(race.Value) as Race);
             }

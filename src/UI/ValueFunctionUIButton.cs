@@ -44,9 +44,9 @@ namespace Archmage.UI
                 string result = await Extract<string> (vars, i, context);
                 triggerGuids.Add(result);
             }
-            EvaluateValue result1 = await ExtractEvaluate<EvaluateValue> (vars, i, context);
+            EvaluateValue tooltipEvaluate = await ExtractEvaluate<EvaluateValue> (vars, i, context);
             
-            return new UIButtonData(image, triggerGuids, result1);
+            return new UIButtonData(image, triggerGuids, tooltipEvaluate);
         }
 
         public override string GetTypeName()

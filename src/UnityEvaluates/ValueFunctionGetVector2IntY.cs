@@ -22,8 +22,8 @@ namespace Archmage.UnityEvaluates
         /// </summary>
         public override async Task<object> GetValue(List<Evaluate> vars, Context context)
         {
-            var a = await Extract<UnityEngine.Vector2Int>(vars, 0, context);
-            return a.y;
+            var vector = await Extract<UnityEngine.Vector2Int>(vars, 0, context);
+            return vector.y;
         }
 
         /// <summary>

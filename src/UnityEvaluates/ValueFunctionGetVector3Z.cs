@@ -21,8 +21,8 @@ namespace Archmage.UnityEvaluates
         /// </summary>
         public override async Task<object> GetValue(List<Evaluate> vars, Context context)
         {
-            var a = await Extract<UnityEngine.Vector3>(vars, 0, context);
-            return a.z;
+            var vector = await Extract<UnityEngine.Vector3>(vars, 0, context);
+            return vector.z;
         }
 
         /// <summary>
