@@ -476,7 +476,7 @@ namespace Archmage
 
 			if( timeBarEvent.hasMask )
 			{
-				iconSkin.HasMask();
+				iconSkin.EnableMask();
 			}
 
 			iconSkin.SetColor( timeBarEvent.color );

@@ -54,7 +54,7 @@ public class TimeBarIcon : MonoBehaviour {
 	/// Must be called before SetIconImage, PostPositioning and SetImageScale, which only take the
 	/// masked path once this flag is set.
 	/// </summary>
-	public void HasMask() {
+	public void EnableMask() {
 		hasMask = true;
 		SetMaskMaterial(bgImage);
 	}

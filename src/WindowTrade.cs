@@ -263,7 +263,7 @@ namespace Archmage
             }
 
             // The scrollbar sizes are set after the end of the frame, once the UI has laid out.
-            StartCoroutine(cba());
+            StartCoroutine(SizeScrollbarsAtEndOfFrame());
 
             // These listeners are added on every enable and must stay paired with the removals in
             // OnDisable.
@@ -1089,7 +1089,7 @@ namespace Archmage
 
         #region MouseDetection
 
-        private IEnumerator cba()
+        private IEnumerator SizeScrollbarsAtEndOfFrame()
         {
             yield return new WaitForEndOfFrame();
             tradeScrollbar.size = 0.05f;
