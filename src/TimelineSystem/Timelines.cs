@@ -126,13 +126,13 @@ namespace Archmage.TimelineSystem
             // Uses the workplace's town if there is one, else the hometown.
             var town = character.Job.workplace?.town ?? character.Hometown;
 
-            // Location 180 skips the check; otherwise a building type missing from the town sends
-            // the character gambling at 190, on a clone so the shared node is untouched.
-            if (node != null && node.Location != 180 && town.Buildings.None(x => (int)x.buildingType == node.Location))
+            // A Home location (180) skips the check; otherwise a building type missing from the town
+            // sends the character gambling at the Inn (190), on a clone so the shared node is untouched.
+            if (node != null && node.Location != (int)BuildingType.Home && town.Buildings.None(x => (int)x.buildingType == node.Location))
             {
                 /* Default Node to Casino if No Futher Options Are Available for the Current Node */
                 node = node.Clone();
-                node.Location = 190;
+                node.Location = (int)BuildingType.Inn;
                 node.Action = "gambling";
             }
 
