@@ -472,20 +472,20 @@ namespace Archmage.Tests
 				var morning = new WorldDate(game.Now);
 				HUDController.Instance.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonPassTime").onClick.Invoke();
 				panel.GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
-				Assert.Equal(morning.pureMinutes + (ulong)WorldDate.minutesPerDay, game.Now.pureMinutes);
+				Assert.Equal(morning.pureMinutes + WorldDate.minutesPerDay, game.Now.pureMinutes);
 
 				var before = new WorldDate(game.Now);
 				QuantumConsoleProcessor.InvokeCommand("Game.PassDays 3");
-				Assert.Equal(before.pureMinutes + 3 * (ulong)WorldDate.minutesPerDay, game.Now.pureMinutes);
+				Assert.Equal(before.pureMinutes + 3 * WorldDate.minutesPerDay, game.Now.pureMinutes);
 				QuantumConsoleProcessor.InvokeCommand("PassWeek");
-				Assert.Equal(before.pureMinutes + 10 * (ulong)WorldDate.minutesPerDay, game.Now.pureMinutes);
+				Assert.Equal(before.pureMinutes + 10 * WorldDate.minutesPerDay, game.Now.pureMinutes);
 
 				// A month on the road with rations in the pack: the player eats them when hungry, and lives.
 				for (int i = 0; i < 8; i++)
 					p.inventory.Add(new TrailRations(), true);
 				int rations = p.inventory.GetAllItemsSelf().Count(i => i is TrailRations);
 				QuantumConsoleProcessor.InvokeCommand("PassMonth");
-				Assert.Equal(before.pureMinutes + 40 * (ulong)WorldDate.minutesPerDay, game.Now.pureMinutes);
+				Assert.Equal(before.pureMinutes + 40 * WorldDate.minutesPerDay, game.Now.pureMinutes);
 				Assert.True(p.inventory.GetAllItemsSelf().Count(i => i is TrailRations) < rations);
 				Assert.True(p.Hunger > 0 && p.HP > 0);
 				await Settle(game);
