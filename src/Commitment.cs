@@ -374,15 +374,15 @@ namespace Archmage
             {
                 foreach (var targetShare in commitment.targetInventoryShares)
                 {
-                    var inventoryId = (ulong)(targetShare.Item1?.CreateDataRow() ?? 0);
+                    var inventoryId = targetShare.Item1?.CreateDataRow() ?? 0;
                     targetInventoryShares.Add(new Tuple<ulong, float>(inventoryId, targetShare.Item2));
                 }
-                this.from = (ulong)(commitment.from?.CreateDataRow() ?? 0);
-                this.to = (ulong)(commitment.to?.CreateDataRow() ?? 0);
-                this.at = (ulong)(commitment.at?.CreateDataRow() ?? 0);
-                this.StartDate = (ulong)(commitment.StartDate?.CreateDataRow() ?? 0);
-                this.EndedDate = (ulong)(commitment.EndedDate?.CreateDataRow() ?? 0);
-                this.nextProcessDate = (ulong)(commitment.nextProcessDate?.CreateDataRow() ?? 0);
+                this.from = commitment.from?.CreateDataRow() ?? 0;
+                this.to = commitment.to?.CreateDataRow() ?? 0;
+                this.at = commitment.at?.CreateDataRow() ?? 0;
+                this.StartDate = commitment.StartDate?.CreateDataRow() ?? 0;
+                this.EndedDate = commitment.EndedDate?.CreateDataRow() ?? 0;
+                this.nextProcessDate = commitment.nextProcessDate?.CreateDataRow() ?? 0;
                 this.state = (int)commitment.state;
             }
 

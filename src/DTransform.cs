@@ -80,9 +80,9 @@ public class DTransform : ISaveable
 		GameSaveSystem.SaveRow(row, this);
 
 		// A null component is saved as id 0.
-		row.position = (ulong)((position != null) ? position.CreateDataRow() : 0);
-		row.rotation = (ulong)((rotation != null) ? rotation.CreateDataRow() : 0);
-		row.scale = (ulong)((scale != null) ? scale.CreateDataRow() : 0);
+		row.position = (position != null) ? position.CreateDataRow() : 0;
+		row.rotation = (rotation != null) ? rotation.CreateDataRow() : 0;
+		row.scale = (scale != null) ? scale.CreateDataRow() : 0;
 
 		return row.id;
 	}

@@ -3379,17 +3379,17 @@ Location terrainLocation = toCreate;
 
             #region References
             // A missing reference is stored as id 0.
-            row.WorldID = (ulong)(world?.CreateDataRow() ?? 0);
-            row.player = (ulong)(player?.CreateDataRow() ?? 0);
-            row.worldQuestSources = (ulong)(worldQuestSources?.CreateDataRow() ?? 0);
-            row.knowledgeManager = (ulong)(knowledgeManager?.CreateDataRow() ?? 0);
-            row.letterManager = (ulong)(letterManager?.CreateDataRow() ?? 0);
-            row.passiveReadingList = (ulong)(passiveReadingList?.CreateDataRow() ?? 0);
-            row.subjectKnowledgeManager = (ulong)(subjectKnowledgeManager?.CreateDataRow() ?? 0);
-            row.facts = (ulong)(facts?.CreateDataRow() ?? 0);
-            row.relativeCharacter = (ulong)(relativeCharacter?.CreateDataRow() ?? 0);
-            row.ledger = (ulong)(ledger?.CreateDataRow() ?? 0);
-            row.questSystem = (ulong)(questSystem?.CreateDataRow() ?? 0);
+            row.WorldID = world?.CreateDataRow() ?? 0;
+            row.player = player?.CreateDataRow() ?? 0;
+            row.worldQuestSources = worldQuestSources?.CreateDataRow() ?? 0;
+            row.knowledgeManager = knowledgeManager?.CreateDataRow() ?? 0;
+            row.letterManager = letterManager?.CreateDataRow() ?? 0;
+            row.passiveReadingList = passiveReadingList?.CreateDataRow() ?? 0;
+            row.subjectKnowledgeManager = subjectKnowledgeManager?.CreateDataRow() ?? 0;
+            row.facts = facts?.CreateDataRow() ?? 0;
+            row.relativeCharacter = relativeCharacter?.CreateDataRow() ?? 0;
+            row.ledger = ledger?.CreateDataRow() ?? 0;
+            row.questSystem = questSystem?.CreateDataRow() ?? 0;
             row.gameInstanceIdGetter = gameInstanceIdGetter;
             row.folderName = folderName;
             row.measureCumulativePlayTime = measureCumulativePlayTime;

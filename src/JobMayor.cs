@@ -101,7 +101,7 @@ namespace Archmage
             GameSaveSystem.SaveRow(row, this);
             row.SetBaseJobRow(this);
             // An id of 0 is stored when there is no town or lair.
-            row.town = (ulong)(this.town?.CreateDataRow() ?? 0);
+            row.town = this.town?.CreateDataRow() ?? 0;
             // The lair threats are saved as two parallel lists. Key i goes with value i, so both
             // lists must stay the same length and in the same order.
             row.lairThreatKey = new List<ulong>();
@@ -112,7 +112,7 @@ namespace Archmage
                 {
                     var key = kvp.Key;
                     var value = kvp.Value;
-                    row.lairThreatKey.Add((ulong)(key?.CreateDataRow() ?? 0));
+                    row.lairThreatKey.Add(key?.CreateDataRow() ?? 0);
                     row.lairThreatValue.Add((value));
                 }
             }

@@ -49,8 +49,8 @@ namespace Archmage
 
             GameSaveSystem.SaveRow(row, this);
 
-            row.job = (ulong)(this.job?.CreateDataRow() ?? 0);
-            row.lastWorked = (ulong)(this.lastWorked?.CreateDataRow() ?? 0);
+            row.job = this.job?.CreateDataRow() ?? 0;
+            row.lastWorked = this.lastWorked?.CreateDataRow() ?? 0;
 
             return row.id;
         }

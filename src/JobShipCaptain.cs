@@ -53,8 +53,8 @@ namespace Archmage
             GameSaveSystem.SaveRow(row, this);
             row.SetBaseJobRow(this);
             row.gaveGlowstone = gaveGlowstone;
-            row.ship = (ulong)(this.ship?.CreateDataRow() ?? 0);
-            row.homePort = (ulong)(this.homePort?.CreateDataRow() ?? 0);
+            row.ship = this.ship?.CreateDataRow() ?? 0;
+            row.homePort = this.homePort?.CreateDataRow() ?? 0;
 
             return row.id;
         }

@@ -150,7 +150,7 @@ namespace Archmage
 
             row.shoppingCart = shoppingCart;
             row.bought = bought;
-            row.destinationTarget = (ulong)(destinationTarget?.CreateDataRow() ?? 0);
+            row.destinationTarget = destinationTarget?.CreateDataRow() ?? 0;
 
             return row.id;
         }

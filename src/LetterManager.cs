@@ -351,7 +351,7 @@ namespace Archmage
             row.lettersFromPlayerSentIDs.ToID(lettersFromPlayerSent);
             row.lettersToPlayerIDs.ToID(lettersToPlayer);
             // An unset date is saved as id 0.
-            row.playerLastReceivedLetterID = (ulong)(playerLastReceivedLetter?.CreateDataRow() ?? 0);
+            row.playerLastReceivedLetterID = playerLastReceivedLetter?.CreateDataRow() ?? 0;
 
             return row.id;
         }

@@ -4274,15 +4274,15 @@ public class Location : ISimulatable, IFactable, ISaveable, ITextGenContext, Sch
             GameSaveSystemExtensions.ToID(newcomersIDs, location.newcomers);
             GameSaveSystemExtensions.ToID(locationDecorationsIDs, location.locationDecorations);
             // Id 0 marks "none". Nested rows are created as a side effect of writing this row.
-            parentLocationID = (ulong)(location.parentLocation?.CreateDataRow() ?? 0);
-            currentSkirmishID = (ulong)(location.currentSkirmish?.CreateDataRow() ?? 0);
-            spriteDataID = (ulong)(location.spriteData?.CreateDataRow() ?? 0);
-            currentClaim = (ulong)(location.currentClaim?.CreateDataRow() ?? 0);
-            boat = (ulong)(location.boat?.CreateDataRow() ?? 0);
-            flow = (ulong)(location.flow?.CreateDataRow() ?? 0);
-            lastVisitID = (ulong)(location.lastVisit?.CreateDataRow() ?? 0);
-            inventoryDestructionDateID = (ulong)(location.inventoryDestructionDate?.CreateDataRow() ?? 0);
-            lastRefreshedID = (ulong)(location.lastRefreshed?.CreateDataRow() ?? 0);
+            parentLocationID = location.parentLocation?.CreateDataRow() ?? 0;
+            currentSkirmishID = location.currentSkirmish?.CreateDataRow() ?? 0;
+            spriteDataID = location.spriteData?.CreateDataRow() ?? 0;
+            currentClaim = location.currentClaim?.CreateDataRow() ?? 0;
+            boat = location.boat?.CreateDataRow() ?? 0;
+            flow = location.flow?.CreateDataRow() ?? 0;
+            lastVisitID = location.lastVisit?.CreateDataRow() ?? 0;
+            inventoryDestructionDateID = location.inventoryDestructionDate?.CreateDataRow() ?? 0;
+            lastRefreshedID = location.lastRefreshed?.CreateDataRow() ?? 0;
             instanceID = location.id;
             name = location.name;
             x = location.x;

@@ -43,7 +43,7 @@ namespace Archmage
             GameSaveSystem.SaveRow(dataRow, this);
             dataRow.SetMilestoneSpecificRow(this);
             // A null event is saved as id zero.
-            dataRow.simEvent = (ulong)(simEvent?.CreateDataRow() ?? 0);
+            dataRow.simEvent = simEvent?.CreateDataRow() ?? 0;
             return dataRow.id;
         }
 

@@ -51,7 +51,7 @@ namespace Archmage
             public virtual void SetMilestoneSpecificRow(MilestoneSpecific milestone)
             {
                 // Zero stands for a missing date so the row always holds a plain id.
-                date = (ulong)(milestone.date?.CreateDataRow() ?? 0);
+                date = milestone.date?.CreateDataRow() ?? 0;
             }
         }
     }
