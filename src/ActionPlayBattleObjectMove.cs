@@ -29,9 +29,10 @@ namespace Archmage
         {
             BattleObject battleObject = await Extract<BattleObject>(args, 0, triggerContext);
             GridSpot battleSpot = await Extract<GridSpot>(args, 1, triggerContext);
-            // Third argument is read as a movement type string, defaulting to "Decision" when
-            // absent.
-            string movementType = await Extract<string>(args, 2, triggerContext, defaultValue: "Decision");
+            // Third argument is whether the move is forced: a forced move plays as "Pushed", any
+            // other (or an absent argument) as "Decision".
+            bool isConsideredForce = await Extract<bool>(args, 2, triggerContext, defaultValue: false);
+            string movementType = isConsideredForce ? MovementType.Pushed : MovementType.Decision;
 
             GraphicBattleObject graphicBattleObject = GraphicBattleObjectManager.GetGraphicBattleObject(battleObject);
             // Move updates the visual's stored grid spot only after the movement finishes.
