@@ -60,6 +60,23 @@ namespace Archmage.Tests
 			Assert.True(r.Item2 < r.Item1);
 		}
 
+		// The shipped units' behaviour weighs a turn by its best gain and its worst cost: a step forward besides the attack
+		// costs the attack nothing, and a step back besides going through fire makes it no better.
+		[Fact]
+		public void AnEnemysTurnIsWeighedByItsBestGainAndWorstCost()
+		{
+			GameHarness.EnsureStartupData();
+			var r = GameHarness.Do(() =>
+			{
+				EnemyBehavior behavior = TurnOutcomes.LoadBehavior("behavior_pack");
+				int Priority(params string[] outcomes) => behavior.GetPriority(outcomes.ToList());
+				return (Priority(TurnOutcomes.dealtLightDamageInPosition, TurnOutcomes.closerToFront), Priority(TurnOutcomes.dealtLightDamageInPosition),
+					Priority(TurnOutcomes.closerToBack, TurnOutcomes.goesThroughFire), Priority(TurnOutcomes.goesThroughFire));
+			});
+			Assert.Equal(r.Item2, r.Item1);
+			Assert.Equal(r.Item4, r.Item3);
+		}
+
 		// Confirms the level-up popups the game shows, in order, as the player does (a frame apart, as a closed popup goes
 		// at the end of its frame); returns their kinds.
 		private static async Task<List<string>> ConfirmLevelUpPopups()

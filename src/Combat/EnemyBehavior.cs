@@ -139,9 +139,8 @@ namespace Archmage.Combat
 
 			var levelOfNeutral = actualOptions.Where(x => rankedOutcomes[x] >= neutralRank);
 
-			// Among outcomes ranked at or above neutral, this takes the lowest-ranked one. That
-			// can be neutral itself when the list contains it.
-			var mostPositiveOption = levelOfNeutral.OrderBy(x => rankedOutcomes[x]).FirstOrDefault();
+			// Among outcomes ranked at or above neutral, this takes the highest-ranked one.
+			var mostPositiveOption = levelOfNeutral.OrderBy(x => rankedOutcomes[x]).LastOrDefault();
 
 			// When nothing qualifies, the result falls back to the neutral outcome.
 			return mostPositiveOption ?? TurnOutcomes.neutralOutcome;
@@ -156,8 +155,8 @@ namespace Archmage.Combat
 
 			var levelOfNeutral = actualOptions.Where(x => rankedOutcomes[x] <= neutralRank);
 
-			// Among outcomes ranked at or below neutral, this takes the highest-ranked one.
-			var mostPositiveOption = levelOfNeutral.OrderBy(x => rankedOutcomes[x]).LastOrDefault();
+			// Among outcomes ranked at or below neutral, this takes the lowest-ranked one.
+			var mostPositiveOption = levelOfNeutral.OrderBy(x => rankedOutcomes[x]).FirstOrDefault();
 
 			return mostPositiveOption ?? TurnOutcomes.neutralOutcome;
 		}
