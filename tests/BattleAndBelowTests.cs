@@ -524,6 +524,27 @@ namespace Archmage.Tests
 				("SpellStatSubSubText(Clone)", "Cast outside battle, it trains Fire.") }, r.Item2);
 		}
 
+		// A cast asked for while another one runs (as a script casts) waits for it and then runs too: two Sparks cost 4 AP.
+		[Fact]
+		public void ACastAskedForWhileAnotherRunsRunsAfterIt()
+		{
+			NewGameKnowingSpells();
+			var r = GameHarness.Run(async () =>
+			{
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Combat.SpawnBattle Wolf easy default");
+				await PlayersTurn();
+				BattleObject player = SceneCombat.battle.Player;
+				player.ap = 6;
+				Spell spark = Combat.UI.SpellSidebar.SpellButtons.First(b => b.Key.template.GetGuid() == "spell_spark").Key;
+				Task first = spark.CastOnBattleSpot(player, SceneCombat.battle.Enemies[0].GetGridSpot());
+				await spark.CastOnBattleSpot(player, SceneCombat.battle.Enemies[0].GetGridSpot());
+				await first;
+				return (player.ap, Faults());
+			});
+			Assert.Empty(r.Item2);
+			Assert.Equal(2, r.ap);
+		}
+
 		private static async Task<(ChunkyMageTower.MageTower, SceneChunkyMageTower)> GoToTower(Game game)
 		{
 			Location here = game.player.currentLocation.GetTopLevelLocation();

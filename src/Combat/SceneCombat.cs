@@ -58,7 +58,7 @@ namespace Archmage.Combat {
 
         /// <summary>
         /// Guards against re-entrant draining: a second RunPlayerAction call while one is running
-        /// returns without queuing its action.
+        /// queues its action for the running drain and returns.
         /// </summary>
         private bool isRunningPlayerActions;
 
@@ -255,12 +255,12 @@ namespace Archmage.Combat {
         public async Task RunPlayerAction(PlayerBattleAction action) {
             bool isBattleOver = await battle.CheckBattleOver(battle.context);
 
-            if (isRunningPlayerActions) {
-                return;
-            }
-
             if (!isBattleOver) {
                 playerActions.Enqueue(action);
+            }
+
+            if (isRunningPlayerActions) {
+                return;
             }
 
             isRunningPlayerActions = true;
