@@ -524,6 +524,24 @@ namespace Archmage.Tests
 				("SpellStatSubSubText(Clone)", "Cast outside battle, it trains Fire.") }, r.Item2);
 		}
 
+		// A script reads the spell whose castbox is open (TempGetBattleSelectedSpell) as that spell.
+		[Fact]
+		public void AScriptReadsTheSpellWhoseCastboxIsOpen()
+		{
+			NewGameKnowingSpells();
+			var r = GameHarness.Run(async () =>
+			{
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Combat.SpawnBattle Wolf easy default");
+				await PlayersTurn();
+				Combat.UI.SpellSidebar.SpellButtons.First(b => b.Key.template.GetGuid() == "spell_spark").Value.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
+				await GameHarness.Frames(2);
+				Spell spell = await VECA.Extract<Spell>(new EvaluateValueFunction("TempGetBattleSelectedSpell"), SceneCombat.battle.context);
+				return (spell?.template.GetGuid(), Faults());
+			});
+			Assert.Empty(r.Item2);
+			Assert.Equal("spell_spark", r.Item1);
+		}
+
 		// A cast asked for while another one runs (as a script casts) waits for it and then runs too: two Sparks cost 4 AP.
 		[Fact]
 		public void ACastAskedForWhileAnotherRunsRunsAfterIt()

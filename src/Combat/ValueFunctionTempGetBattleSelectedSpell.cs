@@ -19,7 +19,7 @@ namespace Archmage.Combat
         /// </summary>
         public override async Task<object> GetValue(List<Evaluate> vars, Context context)
         {
-            return SceneCombat.instance.selectedInstance.GetInstance();
+            return await SceneCombat.instance.selectedInstance.GetInstance();
         }
 
         public override string GetTypeName()
