@@ -67,6 +67,7 @@ namespace Archmage
 
             // data row saving:
             dataRow.unlocked = unlocked;
+            dataRow.optionType = GetType().ToString();
             // A missing category is stored as id 0.
             dataRow.category = category?.CreateDataRow() ?? 0;
 
@@ -90,19 +91,18 @@ namespace Archmage
                 rowType = typeof(DataRow).ToString();
             }
             /// <summary>
-            /// Rebuilds only the unlocked flag; the display fields come from the base constructor,
-            /// and category is linked afterwards in FillReference.
+            /// Rebuilds the option as its own class, whose constructor sets the display fields and
+            /// type, then the unlocked flag; category is linked afterwards in FillReference.
             /// </summary>
             public override ISaveable Extract()
             {
-                return new CastOption()
-                {
-                    unlocked = this.unlocked,
-
-                }; 
+                var option = (CastOption)System.Activator.CreateInstance(System.Type.GetType(optionType));
+                option.unlocked = this.unlocked;
+                return option;
             }
 
             public bool unlocked;
+            public string optionType = typeof(CastOption).ToString();
             public ulong category;
         }
 
