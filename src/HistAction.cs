@@ -50,12 +50,17 @@ namespace Archmage
             var row = new DataRow();
             GameSaveSystem.SaveRow(row, this);
             row.SetBaseSimEventRow(this);
+            row.theme = theme;
+            row.costs = costs;
 
             return row.id;
         }
 
         public class DataRow : SimEventDataRow
         {
+            public string theme;
+            public List<StatCost> costs = new List<StatCost>();
+
             public DataRow()
             {
                 this.id = GameSaveSystem.GetNextId();
@@ -66,6 +71,8 @@ namespace Archmage
             {
                 var histEvent = new HistAction();
                 SetBaseSimEvent(histEvent);
+                histEvent.theme = theme;
+                histEvent.costs = costs;
                 return histEvent;
             }
         }
