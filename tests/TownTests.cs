@@ -151,6 +151,26 @@ namespace Archmage.Tests
 			});
 		}
 
+		// A killed rival scores its stored value (the second), not the template's, also after the save's Save and Load.
+		[Fact]
+		public void AKilledRivalKeepsItsScoreThroughSaveAndLoad()
+		{
+			GameHarness.EnsureStartupData();
+			GameHarness.Do(() =>
+			{
+				Game.CreateTestGameInstance();
+				LegacyManager.DisposeInstances();
+				LegacyActivityManager.DisposeInstances();
+				LegacyActivityManager.AddLegacyActivityTemplate(new LegacyActivityTemplate { id = "KilledRival", enabled = true, score = 10 });
+				Game.AddLegacyActivityToPlayer("KilledRival", new List<int> { 1, 120 });
+				Assert.Equal(120, LegacyManager.GetPlayerLegacyPayload().baseLegacyScore);
+				LegacyActivityManager.Load(LegacyActivityManager.Save());
+				Assert.Equal(120, LegacyManager.GetPlayerLegacyPayload().baseLegacyScore);
+				LegacyManager.DisposeInstances();
+				LegacyActivityManager.DisposeInstances();
+			});
+		}
+
 		[Fact]
 		public void RivalLegaciesCatchUpOncePerMonth()
 		{

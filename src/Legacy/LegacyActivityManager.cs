@@ -17,8 +17,8 @@ namespace Archmage.Legacy
         [NonSerialized] private int highestLegacyActivityId = -1;
 
         /// <summary>
-        /// JsonUtility writes only the declared LegacyActivity fields, so a LegacyActivityKillRival
-        /// loads back as a plain LegacyActivity.
+        /// JsonUtility writes only the declared LegacyActivity fields, so Load rebuilds each activity
+        /// as the type that its template id makes (a LegacyActivityKillRival for "KilledRival").
         /// </summary>
         [SerializeField] private List<LegacyActivity> legacyActivitiesByOrder = new List<LegacyActivity>();
         
@@ -127,7 +127,9 @@ namespace Archmage.Legacy
             
             for (int i = 0; i < instance.legacyActivitiesByOrder.Count; i++)
             {
-                var legacyActivity = instance.legacyActivitiesByOrder[i];
+                var legacyActivity = LegacyActivity.Create(instance.legacyActivitiesByOrder[i].legacyActivityTemplateId);
+                JsonUtility.FromJsonOverwrite(JsonUtility.ToJson(instance.legacyActivitiesByOrder[i]), legacyActivity);
+                instance.legacyActivitiesByOrder[i] = legacyActivity;
                 instance.legacyActivitiesById.Add(legacyActivity.legacyActivityId, legacyActivity);
                 var templateId = legacyActivity.legacyActivityTemplateId;
 
