@@ -48,14 +48,29 @@ namespace Archmage
 
 			DataRow data = new DataRow();
 			GameSaveSystem.SaveRow(data, this);
-			// Only base item fields are saved; title, contents, gifts and author are not written
-			// to the row.
 			data.SetBaseItemRow(this);
+			data.title = title;
+			data.contents = contents;
+			data.giftsID = gifts?.CreateDataRow() ?? 0;
+			data.authorID = author?.CreateDataRow() ?? 0;
 			return data.id;
+		}
+
+		public override void FillReference(BaseDataRow row)
+		{
+			base.FillReference(row);
+			DataRow data = row as DataRow;
+			gifts = GameSaveSystem.GetById(data.giftsID) as Inventory;
+			author = GameSaveSystem.GetById(data.authorID) as Character;
 		}
 
 		public class DataRow : Item.ItemDataRow
 		{
+			public string title;
+			public string contents;
+			public ulong giftsID;
+			public ulong authorID;
+
 			public DataRow() : base()
 			{
 				id = GameSaveSystem.GetNextId();
@@ -66,6 +81,8 @@ namespace Archmage
 			{
 				Letter loadedItem = new Letter();
 				SetBaseItem(loadedItem);
+				loadedItem.title = title;
+				loadedItem.contents = contents;
 				return loadedItem;
 			}
 		}

@@ -159,6 +159,7 @@ namespace Archmage.Tests
 				string manual = Directory.GetDirectories(Saves).Except(before).Single();
 
 				game.player.inventory.AddGold(77, true);
+				game.player.inventory.Add(Letter.Create("Dear friend", game.player.Hometown.Innkeeper), true);
 				var saved = (game.player.FullName, game.player.inventory.Gold, game.Now.pureMinutes);
 				Click(WindowSettings.instance, "ButtonSaveAndQuit");
 				await GameHarness.Until(() => Game.Instance == null && !GameHarness.LoadingScreenOpen);
@@ -177,6 +178,9 @@ namespace Archmage.Tests
 				AssertInPlay(loaded);
 				Assert.NotSame(game, loaded);
 				Assert.Equal(saved, (loaded.player.FullName, loaded.player.inventory.Gold, loaded.Now.pureMinutes));
+				Letter letter = loaded.player.inventory.GetAllItemsSelf().OfType<Letter>().Single();
+				Assert.Equal(loaded.player.Hometown.Innkeeper, letter.author);
+				Assert.NotNull(letter.gifts);
 			});
 		}
 
