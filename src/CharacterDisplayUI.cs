@@ -327,7 +327,7 @@ namespace Archmage
         public void AttackCharacter()
         {
             ToggleDropDown();
-            AttackCharacter();
+            Game.Instance.AttackCharacter(character);
         }
         public void TrackCharacter()
         {

@@ -1174,5 +1174,24 @@ namespace Archmage.Tests
 				Assert.Equal(3, r.Item3);
 			}
 		}
+
+		// A companion attacked from its row in the HUD's companion list (CharacterDisplayUI.AttackCharacter): its battle
+		// starts in scene Combat with the companion as the rival.
+		[Fact]
+		public void AttackingACompanionFromItsRowStartsItsBattle()
+		{
+			GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("SummonCompanion");
+				await GameHarness.Frames(1);
+				var row = Object.FindObjectOfType<AccompanyUI>().GetComponentsInChildren<CharacterDisplayUI>().First();
+				row.AttackCharacter();
+				await GameHarness.Until(() => SceneCombat.battle?.terrain?.guid == "terrain_town" && SceneCombat.battle.Enemies.Count > 0);
+				return await SceneCombat.battle.context.Get<ValueFunctionTargetPrimaryRival, Character>() == row.character;
+			});
+			EndBattleAndGame();
+			Assert.True(r);
+		}
 	}
 }
