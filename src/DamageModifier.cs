@@ -10,8 +10,8 @@ namespace Archmage {
         [Design] public float adjustByPercent = default;
 
         /// <summary>
-        /// Icon names used by EnemyResistanceUI; Celestial has no entry here, so looking it up
-        /// throws KeyNotFoundException.
+        /// Icon names used by EnemyResistanceUI; Celestial has no entry here, so its row keeps
+        /// its own icon.
         /// </summary>
         public static Dictionary<DamageType, string> effectIcons = new Dictionary<DamageType, string>() {
             {DamageType.Arcane, "arcaneschool"},

@@ -25,9 +25,10 @@ namespace Archmage {
                 resistanceAmount.text = string.Format("+{0}%", damageModification.Value * -100);
             }
 
-            // Throws KeyNotFoundException for damage types without an icon entry, such as
-            // Celestial.
-            icon.sprite = Resources.Load<Sprite>(path + DamageModifier.effectIcons[damageModification.Key]);
+            // Damage types without an icon entry, such as Celestial, keep the row's own icon.
+            if(DamageModifier.effectIcons.TryGetValue(damageModification.Key, out string iconName)) {
+                icon.sprite = Resources.Load<Sprite>(path + iconName);
+            }
         }
     }
 }
