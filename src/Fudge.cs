@@ -17,8 +17,8 @@ namespace Archmage {
 		}
 
 		/// <summary>
-		/// Rotates and moves this transform once per child, so a parent with n children is offset n
-		/// times, and none with no children.
+		/// Rotates and moves each child by its own random amounts; a parent with no children is left
+		/// as it is.
 		/// </summary>
 		public void FudgeObject(System.Random random) {
 			foreach (Transform child in transform) {
@@ -28,14 +28,14 @@ namespace Archmage {
 					float x = utility.RandomRangePrecision(random, minRotation.x, maxRotation.x, 1000);
 					float y = utility.RandomRangePrecision(random, minRotation.y, maxRotation.y, 1000);
 					float z = utility.RandomRangePrecision(random, minRotation.z, maxRotation.z, 1000);
-					transform.Rotate(x, y, z);
+					child.Rotate(x, y, z);
 				}
 				{ 
 					float x = utility.RandomRangePrecision(random, minOffset.x, maxOffset.x, 1000);
 					float y = utility.RandomRangePrecision(random, minOffset.y, maxOffset.y, 1000);
 					float z = utility.RandomRangePrecision(random, minOffset.z, maxOffset.z, 1000);
 					
-					transform.Translate(new Vector3(x, y, z));
+					child.Translate(new Vector3(x, y, z));
 				}
 			}
 		}
