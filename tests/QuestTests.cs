@@ -130,6 +130,16 @@ namespace Archmage.Tests
 			Assert.Contains(GameHarness.Errors, e => e.Contains("No ValueFunction by name \"NoSuchFunction\""));
 		}
 
+		[Fact]
+		public void AliasedEvaluatesLoadAgainFromWhatTheyWrite()
+		{
+			// The startup's aliases (Data/SystemSetup/CoreAliases.json): a value alias and an action alias.
+			JObject Written(string json) => EvaluateParser.ParseEval(JObject.Parse(json)).Serialize();
+			Assert.Equal("60", GameHarness.Do(() => Eval(Written("{valueFunctionAlias:'DefaultBuffDurationMinutes'}").ToString()))?.ToString());
+			GameHarness.Run(() => ((ActionEvaluate) EvaluateParser.ParseEval(Written("{actionAlias:'PauseBriefly'}"))).Execute(new Context(null, "test")));
+			Assert.Empty(GameHarness.Errors);
+		}
+
 		private class Person
 		{
 			public int FactAge;

@@ -99,8 +99,8 @@ namespace Archmage.DataStructure
 
         public override void SerializeInternal(JObject jObject)
         {
-            // Writes the resolved type name even when the evaluate was built from an alias.
-            jObject.Add("action", funcRef.GetTypeName());
+            // An alias is written under "actionAlias", where the constructor reads it back.
+            jObject.Add(funcRef is ActionAlias ? "actionAlias" : "action", funcRef.GetTypeName());
         }
     }
 }

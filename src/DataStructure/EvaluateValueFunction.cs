@@ -117,11 +117,10 @@ namespace Archmage.DataStructure
         }
         
         /// <summary>
-        /// The function's type name is always written, even when the block was parsed from an
-        /// alias.
+        /// An alias is written under "valueFunctionAlias", where the constructor reads it back.
         /// </summary>
         public override void SerializeInternal(JObject jObject) {
-            jObject.Add("valueFunction", this.funcRef.GetTypeName());
+            jObject.Add(this.funcRef is ValueFunctionEvaluateValueAlias ? "valueFunctionAlias" : "valueFunction", this.funcRef.GetTypeName());
         }
 
     }
