@@ -1,7 +1,9 @@
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Archmage.DataStructure;
 using Newtonsoft.Json.Linq;
+using QFSW.QC;
 using Xunit;
 
 namespace Archmage.Tests
@@ -138,6 +140,19 @@ namespace Archmage.Tests
 			Assert.Equal("60", GameHarness.Do(() => Eval(Written("{valueFunctionAlias:'DefaultBuffDurationMinutes'}").ToString()))?.ToString());
 			GameHarness.Run(() => ((ActionEvaluate) EvaluateParser.ParseEval(Written("{actionAlias:'PauseBriefly'}"))).Execute(new Context(null, "test")));
 			Assert.Empty(GameHarness.Errors);
+		}
+
+		[Fact]
+		public void ExportedContractsGiveTheArgumentsThatTheValueFunctionsRead()
+		{
+			var functions = GameHarness.Do(() =>
+			{
+				QuantumConsoleProcessor.InvokeCommand("DataStructure.ExportAllActiveContracts");
+				return JObject.Parse(File.ReadAllText(Path.Combine(GameHarness.PersistentDataPath, "EvaluateContracts.json")))["valueFunctions"];
+			});
+			string Arguments(string name) => string.Join(",", functions.Single(f => (string) f["typeName"] == name)["englishCode"].Select(e => (string) e["typeName"]).Where(t => t != null));
+			Assert.Equal("Spell", Arguments("GetSpellPowerLevel"));
+			Assert.Equal("Spell", Arguments("GetSpellTargets"));
 		}
 
 		private class Person

@@ -12,14 +12,14 @@ namespace Archmage.Combat
         public ValueFunctionGetSpellPowerLevel()
         {
             contract.label = "Get Spell Power Level";
+            contract.AddRequirement<Spell>("Spell");
             contract.AddText("Returns a spell's current power level.");
             contract.deliverType = typeof(int);
         }
 
         public override async Task<object> GetValue(List<Evaluate> vars, Context context)
         {
-            // Reads argument 0 although the contract declares no requirement; a null spell is not
-            // guarded here.
+            // A null spell is not guarded here.
             Spell spell = await Extract<Spell>(vars, 0, context);
 
             return spell.GetPowerLevel();

@@ -13,6 +13,7 @@ namespace Archmage.Combat
         public ValueFunctionGetSpellTargets()
         {
             contract.label = "Get Spell Targets";
+            contract.AddRequirement<Spell>("Spell");
             contract.AddText("Returns a spell's targets.");
             contract.deliverType = typeof(List<Vector3Int>);
         }
