@@ -14,6 +14,7 @@ namespace Archmage.GameEvaluates
         {
             contract.label = "Get Game State";
             contract.description = "Returns the current state of the game.";
+            contract.AddRequirement<Game>("Game");
             contract.deliverType = typeof(string);
         }
 
