@@ -79,6 +79,17 @@ namespace Archmage.Tests
 		}
 
 		[Fact]
+		public void BugReportWindowsCustomTagsAreItsControlsNotItsOwn()
+		{
+			var tagged = GameHarness.Do(() =>
+			{
+				var window = Resources.Load<GameObject>("UI/Windows/WindowBugReport");
+				return (window.HasCustomTag("CanvasGroup"), window.GetChildByCustomTag("CanvasGroup").HasCustomTag("CanvasGroup"));
+			});
+			Assert.Equal((false, true), tagged);
+		}
+
+		[Fact]
 		public void BugReportIsPostedWithItsZipAndTheServersAnswerShown()
 		{
 			GameHarness.EnsureStartupData();

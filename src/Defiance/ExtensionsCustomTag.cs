@@ -9,10 +9,8 @@ namespace Defiance
 	{
 		public static bool HasCustomTag(this GameObject gameObject, string tag)
 		{
-			// Only the first CustomTag found on this object or its descendants is checked,
-			// inactive ones included. A matching tag on a later CustomTag in the hierarchy still
-			// returns false.
-			CustomTag customTag = gameObject.GetComponentInChildren<CustomTag>(true);
+			// Only this object's own CustomTag is checked, not its descendants'.
+			CustomTag customTag = gameObject.GetComponent<CustomTag>();
 			if(customTag == null)
 			{
 				return false;
