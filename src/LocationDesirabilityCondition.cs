@@ -164,9 +164,9 @@ namespace Archmage
         }
 
         /// <summary>
-        /// This filter matches desert neighbours, the same as the desert rule.
+        /// This filter matches lava neighbours.
         /// </summary>
-        public override Func<Location, bool> GetFilterFunction() => (location) => { return location.baseEnvironment == BaseEnvironments.Desert; };
+        public override Func<Location, bool> GetFilterFunction() => (location) => { return location.baseEnvironment == BaseEnvironments.Lava; };
     }
 
     public class LocationDesirabilityConditionResourcesAtLocation : LocationDesirabilityCondition

@@ -76,6 +76,26 @@ namespace Archmage.Tests
 			});
 		}
 
+		// A town site's score (as the generator sorts the sites): two desert neighbours cost 1 (the first is free), two lava
+		// neighbours 3 each.
+		[Fact]
+		public void ATownSitesDesertAndLavaNeighboursLowerItsScore()
+		{
+			GameHarness.EnsureStartupData();
+			GameHarness.Run(async () =>
+			{
+				World w = (await GenerateSmallWorld("1234")).world;
+				Location site = w.locationDictionary.Values.First(l => !l.IsWaterTile && l.GetNeighbors().Count == 6);
+				List<Location> around = site.GetNeighbors();
+				around.ForEach(l => l.baseEnvironment = BaseEnvironments.Plains);
+				int plain = site.CalculateTownDesirability();
+				around[0].baseEnvironment = around[1].baseEnvironment = BaseEnvironments.Desert;
+				Assert.Equal(plain - 1, site.CalculateTownDesirability());
+				around[0].baseEnvironment = around[1].baseEnvironment = BaseEnvironments.Lava;
+				Assert.Equal(plain - 6, site.CalculateTownDesirability());
+			});
+		}
+
 		// A destroyed lair (Lair.ForceDestroy, World.RemoveLair) leaves its hex: no lair is found there, and a new one is made on it.
 		[Fact]
 		public void ADestroyedLairLeavesItsHexForANewLair()
