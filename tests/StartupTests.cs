@@ -27,6 +27,15 @@ namespace Archmage.Tests
 			});
 		}
 
+		// Reloading the data while the game runs (the testing environment's start) keeps each reloaded set.
+		[Fact]
+		public void ReloadingTheDataKeepsTheBattleTemplates()
+		{
+			GameHarness.EnsureStartupData();
+			GameHarness.Run(GameSaveSystems.DataLoader.ReloadData);
+			GameHarness.Do(() => Assert.Equal("battle_goblin_patrol", Combat.BattleManager.GetBattleTemplateById("battle_goblin_patrol").guid));
+		}
+
 		// The start as the README runs it: the host boots the game through its startup queue to the title screen, whose
 		// licence check (Steam ownership, which the stand-in never reports) shows the game's dialog.
 		[Fact]

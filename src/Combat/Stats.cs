@@ -36,5 +36,7 @@ namespace Archmage.Combat
         public static void Register<T>(T stat) where T : StatData => stats[typeof(T)] = stat;
 
         public static List<StatData> GetAllStats() => stats.Values.ToList();
+
+        public static void Dispose() => stats.Clear();
     }
 }

@@ -761,7 +761,7 @@ namespace Archmage.GameSaveSystems
             Debug.Log($"Reloaded CombatTemplate Data!");
             
             Debug.Log($"Reloading Stat Data...");
-            BattleManager.DisposeTemplates();
+            Stats.Dispose();
             await loader.LoadStatData();
             Debug.Log($"Reloaded StatData Data!");
             
