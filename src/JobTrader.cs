@@ -40,7 +40,7 @@ namespace Archmage
 
         /// <summary>
         /// A task starts only when a destination is set and no task is running; starting one resets
-        /// bought and progress to 0 and clears destinationTarget.
+        /// bought and progress to 0.
         /// </summary>
         public override void AddWorkTask()
         {
@@ -49,7 +49,6 @@ namespace Archmage
                 haveATask = true;
                 bought = false;
                 taskProgress = 0;
-                destinationTarget = null;
             }
         }
 
