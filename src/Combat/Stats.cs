@@ -37,6 +37,6 @@ namespace Archmage.Combat
 
         public static List<StatData> GetAllStats() => stats.Values.ToList();
 
-        public static void Dispose() => stats.Clear();
+        public static void DisposeTemplates() => stats.Clear();
     }
 }

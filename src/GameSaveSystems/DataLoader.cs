@@ -761,7 +761,7 @@ namespace Archmage.GameSaveSystems
             Debug.Log($"Reloaded CombatTemplate Data!");
             
             Debug.Log($"Reloading Stat Data...");
-            Stats.Dispose();
+            Stats.DisposeTemplates();
             await loader.LoadStatData();
             Debug.Log($"Reloaded StatData Data!");
             
