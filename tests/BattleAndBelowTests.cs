@@ -498,7 +498,8 @@ namespace Archmage.Tests
 			Assert.EndsWith("XP!", r.Item2);
 		}
 
-		// A spell's castbox in battle (its button in the sidebar): the pointer over the box shows the spell's info box.
+		// A spell's castbox in battle (its button in the sidebar): a script reads its spell as the selected one
+		// (TempGetBattleSelectedSpell), and the pointer over the box shows the spell's info box.
 		[Fact]
 		public void ASpellsCastboxShowsItsInfoOnHover()
 		{
@@ -509,6 +510,7 @@ namespace Archmage.Tests
 				await PlayersTurn();
 				Combat.UI.SpellSidebar.SpellButtons.First(b => b.Key.template.GetGuid() == "spell_spark").Value.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
 				await GameHarness.Frames(2);
+				Spell selected = await VECA.Extract<Spell>(new EvaluateValueFunction("TempGetBattleSelectedSpell"), SceneCombat.battle.context);
 				var window = UnityEngine.Object.FindObjectOfType<UI.WindowCastboxSpell>();
 				window.OnPointerEnter(null);
 				await GameHarness.Frames(2);
@@ -516,30 +518,13 @@ namespace Archmage.Tests
 				static string Text(UI.TextElement row) => row.GetComponentInChildren<TMPro.TMP_Text>().text;
 				var box = window.GetComponentInChildren<UI.CastboxBlockInfo>();
 				return (window.GetComponentsInChildren<UI.TextElement>().Select(Text).ToArray(),
-					box.GetComponentsInChildren<UI.TextElement>().Select(t => (t.name, Text(t))).ToArray(), Faults());
+					box.GetComponentsInChildren<UI.TextElement>().Select(t => (t.name, Text(t))).ToArray(), Faults(), selected?.template.GetGuid());
 			});
 			Assert.Empty(r.Item3);
+			Assert.Equal("spell_spark", r.Item4);
 			Assert.Contains("Deals 4 fire damage to one target.", r.Item1);
 			Assert.Equal(new[] { ("SpellStatText(Clone)", "4 fire damage"), ("SpellStatSubText(Clone)", "Strikes the creature on the chosen spot."),
 				("SpellStatSubSubText(Clone)", "Cast outside battle, it trains Fire.") }, r.Item2);
-		}
-
-		// A script reads the spell whose castbox is open (TempGetBattleSelectedSpell) as that spell.
-		[Fact]
-		public void AScriptReadsTheSpellWhoseCastboxIsOpen()
-		{
-			NewGameKnowingSpells();
-			var r = GameHarness.Run(async () =>
-			{
-				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Combat.SpawnBattle Wolf easy default");
-				await PlayersTurn();
-				Combat.UI.SpellSidebar.SpellButtons.First(b => b.Key.template.GetGuid() == "spell_spark").Value.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
-				await GameHarness.Frames(2);
-				Spell spell = await VECA.Extract<Spell>(new EvaluateValueFunction("TempGetBattleSelectedSpell"), SceneCombat.battle.context);
-				return (spell?.template.GetGuid(), Faults());
-			});
-			Assert.Empty(r.Item2);
-			Assert.Equal("spell_spark", r.Item1);
 		}
 
 		// A cast asked for while another one runs (as a script casts) waits for it and then runs too: two Sparks cost 4 AP.
