@@ -295,8 +295,8 @@ namespace Archmage
 
         /// <summary>
         /// Older format "[index,type]": index picks an ID from ids and type picks a name function.
-        /// An index beyond ids stops matching, and the text after the previous match is still added
-        /// at the end. Uses the static instance field directly, so Instance must already have been
+        /// An index beyond ids stops matching, and the rest of the template, from that tag on, is
+        /// added as it is. Uses the static instance field directly, so Instance must already have been
         /// created.
         /// </summary>
         public static string GetSimpleReplacement(string template, List<int> ids)
@@ -317,6 +317,7 @@ namespace Archmage
                 int indexOfId = utility.ParseIntSafely(match.Groups[1].Value, false);
                 if (indexOfId >= ids.Count)
                 {
+                    indexOfLastMatch = match.Index;
                     break;
                 }
                 int idToUse = ids[indexOfId];

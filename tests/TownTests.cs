@@ -151,6 +151,23 @@ namespace Archmage.Tests
 			});
 		}
 
+		// An activity given fewer values than its description's tags (a rule's count of 0) keeps the unfilled tag as written, once.
+		[Fact]
+		public void AnActivityWithoutValuesDescribesItselfOnce()
+		{
+			GameHarness.EnsureStartupData();
+			GameHarness.Do(() =>
+			{
+				Game.CreateTestGameInstance();
+				LegacyManager.DisposeInstances();
+				LegacyActivityManager.DisposeInstances();
+				Game.AddLegacyActivityToPlayer("ClearMonsterLair", new List<int>());
+				Assert.Equal("Cleared [0,lairName].", LegacyManager.GetPlayerLegacyPayload().legacyActivities.Single().GetDescription());
+				LegacyManager.DisposeInstances();
+				LegacyActivityManager.DisposeInstances();
+			});
+		}
+
 		// A killed rival scores its stored value (the second), not the template's, also after the save's Save and Load.
 		[Fact]
 		public void AKilledRivalKeepsItsScoreThroughSaveAndLoad()
