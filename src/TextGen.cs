@@ -342,20 +342,12 @@ namespace Archmage
             }
 
             /// <summary>
-            /// Builds a whole-word, case-insensitive matcher for replacementText. Only the first
-            /// "$" is escaped; any other "$" and other regex metacharacters pass through unchanged.
+            /// Builds a whole-word, case-insensitive matcher for replacementText, matched as written.
             /// </summary>
             public static System.Text.RegularExpressions.Regex GetRegexFromTokenReplacement(string replacementText)
             {
-                var text = replacementText;
-
-                //NOTE: Sometimes, replacements contain "$", which is a special character for regex in substitutions.
-                //Replace it will be a "\$".
-                var split = replacementText.Split("$", 2, StringSplitOptions.None);
-                if (split.Length > 1)
-                {
-                    text = split[0] + "\\$" + split[1];
-                }
+                //NOTE: Replacements can contain "$", brackets, dots and other characters special to regex; all are escaped.
+                var text = Regex.Escape(replacementText);
                 return new System.Text.RegularExpressions.Regex("\\b" + text + "\\b", RegexOptions.IgnoreCase);
             }
 
