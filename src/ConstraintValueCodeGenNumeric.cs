@@ -1,8 +1,8 @@
 namespace Archmage
 {
 	/// <summary>
-	/// Numeric lookup of another field. CompareTo returns this field compared with the other, the
-	/// reverse of the literal values.
+	/// Numeric lookup of another field. CompareTo returns the other field compared with this one,
+	/// as the literal values do.
 	/// </summary>
 	public class ConstraintValueCodeGenNumeric : ConstraintValueNumeric
 	{
@@ -17,7 +17,7 @@ namespace Archmage
 		{
 			var myValue = context.GetFloat(localField);
 			var otherValue = context.GetFloat(field);
-			return myValue.CompareTo(otherValue);
+			return otherValue.CompareTo(myValue);
 		}
 
 		public override object Get(QuestContext context)

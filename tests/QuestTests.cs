@@ -184,6 +184,10 @@ namespace Archmage.Tests
 				Assert.False(ConstraintParser.Parse("[self.FactAge] between [41, 99]").IsAcceptable(context));
 				Assert.True(ConstraintParser.Parse("[self.FactAge] >= 40").IsAcceptable(context));
 				Assert.False(ConstraintParser.Parse("50 <= [self.FactAge]").IsAcceptable(context));
+				// A field on the right compares as a number there would: 40 is less than the elder's 60.
+				quest.variables["Elder"] = new Person { FactAge = 60, name = "Bram" };
+				Assert.True(ConstraintParser.Parse("[self.FactAge] < [elder.FactAge]").IsAcceptable(context));
+				Assert.False(ConstraintParser.Parse("[self.FactAge] > [elder.FactAge]").IsAcceptable(context));
 				Assert.Empty(GameHarness.Errors);
 
 				// An unknown source is reported and reads as nothing.
