@@ -63,14 +63,14 @@ namespace Archmage
 				description = "You are about to attack this person, are you sure?"
 			};
 			var confirmDialog = WindowConfirmDialog.Create(confirmDialogData);
-			// Player options stay locked until the dialog is confirmed. No cancel handler is
-			// attached here, so they are not re-enabled if the dialog is dismissed.
+			// Player options stay locked until the dialog is confirmed or cancelled.
 			WindowConversation.instance.allowInteractingWithPlayerOptions = false;
 			confirmDialog.OnConfirm += () =>
 			{
 				WindowConversation.instance.allowInteractingWithPlayerOptions = true;
 				ConfirmCombat(character);
 			};
+			confirmDialog.OnCancel += () => WindowConversation.instance.allowInteractingWithPlayerOptions = true;
 		}
 
 		public void ConfirmCombat(Character character)

@@ -229,6 +229,28 @@ namespace Archmage.Tests
 			});
 		}
 
+		// A rival (the innkeeper, given a rival legacy by the console's Legacy command) attacked and the confirmation cancelled:
+		// no battle starts and the conversation's options take their number keys again.
+		[Fact]
+		public void ARivalsAttackCancelledLeavesTheOptionsUsable()
+		{
+			GameHarness.StartNewGame();
+			GameHarness.Run(async () =>
+			{
+				Town town = Game.Instance.player.Hometown;
+				QuantumConsoleProcessor.InvokeCommand($"Legacy.GetCharacterLegacyScore \"{town.Innkeeper.FullName}\"");
+				await TravelTo(town.GetBuildingByType<Inn>());
+				await PersonSelect(town.Innkeeper);
+				await Click("Defend yourself!");
+				WindowConfirmDialog dialog = UnityEngine.Object.FindObjectsOfType<WindowConfirmDialog>().Single(d => d.gameObject.activeSelf
+					&& GameHarness.Get<TMPro.TMP_Text>(d, "title").text == "Attack Rival Confirmation");
+				GameHarness.Get<UnityEngine.UI.Button>(dialog, "buttonCancel").onClick.Invoke();
+				await GameHarness.Frames(2);
+				Assert.False(Game.IsInCombat);
+				Assert.True(WindowConversation.instance.allowInteractingWithPlayerOptions);
+			});
+		}
+
 		[Fact]
 		public void EncountersAreShownAndPlayedToTheirEnd()
 		{
