@@ -723,7 +723,7 @@ namespace Archmage
 				{
 					// The duration sentence is added only when some reply on this node accepts the
 					// quest.
-					if (next.options.Any(x => x.effects.Any(y => y is QuestEffectAcceptQuest)))
+					if (next.options != null && next.options.Any(x => x.effects.Any(y => y is QuestEffectAcceptQuest)))
 					{
 						string questDuration = quest.questDuration.GetTimeInLargest();
 						text += " I need this done in about " + questDuration + ".";
