@@ -10,9 +10,7 @@ public class ReactionAskEventOpinion : Reaction
 	public CalendarEvent calendarEvent;
 	public override string GetDescription()
 	{
-		// This string is returned without parsing, so the bracketed tag appears in the text as
-		// written.
-		return $"Ask Opinion on [topic.calendarEvent.name]";
+		return GetParsedDialogue($"Ask Opinion on [topic.calendarEvent.name]");
 	}
 
 	public override void Init()

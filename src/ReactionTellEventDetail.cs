@@ -14,7 +14,7 @@ namespace Archmage
 
         public override string GetDescription()
         {
-            return $"Tell About [topic.calendarEvent.name]";
+            return GetParsedDialogue($"Tell About [topic.calendarEvent.name]");
         }
 
         public override void Init()

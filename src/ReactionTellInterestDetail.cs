@@ -11,7 +11,7 @@ namespace Archmage
         
         public override string GetDescription()
         {
-            return $"Share Details about [topic.interest.name]";
+            return GetParsedDialogue($"Share Details about [topic.interest.name]");
         }
 
         public override void Init()
