@@ -159,14 +159,15 @@ namespace Archmage
         {
             // The three starting cards share one memory and carry no reminder data.
             Memory memory = new Memory(MemoryType.Insult, Game.Instance.player, Game.Instance.player.currentLocation, null, "", null, 0);
-            // These additions go straight to the list, so the dirty flag and the new-knowledge
-            // notification are skipped.
+            // These additions go straight to the list, so the new-knowledge notification is
+            // skipped; the ordered cache is marked stale after them.
             allKnowledge.Add(new KnowledgePersonal(memory, "Insult",
                    "Basic knowledge on how to insult someone.", "perception", null, false, new ReactionTellInsult()));
             allKnowledge.Add(new KnowledgePersonal(memory, "Flatter",
                    "Basic knowledge on flattering someone.", "perception", null, false, new ReactionTellFlatter()));
             allKnowledge.Add(new KnowledgePersonal(memory, "Compliment",
                    "Basic knowledge on offering a compliment.", "perception", null, false, new ReactionTellCompliment()));
+            orderedListDirty = true;
         }
 
         /// <summary>

@@ -128,6 +128,15 @@ namespace Archmage.Tests
 			});
 			Assert.Equal("m1,m2,r1,r2,p1", order);
 		}
+
+		// A new game's player starts with three cards, which the ordered list (the knowledge screen's) shows.
+		[Fact]
+		public void ANewGamesStartingKnowledgeIsInTheOrderedList()
+		{
+			Game game = GameHarness.StartNewGame();
+			var titles = GameHarness.Do(() => string.Join(",", game.knowledgeManager.GetOrderedKnowledge().Select(k => k.title)));
+			Assert.Equal("Insult,Flatter,Compliment", titles);
+		}
 	
 		[Fact]
 		public void DemoMageTowerHoldsItsBlockAndThreeFixedRoomsAndPricesNewRooms()
