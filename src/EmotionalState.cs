@@ -141,24 +141,27 @@ namespace Archmage {
 				DataRow dataRow = new DataRow();
 				GameSaveSystem.SaveRow(dataRow, this);
 				dataRow.lastBalance = (lastBalance != null) ? lastBalance.CreateDataRow() : 0;
+				dataRow.states = states;
 				return dataRow.id;
 			}
 		}
 		public virtual void FillReference(Defiance.SaveSystem.BaseDataRow row) {
 			DataRow emotionalStateDataRow = row as DataRow;
 			lastBalance = GameSaveSystem.GetById(emotionalStateDataRow.lastBalance) as WorldDate;
+			states = emotionalStateDataRow.states;
 		}
 		[System.Serializable]
 		public class DataRow:Defiance.SaveSystem.BaseDataRow {
 			public ulong lastBalance;
+			public Dictionary<Emotion, float> states;
 
 			public DataRow() {
 				id = GameSaveSystem.GetNextId();
 				rowType = typeof(EmotionalState.DataRow).ToString();
 			}
 			public override ISaveable Extract() {
-				// Extract only builds a fresh instance; the scores are not in the row, and
-				// lastBalance is filled by FillReference.
+				// Extract only builds a fresh instance; the scores and lastBalance are filled by
+				// FillReference.
 				return new EmotionalState();
 			}
 		}

@@ -160,6 +160,7 @@ namespace Archmage.Tests
 
 				game.player.inventory.AddGold(77, true);
 				game.player.inventory.Add(Letter.Create("Dear friend", game.player.Hometown.Innkeeper), true);
+				game.player.Hometown.Innkeeper.Personality.emotionalState.Adjust(Bard.Shared.Emotion.Sad, 60);
 				var saved = (game.player.FullName, game.player.inventory.Gold, game.Now.pureMinutes);
 				Click(WindowSettings.instance, "ButtonSaveAndQuit");
 				await GameHarness.Until(() => Game.Instance == null && !GameHarness.LoadingScreenOpen);
@@ -181,6 +182,7 @@ namespace Archmage.Tests
 				Letter letter = loaded.player.inventory.GetAllItemsSelf().OfType<Letter>().Single();
 				Assert.Equal(loaded.player.Hometown.Innkeeper, letter.author);
 				Assert.NotNull(letter.gifts);
+				Assert.Equal(Bard.Shared.Emotion.Sad, loaded.player.Hometown.Innkeeper.Personality.emotionalState.Get());
 			});
 		}
 
