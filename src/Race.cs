@@ -594,6 +594,8 @@ namespace Archmage {
             return row.id;
         }
 
+        public virtual void FillReference(BaseDataRow row) { }
+
         public class RaceDataRow : BaseDataRow {
             public float populationMultiplier;
 

@@ -23,7 +23,7 @@ namespace Archmage
             this.maxFill = 100;
             this.raceLethalityModifier = 0;
             // While a save is loading, species is not yet set, so the name step is skipped. The
-            // names come from the saved row instead.
+            // names are set in FillReference once the saved species is restored.
             if (ApplicationMaster.isLoading || this.species == null)
                 return;
             this.namePlural = this.species.name + " fish";
@@ -55,11 +55,23 @@ namespace Archmage
             RaceFish.DataRow dataRow = new RaceFish.DataRow();
             GameSaveSystem.SaveRow(dataRow, this);
             dataRow.SetBaseRaceRow(this);
+            dataRow.speciesId = this.species?.CreateDataRow() ?? 0;
             return dataRow.id;
+        }
+
+        public override void FillReference(BaseDataRow row)
+        {
+            this.species = GameSaveSystem.GetById((row as RaceFish.DataRow).speciesId) as FishSpecies;
+            if (this.species == null)
+                return;
+            this.namePlural = this.species.name + " fish";
+            this.name = this.species.name + " fish";
         }
 
         public class DataRow : Race.RaceDataRow
         {
+            public ulong speciesId;
+
             public DataRow()
             {
                 this.id = GameSaveSystem.GetNextId();
