@@ -24,16 +24,15 @@ namespace Archmage.UI
         }
 
         /// <summary>
-        /// Slot 0 is extracted as a list of grid offsets, slot 1 as text and slot 2 as the tooltip.
-        /// These become the input for the grid display.
+        /// Slot 0 is the spell, whose targets become the grid offsets, and slot 1 the tooltip. The
+        /// grid display gets no label text.
         /// </summary>
         public override async Task<object> GetValue(List<Evaluate> vars, Context context)
         {
-            List<Vector3Int> vectors = await Extract<List<Vector3Int>> (vars, 0, context);
-            string textString = await Extract<string> (vars, 1, context);
-            EvaluateValue evaluateValue = await ExtractEvaluate<EvaluateValue> (vars, 2, context);
+            Spell spell = await Extract<Spell> (vars, 0, context);
+            EvaluateValue evaluateValue = await ExtractEvaluate<EvaluateValue> (vars, 1, context);
             
-            return new UIVector3IntListData(vectors, textString, evaluateValue);
+            return new UIVector3IntListData(spell.GetBattleTargets(), null, evaluateValue);
         }
 
         public override string GetTypeName()
