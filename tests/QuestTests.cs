@@ -151,6 +151,7 @@ namespace Archmage.Tests
 				return JObject.Parse(File.ReadAllText(Path.Combine(GameHarness.PersistentDataPath, "EvaluateContracts.json")))["valueFunctions"];
 			});
 			string Arguments(string name) => string.Join(",", functions.Single(f => (string) f["typeName"] == name)["englishCode"].Select(e => (string) e["typeName"]).Where(t => t != null));
+			Assert.Equal("BattleBuff", Arguments("GetBuffSource"));
 			Assert.Equal("Game", Arguments("GetGameState"));
 			Assert.Equal("Spell", Arguments("GetSpellPowerLevel"));
 			Assert.Equal("Spell", Arguments("GetSpellTargets"));

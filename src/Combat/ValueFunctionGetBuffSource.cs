@@ -12,13 +12,13 @@ namespace Archmage.Combat
         public ValueFunctionGetBuffSource()
         {
             contract.label = "Get Buff Source";
+            contract.AddRequirement<BattleBuff>("Buff");
             contract.AddText("Returns the source of the buff.");
             contract.deliverType = typeof(IDamageSource);
         }
 
         public override async Task<object> GetValue(List<Evaluate> vars, Context context)
         {
-            // Reads argument 0 as a buff although the contract declares no requirement for it.
             BattleBuff buff = await Extract<BattleBuff>(vars, 0, context);
             // A missing buff yields null rather than throwing, so callers must accept a null
             // source.
