@@ -236,9 +236,6 @@ namespace Archmage
             // recipes
             foreach (Recipe recipe in recipes)
             {
-                Food foodRecipe = recipe.makes as Food;
-                // Dishes in both lists are marked as signature.
-                foodRecipe.MakeSignature();
                 inn.menuFood.Add(recipe);
             }
 

@@ -183,6 +183,23 @@ namespace Archmage.Tests
 			Assert.All(r.Item1.Zip(r.results), p => Assert.EndsWith("\n" + p.First, p.Second));
 		}
 
+		// The inn's trade window builds the innkeeper's menu: its signature dish is the only one marked so (the first skill
+		// tier's one dish is none).
+		[Fact]
+		public void TheInnsMenuMarksOnlyItsSignatureDish()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				Inn inn = game.player.Hometown.GetBuildingByType<Inn>();
+				await ThingsTests.Enter(inn);
+				await ThingsTests.OpenServices(inn);
+				return (inn.menuFood.Count, inn.menuFood.Count(recipe => ((Food)recipe.makes).signature), GameHarness.Errors.ToArray());
+			});
+			Assert.Empty(r.Item3);
+			Assert.Equal(r.Item1 - 1, r.Item2);
+		}
+
 		// The inn's Gamble (its trade window's entry) plays at the shipped settings: the opening throw of two dice and a throw of
 		// three more (ThrowMultipleDieWithoutFX) each report all their dice, whose faces add up to the player's score.
 		[Fact]
