@@ -309,7 +309,7 @@ namespace Archmage
                     test = g;
             }
 
-            return test.name;
+            return test?.name;
         }
 
         public string GetPlayerHPDescription()
