@@ -114,7 +114,8 @@ namespace Archmage.Tests
 
 		// The character sheet of a new character (made on the quick path): opened from the HUD, each tab shows the player's own
 		// things: the core tab the name, the magic tab the schools' spells not yet learned, the relationships tab the people
-		// the player knows (the teacher and the classmates; a classmate's job bar shows the job's tooltip on hover), the legacy
+		// the player knows (the teacher and the classmates; a classmate's job bar shows the job's tooltip on hover, and the
+		// classmate's portrait, clicked, shows the classmate's people, which the sort button sorts by strength too), the legacy
 		// tab the great people's and the player's legacies.
 		[Fact]
 		public void TheCharacterSheetsTabsShowThePlayersOwnThings()
@@ -156,6 +157,22 @@ namespace Archmage.Tests
 				bar.OnPointerExit(new PointerEventData(EventSystem.current));
 				await GameHarness.Frames(1);
 				Assert.Null(Object.FindObjectOfType<Archmage.JobTooltip.TooltipJob>());
+				// Someone the classmate has just met one-sidedly (an interaction with a stranger, who does not know the classmate
+				// back), then the classmate's portrait, clicked: the tab shows the classmate's people, and the sort button, clicked
+				// on past the name sorts, orders them by the strength their bars show (none for the stranger).
+				Character stranger = Archmage.NPCs.Characters.GetAllCharacters().First(c => c != player && !classmate.Knows(c));
+				classmate.Interact(MemoryType.Social, "Heard a joke", stranger, 30);
+				row.characterPortrait.portraitImage.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+				Button sort = GameHarness.Get<Button>(tab, "buttonSort");
+				sort.onClick.Invoke();
+				foreach (bool descending in new[] { false, true })
+				{
+					sort.onClick.Invoke();
+					var shown = tab.GetComponentsInChildren<Archmage.RelationshipsTab.RelationshipCharacterContainer>().Skip(1).ToList();
+					Assert.Contains(shown, r => r.characterPortrait.character == stranger && r.cachedRelationship == null);
+					var strengths = shown.Select(r => r.cachedRelationship?.strength ?? 0).ToList();
+					Assert.Equal(descending ? strengths.OrderByDescending(s => s) : strengths.OrderBy(s => s), strengths);
+				}
 
 				HUDController.Instance.ToggleTabLegacy();
 				await GameHarness.Frames(2);

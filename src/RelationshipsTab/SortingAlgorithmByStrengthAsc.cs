@@ -14,9 +14,9 @@ namespace Archmage.RelationshipsTab
 
         public override IEnumerable<RelationshipInfoContainer> Apply(IEnumerable<RelationshipInfoContainer> relationshipInfo)
         {
-            // relationship must be non-null for every entry, or this throws; entries are built
-            // from cachedRelationship, which can be null.
-            return relationshipInfo.OrderBy(relationshipInfoPoint => relationshipInfoPoint.relationship.strength);
+            // Entries are built from cachedRelationship, which is null for someone with no
+            // relationship back; such an entry sorts as strength 0.
+            return relationshipInfo.OrderBy(relationshipInfoPoint => relationshipInfoPoint.relationship?.strength ?? 0);
         }
     }
 }

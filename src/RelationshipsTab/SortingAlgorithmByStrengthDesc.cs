@@ -14,8 +14,8 @@ namespace Archmage.RelationshipsTab
 
         public override IEnumerable<RelationshipInfoContainer> Apply(IEnumerable<RelationshipInfoContainer> relationshipInfo)
         {
-            // Strongest relationship first; relationship must be non-null for every entry.
-            return relationshipInfo.OrderByDescending(relationshipInfoPoint => relationshipInfoPoint.relationship.strength);
+            // Strongest relationship first; an entry with no relationship sorts as strength 0.
+            return relationshipInfo.OrderByDescending(relationshipInfoPoint => relationshipInfoPoint.relationship?.strength ?? 0);
         }
     }
 }
