@@ -187,11 +187,10 @@ namespace Archmage.UI.SubjectPanel {
       containerSubjects.DestroyAllChildren();
 
       foreach (var subject in subjectNouns) {
-        var icon = GetSpriteForCategory(subject.subjectCategory);
-
-        // A subject that throws while being named or created is logged and skipped, so one bad
-        // entry does not empty the whole list.
+        // A subject that throws while being given its icon, named or created is logged and
+        // skipped, so one bad entry does not empty the whole list.
         try {
+          var icon = GetSpriteForCategory(subject.subjectCategory);
           var name = UISubjectNoun.GetSubjectName(subject);
           // Underlining only marks the first match. GetUnderlinedText leaves the text unchanged
           // when there is no match.
