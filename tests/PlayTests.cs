@@ -250,12 +250,13 @@ namespace Archmage.Tests
 			Assert.Empty(errors);
 		}
 
-		// The autosave (Game.Autosave, as entering a town calls it) writes the game's own folder only when the setting is on.
+		// The autosave (Game.Autosave, as entering a town calls it) writes the game's own folder only when the setting is on. An
+		// autosave whose dungeons' file cannot be written (a folder in its way) leaves the autosave before it whole.
 		[Fact]
 		public void AutosaveFollowsItsSetting()
 		{
 			Game game = GameHarness.StartNewGame();
-			var (whenOff, whenOn) = GameHarness.Run(async () =>
+			var (whenOff, whenOn, keptWhole) = GameHarness.Run(async () =>
 			{
 				string folder = Saves + game.AutoSaveFolderName;
 				SettingsFile settings = ApplicationMaster.Instance.Settings;
@@ -268,11 +269,17 @@ namespace Archmage.Tests
 				settings.autosave = true;
 				game.Autosave();
 				await GameHarness.Until(() => File.Exists(folder + GameSaveSystem.InfoFile) && !ApplicationMaster.isSaving);
+				string temp = Saves + "/Temp";
+				Directory.CreateDirectory(temp + GameSaveSystem.DungeonFile);
+				game.Autosave();
+				await GameHarness.Until(() => !ApplicationMaster.isSaving);
+				if (Directory.Exists(temp)) Directory.Delete(temp, true);
 				settings.autosave = kept;
-				return (whenOff, GameSaveSystem.LoadHeader(Saves, game.AutoSaveFolderName)?.playerName);
+				return (whenOff, GameSaveSystem.LoadHeader(Saves, game.AutoSaveFolderName)?.playerName, File.Exists(folder + GameSaveSystem.DungeonFile));
 			});
 			Assert.False(whenOff);
 			Assert.Equal(game.player.FullName, whenOn);
+			Assert.True(keptWhole);
 		}
 
 		// With no save, Continue loads nothing: the title screen stays.

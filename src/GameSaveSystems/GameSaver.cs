@@ -70,29 +70,29 @@ namespace Archmage.GameSaveSystems
             queue.Add(()=> gl.FakeDelay(20), "Saving Legacy");
             queue.Add(gl.SaveLegacy, "Saving Legacy");
             // The per-system files go into the same temp folder SaveLegacy creates, so they must
-            // come after it.
+            // come after it. SaveStep marks the save failed if one of them throws.
             queue.Add(()=> gl.FakeDelay(20), "Saving Dungeons");
-            queue.Add(gl.SaveDungeons, "Saving Dungeons");
+            queue.Add(()=> gl.SaveStep(gl.SaveDungeons), "Saving Dungeons");
             queue.Add(()=> gl.FakeDelay(20), "Saving Creatures");
-            queue.Add(gl.SaveCreatures, "Saving Creatures");
+            queue.Add(()=> gl.SaveStep(gl.SaveCreatures), "Saving Creatures");
             queue.Add(()=> gl.FakeDelay(20), "Saving Legacy Manager");
-            queue.Add(gl.SaveLegacyManagers, "Saving Legacy Manager");
+            queue.Add(()=> gl.SaveStep(gl.SaveLegacyManagers), "Saving Legacy Manager");
             queue.Add(()=> gl.FakeDelay(20), "Saving Legacy Activity Manager");
-            queue.Add(gl.SaveLegacyActivityManager, "Saving Legacy Activity Manager");
+            queue.Add(()=> gl.SaveStep(gl.SaveLegacyActivityManager), "Saving Legacy Activity Manager");
             queue.Add(()=> gl.FakeDelay(20), "Saving Rival Legacy Manager");
-            queue.Add(gl.SaveRivalLegacyManagers, "Saving Rival Legacy Manager");
+            queue.Add(()=> gl.SaveStep(gl.SaveRivalLegacyManagers), "Saving Rival Legacy Manager");
             queue.Add(()=> gl.FakeDelay(20), "Saving Stats Managers");
-            queue.Add(gl.SaveStatsManagers, "Saving Stats Managers");
+            queue.Add(()=> gl.SaveStep(gl.SaveStatsManagers), "Saving Stats Managers");
             queue.Add(()=> gl.FakeDelay(20), "Saving Game Stats Tracker");
-            queue.Add(gl.SaveGameStatsTracker, "Saving Game Stats Tracker");
+            queue.Add(()=> gl.SaveStep(gl.SaveGameStatsTracker), "Saving Game Stats Tracker");
             queue.Add(()=> gl.FakeDelay(20), "Saving Mage Towers");
-            queue.Add(gl.SaveMageTowers, "Saving Mage Towers");
+            queue.Add(()=> gl.SaveStep(gl.SaveMageTowers), "Saving Mage Towers");
             queue.Add(()=> gl.FakeDelay(20), "Saving Spells");
-            queue.Add(gl.SaveSpells, "Saving Spells");
+            queue.Add(()=> gl.SaveStep(gl.SaveSpells), "Saving Spells");
             queue.Add(()=> gl.FakeDelay(20), "Saving Tower Playlists");
-            queue.Add(gl.SaveTowerPlaylists, "Saving Tower Playlists");
+            queue.Add(()=> gl.SaveStep(gl.SaveTowerPlaylists), "Saving Tower Playlists");
             queue.Add(()=> gl.FakeDelay(20), "Saving Topic Trackers");
-            queue.Add(gl.SaveTopicTrackers, "Saving Topic Trackers");
+            queue.Add(()=> gl.SaveStep(gl.SaveTopicTrackers), "Saving Topic Trackers");
             queue.Add(()=> gl.FakeDelay(20), "Inform Serialization Finished");
             queue.Add(gl.SerializationFinished, "Inform Serialization Finished");
             // The move must follow every write step, since it replaces the slot folder with
@@ -100,8 +100,8 @@ namespace Archmage.GameSaveSystems
             queue.Add(()=> gl.FakeDelay(20), "Moving Files");
             queue.Add(gl.MoveFilesFromTemp, "Moving Files");
             queue.Add(()=> gl.FakeDelay(20), "Inform Save Finished");
-            // SaveFinished clears isSaveSystemRunning and completes the waiters; if any earlier
-            // step throws before here, the flag stays set and later saves only wait.
+            // SaveFinished clears isSaveSystemRunning and completes the waiters; the queue logs a
+            // step that throws and goes on, so it runs after a failed step too.
             queue.Add(gl.SaveFinished, "Inform Save Finished");
             queue.Add(()=> gl.FakeDelay(20), "Inform Save Finished");
             return gl;
@@ -221,6 +221,21 @@ namespace Archmage.GameSaveSystems
 
             watch.Stop();
             Player.Log($"Finished Saving: {watch.ElapsedMilliseconds} ms");
+        }
+
+        // A per-system step that throws marks the save failed, so MoveFilesFromTemp keeps the
+        // slot's previous save instead of one without that system's file.
+        private async Task SaveStep(Func<Task> step)
+        {
+            try
+            {
+                await step();
+            }
+            catch
+            {
+                legacySaveFailed = true;
+                throw;
+            }
         }
 
         private async Task SaveDungeons()
