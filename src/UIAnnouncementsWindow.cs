@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Threading.Tasks;
 using DG.Tweening;
 using Defiance;
 using TMPro;
@@ -38,6 +39,7 @@ namespace Archmage
         private List<UIAnnouncementTab> uiTabs;
         private List<UIAnnouncementHeader> uiHeaders;
         private int currentAnnouncementId;
+        private bool isLoading;
 
         // The environment's ARCHMAGE_ANNOUNCEMENTS_URL, when set, points the window at another server.
         public string RemoteFilePath => System.Environment.GetEnvironmentVariable("ARCHMAGE_ANNOUNCEMENTS_URL") ?? "https://news-host.example/announcements";
@@ -72,6 +74,12 @@ namespace Archmage
 
         private void Update()
         {
+            // Nothing switches while the announcements are still downloading.
+            if (isLoading)
+            {
+                return;
+            }
+
             if (isMouseHovering)
             {
                 lastSwitchTime = Time.realtimeSinceStartup;
@@ -114,26 +122,34 @@ namespace Archmage
             Init(RemoteFilePath);
         }
         
-        public void Init(string filePath)
+        public async void Init(string filePath)
         {
             if (!Directory.Exists(CachePath))
             {
                 Directory.CreateDirectory(CachePath);
             }
             
-            PrepareAnnouncementData(filePath);
+            // The downloads are awaited, so a slow network does not hold up the frames.
+            isLoading = true;
+            await PrepareAnnouncementData(filePath);
+            isLoading = false;
+            // The window may have been destroyed, its scene left, while they ran.
+            if (this == null)
+            {
+                return;
+            }
             SetUpDisplay();
             DisplayAnnouncementData(0);
         }
 
-        private bool TryDownloadFile(string remotePath, string localPath)
+        private async Task<bool> TryDownloadFile(string remotePath, string localPath)
         {
             var tempFilePath = localPath + ".tmp";
 
             try
             {
                 using var client = new WebClient();
-                client.DownloadFile(remotePath, tempFilePath);
+                await client.DownloadFileTaskAsync(remotePath, tempFilePath);
                 
                 File.Delete(localPath);
                 File.Move(tempFilePath, localPath);
@@ -147,12 +163,12 @@ namespace Archmage
             }
         }
         
-        public void PrepareAnnouncementData(string filePath)
+        public async Task PrepareAnnouncementData(string filePath)
         {
             var remoteAnnouncementData = filePath + "/" + fileNameAnnouncement;
             var localAnnouncementData = CachePathAnnouncementData;
 
-            TryDownloadFile(remoteAnnouncementData, localAnnouncementData);
+            await TryDownloadFile(remoteAnnouncementData, localAnnouncementData);
             
             ParseAnnouncementData();
 
@@ -171,7 +187,7 @@ namespace Archmage
                     continue;
                 }
                 
-                TryDownloadFile(remoteImageRef, localImageRef);
+                await TryDownloadFile(remoteImageRef, localImageRef);
             }
         }
 

@@ -230,6 +230,41 @@ namespace Archmage.Tests
 			Assert.Equal(new[] { "Failed to Load Announcements" }, r.none.titles);
 		}
 
+		// On a slow network the title screen's announcements hold up no frame: the server answers only after the game has run
+		// a few more frames, and the announcements show then.
+		[Fact]
+		public void SlowAnnouncementsHoldUpNoFrame()
+		{
+			GameHarness.EnsureStartupData();
+			using var server = new SlowAnnouncementsServer(FreeUrl("announcements"), "Late News\nIt came after all.");
+			server.Start();
+
+			string setting = "ARCHMAGE_ANNOUNCEMENTS_URL", kept = System.Environment.GetEnvironmentVariable(setting);
+			var titles = GameHarness.Run(async () =>
+			{
+				string cache = Path.Combine(Application.persistentDataPath, "CacheAnnouncements");
+				if (Directory.Exists(cache)) Directory.Delete(cache, true);
+				async Task AnswerAfterFrames()
+				{
+					await GameHarness.Until(() => server.asked.IsSet, 150);
+					await GameHarness.Frames(5);
+					server.answer.Set();
+				}
+				try
+				{
+					System.Environment.SetEnvironmentVariable(setting, server.Url.TrimEnd('/'));
+					_ = AnswerAfterFrames();
+					await GameHarness.OpenTitleScreen();
+					return Object.FindObjectOfType<UIAnnouncementsWindow>().announcementDataSet.Select(a => a.title).ToArray();
+				}
+				finally
+				{
+					System.Environment.SetEnvironmentVariable(setting, kept);
+				}
+			}, 300);
+			Assert.Equal(new[] { "Late News" }, titles);
+		}
+
 		[Fact]
 		public void DevTestAnnouncementsAreShownFromTheirFolder()
 		{
@@ -241,7 +276,9 @@ namespace Archmage.Tests
 				File.WriteAllText(Path.Combine(dev, "announcements.txt"), "Test Block\nOnly for testers.\n\nSecond Block\nAlso.");
 				await GameHarness.OpenTitleScreen();
 				QuantumConsoleProcessor.InvokeCommand("Announcements.DisplayDevTestAnnouncements");
-				return Object.FindObjectOfType<UIAnnouncementsWindow>().announcementDataSet.Select(a => a.title).ToArray();
+				var window = Object.FindObjectOfType<UIAnnouncementsWindow>();
+				await GameHarness.Until(() => !GameHarness.Get<bool>(window, "isLoading"));
+				return window.announcementDataSet.Select(a => a.title).ToArray();
 			});
 			Assert.Equal(new[] { "Test Block", "Second Block" }, titles);
 		}
@@ -391,6 +428,22 @@ namespace Archmage.Tests
 			System.Environment.SetEnvironmentVariable(setting, url);
 			try { return job(); }
 			finally { System.Environment.SetEnvironmentVariable(setting, kept); }
+		}
+
+		// The announcements stand-in's file, answered only once the test says so (a slow network).
+		private sealed class SlowAnnouncementsServer : StandInServer
+		{
+			public readonly System.Threading.ManualResetEventSlim asked = new(), answer = new();
+			private readonly string text;
+
+			public SlowAnnouncementsServer(string url, string text) : base(url) => this.text = text;
+
+			protected override void Answer(HttpListenerRequest request, HttpListenerResponse response)
+			{
+				asked.Set();
+				answer.Wait(TimeSpan.FromSeconds(150));
+				Send(response, 200, text);
+			}
 		}
 
 		// An address on this machine with a port nothing listens on yet.

@@ -150,6 +150,8 @@ namespace Archmage.Tests
 			await SceneManager.LoadSceneAsync(ApplicationMaster.SCENE_NAME_START, LoadSceneMode.Additive).ToAsync();
 			await Frames(1);
 			master.sceneLoadedOnTop = ApplicationMaster.SCENE_NAME_START;
+			// The announcements window shows its tabs once its downloads have ended.
+			await Until(() => Object.FindObjectOfType<UIAnnouncementsWindow>().GetComponentsInChildren<UIAnnouncementTab>(true).Length > 0);
 			return Object.FindObjectOfType<TitleScreen>();
 		}
 
