@@ -314,12 +314,12 @@ namespace Archmage
 
                     if (!startDateRaw.IsEmpty())
                     {
-                        currentAnnouncementData.startDate = DateTime.Parse(startDateRaw + " +0000");
+                        currentAnnouncementData.startDate = DateTime.Parse(startDateRaw + " +0000", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     
                     if (!endDateRaw.IsEmpty())
                     {
-                        currentAnnouncementData.endDate = DateTime.Parse(endDateRaw + " +0000");
+                        currentAnnouncementData.endDate = DateTime.Parse(endDateRaw + " +0000", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     
                     continue;

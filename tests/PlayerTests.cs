@@ -318,8 +318,14 @@ namespace Archmage.Tests
 					"// a comment", "First News", "1/1/2000 00:00 - 12/31/2099 23:59", "https://example.org/a", "first.png",
 					"Line one", "Line two", "", "Expired", "1/1/2000 00:00 - 1/2/2000 00:00", "Gone", "", "  ", "Untimed", "Always shown"));
 				window.ParseAnnouncementData();
+				var parsed = window.announcementDataSet;
+				// A player whose dates read day first (a British locale) gets the same dates.
+				var culture = System.Globalization.CultureInfo.CurrentCulture;
+				System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-GB");
+				try { window.ParseAnnouncementData(); }
+				finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 				Directory.Delete(window.CachePath, true);
-				return (missing, window.announcementDataSet, tabs);
+				return (missing, announcementDataSet: parsed, tabs, dayFirst: window.announcementDataSet);
 			});
 			Assert.Equal(1, r.tabs);
 			Assert.Equal(new[] { "Failed to Load Announcements" }, r.missing);
@@ -328,6 +334,7 @@ namespace Archmage.Tests
 			Assert.Equal(("https://example.org/a", "first.png", "Line one\nLine two"), (first.url, first.imageRef, first.description));
 			Assert.Equal(new DateTime(2099, 12, 31, 23, 59, 0, DateTimeKind.Utc), first.endDate.Value.ToUniversalTime());
 			Assert.Equal("Always shown", r.announcementDataSet[1].description);
+			Assert.Equal(r.announcementDataSet.Select(a => (a.title, a.startDate, a.endDate)), r.dayFirst.Select(a => (a.title, a.startDate, a.endDate)));
 		}
 
 		[Fact]
