@@ -78,7 +78,10 @@ namespace Archmage
 
             menuItem.action = (Services.Service serviceTemplate) =>
             {
-                TravelTo(connection);
+                if (Game.Instance.SpendPockets((int)service.adjustedCost, new SpendDetails { reason = SpendReason.HireShip }))
+                {
+                    TravelTo(connection);
+                }
             };
 
             HUDController.Instance.AddTradeItemToMenu(menuItem);

@@ -185,6 +185,43 @@ namespace Archmage.Tests
 			Assert.Contains("You don't have enough gold.", r.said);
 		}
 
+		// Passage from the harbour at the docks: a destination chosen with less gold than its listed price sails nowhere; with
+		// enough, the listed price is paid and the ship sails there.
+		[Fact]
+		public void PassageBookedAtTheDocksCostsItsListedPrice()
+		{
+			var game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				var player = game.player;
+				// A harbour town: the world holds one whose docks have a sea route, else docks are built at a town with one.
+				Town from = game.world.towns.Where(t => t.GetTownsConnectedByWater()?.Any(c => c.town != t) == true).OrderBy(t => t.GetBuildingByType<Docks>() == null).First();
+				var docks = from.GetBuildingByType<Docks>() ?? (Docks)from.ForceBuildBuilding(new Docks(), from);
+				Town to = from.GetTownsConnectedByWater().First(c => c.town != from).town;
+				if (player.currentLocation.GetTownAtLocation() != from) await PeopleTests.TravelTo(from);
+				await Enter(docks);
+				await OpenServices(docks);
+				var option = Object.FindObjectsOfType<NPCMenuOption>().First(o => o.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == to.name));
+				int price = int.Parse(GameHarness.Get<TMPro.TMP_Text>(option, "price").text.Split(' ')[0], System.Globalization.NumberStyles.AllowThousands);
+				var ui = HUDController.Instance.encounterManagerUI;
+				player.inventory.SetGold(price - 1);
+				await Choose(to.name);
+				await GameHarness.Frames(30);
+				bool stayed = ui.CurrentEncounter == null && !GameHarness.LoadingScreenOpen;
+				player.inventory.SetGold(price + 10);
+				await Choose(to.name);
+				await GameHarness.Until(() => ui.CurrentEncounter != null, 30);
+				int left = player.inventory.Gold;
+				await PeopleTests.PlayToTheEnd(ui);
+				await GameHarness.Until(() => player.currentLocation == to && LoadingScreenManager.Instance.LoadingProgress >= 1, 30);
+				return (stayed, left);
+			});
+			// A destination without docks gets them built on arrival, which is logged; a first visit to a town runs its life up
+			// to now, which logs the trade and quest sources its world lacks (town life's part).
+			Assert.DoesNotContain(Errors(), e => !e.Contains("Had to create new Docks") && !e.Contains("Unable to find a trade source") && !e.Contains("Unable to create a quest source"));
+			Assert.Equal((true, 10), r);
+		}
+
 		// The market's wares through its merchant's services: the empty cart offers no Purchase; the first ware chosen (on the
 		// slider for more than three, at one) goes into the cart, which opens on it with its Purchase, showing only copies of the
 		// row templates; the ware's row clicked takes it out again, and nothing fails.
