@@ -255,7 +255,8 @@ namespace Archmage
         {
             // The payer pays the full amount into the primary inventory, which then passes each
             // later share on. Example: 100 gold with shares 70 and 30 sends 30 on and keeps 70.
-            // The result only reports whether the first payment worked.
+            // The result only reports whether the first payment worked; when it fails, no share
+            // is passed on.
             var primaryInventory = targetInventoryShares[0].Item1;
             bool pay;
             if (inventoryOverride == null)
@@ -265,6 +266,10 @@ namespace Archmage
             else
             {
                 pay = inventoryOverride.PayGold(totalAmount, primaryInventory);
+            }
+            if (!pay)
+            {
+                return false;
             }
             for (int i = 1; i < targetInventoryShares.Count; i++)
             {

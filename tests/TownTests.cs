@@ -83,6 +83,26 @@ namespace Archmage.Tests
 			});
 		}
 
+		// A loan repaid into shares, as a financial house lends (the house takes the repayment and passes its owner's share
+		// on), falls due while the borrower, the player, has no gold in a treasury: it fails, and no share is passed on.
+		[Fact]
+		public void AnUnpaidLoanFailsWithoutPassingOnAShare()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Do(() =>
+			{
+				Inn house = game.player.Hometown.GetBuildingByType<Inn>();
+				Character lender = house.Owner;
+				house.inventory.SetGold(1000);
+				int lenders = lender.inventory.Gold;
+				var loan = new CommitmentDebt { principle = 500, initialMonthDuration = 1 };
+				loan.Start(game.player, lender, house, new List<Tuple<Inventory, float>> { new(house.inventory, 80f), new(lender.inventory, 20f) });
+				game.PassDays(WorldDate.daysPerMonth + 2);
+				return (loan.state, house.inventory.Gold, lender.inventory.Gold - lenders);
+			});
+			Assert.Equal((Commitment.State.Failed, 1000, 0), r);
+		}
+
 		// In a new game (the world's generation sets a game of its own before the one loaded), a lair whose dungeon the player
 		// has explored and cleared is destroyed as he leaves it (Shift+Up at its entrance): its legacy activity counts once,
 		// and no error comes from the tracks that led to it. A close friend writes as the hours pass, once in the three months
