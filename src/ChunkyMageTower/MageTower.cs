@@ -203,7 +203,7 @@ namespace Archmage.ChunkyMageTower
         }
 
         /// <summary>
-        /// Compares by item id, while RemoveItems removes by item type.
+        /// Compares by item id, as RemoveItems removes by item id.
         /// </summary>
         public bool HasItems(int numberOfItems, Item item)
         {
@@ -218,7 +218,10 @@ namespace Archmage.ChunkyMageTower
 
         public void RemoveItems(int numberOfItems, Item item)
         {
-            GetInventory().Remove(item.GetType(), numberOfItems);
+            for (int i = 0; i < numberOfItems; i++)
+            {
+                GetInventory().TakeItem(item.id);
+            }
         }
 
         /// <summary>
