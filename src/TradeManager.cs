@@ -138,7 +138,7 @@ namespace Archmage
 
         /// <summary>
         /// Each item counts at least 1 gold, so worthless items still add to the total. In a town,
-        /// the value is multiplied by the item's gold value again, e.g. 3 becomes 9. The sum is
+        /// the value is adjusted by the town's prices, as a purchase there would be. The sum is
         /// floored.
         /// </summary>
         int GetTradeValue()
@@ -151,7 +151,7 @@ namespace Archmage
 
                 if (Game.Instance.player.currentLocation.GetTownAtLocation() != null)
                 {                    
-                    itemValue *= item.GetGoldValue();
+                    itemValue = PriceAdjuster.AdjustBuyPrice(itemValue, item, Game.Instance.player.currentLocation.GetTownAtLocation());
                 }
                 if (itemValue <= 0.0f)
                 {

@@ -93,15 +93,15 @@ namespace Archmage.Tests
 		}
 	}
 
-	// A gift through the conversation: Give Gift's Give Item opens the gift window (TradeManager), the item goes into it and
-	// its button gives it.
+	// A gift through the conversation: Give Gift's Give Item opens the gift window (TradeManager), the item's stack goes into it
+	// and its button gives it, remembered as a gift worth the stack's price in gold.
 	public class GiftTests
 	{
 		[Fact]
 		public void AnItemGivenAsAGiftGoesFromThePlayersInventoryToTheNPCs()
 		{
 			Game game = GameHarness.StartNewGame();
-			var (given, taken, open) = GameHarness.Run(async () =>
+			var (given, taken, open, worth) = GameHarness.Run(async () =>
 			{
 				// A good friend (gifts are for friends), on the friend's birthday: any gift is taken (else the d20 that scales
 				// what the friend takes can refuse it).
@@ -122,15 +122,18 @@ namespace Archmage.Tests
 				// The torch dragged onto the gift window's first slot: headless no slot is under the pointer, so the drop's
 				// transfer is made as ItemButton.OnEndDrag makes it for the slot under the pointer.
 				TradeManager window = UnityEngine.Object.FindObjectOfType<TradeManager>();
+				int price = game.player.inventory.GetQuantity(torch.id) * torch.GetGoldValue();
 				ItemButton slot = window.InventoryUIControler.GetComponentsInChildren<ItemButton>().First();
 				new DragDropInventoryTransfer().DoTransfer(UnityEngine.Object.FindObjectsOfType<ItemButton>().First(b => b.ReferenceItem?.id == torch.id).PayloadInventorySlot, slot.PayloadInventorySlot);
 				window.InventoryUIControler.GetChildByCustomTag<UnityEngine.UI.Button>("ButtonSellAll").onClick.Invoke();
 				await GameHarness.Frames(2);
-				return (!game.player.inventory.HasItemWithId(torch.id), friend.inventory.HasItemWithId(torch.id), window.tradeManagerTransform.activeSelf);
+				return (!game.player.inventory.HasItemWithId(torch.id), friend.inventory.HasItemWithId(torch.id), window.tradeManagerTransform.activeSelf,
+					worth: (price, friend.brain.RetrieveAll(MemoryType.GaveGift, game.player).Select(m => (int)m.payload).Single()));
 			});
 			Assert.True(given);
 			Assert.True(taken);
 			Assert.False(open);
+			Assert.Equal(worth.Item1, worth.Item2);
 			Assert.Empty(GameHarness.Errors);
 		}
 
