@@ -229,7 +229,7 @@ namespace Archmage.Tests
 			});
 		}
 
-		// A rival (the innkeeper, given a rival legacy by the console's Legacy command) attacked and the confirmation cancelled:
+		// A rival (the innkeeper, given a rival legacy as a legacy lookup gives one) attacked and the confirmation cancelled:
 		// no battle starts and the conversation's options take their number keys again.
 		[Fact]
 		public void ARivalsAttackCancelledLeavesTheOptionsUsable()
@@ -238,7 +238,7 @@ namespace Archmage.Tests
 			GameHarness.Run(async () =>
 			{
 				Town town = Game.Instance.player.Hometown;
-				QuantumConsoleProcessor.InvokeCommand($"Legacy.GetCharacterLegacyScore \"{town.Innkeeper.FullName}\"");
+				Legacy.RivalLegacyManager.GetLegacyManagerForCharacter(town.Innkeeper);
 				await TravelTo(town.GetBuildingByType<Inn>());
 				await PersonSelect(town.Innkeeper);
 				await Click("Defend yourself!");
