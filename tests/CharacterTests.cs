@@ -157,10 +157,11 @@ namespace Archmage.Tests
 				bar.OnPointerExit(new PointerEventData(EventSystem.current));
 				await GameHarness.Frames(1);
 				Assert.Null(Object.FindObjectOfType<Archmage.JobTooltip.TooltipJob>());
-				// Someone the classmate has just met one-sidedly (an interaction with a stranger, who does not know the classmate
+				// Someone the classmate has just met one-sidedly (an interaction with a stranger whose job gives no gifts, who does not know the classmate
 				// back), then the classmate's portrait, clicked: the tab shows the classmate's people, and the sort button, clicked
 				// on past the name sorts, orders them by the strength their bars show (none for the stranger).
-				Character stranger = Archmage.NPCs.Characters.GetAllCharacters().First(c => c != player && !classmate.Knows(c));
+				Character stranger = Archmage.NPCs.Characters.GetAllCharacters().First(c => c != player && !classmate.Knows(c)
+					&& (c.Job?.GetCurrentSkillTierData()?.availableItemGifts?.Length ?? 0) == 0);
 				classmate.Interact(MemoryType.Social, "Heard a joke", stranger, 30);
 				row.characterPortrait.portraitImage.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
 				Button sort = GameHarness.Get<Button>(tab, "buttonSort");
