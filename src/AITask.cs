@@ -134,6 +134,7 @@ namespace Archmage
             public ulong target;
             public ulong targetPerson;
             public bool started;
+            public AICommand command;
 
             public DataRow()
             {
@@ -143,7 +144,7 @@ namespace Archmage
 
             public override ISaveable Extract()
             {
-                var t = new AITask();
+                var t = new AITask(command);
                 SetBaseTask(t);
                 return t;
             }
@@ -158,6 +159,7 @@ namespace Archmage
                 target = task.target?.CreateDataRow() ?? 0;
                 targetPerson = task.targetPerson?.CreateDataRow() ?? 0;
                 started = task.started;
+                command = task.command;
             }
 
             public virtual void SetBaseTask(AITask task)
@@ -184,7 +186,11 @@ namespace Archmage
         // Whether the NPC failed to follow
         bool failed;
 
-        public Follow() { }
+        public Follow()
+        {
+            name = "following";
+            command = AICommand.LookForPlayer;
+        }
 
         public Follow(ITraveler chasee, int tetherDistance = 3, bool canEnterTowns = false)
         {

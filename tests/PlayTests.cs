@@ -161,6 +161,7 @@ namespace Archmage.Tests
 				game.player.inventory.AddGold(77, true);
 				game.player.inventory.Add(Letter.Create("Dear friend", game.player.Hometown.Innkeeper), true);
 				game.player.Hometown.Innkeeper.Personality.emotionalState.Adjust(Bard.Shared.Emotion.Sad, 60);
+				game.player.Hometown.Innkeeper.traveler.InterruptTask(new Follow(game.player));
 				var saved = (game.player.FullName, game.player.inventory.Gold, game.Now.pureMinutes);
 				Click(WindowSettings.instance, "ButtonSaveAndQuit");
 				await GameHarness.Until(() => Game.Instance == null && !GameHarness.LoadingScreenOpen);
@@ -183,6 +184,9 @@ namespace Archmage.Tests
 				Assert.Equal(loaded.player.Hometown.Innkeeper, letter.author);
 				Assert.NotNull(letter.gifts);
 				Assert.Equal(Bard.Shared.Emotion.Sad, loaded.player.Hometown.Innkeeper.Personality.emotionalState.Get());
+				// A task comes back with its command and name (Patrol.LookForPlayer's Follow).
+				Follow follow = loaded.player.Hometown.Innkeeper.traveler.tasks.OfType<Follow>().Single();
+				Assert.Equal((AICommand.LookForPlayer, "following -> " + loaded.player.currentLocation), (follow.command, follow.ToString()));
 			});
 		}
 
