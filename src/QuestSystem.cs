@@ -757,6 +757,7 @@ namespace Archmage
 								{
 									type = jsonLocation.townDistance switch
 									{
+										TownToggle.Same     => ConstraintTownIsWithinRange.Distance.Same,
 										TownToggle.Nearby   => ConstraintTownIsWithinRange.Distance.Nearby,
 										TownToggle.Far    => ConstraintTownIsWithinRange.Distance.FarAway,
 										TownToggle.VeryFar=> ConstraintTownIsWithinRange.Distance.VeryFarAway,

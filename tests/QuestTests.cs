@@ -197,6 +197,18 @@ namespace Archmage.Tests
 			});
 		}
 
+		// A hex location set to the quest giver's own town (the editor's Same) imports with the Same band.
+		[Fact]
+		public void AHexLocationInTheSameTownImports()
+		{
+			GameHarness.Do(() =>
+			{
+				var json = new Bard.Shared.QuestHexLocationVariableJSON { variableName = "Camp", townDistance = Bard.Shared.TownToggle.Same };
+				var variable = (QuestVariableFromFactoryPool) QuestSystem.ImportVariableFromJSON(json);
+				Assert.Equal(ConstraintTownIsWithinRange.Distance.Same, variable.queuedRequirements.OfType<ConstraintTownIsWithinRange>().Single().type);
+			});
+		}
+
 		// A month's trim keeps maxSources lair sources, those of the highest priority.
 		[Fact]
 		public void AMonthsTrimKeepsMaxSourcesOfTheHighestPriority()
