@@ -38,11 +38,9 @@ public class UIFillBar : MonoBehaviour {
     }
 
     public void UpdateValue(int newValue) {
+        int changedBy = newValue - currentValue;
         UpdateValueRaw(newValue);
 
-        // UpdateValueRaw has already stored newValue, so this difference is always zero and no
-        // floating text is spawned here.
-        int changedBy = newValue - currentValue;
         if (changedBy < 0 && floatingText != null) {
             CreateFloatyText(changedBy.ToString());
         }

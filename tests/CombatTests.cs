@@ -50,6 +50,23 @@ namespace Archmage.Tests
 			Assert.InRange(dealt > 6 && dealt % 2 == 0 ? dealt / 2 : dealt, 2, 6);
 		}
 
+		// Stamina lost in a battle (5 of it) floats its loss, "-5", over the battle HUD's stamina bar.
+		[Fact]
+		public void StaminaLostInABattleFloatsItsLossOverTheHUD()
+		{
+			Game game = GameHarness.StartNewGame();
+			var r = GameHarness.Run(async () =>
+			{
+				QFSW.QC.QuantumConsoleProcessor.InvokeCommand("Combat.SpawnBattle Wolf easy default");
+				await GameHarness.Until(() => SceneCombat.battle?.turnsTaken == 1 && SceneCombat.instance != null);
+				game.player.Stamina -= 5;
+				await GameHarness.Frames(2);
+				return UnityEngine.Object.FindObjectsOfType<UI.UIFloatingText>().Where(t => t.settings?.guid == "floatingtext-player")
+					.Select(t => t.GetComponentInChildren<TMPro.TMP_Text>().text).ToList();
+			});
+			Assert.Equal(new List<string> { "-5" }, r);
+		}
+
 		// Focus (the battle's Wait button) ends the player's turn with its unused AP turned into Ara (two an AP): the enemies
 		// act, and the player's next turn begins with that Ara and the round's gain.
 		[Fact]
