@@ -784,6 +784,13 @@ namespace Archmage
                     SystemConversation.SetPrimaryConversationText($"You don't have enough gold.");
                     return;
                 }
+
+                // Nor does anything change hands when the player's inventory can't hold the whole cart.
+                if (!Game.Instance.player.inventory.HasRoomFor(deal.itemAmountsInCart.SelectMany(x => Enumerable.Repeat(merchantIog.GetItemWithId(x.Key), x.Value)).ToList()))
+                {
+                    SystemConversation.SetPrimaryConversationText("You don't have enough space for that.");
+                    return;
+                }
                 
                 Player.Log($"Player bought the items in their cart for {deal_total}");
 

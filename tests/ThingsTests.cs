@@ -299,6 +299,42 @@ namespace Archmage.Tests
 			Assert.Equal((2, 2), r);
 		}
 
+		// A ware carted at the market, then every slot of the player's taken before Purchase: Purchase takes no gold and says
+		// there is no room; with the slots freed, the same Purchase buys it.
+		[Fact]
+		public void AWarePurchasedAtTheMarketWithNoRoomCostsNothing()
+		{
+			var game = Play();
+			var r = GameHarness.Run(async () =>
+			{
+				var player = game.player;
+				var market = player.Hometown.GetBuildingByType<Marketplace>();
+				await Enter(market);
+				await OpenServices(market);
+				player.inventory.AddGold(1000, false);
+				Item ware = market.inventory.GetAllItemTags(false).Where(t => t != ItemTag.Equipment).SelectMany(t => market.inventory.GetItemAggregatesWithTag(t, false))
+					.First(a => player.inventory.GetPartialStackCapacity(a.item) == 0).item;
+				await Choose(ware.GetName());
+				await GameHarness.Frames(1);
+				if (Object.FindObjectOfType<Archmage.UI.SliderTransfer>() is { } slider)
+				{
+					GameHarness.Get<UnityEngine.UI.Slider>(slider, "slider").value = 1;
+					slider.confirmButton.onClick.Invoke();
+					await GameHarness.Frames(2);
+				}
+				var slots = player.inventory.GetEmptySlots();
+				slots.ForEach(s => s.AddItemToSlot(new Torch()));
+				int gold = player.inventory.Gold;
+				await Press("Purchase Button");
+				var full = (paid: gold - player.inventory.Gold, got: player.inventory.GetQuantity(ware.id), said: Said().Contains("You don't have enough space for that."));
+				slots.ForEach(s => s.RemoveItemFromSlot());
+				await Press("Purchase Button");
+				return (full, paid: gold - player.inventory.Gold > 0, got: player.inventory.GetQuantity(ware.id));
+			});
+			Assert.Empty(Errors());
+			Assert.Equal(((0, 0, true), true, 1), r);
+		}
+
 		[Fact]
 		public void AMountBoughtAtTheAnimalTraderIsMountedThroughThePrompt()
 		{
