@@ -1102,11 +1102,11 @@ namespace Archmage
         }
 
         /// <summary>
-        /// The sign comes from the float value, and the magnitude from the truncated cast.
+        /// The sign comes from the float value, and the magnitude from its truncated absolute value.
         /// </summary>
         public WorldDateDifference(float value)
         {
-            this.value = (ulong)value;
+            this.value = (ulong)Mathf.Abs(value);
             this.isPositive = value >= 0f;
         }
 
