@@ -1156,13 +1156,13 @@ namespace Archmage
             // The result is positive when both signs agree. Example: a negative difference times
             // -2 gives a positive difference.
             bool newVal = IsPositive == (multiplier >= 0);
-            return new WorldDateDifference((ulong)(this.value * multiplier), newVal);
+            return new WorldDateDifference((ulong)(this.value * Mathf.Abs(multiplier)), newVal);
         }
 
         public WorldDateDifference Divide(float divisor)
         {
             bool newVal = IsPositive == (divisor >= 0);
-            return new WorldDateDifference((ulong)(this.value / divisor), newVal);
+            return new WorldDateDifference((ulong)(this.value / Mathf.Abs(divisor)), newVal);
         }
 
         private int Signed(ulong x)
