@@ -299,9 +299,9 @@ namespace Archmage
         public WorldDate GetNextAnnualOccurrence()
         {
             // Uses this date's month and day in the current year. An occurrence that is less than
-            // about a day ahead, or already past, is moved a year forward.
+            // a full day ahead, or already past, is moved a year forward.
             WorldDate returnDate = new WorldDate(Game.Instance.Now.Year, Month, Day, 0, 0);
-            if((returnDate - Game.Instance.Now).InDays <= 1)
+            if((returnDate - Game.Instance.Now).InDays < 1)
             {
                 returnDate.AddYears(1);
             }

@@ -612,6 +612,22 @@ namespace Archmage.Tests
 			});
 		}
 
+		// A townsperson whose birthday is the day after tomorrow (now being past midnight, so it is one to two days ahead)
+		// has it as the next birthday, not the one a year later.
+		[Fact]
+		public void ABirthdayTheDayAfterTomorrowIsTheNextBirthday()
+		{
+			Game game = GameHarness.StartNewGame();
+			GameHarness.Do(() =>
+			{
+				if (game.Now.Hour == 0) game.PassHours(1);
+				Character c = game.player.Hometown.npcs.First();
+				WorldDate birthday = new WorldDate(game.Now).AddDays(2).SetToBeginningOfDay();
+				c.Set(Facts.birth, new WorldDate(c.Get<WorldDate>(Facts.birth).Year, birthday.Month, birthday.Day));
+				Assert.Equal(birthday, c.NextBirthday);
+			});
+		}
+
 		// Weather over some days: the first storm forms (a 66 in 100 chance each day passed, so up to 20 days are given),
 		// storms drift with the wind (also over an hour's walk to the next hex), the front changes.
 		[Fact]
