@@ -137,6 +137,19 @@ namespace Archmage.Tests
 		}
 
 		/// <summary> The conversation window's texts on screen. </summary>
+		// Chooses one of an item on the trade window; a stack asks how many through its slider.
+		private static async Task ChooseOne(Item item)
+		{
+			await Choose(item.GetName());
+			await GameHarness.Frames(1);
+			if (Object.FindObjectOfType<Archmage.UI.SliderTransfer>() is { } slider)
+			{
+				GameHarness.Get<UnityEngine.UI.Slider>(slider, "slider").value = 1;
+				slider.confirmButton.onClick.Invoke();
+				await GameHarness.Frames(2);
+			}
+		}
+
 		private static string Said() => string.Join("|", WindowConversation.instance.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
 
 		private static async Task Press(string tag)
@@ -275,17 +288,6 @@ namespace Archmage.Tests
 				await OpenServices(market);
 				game.player.inventory.AddGold(1000, false);
 				var trade = HUDController.Instance.GetWindowTrade();
-				async Task ChooseOne(Item item)
-				{
-					await Choose(item.GetName());
-					await GameHarness.Frames(1);
-					if (Object.FindObjectOfType<Archmage.UI.SliderTransfer>() is { } slider)
-					{
-						GameHarness.Get<UnityEngine.UI.Slider>(slider, "slider").value = 1;
-						slider.confirmButton.onClick.Invoke();
-						await GameHarness.Frames(2);
-					}
-				}
 				TradeCartItem Row() => trade.GetComponentsInChildren<TradeCartItem>().Single(i => i.Data?.id == ware.id);
 				await ChooseOne(ware);
 				await ChooseOne(rations);
@@ -314,14 +316,7 @@ namespace Archmage.Tests
 				player.inventory.AddGold(1000, false);
 				Item ware = market.inventory.GetAllItemTags(false).Where(t => t != ItemTag.Equipment).SelectMany(t => market.inventory.GetItemAggregatesWithTag(t, false))
 					.First(a => player.inventory.GetPartialStackCapacity(a.item) == 0).item;
-				await Choose(ware.GetName());
-				await GameHarness.Frames(1);
-				if (Object.FindObjectOfType<Archmage.UI.SliderTransfer>() is { } slider)
-				{
-					GameHarness.Get<UnityEngine.UI.Slider>(slider, "slider").value = 1;
-					slider.confirmButton.onClick.Invoke();
-					await GameHarness.Frames(2);
-				}
+				await ChooseOne(ware);
 				var slots = player.inventory.GetEmptySlots();
 				slots.ForEach(s => s.AddItemToSlot(new Torch()));
 				int gold = player.inventory.Gold;
